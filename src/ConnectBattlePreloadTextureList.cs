@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Saga
+{
+	[CreateAssetMenu]
+	public class ConnectBattlePreloadTextureList : ScriptableObject {
+		public string[] textureList;
+	}
+}

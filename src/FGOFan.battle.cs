@@ -1,0 +1,179 @@
+namespace Saga
+{
+  using Saga.SecureDataType;
+  using Object = UnityEngine.Object;
+  using System;
+  using System.Runtime.CompilerServices;
+  using Jet;
+  using System.Collections;
+  using System.Collections.Generic;
+  using UnityEngine;
+  using System.Linq;
+  using Random = UnityEngine.Random;
+
+  public class BattleValuesTotalize
+  {
+    private Dictionary<string, BattleValuesTotalize.BattleValueParams> charactersTotalList;
+    private int actionSkill;
+    private int autoSkill;
+    private int attack;
+    private int burst;
+    private List<Dictionary<string, object>> defeatLogs = new List<Dictionary<string, object>>();
+
+    public BattleValuesTotalize()
+    {
+      this.charactersTotalList = new Dictionary<string, BattleValuesTotalize.BattleValueParams>();
+    }
+
+    /// <summary>
+    /// The damage arrays are flat triples. For "damage" each triple is attacker character id,
+    /// target id, and total damage to that target. For "max_damage" it is attacker character id,
+    /// target id, and the largest single hit. The target id is the part of the target key before
+    /// '_', so "12_3" gives 12. "limit_burst_damage" holds only per-target totals, with no ids.
+    /// </summary>
+    public Dictionary<string, object> GetParameter(float _time, float _fps)
+    {
+      int maxBurstDamage = 0;
+      List<int> intList1 = new List<int>();
+      List<int> intList3 = new List<int>();
+      List<int> intList4 = new List<int>();
+      foreach (KeyValuePair<string, BattleValuesTotalize.BattleValueParams> charactersTotal in this.charactersTotalList)
+      {
+        BattleValuesTotalize.BattleValueParams battleValueParams = charactersTotal.Value;
+        if (battleValueParams.burstDamages.Values.Count > 0)
+        {
+          intList1.AddRange((IEnumerable<int>) battleValueParams.burstDamages.Values);
+          if (maxBurstDamage < battleValueParams.burstMaxDamage)
+            maxBurstDamage = battleValueParams.burstMaxDamage;
+        }
+        foreach (KeyValuePair<string, int> damage in battleValueParams.damages)
+        {
+          intList3.Add(battleValueParams.characterId);
+          string[] strArray = damage.Key.Split('_');
+          intList3.Add(strArray[0].ToInt());
+          intList3.Add(damage.Value);
+        }
+        // A fighter whose only hits were bursts has no max-damage target and adds no triple.
+        if (battleValueParams.maxDamageCharacterId != 0)
+        {
+          intList4.Add(battleValueParams.characterId);
+          intList4.Add(battleValueParams.maxDamageCharacterId);
+          intList4.Add(battleValueParams.maxDamage);
+        }
+      }
+      return new Dictionary<string, object>()
+      {
+        ["enemy"] = (object) 0,
+        ["time"] = (object) _time,
+        ["fps"] = (object) _fps,
+        ["action_skill_count"] = (object) this.actionSkill,
+        ["auto_skill_count"] = (object) this.autoSkill,
+        ["limit_burst_count"] = (object) this.burst,
+        ["max_limit_burst_damage"] = (object) maxBurstDamage,
+        ["limit_burst_damage"] = (object) intList1.ToArray(),
+        ["max_damage"] = (object) intList4.ToArray(),
+        ["damage"] = (object) intList3.ToArray(),
+        ["defeat"] = (object) this.defeatLogs
+      };
+    }
+
+    public void Clear()
+    {
+      this.charactersTotalList.Clear();
+      this.defeatLogs.Clear();
+      this.actionSkill = 0;
+      this.autoSkill = 0;
+      this.attack = 0;
+    }
+
+    /// <summary>
+    /// The first registration for an actor id wins; later calls with another character id are
+    /// ignored.
+    /// </summary>
+    public void AddCharacter(int _characterId, string _actorId)
+    {
+      if (this.charactersTotalList.ContainsKey(_actorId))
+        return;
+      this.charactersTotalList.Add(_actorId, new BattleValuesTotalize.BattleValueParams(_actorId));
+      this.charactersTotalList[_actorId].characterId = _characterId;
+    }
+
+    public void AddDamage(string _atkActorId, string _defId, int _value, bool _isBurst)
+    {
+      // An attacker that was never added is registered here with character id 0, and its triples
+      // then report attacker 0.
+      if (!this.charactersTotalList.ContainsKey(_atkActorId))
+        this.charactersTotalList.Add(_atkActorId, new BattleValuesTotalize.BattleValueParams(_atkActorId));
+      Dictionary<string, int> dictionary = this.charactersTotalList[_atkActorId].damages;
+      if (_isBurst)
+        dictionary = this.charactersTotalList[_atkActorId].burstDamages;
+      // Totals accumulate per target key, kept separately for burst and normal hits.
+      if (!dictionary.ContainsKey(_defId))
+        dictionary.Add(_defId, _value);
+      else
+        dictionary[_defId] += _value;
+      if (_isBurst)
+      {
+        // The maximum is a single hit, not a per-target total. An equal value keeps the earlier
+        // record.
+        if (this.charactersTotalList[_atkActorId].burstMaxDamage >= _value)
+          return;
+        this.charactersTotalList[_atkActorId].burstMaxDamage = _value;
+      }
+      else
+      {
+        if (this.charactersTotalList[_atkActorId].maxDamage >= _value)
+          return;
+        string[] strArray = _defId.Split('_');
+        this.charactersTotalList[_atkActorId].maxDamage = _value;
+        this.charactersTotalList[_atkActorId].maxDamageCharacterId = strArray[0].ToInt();
+      }
+    }
+
+    /// <summary>
+    /// The actor id is unused; skill, attack and burst counters are battle-wide.
+    /// </summary>
+    public void AddActionSkill(string _actorId, int _value)
+    {
+      this.actionSkill += _value;
+    }
+
+    public void AddAutoSkill(string _actorId, int _value)
+    {
+      this.autoSkill += _value;
+    }
+
+    public void AddAttack(string _actorId, int _value)
+    {
+      this.attack += _value;
+    }
+
+    public void AddBurst(string _actorId, int _value)
+    {
+      this.burst += _value;
+    }
+
+    public void AddDefeatEnemy(Dictionary<string, object> _defeatLog)
+    {
+      this.defeatLogs.Add(_defeatLog);
+    }
+
+    public class BattleValueParams
+    {
+      public string actorId;
+      public int characterId;
+      public Dictionary<string, int> damages;
+      public int maxDamage;
+      public int maxDamageCharacterId;
+      public Dictionary<string, int> burstDamages;
+      public int burstMaxDamage;
+
+      public BattleValueParams(string _actorId)
+      {
+        this.damages = new Dictionary<string, int>();
+        this.burstDamages = new Dictionary<string, int>();
+        this.actorId = _actorId;
+      }
+    }
+  }
+}

@@ -1,0 +1,11 @@
+using RestClient;
+
+namespace Saga
+{
+    /// <summary>
+    /// This class holds no members.
+    /// </summary>
+    public class GlobalConst
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ParticleRandomSeed
+{
+/// <summary>
+/// Declares no members, so attaching it adds no behaviour of its own.
+/// </summary>
+public class ParticleRandomSeed : MonoBehaviour
+{
+}
+}

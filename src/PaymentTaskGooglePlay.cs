@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// GooglePlayStore
+public class PaymentTaskGooglePlay : IPaymentTask
+{
+
+}
