@@ -61,10 +61,10 @@ namespace Saga
 			LoadingManager.Instance.ShowLoading(1f);
 			this.processId = _processId;
 			registResultCallback = _resultCallback;
-			Network.Instance.GameServer.Send(PacketMessage.Create(RequestCommand.ATEAMID_CHECK_TOKEN));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ZALTEVIK_ID_CONFIRM_ACCESS_TOKEN));
 		}
 
-		[PacketDispatch((int)RequestCommand.ATEAMID_CHECK_TOKEN)]
+		[PacketDispatch((int)PacketConst.PK_ZALTEVIK_ID_CONFIRM_ACCESS_TOKEN)]
 		public PacketResult ReceivedCheckToken(IMessage _msg)
 		{
 			if (registResultCallback != null)
@@ -104,7 +104,7 @@ namespace Saga
 						Dictionary<string, object> _data = new Dictionary<string, object>() {
 							{ "code", _s }
 						};
-						Network.Instance.GameServer.Send(PacketMessage.Create(RequestCommand.ATEAMID_GET_TOKEN, _data));
+						Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ZALTEVIK_ID_REGIST_ACCESS_TOKEN, _data));
 						return true;
 					case AteamidManager.ProcessId.SYNC_USER:
 						this.syncUserFlag = true;
@@ -119,7 +119,7 @@ namespace Saga
 			return false;
 		}
 
-		[PacketDispatch((int)RequestCommand.ATEAMID_GET_TOKEN)]
+		[PacketDispatch((int)PacketConst.PK_ZALTEVIK_ID_REGIST_ACCESS_TOKEN)]
 		public PacketResult ReceivedGetToken(IMessage _msg)
 		{
 			bool isSuccess = false;
@@ -140,10 +140,10 @@ namespace Saga
 
 		public void SendRegistUser()
 		{
-			Network.Instance.GameServer.Send(PacketMessage.Create(RequestCommand.ATEAMID_REGIST_USER));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ZALTEVIK_ID_REGIST_USER));
 		}
 
-		[PacketDispatch((int)RequestCommand.ATEAMID_REGIST_USER)]
+		[PacketDispatch((int)PacketConst.PK_ZALTEVIK_ID_REGIST_USER)]
 		public PacketResult ReceivedRegistUser(IMessage _msg)
 		{
 			if (_msg.IsStateOK)
@@ -163,7 +163,7 @@ namespace Saga
 			var _osVersion = _deviceInfo["operatingSystem"];
 			var _deviceName = _deviceInfo["deviceModel"];
 			Network.Instance.AuthServer.Send(
-				PacketMessage.Create(RequestCommand.ATEAMID_SYNC_USER,
+				PacketMessage.Create(PacketConst.PK_ZALTEVIK_ID_SYNC_USER,
 				new Dictionary<string, object>() {
 				{ "code", code },
 				{ "device_id", _deviceInfo["deviceUniqueIdentifier"] },
@@ -176,7 +176,7 @@ namespace Saga
 			}));
 		}
 
-		[PacketDispatch((int) RequestCommand.ATEAMID_SYNC_USER)]
+		[PacketDispatch((int) PacketConst.PK_ZALTEVIK_ID_SYNC_USER)]
 		public PacketResult ReceivedSyncUser(IMessage _msg)
 		{
 			if (_msg.IsStateOK)

@@ -172,7 +172,7 @@ namespace Saga
         private void VersionCheckHandler(IMessage _msg)
         {
             // VersionCheckResult でなければ何もしない
-            if (_msg.PacketType != (int)PacketType.CLIENT_VERSION_CHECK_RESULT) return;
+            if (_msg.PacketType != (int)PacketConst.PK_AUTH_VERSION_CHECK) return;
             // 既に受け取っているのだったら何もしない
             if (versionCheckResultMsg != null) return;
             // 受け取っていなかったるんるん♪
@@ -234,7 +234,7 @@ namespace Saga
             Network.Instance.AuthServer.Connect();
         }
 
-        [PacketDispatch((int)PacketType.CLIENT_VERSION_CHECK_RESULT)]
+        [PacketDispatch((int)PacketConst.PK_AUTH_VERSION_CHECK)]
         public PacketResult ReceiveVersionCheck(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -260,7 +260,7 @@ namespace Saga
 
             var deviceInfo = DeviceInfo.GetDeviceInfo();
 
-            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketType.AUTH_CLIENT_HELLO,
+            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketConst.PK_AUTH_HELLO,
                 new Dictionary<string, object>{{"time_zone", deviceInfo["timeZone"]}}));
 
             return PacketResult.SUCCESS;
@@ -276,11 +276,11 @@ namespace Saga
                 yield return null;
             }
 
-            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketType.AUTH_CLIENT_EXCHANGE_KEY,
+            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketConst.PK_AUTH_KEY_EXCHANGE,
                                                                     new Dictionary<string, object> { { "rsa_public_key", RSAUtils.PublicKeyPem } }));
         }
 
-        [PacketDispatch((int)PacketType.AUTH_SERVER_HELLO)]
+        [PacketDispatch((int)PacketConst.PK_AUTH_HELLO)]
         public PacketResult ReceiveAuthHello(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -340,10 +340,10 @@ namespace Saga
             string bin64Data = System.Convert.ToBase64String(encDataBin);
             authData.Add("__enc__", bin64Data);
 
-            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketType.AUTH_CLIENT_INFORMATION, authData));
+            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketConst.PK_AUTH_INFORMATION, authData));
         }
 
-        [PacketDispatch((int)PacketType.AUTH_CLIENT_EXCHANGE_KEY)]
+        [PacketDispatch((int)PacketConst.PK_AUTH_KEY_EXCHANGE)]
         public PacketResult ReceiveExchangeKey(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -365,7 +365,7 @@ namespace Saga
             return PacketResult.SUCCESS;
         }
 
-        [PacketDispatch((int)PacketType.AUTH_SERVER_INFORMATION)]
+        [PacketDispatch((int)PacketConst.PK_AUTH_INFORMATION)]
         public PacketResult ReceiveAuthInformation(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -564,7 +564,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
         }
 
-        [PacketDispatch((int)PacketType.AUTH_MAINTENANCE_NOTIFICATION)]
+        [PacketDispatch((int)PacketConst.PK_GENERAL_MAINTENANCE_NOTIFICATION)]
         public PacketResult ReceiveMaintenanceNotification(IMessage _msg)
         {
 			MaintenanceMode = 0;

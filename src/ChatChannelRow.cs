@@ -71,7 +71,7 @@ public class ChatChannelRow : UnityEngine.EventSystems.UIBehaviour, Item {
 			// arrives.
 			LoadingManager.Instance.ShowLoading( 1f );
 			Network.Instance.GameServer.Send(
-				PacketMessage.Create( (int)PacketTag.BATTLE_WORLD_CHANNEL_ENTER, new Dictionary<string, object>() { { "channel_id", int.Parse( _channel ) } }, 30 )
+				PacketMessage.Create( (int)PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL, new Dictionary<string, object>() { { "channel_id", int.Parse( _channel ) } }, 30 )
 			);
 		};
 	}

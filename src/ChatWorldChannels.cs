@@ -84,7 +84,7 @@ public class ChatWorldChannels : MonoBehaviour, System.IDisposable {
 		LoadingManager.Instance.ShowLoading(1.0f);
 		currentState = null;
 		MyRange range = selectOptions[_index];
-		Network.Instance.GameServer.Send(PacketMessage.Create(PACKET.TAGS.ROOM_INFO,
+		Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CHAT_ROOM_INFO,
 			new Dictionary<string, object>(){
 				{ "channel_from", range.start },
 				{ "channel_to", range.count },
@@ -131,7 +131,7 @@ public class ChatWorldChannels : MonoBehaviour, System.IDisposable {
 		return 0;
 	}
 
-	[PacketDispatch(PACKET.TAGS.ROOM_INFO)]
+	[PacketDispatch(PacketConst.PK_CHAT_ROOM_INFO)]
 	public PacketResult ReceiveRoomInfo(IMessage _msg) {
 		LoadingManager.Instance.HideLoading();
 
@@ -185,7 +185,7 @@ public class ChatWorldChannels : MonoBehaviour, System.IDisposable {
 		return PacketResult.SUCCESS;
 	}
 
-	[PacketDispatch(PACKET.TAGS.WORLD_CH_CHANGE)]
+	[PacketDispatch(PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL)]
 	public PacketResult ReceiveChangeWorldChannel(IMessage _msg) {
 		LoadingManager.Instance.HideLoading();
 

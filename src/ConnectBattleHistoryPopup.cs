@@ -74,11 +74,11 @@ namespace Saga
 			yield return new WaitForSeconds(0.1f);
 			
 			// The request asks for at most 30 entries.
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.CONNECT_BATTLE_HISTORY, null, 30)); // 最大30件
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_HISTORY, null, 30)); // 最大30件
 		}
 
 		// 繋ぎバトル対戦履歴の取得
-		[PacketDispatch(PacketType.CONNECT_BATTLE_HISTORY)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_UI_HISTORY)]
 		public PacketResult ReceiveConnectBattleHistories(IMessage _msg)
 		{
 			// On an error state, a message box opens and the popup closes when it is dismissed.

@@ -64,7 +64,7 @@ namespace Saga
 			{
 				if (Network.Instance.GameServer.IsConnected())
 				{
-					Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.CONNECTBATTLE_NOTIFICATION));
+					Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_NOTIFICATION));
 				}
 				timeLeft = 60f;
 			}
@@ -113,7 +113,7 @@ namespace Saga
 		}
 
 		public void RequestExistSuspendedBattle(){
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.CONNECTBATTLE_JOINING));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_GET_JOINING_ROOM));
 		}
 
 		public void RequestConnectBattleJoin(Dictionary<string, object> _request) {
@@ -196,7 +196,7 @@ namespace Saga
 				yield return null;
 			}
 
-			PacketMessage packet = PacketMessage.Create(PacketType.CONNECTBATTLE_ENTRY, new Dictionary<string, object>(){
+			PacketMessage packet = PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_RESERVE, new Dictionary<string, object>(){
 				{"room_id", _request["room_id"].ToInt()}
 			});
 			Network.Instance.ConnectBattleServer.Send(packet);
@@ -205,10 +205,10 @@ namespace Saga
 		private void SendConnectBattleMatching()
 		{
 			LoadingManager.Instance.ShowLoading(1f);
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.CONNECTBATTLE_OUT_GAME_MATCHING));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_MATCHING_ROOM));
 		}
 		
-		[PacketDispatch(PacketType.CONNECTBATTLE_ENTRY)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_RESERVE)]
 		public PacketResult ReceiveConnectBattleEntryReservation(IMessage _msg) {
 			LoadingManager.Instance.HideLoading();
 
@@ -293,7 +293,7 @@ namespace Saga
 		}
 
 		// 参加可能なバトルの検索
-		[PacketDispatch(PacketType.CONNECTBATTLE_OUT_GAME_MATCHING)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_UI_MATCHING_ROOM)]
 		public PacketResult ReceiveConnectBattleMatching(IMessage _msg) {
 			LoadingManager.Instance.HideLoading();
 			
@@ -315,7 +315,7 @@ namespace Saga
 		}
 
 		// 予約キャンセル
-		[PacketDispatch(PacketType.CONNECTBATTLE_CANCEL)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_RESERVE_CANCEL)]
 		public PacketResult ReceiveConnectBattleReserveCancel(IMessage _msg) {
 			if (Network.Instance.ConnectBattleServer.IsConnected()) {
 				Network.Instance.ConnectBattleServer.Disconnect();
@@ -324,7 +324,7 @@ namespace Saga
 		}
 
 		// 通知
-		[PacketDispatch(PacketType.CONNECTBATTLE_NOTIFICATION)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_UI_NOTIFICATION)]
 		public PacketResult ReceiveConnectBattleNotification(IMessage _msg) {
 			if (!_msg.IsStateOK) {
 				return PacketResult.SUCCESS;
@@ -352,7 +352,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch(PacketType.CONNECTBATTLE_JOINING)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_UI_GET_JOINING_ROOM)]
 		public PacketResult ReceiveJoiningRoom(IMessage _msg) {
 			// IsSuspendedCheck is set even on failure so waiters know the check finished.
 			if( _msg.IsStateOK ){

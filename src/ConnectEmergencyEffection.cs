@@ -51,7 +51,7 @@ namespace Saga
 			}
 			isRequested = true;
 			Network.Instance.GameServer.Send(PacketMessage.Create(
-				PacketType.CONNECTBATTLE_SUDDEN_START,
+				PacketConst.PK_CONNECT_BATTLE_SUDDEN_START,
 				new System.Collections.Generic.Dictionary<string, object>()
 				{
 					{"event_id", eventId}
@@ -59,7 +59,7 @@ namespace Saga
 			));
 		}
 		
-		[PacketDispatch(PacketType.CONNECTBATTLE_SUDDEN_START)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_SUDDEN_START)]
 		public PacketResult ResponseConnectBattleSuddenStart(IMessage _msg) {
 			// Handler is unregistered first so a later reply is not handled by this view.
 			Dispose();

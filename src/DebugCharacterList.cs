@@ -87,7 +87,7 @@ namespace Saga {
 					packetDispatchHandler = Network.Instance.GetPacketHandler (this);
 				}
 				Network.Instance.RegisterPacketHandler (packetDispatchHandler);
-				Network.Instance.GameServer.Send (PacketMessage.Create (PacketType.HOME_DEBUG_GET_REQUEST));
+				Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_DEBUG_EQUIPMENT_GET_SKIN_EQUIPMENT_IDS));
 
 				while (!isWaiting) {
 					yield return null;
@@ -215,7 +215,7 @@ namespace Saga {
 		}
 
 
-		[PacketDispatch (PacketType.HOME_DEBUG_GET_REQUEST)]
+		[PacketDispatch (PacketConst.PK_DEBUG_EQUIPMENT_GET_SKIN_EQUIPMENT_IDS)]
 		public PacketResult ReceiveSkinEquipmentIds (IMessage _msg) {
 			// On an OK reply, the whole skin map is replaced. Characters with an empty list are
 			// skipped, and duplicate skin ids are dropped.

@@ -26,10 +26,10 @@ namespace Saga
 			// The old list is replaced on send, so IsCheckEventEnable is false for every event
 			// until the reply arrives.
 			eventIds = new List<int>();
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.EVENT_CHECK, null, 30));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EVENT_TOP, null, 30));
 		}
 		// パケットを受信後の処理
-		[PacketDispatch(PacketType.EVENT_CHECK)]
+		[PacketDispatch(PacketConst.PK_EVENT_TOP)]
 		public PacketResult ReceiveEventList(IMessage _msg) {
 			waiting = false;
 			// データテーブルとの整合性チェック

@@ -391,16 +391,16 @@ namespace Saga
 			switch(category)
 			{
 			case (int)PartyTypeCategory.Type.CONNECTED:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PKC.CONNECT_BATTLE_DIFFICULTY_LEVEL_REQUEST, new Dictionary<string, object>{
-					{"event_id", Extensions.ToInt(data["event_id"])}}, (int)PKC.EVENT_CONNECT_TIMEOUT));
+				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL, new Dictionary<string, object>{
+					{"event_id", Extensions.ToInt(data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.DUNGEON:
 				break;
 			case (int)PartyTypeCategory.Type.MULTIPLICITY:
 			case (int)PartyTypeCategory.Type.PERMANENT_EVENT:
 			case (int)PartyTypeCategory.Type.SIDESTORY_CONSUMERS:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PKC.EVENT_QUEST_DIFFICULTY_LEVEL_REQUEST, new Dictionary<string, object>{
-					{"event_id", Extensions.ToInt(data["event_id"])}}, (int)PKC.EVENT_CONNECT_TIMEOUT));
+				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object>{
+					{"event_id", Extensions.ToInt(data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.TOWER_CHALLENGE:
 				SceneManager.Instance.LoadScene(SceneManager.SceneId.TOWER, new Dictionary<string, object>{
@@ -432,7 +432,7 @@ namespace Saga
 			{
 				yield return null;
 			}
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PKC.EVENT_LIST_REQUEST, null, (int)PKC.EVENT_CONNECT_TIMEOUT));
+			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EVENT_TOP, null, PacketMessage.DEFAULT_TIMEOUT));
 		}
 
 		private IEnumerator CreateEventRetry(Dictionary<string, object> _data)
@@ -454,13 +454,13 @@ namespace Saga
 			// Restriction lists are not passed here, so they become null. Stamina keeps its
 			// current value until the detail response overwrites it.
 			SetQuestDetail(event_id, connect_battle_id, difficulty, consumeStamina);
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PKC.CONNECT_BATTLE_DETAIL_REQUEST,
+			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CONNECT_BATTLE_UI_DETAIL,
 				new Dictionary<string, object>{
 						{"event_id", event_id},
 						{"connect_battle_id", connect_battle_id},
 						{"connect_battle_type", (int)QuestMapData.Type.MAIN_STORY},
 						{"difficulty", difficulty}
-				}, (int)PKC.EVENT_CONNECT_TIMEOUT));
+				}, PacketMessage.DEFAULT_TIMEOUT));
 		}
 
 		private IEnumerator CreateEventDifficulty(Dictionary<string, object> _data)
@@ -475,16 +475,16 @@ namespace Saga
 			switch(category)
 			{
 			case (int)PartyTypeCategory.Type.CONNECTED:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PKC.CONNECT_BATTLE_DIFFICULTY_LEVEL_REQUEST,
-					new Dictionary<string, object>{{"event_id", Extensions.ToInt(_data["event_id"])}}, (int)PKC.EVENT_CONNECT_TIMEOUT));
+				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL,
+					new Dictionary<string, object>{{"event_id", Extensions.ToInt(_data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.DUNGEON:
 				break;
 			case (int)PartyTypeCategory.Type.MULTIPLICITY:
 			case (int)PartyTypeCategory.Type.PERMANENT_EVENT:
 			case (int)PartyTypeCategory.Type.SIDESTORY_CONSUMERS:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PKC.EVENT_QUEST_DIFFICULTY_LEVEL_REQUEST,
-					new Dictionary<string, object>{{"event_id", Extensions.ToInt(_data["event_id"])}}, (int)PKC.EVENT_CONNECT_TIMEOUT));
+				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL,
+					new Dictionary<string, object>{{"event_id", Extensions.ToInt(_data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.TOWER_CHALLENGE:
 				break;
@@ -501,7 +501,7 @@ namespace Saga
 			PressPartySelectButton();
 		}
 
-		[PacketDispatch((int)PKC.EVENT_LIST_RESPONSE)]
+		[PacketDispatch((int)PacketConst.PK_EVENT_TOP)]
 		public PacketResult ReceiveEventList(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false)
@@ -667,7 +667,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PKC.CONNECT_BATTLE_DIFFICULTY_LEVEL_RESPONSE)]
+		[PacketDispatch((int)PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL)]
 		public PacketResult ReceiveConnectBattleDifficultyLevel(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false)
@@ -785,7 +785,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PKC.CONNECT_BATTLE_DETAIL_RESPONSE)]
+		[PacketDispatch((int)PacketConst.PK_CONNECT_BATTLE_UI_DETAIL)]
 		public PacketResult ReceiveConnectBattleDetail(IMessage _msg)
 		{
 			LoadingManager.Instance.HideLoading();
@@ -939,7 +939,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PKC.EVENT_QUEST_DIFFICULTY_LEVEL_RESPONSE)]
+		[PacketDispatch((int)PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL)]
 		public PacketResult ReceiveEventQuestDifficultyLevel(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false)
@@ -1101,7 +1101,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PKC.EVENT_QUEST_DETAIL_RESPONSE)]
+		[PacketDispatch((int)PacketConst.PK_EVENT_QUEST_DETAIL_INFO)]
 		public PacketResult ReceiveEventQuestDetail(IMessage _msg)
 		{
 			LoadingManager.Instance.HideLoading();

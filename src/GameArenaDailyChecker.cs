@@ -38,10 +38,10 @@ namespace Saga
 
 		private void RequestArenaDailyRewards() 
 		{
-			Network.Instance.GameServer.Send(PacketMessage.Create(RequestCommand.ARENA_DAILY_REWARDS));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ARENA_GET_DAILY_RANKING_REWARD));
 		}
 
-		[PacketDispatch((int)Saga.RequestCommand.ARENA_DAILY_REWARDS)]
+		[PacketDispatch((int)PacketConst.PK_ARENA_GET_DAILY_RANKING_REWARD)]
 		public PacketResult ReceiveArenaDailyRewards(IMessage _msg)
 		{
 			if(!_msg.IsStateOK)

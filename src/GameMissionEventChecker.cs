@@ -70,10 +70,10 @@ namespace Saga
 			// Cleared before sending so the getters report closed, not new and zero until the
 			// reply arrives, and stay that way if it fails.
 			missionEventNotify = null;
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketStruct.PACKET_TYPE.MISSION_EVENT_GET_MISSION_EVENT_NOTIFY));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_MISSION_EVENT_INFO));
 		}
 
-		[PacketDispatch((int)PACKET_TYPE.MISSION_EVENT_GET_MISSION_EVENT_NOTIFY)]
+		[PacketDispatch((int)PacketConst.PK_MISSION_EVENT_INFO)]
 		public PacketResult ReceivedMissionEventNotify(IMessage _msg)
 		{
 			// On a failed reply the notice stays null, yet IsCompleted still turns true so callers

@@ -34,10 +34,10 @@ namespace Saga
 
 		private void RequestGetInfoLatest()
 		{
-			Network.Instance.GameServer.Send(PacketMessage.Create(PACKET_TYPE.INFO_GET_INFO_LATEST));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_PLAYER_GET_INFO_LATEST_TIME));
 		}
 
-		[PacketDispatch((int)PACKET_TYPE.INFO_GET_INFO_LATEST)]
+		[PacketDispatch((int)PacketConst.PK_PLAYER_GET_INFO_LATEST_TIME)]
 		public PacketResult ResponseGetInfoLatest(IMessage _msg)
 		{
 			long readTime = 0;
@@ -77,14 +77,14 @@ namespace Saga
 				readTime = TimeUtil.GetUnixTime(TimeUtil.UtcNow);
 			}
 			
-			Network.Instance.GameServer.Send(PacketMessage.Create(PACKET_TYPE.INFO_SET_INFO_LATEST));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_PLAYER_SET_INFO_LATEST_TIME));
 			
 			// The -1 passed as latest time is handed on as-is; what it means is up to
 			// SetInfoTimestamp.
 			GameManager.GetGameAnnounce().SetInfoTimestamp(readTime, -1);
 		}
 
-		[PacketDispatch((int)PACKET_TYPE.INFO_SET_INFO_LATEST)]
+		[PacketDispatch((int)PacketConst.PK_PLAYER_SET_INFO_LATEST_TIME)]
 		public PacketResult ResponseSetInfoLatest(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false) {

@@ -35,14 +35,14 @@ namespace Saga
 		private void RequestInboxList()
 		{
 			int page = 1;
-			Network.Instance.GameServer.Send(PacketMessage.Create(PACKET_TYPE.INBOX_GET_INBOX_LIST, new Dictionary<string, object>() {{"page", page}}));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_INBOX_LIST, new Dictionary<string, object>() {{"page", page}}));
 		}
 		
-		[PacketDispatch((int)PACKET_TYPE.INBOX_GET_INBOX_LIST)]
+		[PacketDispatch((int)PacketConst.PK_INBOX_LIST)]
 		public PacketResult ResponseInboxList(IMessage _msg)
 		{
 			// 他の端末でログインした場合
-			if (_msg.StateCode == (int)PacketStruct.PACKET_RESULTCODE.ALREADY_LOGIN_ON_ANOTHER_DEVICE) {
+			if (_msg.StateCode == StateConst.STATE_SESSION_FAIL) {
 				IsCompleted = true;
 				return PacketResult.SUCCESS;
 			}

@@ -39,14 +39,14 @@ namespace Saga
 		
 		private void RequestGetRentalRewardNotice()
 		{
-			Network.Instance.GameServer.Send(PacketMessage.Create(PACKET_TYPE.RENTAL_REWARD_GET_RENTALREWARD_NOTICE));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_RENTAL_GET_REWARD_NOTICE));
 		}
 		
-		[PacketDispatch((int)PACKET_TYPE.RENTAL_REWARD_GET_RENTALREWARD_NOTICE)]
+		[PacketDispatch((int)PacketConst.PK_RENTAL_GET_REWARD_NOTICE)]
 		public PacketResult ResponseGetRentalRewardNotice(IMessage _msg)
 		{
 			// 他の端末でログインした場合
-			if (_msg.StateCode == (int)PacketStruct.PACKET_RESULTCODE.ALREADY_LOGIN_ON_ANOTHER_DEVICE) {
+			if (_msg.StateCode == StateConst.STATE_SESSION_FAIL) {
 				IsCompleted = true;
 				return PacketResult.SUCCESS;
 			}

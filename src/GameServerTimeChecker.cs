@@ -51,10 +51,10 @@ namespace Saga
 				{ "client_time_millis", clientTimeMillis }
 			};
 			
-			Network.Instance.GameServer.Send(PacketMessage.Create(PACKET_TYPE.COMMON_GET_SERVERTIME, param));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_GENERAL_GET_SERVER_TIME, param));
 		}
 
-		[PacketDispatch((int)PACKET_TYPE.COMMON_GET_SERVERTIME)]
+		[PacketDispatch((int)PacketConst.PK_GENERAL_GET_SERVER_TIME)]
 		public PacketResult ReceivedGetServerTime(IMessage _msg)
 		{
 			// Every missing or failed field triggers a reload popup, and IsCompleted stays false
@@ -62,7 +62,7 @@ namespace Saga
 			if(_msg.MessageData.ContainsKey("state_code") == false) {
 				return PacketResult.POPUP_FAILURE_SCENE_RELOAD;
 			}
-			if(_msg.MessageData["state_code"].ToInt() != (int)PacketStruct.PACKET_RESULTCODE.OK ) {
+			if(_msg.MessageData["state_code"].ToInt() != StateConst.STATE_OK ) {
 				return PacketResult.POPUP_FAILURE_SCENE_RELOAD;
 			}
 			

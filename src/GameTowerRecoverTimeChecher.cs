@@ -39,14 +39,14 @@ namespace Saga
 
 		private void RequestSendTowerRecoverTime()
 		{
-			Network.Instance.GameServer.Send(PacketMessage.Create(PACKET_TYPE.EVENT_TOWER_TOWER_GET_RECOVER_TIME, new Dictionary<string, object>()));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_TOWER_GET_REST_RECOVER_TIME_AT_HOME, new Dictionary<string, object>()));
 		}
 
-		[PacketDispatch((int)PACKET_TYPE.EVENT_TOWER_TOWER_GET_RECOVER_TIME)]
+		[PacketDispatch((int)PacketConst.PK_TOWER_GET_REST_RECOVER_TIME_AT_HOME)]
 		public PacketResult ReceivedTowerRecoverTime(IMessage _msg)
 		{
 			// NO_DATA means no tower is waiting to recover; it is not an error.
-			if(_msg.StateCode == (int)PacketStruct.PACKET_RESULTCODE.NO_DATA) {
+			if(_msg.StateCode == StateConst.STATE_DB_NO_RESULT) {
 				IsCompleted = true;
 				return PacketResult.SUCCESS;
 			}

@@ -40,10 +40,10 @@ namespace Saga
 			// Cleared only on a successful GET_ACK. On an error reply it stays set while the
 			// player is sent back to the home scene.
 			isWaiting = true;
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.GET_REQ));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_GET_INFO));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.GET_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_GET_INFO)]
 		public PacketResult ReceiveGrandArenaInformation(IMessage _msg)
 		{
 			if (_msg.IsStateOK == false)
@@ -154,10 +154,10 @@ namespace Saga
 			// it answers SC_GRAND_ARENA_RIVAL_UPDATED.
 			dataToSend.Add("rival_ranking", rivals[_index].Ranking);
 			dataToSend.Add("rival_player_id", rivals[_index].info.playerId);
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.BATTLE_START_CHECK_REQ, dataToSend));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_BATTLE_START_CHECK, dataToSend));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.BATTLE_START_CHECK_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_BATTLE_START_CHECK)]
 		public PacketResult ReceiveGrandArenaBattleStartCheck(IMessage _msg)
 		{
 			// ロード画面を非表示
@@ -191,10 +191,10 @@ namespace Saga
 		{
 			SoundPlayer.Instance.PlayButtonOK();
 			LoadingManager.Instance.ShowLoading();
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.REROLL_RIVAL_LIST_REQ));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_RESET_RIVAL));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.REROLL_RIVAL_LIST_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_RESET_RIVAL)]
 		public PacketResult ReceiveResetGrandArenaRivals(IMessage _msg)
 		{
 			// ロード画面を非表示
@@ -239,10 +239,10 @@ namespace Saga
 		public void RequestResetGrandArenaCoolDownTime()
 		{
 			LoadingManager.Instance.ShowLoading();
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.RESET_COOL_DOWN_REQ));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_RESET_COOL_DOWN_TIME));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.RESET_COOL_DOWN_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_RESET_COOL_DOWN_TIME)]
 		public PacketResult ReceiveResetGrandArenaCoolDownTime(IMessage _msg)
 		{
 			// ロード画面を非表示
@@ -276,10 +276,10 @@ namespace Saga
 		{
 			SoundPlayer.Instance.PlayButtonOK();
 			LoadingManager.Instance.ShowLoading();
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.RECEIVE_REWARD_REQ));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_GET_REWARD));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.RECEIVE_REWARD_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_GET_REWARD)]
 		public PacketResult ReceiveGrandArenaReward(IMessage _msg)
 		{
 			// ロード画面を非表示
@@ -317,10 +317,10 @@ namespace Saga
 		{
 			SoundPlayer.Instance.PlayButtonOK();
 			LoadingManager.Instance.ShowLoading();
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.GROUP_LIST_REQ));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_GET_GROUP_LIST));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.GROUP_LIST_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_GET_GROUP_LIST)]
 		public PacketResult ReceiveGrandArenaGroupList(IMessage _msg)
 		{
 			// ロード画面を非表示
@@ -354,7 +354,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.GROUP_MOVE_BY_RANK_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_MOVE_GROUP)]
 		public PacketResult ReceiveMoveGrandArenaGroup(IMessage _msg)
 		{
 			// ロード画面を非表示
@@ -380,10 +380,10 @@ namespace Saga
 		{
 			SoundPlayer.Instance.PlayButtonOK();
 			LoadingManager.Instance.ShowLoading();
-			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PtlGrandArena.HISTORY_LIST_REQ));
+			Network.Instance.GameServer.Send(PacketMessage.Create((ushort)PacketConst.PK_GRAND_ARENA_GET_HISTORY_LIST));
 		}
 
-		[PacketDispatch((ushort)PtlGrandArena.HISTORY_LIST_ACK)]
+		[PacketDispatch((ushort)PacketConst.PK_GRAND_ARENA_GET_HISTORY_LIST)]
 		public PacketResult ReceiveGrandArenaHistoryList(IMessage _msg)
 		{
 			// ロード画面を非表示

@@ -768,7 +768,7 @@ public class HomeMain : SceneMainBase
 			switch (data.contentType)
 			{
 				// ダイヤモンド.
-				case PacketStruct.ContentsType.GEM:
+				case CommonConst.CONTENT_TYPE_GEM:
 					// For gems the amount is checked ahead of time. For stamina and equipment the
 					// current cap is checked.
 					if (LimitChecker.WillGemLimit(data.contentAmount))
@@ -777,28 +777,28 @@ public class HomeMain : SceneMainBase
 					}
 					break;
 				// スタミナ.
-				case PacketStruct.ContentsType.STAMINA:
+				case CommonConst.CONTENT_TYPE_STAMINA:
 					if (LimitChecker.IsStaminaLimit())
 					{
 						state = (int)LimitPopup.BoxType.NONE_STAMINA;
 					}
 					break;
 				// 装備.
-				case PacketStruct.ContentsType.EQUIPMENT:
+				case CommonConst.CONTENT_TYPE_EQUIPMENT:
 					if (LimitChecker.IsEquipmentLimit())
 					{
 						state = (int)LimitPopup.BoxType.NONE_STORAGE;
 					}
 					break;
 				// アイテム.
-				case PacketStruct.ContentsType.ITEM:
+				case CommonConst.CONTENT_TYPE_ITEM:
 					// The item cap applies only when the stash asks for it.
 					if(stash.isCheckItemLimit && LimitChecker.IsItemLimit(data.contentId, data.contentAmount)) {
 						state = (int)LimitPopup.BoxType.NONE_ITEM;
 					}
 					break;
 				// イベントチケット.
-				case PacketStruct.ContentsType.EVENT_TICKET:
+				case CommonConst.CONTENT_TYPE_SELECT_TICKET:
 					// Event tickets are received on the ticket scene. Ending here means no result
 					// popup is shown.
 					SceneManager.Instance.LoadScene(SceneManager.SceneId.SELECT_TICKET, new Dictionary<string, object>()
@@ -937,7 +937,7 @@ public class HomeMain : SceneMainBase
 	/// </summary>
 	/// <returns>The notify present box count.</returns>
 	/// <param name="_msg">Message.</param>
-	[PacketDispatch((int)APIDefine.SERIAL_ID.INBOX_COUNT)]
+	[PacketDispatch((int)PacketConst.PK_INBOX_COUNT_NOTICE)]
 	public PacketResult ReceiveNotifyPresentBoxCount(IMessage _msg)
 	{
 		// Failed messages are ignored but still reported as handled.

@@ -149,7 +149,7 @@ namespace Saga
       if (_chapterId.HasValue) {
         parameters.Add ("chapter_id", _chapterId);
       }
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_QUEST_MAP_NORMAL, parameters));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_MAP_INFO, parameters));
     }
 
     public void Kill ()
@@ -192,7 +192,7 @@ namespace Saga
     /// 帝国の通常クエストマップ情報パケットを受信した時の処理.
     /// </summary>
     /// <param name="_msg">Message.</param>
-    [PacketDispatch ((int)PacketId.GET_QUEST_MAP_NORMAL)]
+    [PacketDispatch ((int)PacketConst.PK_QUEST_MAP_INFO)]
     public PacketResult ReceivedQuestMaps (IMessage _msg)
     {
       this.waiting = false;
@@ -253,14 +253,14 @@ namespace Saga
         { "additional_id", _additionalId },
         { "chapter_id", _chapterId }
       };
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_QUEST_MAP_DETAIL, dict));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_DETAIL_INFO, dict));
     }
 
     /// <summary>
     /// 帝国のクエスト詳細情報
     /// </summary>
     /// <param name="_msg">Message.</param>
-    [PacketDispatch ((int)PacketId.GET_QUEST_MAP_DETAIL)]
+    [PacketDispatch ((int)PacketConst.PK_QUEST_DETAIL_INFO)]
     public PacketResult ReceivedQuestInformation (IMessage _msg)
     {
       this.waiting = false;
@@ -285,11 +285,11 @@ namespace Saga
       this.getQuestInfoCallback = _callback;
       Dictionary<string,object> dict = new Dictionary<string, object>();
       dict.Add("character_id", _characterId);
-      Network.Network.Instance.GameServer.Send ( PacketMessage.Create((int)PacketId.GET_CHARACTER_QUEST_AND_LOCKED_QUEST,dict));
+      Network.Network.Instance.GameServer.Send ( PacketMessage.Create((int)PacketConst.PK_CHARACTER_AVAILABLE_QUEST,dict));
 
     }
 
-    [PacketDispatch((int)PacketId.GET_CHARACTER_QUEST_AND_LOCKED_QUEST)]
+    [PacketDispatch((int)PacketConst.PK_CHARACTER_AVAILABLE_QUEST)]
     public PacketResult ReceiveCharacterQuestAndLockedQuest(IMessage _msg){
       // This check fails only when both the state is bad and the callback is null.
       if (!_msg.IsStateOK &&  this.getQuestInfoCallback == null) {
@@ -309,14 +309,14 @@ namespace Saga
     {
       this.lockedQuestInfoCallback = _callback;
       this.waiting = true;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_LOCKED_QUEST));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_INFO));
     }
 
     /// <summary>
     /// パケット受信:IDリスト.
     /// </summary>
     /// <param name="_msg">Message.</param>
-    [PacketDispatch ((int)PacketId.GET_LOCKED_QUEST)]
+    [PacketDispatch ((int)PacketConst.PK_LOCKED_QUEST_INFO)]
     public PacketResult ReceivedGetLockedQuestIds (IMessage _msg)
     {
       this.waiting = false;
@@ -339,7 +339,7 @@ namespace Saga
     {
       this.waiting = true;
       this.state = 1;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_LOCKED_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object> () {
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object> () {
         { "character_id", _characterId }
       }));
     }
@@ -347,7 +347,7 @@ namespace Saga
     /// <summary>
     /// ロッククエスト情報取得時のパケット受信処理
     /// </summary>
-    [PacketDispatch ((int)PacketId.GET_LOCKED_QUEST_DIFFICULTY_LEVEL)]
+    [PacketDispatch ((int)PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL)]
     public PacketResult ReceivedLockedQuestDifficultyLevel (IMessage _msg)
     {
       this.state = _msg.StateCode;
@@ -384,10 +384,10 @@ namespace Saga
       Dictionary<string,object> parameters = new Dictionary<string, object>();
       parameters.Add("character_id", _characterId);
       parameters.Add("difficulty", _difficulty);
-      Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketId.GET_LOCKED_QUEST_DETAIL,parameters));
+      Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO,parameters));
     }
 
-    [PacketDispatch((int)PacketId.GET_LOCKED_QUEST_DETAIL)]
+    [PacketDispatch((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO)]
     public PacketResult ReceivedLockedQuestDetail(IMessage _msg){
       // ぱけっと取得に失敗したら
       if (!_msg.IsStateOK) {
@@ -419,10 +419,10 @@ namespace Saga
 
       this.waiting = true;
       this.state = 1;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_CHARACTER_QUEST_LIST));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_INFO));
     }
 
-    [PacketDispatch ((int)PacketId.GET_CHARACTER_QUEST_LIST)]
+    [PacketDispatch ((int)PacketConst.PK_CHARACTER_QUEST_INFO)]
     public PacketResult ReceivedGetCharacterQuestIds (IMessage _msg)
     {
       this.waiting = false;
@@ -482,10 +482,10 @@ namespace Saga
         }
       };
 
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_CHARACTER_QUEST_MAP,param));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO,param));
     }
 
-    [PacketDispatch ((int)PacketId.GET_CHARACTER_QUEST_MAP)]
+    [PacketDispatch ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO)]
     public PacketResult ReceivedCharacterQuestMapInfo (IMessage _msg)
     {
       this.waiting = false;
@@ -620,14 +620,14 @@ namespace Saga
           }
         }
       };
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_SCENARIO_QUEST_MAP, parameters));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_MAP_INFO, parameters));
     }
 
     /// <summary>
     /// シナリオクエスト情報を受信した際の処理
     /// </summary>
     /// <returns>The scenario quest map info.</returns>
-    [PacketDispatch ((int)PacketId.GET_SCENARIO_QUEST_MAP)]
+    [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_MAP_INFO)]
     public PacketResult ReceivedScenarioQuestMapInfo (IMessage _msg)
     {
       this.waiting = false;
@@ -700,10 +700,10 @@ namespace Saga
         { "quest_id", _questId },
         { "chapter_id", _chapterId }
       };
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_SCENARIO_QUEST_DETAIL, param));
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO, param));
     }
 
-    [PacketDispatch ((int)PacketId.GET_SCENARIO_QUEST_DETAIL)]
+    [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO)]
     public PacketResult ReceivedScenarioQuestInformation (IMessage _msg)
     {
       this.waiting = false;
@@ -749,13 +749,13 @@ namespace Saga
       this.waiting = true;
 
       this.getScenarioQuestChaptersAction = _action;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketId.GET_SCENARIO_QUEST_CHAPTER, new Dictionary<string, object> () {
+      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST, new Dictionary<string, object> () {
         { "event_id", _eventId },
         { "difficulty", _difficulty }
       }));
     }
 
-    [PacketDispatch ((int)PacketId.GET_SCENARIO_QUEST_CHAPTER)]
+    [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST)]
     public PacketResult ReceivedScenarioQuestChapters(IMessage _msg)
     {
       // Hides the loading shown by GetScenarioQuestChapters, on success and on failure alike.
@@ -814,9 +814,9 @@ namespace Saga
 	/// <param name="_eventId">イベントID</param>
 	public void GetScenarioQuestDebugAdvanceQuest(int _eventId){
 	  this.waiting = true;
-	  Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketId.SCENARIO_DEBUG_CLEAR_QUEST,new Dictionary<string,object>{{"event_id",_eventId}}));
+	  Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST,new Dictionary<string,object>{{"event_id",_eventId}}));
 	}
-	[PacketDispatch((int)PacketId.SCENARIO_DEBUG_CLEAR_QUEST)]
+	[PacketDispatch((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST)]
 	public PacketResult ReceivedScenarioQuestDebugAdvanceQuest(IMessage _msg){
 	  this.waiting = false;
 	  if (!_msg.IsStateOK) {
@@ -835,9 +835,9 @@ namespace Saga
 	/// <param name="_eventId">イベントID</param>
 	public void GetScenarioQuestDebugAdvanceChapter(int _eventId){
 	  this.waiting = true;
-	  Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketId.SCENARIO_DEBUG_CLEAR_CHAPTER,new Dictionary<string,object>{{"event_id",_eventId}}));
+	  Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER,new Dictionary<string,object>{{"event_id",_eventId}}));
 	}
-	[PacketDispatch((int)PacketId.SCENARIO_DEBUG_CLEAR_CHAPTER)]
+	[PacketDispatch((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER)]
 	public PacketResult ReceivedScenarioQuestDebugAdvanceChapter(IMessage _msg){
 	  this.waiting = false;
 	  if (!_msg.IsStateOK) {

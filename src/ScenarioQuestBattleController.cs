@@ -115,7 +115,7 @@ namespace Saga
 			}
 
 			isWating = true;
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.QUEST_START,
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_SCENARIO_QUEST_START,
 				new Dictionary<string, object> {
 					{ "additional_id",	eventId },
 					{ "chapter_id",		chapterId },
@@ -219,7 +219,7 @@ namespace Saga
 			string encStr = System.Convert.ToBase64String( bytes );
 
 			/// 送信
-			Network.Instance.GameServer.Send(PacketMessage.Create(PacketType.QUEST_CLEAR,
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_SCENARIO_QUEST_END,
 																  new Dictionary<string, object> { { "enc", encStr } }));
 			StartCoroutine( this.EndMercenaryWait() );
 		}
@@ -320,16 +320,16 @@ namespace Saga
 		}
 
 
-		[PacketDispatch(PacketType.QUEST_START)]
+		[PacketDispatch(PacketConst.PK_SCENARIO_QUEST_START)]
 		public PacketResult ReceivScenarioQuestBattleStart(IMessage _msg)
 		{
 			if( !_msg.IsStateOK )
 			{
-				switch( (PacketType)_msg.StateCode )
+				switch( _msg.StateCode )
 				{
-					case PacketType.L_EVENT_CLOSED:
-					case PacketType.QUEST_START:
-					case PacketType.MERCENARY_DECK_ERROR:
+					case StateConst.STATE_EVEMT_OUT_OF_SERVICE:
+					case StateConst.STATE_QUEST_NOT_YET:
+					case StateConst.STATE_QUEST_ILLIGAL_PARTY:
 						MessageBox.Show(I18n.Instance.t("error_event_notexists", "error"), string.Empty,
 								(_sender, _result)=>
 								{ SceneManager.Instance.LoadScene(SceneManager.SceneId.HOME); });
@@ -464,7 +464,7 @@ namespace Saga
 			return characterList;
 		}
 
-		[PacketDispatch(PacketType.QUEST_CLEAR)]
+		[PacketDispatch(PacketConst.PK_SCENARIO_QUEST_END)]
 		public PacketResult ReceiveScenarioQuestBattleEnd (IMessage _msg)
 		{
 			Utility.VarDump (_msg.MessageData, 5);

@@ -326,7 +326,7 @@ namespace Saga
 		/// </summary>
 		public void SendTutorialGetProgress()
 		{
-			ushort packetType = (ushort)TutorialProgressTypeConst.Type.TUTORIAL_PROGRESS_GET;
+			ushort packetType = (ushort)PacketConst.PK_TUTORIAL_GET_PROGRESS;
 			PacketMessage packetMessage = PacketMessage.Create(packetType);
 			Network.Instance.GameServer.Send(packetMessage);
 		}
@@ -334,7 +334,7 @@ namespace Saga
 		/// <summary>
 		/// チュートリアルの進捗状態取得通知応答受信
 		/// </summary>
-		[PacketDispatch((ushort)TutorialProgressTypeConst.Type.TUTORIAL_PROGRESS_GET)]
+		[PacketDispatch((ushort)PacketConst.PK_TUTORIAL_GET_PROGRESS)]
 		public PacketResult ReceiveTutorialGetProgress(IMessage _msg)
 		{
 			if (!_msg.IsStateOK)
@@ -946,7 +946,7 @@ namespace Saga
 					}
 					else
 					{
-						if ((source.PacketType) _msg.PacketType == source.PacketType.CONNECT_WEBSOCKET_ERROR)
+						if (_msg.PacketType == PacketConst.PK_GENERAL_ERROR_NOTIFICATION)
 						{
 							LoadingManager.Instance.HideLoading();
 							AuthenticationFailure();
@@ -1050,7 +1050,7 @@ namespace Saga
 
 		#region OnPacketDispatch
 
-		[PacketDispatch((int)source.PacketType.DISCONNECT_AUTHSERVER)]
+		[PacketDispatch((int)PacketConst.PK_CLIENT_DISCONNECT_SERVER)]
 		public PacketResult ReceiveDisconnectAuthServer(IMessage _msg)
 		{
 			// 多重接続エラー以外のdisconnectedは、再接続を試みる。
@@ -1078,7 +1078,7 @@ namespace Saga
 		/// <summary>
 		/// エラー通知受信時
 		/// </summary>
-		[PacketDispatch((ushort)source.PacketType.ERROR_NOTIFICATION)]
+		[PacketDispatch((ushort)PacketConst.PK_GENERAL_ERROR_NOTIFICATION)]
 		public PacketResult ReceiveErrorNotification(IMessage _msg)
 		{
 			return PacketResult.SUCCESS;
