@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using MessageBoxConst;
 
 namespace Saga
 {
@@ -27,7 +26,7 @@ namespace Saga
 				_resultCallback,
 				800,
 				700,
-				MsgBoxButton.OK,
+				MessageBoxConst.MsgBoxButton.OK,
 				addComponentCallback
 			) as AboutAteamidDialog;
 			

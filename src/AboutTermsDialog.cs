@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using MessageBoxConst;
 
 namespace Saga
 {
@@ -24,7 +23,7 @@ namespace Saga
 				_resultCallback,
 				800,
 				600,
-				MsgBoxButton.AGREE_NOTAGREE,
+				MessageBoxConst.MsgBoxButton.AGREE_NOTAGREE,
 				addComponentCallback
 			) as AboutTermsDialog;
 			

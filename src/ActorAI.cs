@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Player;
-using Module.Log;
 
 namespace Saga {
 	/// <summary>

@@ -197,7 +197,7 @@ namespace Saga
 			{
 				{ "questId", _params["questId"].ToInt() },
 				{ "battleId", _params["battleId"].ToInt() },
-				{ "battleMode", (int)BattleConst.BattleType.ARENA},
+				{ "battleMode", BattleConst.BATTLE_ID_ARENA},
 				{ "party", (_params["characterIds"] as List<Character>) },
 				{ "isAutoEnable", false },
 				{ "IsResultStar", false},

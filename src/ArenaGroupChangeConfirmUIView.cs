@@ -66,20 +66,20 @@ namespace Saga
         /// </summary>
         private bool checkAlert(ArenaGroupInfo _arenaGroup, int _highestArenaRank, float _arenaChangeTimeSinceLevelLoad)
         {
-            if (_arenaGroup.MoveState == (int)MsgToCode.Values.ARENA_GROUP_MOVE_IGNORE_DUE_TO_ALREADY_JOINED
-                || _arenaGroup.MoveState == (int)MsgToCode.Values.GRAND_ARENA_GROUP_MOVE_IGNORE_DUE_TO_ALREADY_JOINED)
+            if (_arenaGroup.MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_IS_JOINED
+                || _arenaGroup.MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_JOINED)
             {
                 alertText.text = I18n.Instance.t("alert_belong_group");
                 return true;
             }
-            else if (_arenaGroup.MoveState == (int)MsgToCode.Values.ARENA_GROUP_MOVE_FAILED_DUE_TO_ALREADY_FULL
-                || _arenaGroup.MoveState == (int)MsgToCode.Values.GRAND_ARENA_GROUP_MOVE_FAILED_DUE_TO_ALREADY_FULL)
+            else if (_arenaGroup.MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_IS_FULL
+                || _arenaGroup.MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_FULL)
             {
                 alertText.text = I18n.Instance.t("alert_full_group");
                 return true;
             }
-            else if (_arenaGroup.MoveState == (int)MsgToCode.Values.ARENA_GROUP_MOVE_FAILED_DUE_TO_SHORT_OF_RANK
-                || _arenaGroup.MoveState == (int)MsgToCode.Values.GRAND_ARENA_GROUP_MOVE_FAILED_DUE_TO_SHORT_OF_RANK)
+            else if (_arenaGroup.MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_OUT_OF_CONDITION
+                || _arenaGroup.MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_OUT_OF_CONDITION)
             {
                 alertText.text = I18n.Instance.t("alert_no_required");
                 return true;
@@ -111,11 +111,11 @@ namespace Saga
         public void OnPressOK()
         {
             SoundPlayer.Instance.PlayButtonOK();
-            var code = (int)MsgToCode.Values.ARENA_GROUP_MOVE_REQUEST;
+            var code = (int)PacketConst.PK_ARENA_MOVE_GROUP;
             var key = "arena_group_no";
             if (groupType == 2)
             {
-                code = (int)MsgToCode.Values.GRAND_ARENA_GROUP_MOVE_REQUEST;
+                code = (int)PacketConst.PK_GRAND_ARENA_MOVE_GROUP;
                 key = "grand_arena_group_no";
             }
             Network.Instance.GameServer.Send(PacketMessage.Create(code, new Dictionary<string, object>()

@@ -125,7 +125,7 @@ namespace Saga
 			int currentInterval = Mathf.Max((this.intervalTimeSecond - (int)this.elapsedTimeSecond), 0);
 			if(currentInterval > 0){
 				var span = new TimeSpan(0 ,0 ,currentInterval);
-				this.timeText.text = string.Format(this.formatText, span.FormatTimeSpan());
+				this.timeText.text = string.Format(this.formatText, StringCommon.FormatTimeSpan(span));
 				// Kept as last sibling so the timer draws over the rest of the area.
 				this.intervalTimer.transform.SetAsLastSibling();
 			}

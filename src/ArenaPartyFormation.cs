@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SmartPhoneUtil;
 using UnityEngine.UI;
 
 namespace Saga {

@@ -147,23 +147,23 @@ namespace Saga
 
 			// 防衛パーティー情報取得.
 			PartyHolder partyHolder = GameManager.Instance.partyHolder;
-			if (!partyHolder.IsInitializedWithType((int)PartyModel.PartiesType.GRAND_ARENA))
+			if (!partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_1))
 			{
-				GameManager.Instance.partyHolder.InitializeWithType((int)PartyModel.PartiesType.GRAND_ARENA);
+				GameManager.Instance.partyHolder.InitializeWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_1);
 			}
-			if (!partyHolder.IsInitializedWithType((int)PartyModel.PartiesType.ARENA_DEFENSE))
+			if (!partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_ARENA_DEFENSE))
 			{
-				GameManager.Instance.partyHolder.InitializeWithType((int)PartyModel.PartiesType.ARENA_DEFENSE);
+				GameManager.Instance.partyHolder.InitializeWithType((int)CommonConst.PARTY_ID_ARENA_DEFENSE);
 			}
 
 			// Both party types are needed before the defence party can be drawn, and their
 			// initialization can finish on a later frame, so this loop polls once per frame.
-			while (!partyHolder.IsInitializedWithType((int)PartyModel.PartiesType.GRAND_ARENA) ||
-				   !partyHolder.IsInitializedWithType((int)PartyModel.PartiesType.ARENA_DEFENSE))
+			while (!partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_1) ||
+				   !partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_ARENA_DEFENSE))
 			{
 				yield return null;
 			}
-			SetDefenceParty(arena, (int)PartyModel.PartiesType.ARENA_DEFENSE);
+			SetDefenceParty(arena, (int)CommonConst.PARTY_ID_ARENA_DEFENSE);
 
 			if (_initScene)
 			{
@@ -527,7 +527,7 @@ namespace Saga
 				ItemArenaHistory item = rect.GetComponent<ItemArenaHistory>();
 
 				if( item != null) {
-					item.SetHistoryList(listUIView, ArenaHistoryListUIView.HistoryType.GRAND_ARENA);
+					item.SetHistoryList(listUIView, ItemArenaHistory.HISTORY_TYPE_ARENA);
 				}
 				count++;
 			}
@@ -688,7 +688,7 @@ namespace Saga
 				gameObject.SetActive(true);
 				// The defence party may have been edited, so it is drawn again from the party
 				// holder when the formation screen closes.
-				SetDefenceParty(arena, (int)PartyModel.PartiesType.ARENA_DEFENSE);
+				SetDefenceParty(arena, (int)CommonConst.PARTY_ID_ARENA_DEFENSE);
 				LoadingManager.Instance.HideLoading();
 			});
 			gameObject.SetActive(false);

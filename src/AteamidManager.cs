@@ -167,7 +167,7 @@ namespace Saga
 				new Dictionary<string, object>() {
 				{ "code", code },
 				{ "device_id", _deviceInfo["deviceUniqueIdentifier"] },
-				{ "platform_id", (int)PlatformId.Android },
+				{ "platform_id", SystemConst.PLATFORM_ANDROID },
 				{ "os_version", _osVersion },
 				{ "device_name", _deviceName },
 				{ "locale_id", _deviceInfo["localeId"].ToInt() },

@@ -4,7 +4,6 @@ using RalnoTec;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Toad.Net;
 using Toad.XMPP;
 using UnityEngine;
 
@@ -95,7 +94,7 @@ namespace Saga
             yield return AuthVersionCheck(_loader, _callback);
         }
 
-        public IEnumerator AuthVersionCheck(MonoBehaviour _loader, Action _callback)
+        public IEnumerator AuthVersionCheck(MonoBehaviour _loader, Action _callback = null)
         {
             yield return AuthVersionCheckCoroutine(_loader);
             if (_callback != null) _callback();
@@ -201,7 +200,7 @@ namespace Saga
             }
         }
 
-        public void Auth(string _authUrl, Action<IMessage> _authCallback)
+        public void Auth(string _authUrl, Action<IMessage> _authCallback = null)
         {
             if (Network.Instance.AuthServer.IsConnected())
             {

@@ -7,7 +7,7 @@ using Saga.InfiniteScrolls;
 
 namespace Saga
 {
-	public class AvatarListGeneratorRow : UIBehaviour, Item
+	public class AvatarListGeneratorRow : UIBehaviour, InfiniteScrolls.Item
 	{
 		[SerializeField] private AvatarListGenerator generator;
 

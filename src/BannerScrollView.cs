@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Saga.SchemeHandling;
 
 namespace Saga
 {
@@ -337,11 +336,11 @@ namespace Saga
     public void checkBanner()
     {
       waitinig = true;
-      var msg = PacketMessage.Create((uint)0x0961);
+      var msg = PacketMessage.Create(0x0961);
       Network.Instance.GameServer.Send (msg);
     }
 
-    [PacketDispatch((uint)0x0961)]
+    [PacketDispatch(0x0961)]
     public PacketResult ReceivedGetBannerTop(IMessage _msg)
     {
       if(_msg.MessageData.ContainsKey("state_code") == false)
@@ -361,7 +360,7 @@ namespace Saga
       waitinig = false;
       return PacketResult.SUCCESS;
     }
-    [PacketDispatch((uint)0x0962)]
+    [PacketDispatch(0x0962)]
     public PacketResult ReceiveNotifyActiveBanners(IMessage _msg)
     {
       if(!_msg.IsStateOK)

@@ -20,7 +20,7 @@ namespace Saga {
             /// 0 means waiting to start, 1 means running until the callback fires, 2 means finished
             /// and counting down endInterval.
             /// </summary>
-            public int state;
+            public EventState state;
             public EventPriority priority;
 
             public CameraEvent( UnityAction<UnityAction> _action ) {
@@ -46,9 +46,17 @@ namespace Saga {
 
             //演出
             CANCEL_BORDER = 10,   //キャンセルボーダー
+            VIEW_CONTROLL = CANCEL_BORDER,
+            ATTACK,               //攻撃演出
             AUTO_SKILL,           //オートスキル演出
             ACTION_SKILL,         //アクションスキル演出
             WAVE_INIT             //ウェーブ開始カメラワーク
+        }
+
+        public enum EventState {
+            WAIT,   //開始待ち
+            EXEC,   //実行中
+            END     //終了
         }
         public BattleModel model;
         protected GameObject resultTarget;
@@ -155,22 +163,22 @@ namespace Saga {
                 CameraEvent data = eventList[enabledEventList[i]];
 
                 //カウンタ開始
-                if (data.state == 0) {
+                if (data.state == EventState.WAIT) {
                     data.startInterval -= Time.deltaTime;
                     if (data.startInterval <= 0f) {
                         data.startInterval = 0f;
-                        data.state = 1;
+                        data.state = EventState.EXEC;
                         if (data.action != null) {
                             // The action may call the callback synchronously. In that case state
                             // becomes 2 right away, and the endInterval countdown starts on the
                             // next frame.
                             data.action( () => {
                                 //コールバックが呼ばれたら該当イベントを終了状態にする
-                                data.state = 2;
+                                data.state = EventState.END;
                             } );
                         }
                     }
-                } else if (data.state == 2) {
+                } else if (data.state == EventState.END) {
                     //終了
                     data.endInterval -= Time.deltaTime;
                     if (data.endInterval <= 0f) {

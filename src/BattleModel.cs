@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SafeValue;
-using Battle;
+using Saga.SafeValue;
+using Object = System.Object;
 
 
 namespace Saga

@@ -1296,7 +1296,7 @@ namespace Saga
 					isActiveRetry = false;
 				}
 
-				if (btnRetry != null && GameManager.GetFeature().IsOpened(FeatureConst.CONNECTBATTLE_RETRY))
+				if (btnRetry != null && GameManager.GetFeature().IsOpened(FeatureConst.KEY_CONNECTBATTLE_RETRY))
 				{
 					btnRetry.gameObject.SetActive(isActiveRetry);
 				}

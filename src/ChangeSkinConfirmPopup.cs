@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Utage;
-using Matrix;
 
 namespace Saga {
 public class ChangeSkinConfirmPopup : Popup {

@@ -4,8 +4,6 @@ using UnityEngine.EventSystems;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Utage;
-using Matrix;
 
 namespace Saga {
 
@@ -168,7 +166,7 @@ public class ChangeSkinConfirmUIView : MonoBehaviour, IDisposable {
 				this.characterView.transform.localScale = new Vector3(scale, scale, scale);
 
 				// 初期化
-				this.characterView.Init();
+				this.characterView.Init(null, null);
 
 				// characterControllerを無効にしておく
 				CharacterController controller = this.characterView.GetComponent<CharacterController>();

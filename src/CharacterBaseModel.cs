@@ -2,7 +2,6 @@ namespace Saga
 {
     using UnityEngine;
     using System.Collections.Generic;
-    using GameDataEditor;
 
     public class CharacterBaseModel : ActorModel
     {

@@ -2,7 +2,6 @@ namespace Saga {
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SagaDatabase;
 
 /// <summary>
 /// 戦闘キャラクタービュー

@@ -44,6 +44,10 @@ namespace Saga
             DEFEAT = 16,
             WIN = 17,
             WIN_LOOP = 18,
+            /// <summary>
+            /// The skill pose played again from its start; masters that disable it mean SKILL.
+            /// </summary>
+            SKILL_LOOP_RESTART = SKILL,
         }
 
         /// <summary>

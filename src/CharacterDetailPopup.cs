@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using SimpleJSON;
-using Utage;
-using Matrix;
 
 namespace Saga {
 public class CharacterDetailPopup : Popup {
@@ -47,7 +45,7 @@ public class CharacterDetailPopup : Popup {
 	// @param _character				: キャラクター情報
 	// @param _parent					: Popupウィンドウの親Object
 	// @param _resultCallback			: 結果メッセージコールバック関数
-	public static CharacterDetailPopup Show(Character _character, Transform _parent, System.Action _resultCallback, bool _isHiddenEquipmentTab = false, bool _isCharacter3d = true, bool _isHiddenLevel = false, int _presetSlotNum = 0) {
+	public static CharacterDetailPopup Show(Character _character, Transform _parent, System.Action _resultCallback = null, bool _isHiddenEquipmentTab = false, bool _isCharacter3d = true, bool _isHiddenLevel = false, int _presetSlotNum = 0) {
 		// サイズは、ユーザプロフィールに合わせている。
 		CharacterDetailPopup popup = Popup.Create(1100, 640, (_gameObject) => { return _gameObject.AddComponent<CharacterDetailPopup>(); }, false) as CharacterDetailPopup;
 		// The contents arrive asynchronously; resultCallback is assigned afterwards but before any

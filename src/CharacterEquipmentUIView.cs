@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Saga.Characters;
-using Saga.EquipmentPreset;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -43,7 +43,7 @@ namespace Saga {
 		/// キャラクターアイコンを生成する
 		/// </summary>
 		/// <returns>生成したCharacterIcon/失敗時null</returns>
-		public static CharacterIcon CreateIcon(Character _chara, CharacterRawIcon.DefineParts _defParts, CharacterIcon.NotifyClicked _clicked, bool _isPopup) {
+		public static CharacterIcon CreateIcon(Character _chara, CharacterRawIcon.DefineParts _defParts, CharacterIcon.NotifyClicked _clicked, bool _isPopup = false) {
 			// This builds the popup-capable CharacterIcon first, then attaches the click callback
 			// only when creation succeeded.
 			var icon = CreateIcon(_chara, _defParts, _isPopup);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using web;
 using SimpleJSON;
 
 namespace Saga

@@ -1,15 +1,13 @@
 using System;
 using Frog.AssetBundles;
 using MiniJSON;
-using Saga.Characters.HorizonScrollCharacters;
-using Tutorials;
+using Saga.Characters;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
 using uTools;
-using Event = Saga.Event;
 
 namespace Saga
 {

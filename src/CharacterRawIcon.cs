@@ -4,12 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine.UI;
-using Guild;
-using Fuji;
-using Apm;
-using Save;
-using Quest;
-using GuildAddOn;
 
 namespace Saga
 {
@@ -73,6 +67,25 @@ namespace Saga
 			EQUIPMENT_ICON	= FRAME			| ICON			| FORMATION,
 			PARTY_FORMATION_ICON= BASIC_ICON	| LIMIT_ICON	| EVENT_SPECIAL,
 			EVENT_ICON		= BASIC_ICON	|								EVENT_SPECIAL,
+
+			// Names the party screens use for the parts above.
+			HP_GAUGE		= HP_BAR,
+			SKILL_GAUGE		= SKILL_BAR,
+			HP_VALUE		= HP_BAR,
+			AC_VALUE		= SKILL_BAR,
+			DUPLICATE		= PARTY_NUMBER,
+			AREA			= PARTY_NUMBER,
+			/// <summary>
+			/// The parts PartyFormation.SubStatusViewType switches between (LEVEL 8, LIMIT 32768).
+			/// </summary>
+			VIEW_TYPE		= LEVEL			| LIMIT_ICON,
+			ALL_STATUS		= VIEW_TYPE,
+			PARTY			= DUPLICATE		| VIEW_TYPE,
+			COMPOSIT		= BATTLE_ICON,
+			/// <summary>
+			/// The battle icon's defeat (死) image.
+			/// </summary>
+			BATTLE_ICON_SHI	= DEFEAT,
 			/// <summary>
 			/// ALL covers bits 0-15 only, so HP_BAR, SKILL_BAR, PARTY_NUMBER and EVENT_SPECIAL
 			/// (bits 16-19) are not included in it.

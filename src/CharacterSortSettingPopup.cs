@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Matrix;
 
 namespace Saga {
 // 装備ソート設定ポップアップ

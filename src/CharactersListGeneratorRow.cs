@@ -69,7 +69,7 @@ namespace Saga
 				icon.transform.SetParent( this.transform, false );	// 親を設定
 				icon.notifyClicked	= _chara => this.generator.CallOnClickIcon( _chara );
 				icon.longPressedAction	= ( CharacterIcon _charaIcon ) => this.generator.CallOnLongPressIcon( _charaIcon.character );
-				icon.ChangeScale( 1.2f, false );
+				icon.ChangeScale( 1.2f );
 				this.children.Add( icon );
 			}
 

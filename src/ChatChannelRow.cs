@@ -9,7 +9,7 @@ namespace Saga
 /// <summary>
 /// One row of the channel grid; each child is a single channel button.
 /// </summary>
-public class ChatChannelRow : UnityEngine.EventSystems.UIBehaviour, Item {
+public class ChatChannelRow : UnityEngine.EventSystems.UIBehaviour, InfiniteScrolls.Item {
 
 	[SerializeField] private ChatWorldChannels channels;
 

@@ -1,4 +1,3 @@
-using Cute;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
-using Cute;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Visualizer.UnityWrapper;
 
 namespace Saga
 {

@@ -1,10 +1,8 @@
-using Cute;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Visualizer.UnityWrapper;
 
 namespace Saga {
 	public class ConfirmStaminaChargePopup : Popup

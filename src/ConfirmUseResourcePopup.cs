@@ -1,4 +1,3 @@
-using Cute;
 using Saga;
 using System;
 using UnityEngine;
@@ -26,23 +25,23 @@ namespace Saga
 			ConfirmUseResourceUIView.ResourceType resourceType = ConfirmUseResourceUIView.ResourceType.NONE;
             switch (_resourceContentType)
             {
-                case (int)ConfirmResourcePopupUserData.ResourceType.MANA:
+                case CommonConst.CONTENT_TYPE_MANA:
                     resourceType = ConfirmUseResourceUIView.ResourceType.MANA;
                     popup.SetContents(resourceType, _value, _confirmText, _action);
                     break;
-                case (int)ConfirmResourcePopupUserData.ResourceType.GEM:
+                case CommonConst.CONTENT_TYPE_GEM:
 					resourceType = ConfirmUseResourceUIView.ResourceType.GEM;
                     popup.SetContents(resourceType, _value, _confirmText, _action);
                     break;
-                case (int)ConfirmResourcePopupUserData.ResourceType.ITEM:
+                case CommonConst.CONTENT_TYPE_ITEM:
 					resourceType = ConfirmUseResourceUIView.ResourceType.ITEM;
                     popup.SetContentsOtherItem(resourceType, _contentId, _value, _confirmText, _action);
 					break;
-                case (int)ConfirmResourcePopupUserData.ResourceType.STAMINA:
+                case CommonConst.CONTENT_TYPE_STAMINA:
 					resourceType = ConfirmUseResourceUIView.ResourceType.STAMINA;
                     popup.SetContents(resourceType, _value, _confirmText, _action);
                     break;
-                case (int)ConfirmResourcePopupUserData.ResourceType.TOKEN:
+                case CommonConst.CONTENT_TYPE_TOKEN:
                     resourceType = ConfirmUseResourceUIView.ResourceType.TOKEN;
                     popup.SetContentsOtherItem(resourceType, _contentId, _value, _confirmText, _action);
                     break;

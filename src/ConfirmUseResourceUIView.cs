@@ -108,7 +108,7 @@ namespace Saga
             {
                 // The item type passed to the loader uses the popup's enum values, not this
                 // view's.
-                int itemType = (_resourceType == ResourceType.ITEM ? (int)ConfirmResourcePopupUserData.ResourceType.ITEM : (int)ConfirmResourcePopupUserData.ResourceType.TOKEN);
+                int itemType = (_resourceType == ResourceType.ITEM ? CommonConst.CONTENT_TYPE_ITEM : CommonConst.CONTENT_TYPE_TOKEN);
                 Singleton<ResourceManager>.Instance.LoadOtherItemIcon(itemType, _contentId, (Sprite sprite) =>
                 {
                     if (sprite != null)

@@ -45,7 +45,7 @@ namespace Saga
 			foreach(object param in list)
 			{
 				var item = param as  Dictionary<string, object>;
-				PacketMessage message = PacketMessage.Create(WebSocketMessageType.CONNECT_BOSS_TRANS, item);
+				PacketMessage message = PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_BOSS_TRANS_NOTIFICATION, item);
 				message.StateCode = 1;
 				message.IsStateOK = true;
 				bossTransDataList.Enqueue(message);
@@ -171,7 +171,7 @@ namespace Saga
 				param.Add("breaker_player_id", breakerPlayerID);
 			}
 			
-			PacketMessage message = PacketMessage.Create(WebSocketMessageType.CONNECT_BOSS_BREAK,param);
+			PacketMessage message = PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_BREAK_NOTIFICATION,param);
 			message.StateCode = 1;
 			message.IsStateOK = true;
 			mainClass.ReceiveNotification(message);

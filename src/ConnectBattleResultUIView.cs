@@ -5,9 +5,7 @@ namespace Saga
     using System;
     using UnityEngine;
     using UnityEngine.UI;
-    using Network;
     using Saga;
-    using Saga.Database;
 
     public class ConnectBattleResultUIView : BattleResultUIView
     {

@@ -8,6 +8,22 @@ namespace Saga
 	/// </summary>
 	public static class ContentHelper
 	{
+		/// <summary>
+		/// The content types under the names this helper uses; the values are CommonConst's.
+		/// </summary>
+		private static class CONTENT_TYPE
+		{
+			public const int GOLD = CommonConst.CONTENT_TYPE_MANA;
+			public const int GEM = CommonConst.CONTENT_TYPE_GEM;
+			public const int ITEM = CommonConst.CONTENT_TYPE_ITEM;
+			public const int CHARACTER_PIECE = CommonConst.CONTENT_TYPE_CHARACTER;
+			public const int TOKEN = CommonConst.CONTENT_TYPE_TOKEN;
+			public const int STAMINA = CommonConst.CONTENT_TYPE_STAMINA;
+			public const int ACHIEVEMENT_EXP = CommonConst.CONTENT_TYPE_PLAYER_EXP;
+			public const int EQUIPMENT = CommonConst.CONTENT_TYPE_EQUIPMENT;
+			public const int SELECTTICKET = CommonConst.CONTENT_TYPE_SELECT_TICKET;
+		}
+
 		public static Transform CreateIcon( ContentData data )
 		{
 			Transform	icon	= null;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameParameter;
 using SimpleJSON;
 using UnityEngine;
 

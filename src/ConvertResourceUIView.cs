@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using ConvertResourceView = Saga.ConvertResourceUIView;
 
 namespace Saga
 {
@@ -11,6 +12,21 @@ namespace Saga
 	/// </summary>
 	public class ConvertResourceUIView : MonoBehaviour
 	{
+		/// <summary>
+		/// What is converted from or to; the values are CommonConst's content types.
+		/// </summary>
+		public enum BaseItemType
+		{
+			MANA = CommonConst.CONTENT_TYPE_MANA,
+			GEM = CommonConst.CONTENT_TYPE_GEM,
+			ITEM = CommonConst.CONTENT_TYPE_ITEM,
+			CHARACTER = CommonConst.CONTENT_TYPE_CHARACTER,
+			TOKEN = CommonConst.CONTENT_TYPE_TOKEN,
+			STAMINA = CommonConst.CONTENT_TYPE_STAMINA,
+			EXP = CommonConst.CONTENT_TYPE_PLAYER_EXP,
+			EQUIPMENT = CommonConst.CONTENT_TYPE_EQUIPMENT,
+		}
+
 		[SerializeField]
 		protected Text textConfirm;
 		[SerializeField]

@@ -22,6 +22,17 @@ namespace Saga
 		public const int DISPLAY_PARAM_MAX = 4;
 		private Action<Equipment> getInformationCallback;
 
+        /// <summary>
+        /// The server's material_type of equipment that is not gear to wear; these can be
+        /// neither enhanced nor evolved.
+        /// </summary>
+        public enum MatrialTypes
+        {
+            ITEM = 1,
+            EVENT_ITEM = 2,
+            SPECIAL_WEAPON = 3,
+        }
+
         public enum EquipableState
         {
             NONE = 0,

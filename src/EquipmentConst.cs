@@ -1,4 +1,3 @@
-using CustomLitJson;
 
 
 namespace Saga

@@ -35,6 +35,21 @@ namespace Saga
             BLACK_SMITH_ICON = NONE + FRAME + ICON + STARS + LEVEL + FAVORITE + CHARACTER + NEW + SKIN + PRESET,
             SELL_ICON = NONE + FRAME + ICON + STARS + LEVEL + PRICE + FAVORITE + CHARACTER + NEW + SKIN + PRESET,
             ALL = 0xFFFF,
+
+            // Names the equipment screens use for the parts above.
+            BACKGROUND = FRAME,
+            TYPE = ICON,
+            RARITY = STARS,
+            ENHANCE_NUM = LEVEL,
+            PLUS_LEVEL_1 = LEVEL,
+            STATUS_IV_SHORT = LEVEL,
+            DESCRIPTION_LABEL = CHARACTER,
+            EQUIP_STATE_TEXT = CHARACTER,
+            EMPHASIS = CHARACTER,
+            BONUS_ICON = SKILL,
+            SKILL_ADD = SKILL,
+            EXPAND = SIMPLE_ICON,
+            STANDING_BOLT = SIMPLE_ICON,
         }
 
         public delegate void NotifyClicked(Equipment _equipment);
@@ -626,6 +641,11 @@ namespace Saga
                 // otherwise. The existing x is kept.
                 textLevel.transform.GetComponent<RectTransform>().anchoredPosition = _bool ? new Vector2(textLevel.transform.localPosition.x, POSIOTION_TEXT_LEVEL_HIGH) : new Vector2(textLevel.transform.localPosition.x, POSIOTION_TEXT_LEVEL_LOW);
             }
+        }
+
+        public void EnableCharacterIcon(bool _isShow)
+        {
+            EnableCharacterIcon(_isShow, _isShow);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions = Network.Extensions;
 
 namespace Saga
 {

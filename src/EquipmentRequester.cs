@@ -8,7 +8,7 @@ namespace Saga
 	/// Sends the equipment server requests and takes their replies through methods marked
 	/// PacketDispatch; waiting is true from each send until its reply comes.
 	/// </summary>
-	public class EquipmentRequester : IDisposable
+	public class EquipmentRequester : IDisposable, IServerRequester
 	{
 		private SessionBase.EventHandler packetDispatchHandler;
 

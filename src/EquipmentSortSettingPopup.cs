@@ -1,8 +1,6 @@
 using System;
-using Network;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions = Network.Extensions;
 
 namespace Saga
 {

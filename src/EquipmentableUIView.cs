@@ -52,7 +52,7 @@ namespace Saga
 						if (rootObj != null)
 						{
 							CharacterDetailPopup.Show(_chara, rootObj.transform);
-							Audio.SoundPlayer.Instance.PlayButtonOK();
+							SoundPlayer.Instance.PlayButtonOK();
 						}
 					});
 

@@ -353,9 +353,9 @@ namespace Saga
 		public void ShowSortPopup(Transform _transform = null, Text _text = null, Action<OrderField, Order> _sortedCallback = null)
 		{
             EquipmentSortSettingPopup popupWin = EquipmentSortSettingPopup.Show();
-            popupWin.SetContents	(orderField:			this.orderField, 
-									order:					this.order,
-									sortLabel:				_text != null ? _text : null);
+            popupWin.SetContents	(this.orderField, 
+									this.order,
+									_text != null ? _text : null);
 
 	        // The popup's choice is saved, re-sorted and regenerated before the caller's callback
 	        // runs.

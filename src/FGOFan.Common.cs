@@ -5,7 +5,6 @@ namespace Saga
   using System.Runtime.CompilerServices;
   using UnityEngine;
   using System.Linq;
-  using I18Ns;
 
   public class AttackValuesTotalize
   {

@@ -1,10 +1,8 @@
 namespace Saga
 {
-  using Saga.SecureDataType;
   using Object = UnityEngine.Object;
   using System;
   using System.Runtime.CompilerServices;
-  using Jet;
   using System.Collections;
   using System.Collections.Generic;
   using UnityEngine;

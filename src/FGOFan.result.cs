@@ -1,12 +1,9 @@
 namespace Saga
 {
-  using Holoville.HOTween;
   using System;
   using System.Collections.Generic;
   using UnityEngine;
   using UnityEngine.UI;
-  using Frontier;
-  using I18Ns;
   using System.Linq;
   using Random = UnityEngine.Random;
   using Object = UnityEngine.Object;

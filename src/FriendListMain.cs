@@ -57,7 +57,7 @@ namespace Saga
 			{
 				yield return null;
 			}
-			I18n.Instance.Load("item", null, false);
+			I18n.Instance.Load("item");
 			while (!I18n.Instance.IsLoaded("item") || !this.view.isInitialized)
 			{
 				yield return null;
@@ -79,7 +79,7 @@ namespace Saga
 			}
 			this.isInitialized = true;
 			// The fade-in starts only once the first tab is set up.
-			LoadingManager.Instance.FadeIn(0.2f, false, null);
+			LoadingManager.Instance.FadeIn(0.2f, false);
 			yield break;
 		}
 
@@ -164,7 +164,7 @@ namespace Saga
 		public void PressShopButton()
 		{
 			SoundPlayer.Instance.PlayButtonOK();
-			SceneManager.Instance.LoadScene(SceneManager.SceneId.SHOP, 3, null);
+			SceneManager.Instance.LoadScene(SceneManager.SceneId.SHOP, 3);
 		}
 
 		public override void Dispose()

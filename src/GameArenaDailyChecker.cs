@@ -28,7 +28,7 @@ namespace Saga
 		public void CheckStart()
 		{
 			Feature _feature = GameManager.GetFeature ();
-			if (_feature.IsUnlock("arena") == false) {
+			if (_feature.IsOpened("arena") == false) {
 				this.IsCompleted = true;
 				return;
 			}

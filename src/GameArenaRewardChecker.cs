@@ -25,7 +25,7 @@ namespace Saga
 
 		public void CheckStart() {
 			Feature feature = GameManager.GetFeature();
-			if (!feature.IsUnlock("arena")) {
+			if (!feature.IsOpened("arena")) {
 				// アリーナ開放未
 				IsCompleted = true;
 				GameManager.GetGameAnnounce().EnableOperationArenaReward = false;

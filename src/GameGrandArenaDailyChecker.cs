@@ -31,7 +31,7 @@ namespace Saga
 			Feature feature = GameManager.GetFeature();
 			// When grand arena is locked, no request is sent and the check counts as completed at
 			// once.
-			if (!feature.IsUnlock("grand_arena")) {
+			if (!feature.IsOpened("grand_arena")) {
 				// グランドアリーナ開放未
 				IsCompleted = true;
 				return;

@@ -26,7 +26,7 @@ namespace Saga
 			Feature feature = GameManager.GetFeature();
 			// Unlike the arena checker, this does not clear the arena-reward flag, so a flag
 			// already raised by the arena check is kept.
-			if (!feature.IsUnlock("grand_arena")) {
+			if (!feature.IsOpened("grand_arena")) {
 				// アリーナ開放未
 				IsCompleted = true;
 				return;

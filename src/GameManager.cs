@@ -49,6 +49,8 @@ namespace Saga
 		public string partyName { get; set; } // 課金アクティビティ,隊伍名称
 		public string roleBalance { get; set; } // 課金アクティビティ,账户灵玉
 		public string serverArea { get; set; } // 課金アクティビティ,游戏服大区
+		public string RoleMaintenanceDateBegin { get; set; } // local_maintenance_begin_date
+		public string RoleMaintenanceDateEnd { get; set; } // local_maintenance_end_date
 		// ----------------------
 
 		// イベント ----------------------

@@ -40,7 +40,7 @@ namespace Saga
 			// and 250 ms give 1700000000250.
 			long clientTimeMillis = TimeUtil.GetUnixTime(dtNow) * 1000L + dtNow.Millisecond;
 			
-			GameServerInstance server = Network.Instance.GameServer;
+			GameSession server = Network.Instance.GameServer;
 			// When offline the check ends at once with no sync, so callers are not left waiting.
 			if (!(server.IsConnected())) {
 				IsCompleted = true;

@@ -1,5 +1,3 @@
-using RestClient;
-
 namespace Saga
 {
     /// <summary>

@@ -48,7 +48,7 @@ namespace Saga
 		{
 			if (_msg.IsStateOK == false)
 			{
-				if (_msg.StateCode == (ushort)ProtocolStatusCode.SC_GRAND_ARENA_NOT_OPENED_BY_LEVEL)
+				if (_msg.StateCode == (ushort)StateConst.STATE_GRAND_ARENA_LEVEL_LIMIT)
 				{
 					MessageBox.Show(I18n.Instance.t("unlock_grand_arena_with_player_level"),
 						delegate (object sender, MessageBoxConst.MsgBoxResult result)
@@ -167,11 +167,11 @@ namespace Saga
 			{
 				switch (_msg.StateCode)
 				{
-					case (ushort)ProtocolStatusCode.SC_SESSION_EXISTS:
+					case (ushort)StateConst.STATE_GRAND_ARENA_RIVAL_IS_BATTLING:
 						MessageBox.Show(I18n.Instance.t("arena_during_battle"), null, null,
 							TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.OK);
 						break;
-					case (ushort)ProtocolStatusCode.SC_GRAND_ARENA_RIVAL_UPDATED:
+					case (ushort)StateConst.STATE_GRAND_ARENA_CHANGED_RANKING:
 						MessageBox.Show(I18n.Instance.t("arena_update_rival_information"), null, null,
 							TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.OK);
 						break;
@@ -249,7 +249,7 @@ namespace Saga
 			LoadingManager.Instance.HideLoading();
 
 			//Gemが届かない場合
-			if (_msg.StateCode == (ushort)ProtocolStatusCode.SC_S_ENOUGH_GEM)
+			if (_msg.StateCode == (ushort)StateConst.STATE_PLAYER_LESS_GEM)
 			{
 				grandArenaUIView.ShowConfirmPurchaseGem();
 			}
@@ -257,7 +257,7 @@ namespace Saga
 			{
 				// NO_COOL_DOWN_RESET is ignored on purpose, because there is no cooldown left to
 				// reset.
-				if (_msg.StateCode != (ushort)ProtocolStatusCode.SC_GRAND_ARENA_NO_COOL_DOWN_RESET)
+				if (_msg.StateCode != (ushort)StateConst.STATE_GRAND_ARENA_NOT_COOL_DOWN_TIME)
 				{
 					MessageBox.Show(I18n.Instance.t("error_connection", "error"), null, null,
 						TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.OK);
@@ -287,12 +287,12 @@ namespace Saga
 
 			if (_msg.IsStateOK == false)
 			{
-				if (_msg.StateCode == (ushort)ProtocolStatusCode.SC_GRAND_ARENA_NOT_OPENED_BY_LEVEL)
+				if (_msg.StateCode == (ushort)StateConst.STATE_GRAND_ARENA_LEVEL_LIMIT)
 				{
 					MessageBox.Show(I18n.Instance.t("unlock_grand_arena_with_player_level"), null, null,
 						TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.OK);
 				}
-				else if (_msg.StateCode == (ushort)ProtocolStatusCode.SC_GRAND_ARENA_NO_REWARD)
+				else if (_msg.StateCode == (ushort)StateConst.STATE_GRAND_ARENA_NO_REWARD)
 				{
 					grandArenaUIView.ShowArenaNoReward();
 				}
@@ -363,7 +363,7 @@ namespace Saga
 			if (_msg.IsStateOK == false)
 			{
 				//移動できる先が無い場合
-				if (_msg.StateCode == (ushort)ProtocolStatusCode.SC_GRAND_ARENA_GROUP_LIST_CURRENTLY_BLOCK)
+				if (_msg.StateCode == (ushort)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_FULL)
 				{
 					MessageBox.Show(I18n.Instance.t("message_failture_group_change_full"), null, null, TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.OK);
 					return PacketResult.SUCCESS;

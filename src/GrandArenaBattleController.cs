@@ -524,7 +524,7 @@ namespace Saga
 			if (dic.ContainsKey("arena_battle_decision"))
 			{
 				int decision = dic["arena_battle_decision"].ToInt();
-				if (decision == (int)CommonConst.ArenaDecisionState.FORCE_TIME_OUT)
+				if (decision == BattleConst.ARENA_BATTLE_JUDGMENT_TIMEOUT)
 				{
 					isJudgmentTimeout = true;
 				}

@@ -339,22 +339,22 @@ namespace Saga
 			var partyHolder = GameManager.Instance.partyHolder;
 			// Both party types begin loading here but are awaited only after the view has
 			// initialized, so the loads run alongside it.
-			if (!partyHolder.IsInitializedWithType(GameManager.PartyType.GUILD_BATTLE))
+			if (!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GUILD_BATTLE))
 			{
-				partyHolder.InitializeWithType(GameManager.PartyType.GUILD_BATTLE);
+				partyHolder.InitializeWithType(CommonConst.PARTY_ID_GUILD_BATTLE);
 			}
             
-			if (!partyHolder.IsInitializedWithType(GameManager.PartyType.GUILD_BATTLE_SUPPORT))
+			if (!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GUILD_BATTLE_DEFENSE))
 			{
-				partyHolder.InitializeWithType(GameManager.PartyType.GUILD_BATTLE_SUPPORT);
+				partyHolder.InitializeWithType(CommonConst.PARTY_ID_GUILD_BATTLE_DEFENSE);
 			}
             
 			SoundPlayer.Instance.SetBGM(SoundPlayer.BGM.GUILD_BATTLE_MAP);
 
 			yield return this.view.Initialize (this);
 
-			while (!partyHolder.IsInitializedWithType(GameManager.PartyType.GUILD_BATTLE) ||
-				!partyHolder.IsInitializedWithType(GameManager.PartyType.GUILD_BATTLE_SUPPORT))
+			while (!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GUILD_BATTLE) ||
+				!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GUILD_BATTLE_DEFENSE))
 			{
 				yield return null;
 			}

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using WebSocketSharp;
-using WebSocketSharp.Net;
 namespace Saga {
 	/// <summary>
 	/// Screen controller for the battle map: shows and hides buttons by scene mode, battle state

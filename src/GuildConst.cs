@@ -1,4 +1,3 @@
-using RestClient;
 
 namespace Saga
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SharedProperties;
 
 namespace Saga
 {
@@ -146,7 +145,7 @@ namespace Saga
             // The loading overlay stays up until ReceiveCreateGuild hides it, on success or on
             // error.
             LoadingManager.Instance.ShowLoading(1f);
-            Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.TYPE.C_GUILD_CREATE, new System.Collections.Generic.Dictionary<string, object>
+            Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_GUILD_CREATE, new System.Collections.Generic.Dictionary<string, object>
             {
                 {"name", textGuildName.text},
                 {"intro", string.Empty},
@@ -164,7 +163,7 @@ namespace Saga
         /// <summary>
         /// Called by the network dispatcher once the server answers C_GUILD_CREATE.
         /// </summary>
-        [PacketDispatch(PacketMessage.TYPE.S_GUILD_CREATE)]
+        [PacketDispatch(PacketConst.PK_GUILD_CREATE)]
         public PacketResult ReceiveCreateGuild(IMessage _msg)
         {
             if (_msg.IsStateOK)

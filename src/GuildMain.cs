@@ -370,7 +370,7 @@ namespace Saga
 			}
 			this.Initialize();
 			RecommendPopup popup = RecommendPopup.Show(600f, 350f);
-			popup.SetContents(this.guild.state == resultState ? RecommendPopup.Type.GUILD_CHANGE_MASTER_SUCCESS : RecommendPopup.Type.GUILD_CHANGE_MASTER_FAILED);
+			popup.SetContents(this.guild.state == resultState ? RecommendPopup.Type.GUILD_CHANGE_MASTER_TO_YOU : RecommendPopup.Type.GUILD_CHANGE_MASTER_TO_OTHER);
 			popup.SetTransformParent(this.transform);
 			LoadingManager.Instance.HideLoading();
 		}

@@ -256,7 +256,7 @@ public class HomeMain : SceneMainBase
 
 		// 機能開放チェック
 		GameManager.GetFeature().CheckUnlockFeatureAll();
-		// Feature unlock state has to be settled before the banners and the later IsUnlock calls
+		// Feature unlock state has to be settled before the banners and the later IsOpened calls
 		// that grey out the guild and arena buttons.
 		while(GameManager.GetFeature().waitinig)
 		{
@@ -433,12 +433,12 @@ public class HomeMain : SceneMainBase
 			yield return null;
 		}
 		Feature feature = GameManager.GetFeature();
-		if (!feature.IsUnlock("guild"))
+		if (!feature.IsOpened("guild"))
 		{
 			GuildButton.image.material = GrayScaleMaterial;
 			GuildButton.image.SetMaterialDirty();	
 		}
-		if (!feature.IsUnlock("arena"))
+		if (!feature.IsOpened("arena"))
 		{
 			ArenaButton.image.material = GrayScaleMaterial;
 			ArenaButton.image.SetMaterialDirty();	
@@ -773,28 +773,28 @@ public class HomeMain : SceneMainBase
 					// current cap is checked.
 					if (LimitChecker.WillGemLimit(data.contentAmount))
 					{
-						state = (int)LimitPopup.BoxType.NONE_STONE;
+						state = StateConst.STATE_PLAYER_LIMIT_GEM;
 					}
 					break;
 				// スタミナ.
 				case CommonConst.CONTENT_TYPE_STAMINA:
 					if (LimitChecker.IsStaminaLimit())
 					{
-						state = (int)LimitPopup.BoxType.NONE_STAMINA;
+						state = StateConst.STATE_PLAYER_MAX_STAMINA;
 					}
 					break;
 				// 装備.
 				case CommonConst.CONTENT_TYPE_EQUIPMENT:
 					if (LimitChecker.IsEquipmentLimit())
 					{
-						state = (int)LimitPopup.BoxType.NONE_STORAGE;
+						state = StateConst.STATE_PLAYER_MAX_EQUIPMENT;
 					}
 					break;
 				// アイテム.
 				case CommonConst.CONTENT_TYPE_ITEM:
 					// The item cap applies only when the stash asks for it.
 					if(stash.isCheckItemLimit && LimitChecker.IsItemLimit(data.contentId, data.contentAmount)) {
-						state = (int)LimitPopup.BoxType.NONE_ITEM;
+						state = StateConst.STATE_PLAYER_MAX_ITEM;
 					}
 					break;
 				// イベントチケット.
@@ -956,7 +956,7 @@ public class HomeMain : SceneMainBase
 	{
 		LoadingManager.Instance.FadeOutWithDownloading();
 		Singleton<ResourceManager>.Instance.ResetState();
-		Singleton<ResourceManager>.Instance.UpdateAssetBundles();
+		Singleton<ResourceManager>.Instance.UpdateAssetBundles(true);
 		bool firstLoading = true;
 		// These masters are loaded before the full update, since the downloading screen depends on
 		// them.

@@ -29,6 +29,14 @@ namespace Saga
         }
 
         /// <summary>
+        /// Shows another key from the text file already set on this component.
+        /// </summary>
+        public void SetText(string _key)
+        {
+            SetText(_key, file);
+        }
+
+        /// <summary>
         /// キーによって翻訳文が取得できた時点で再設定、取得できていない場合は翻訳ファイルのロードを行う
         /// </summary>
         public void SetText(string _key, string _file, Dictionary<string, string> _replaceDictionary = null)

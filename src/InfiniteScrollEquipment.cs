@@ -53,7 +53,7 @@ public class InfiniteScrollEquipment : InfiniteScroll
     /// </summary>
     /// <param name="_num">The item number.</param>
     /// <param name="_offset">The offset.</param>
-    public override void ShowLatestItem(int _num, int _offset)
+    public override void ShowLatestItem(int _num = 0, int _offset = 0)
     {
         //生成しているインスタンス数の表示位置を変更
         {

@@ -12,7 +12,7 @@ namespace Saga
     /// アリーナ履歴のアイテム
     /// </summary>
     [RequireComponent(typeof(ArenaHistoryUIView))]
-    public class ItemArenaHistory : UIBehaviour, Item
+    public class ItemArenaHistory : UIBehaviour, InfiniteScrolls.Item
     {
         #region 公開定数
         /// <summary>

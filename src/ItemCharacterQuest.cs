@@ -8,7 +8,7 @@ namespace Saga
     /// <summary>
     /// キャラクターデータを持つアイテム
     /// </summary>
-    public class ItemCharacterQuest : UIBehaviour, Item
+    public class ItemCharacterQuest : UIBehaviour, InfiniteScrolls.Item
     {
         #region Inspectorの変数
         /// <summary>

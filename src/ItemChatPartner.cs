@@ -11,7 +11,7 @@ namespace Saga
     /// レガシー
     /// </summary>
     [RequireComponent(typeof(ChatPartnerItem))]
-    public class ItemChatPartner : UIBehaviour, Item
+    public class ItemChatPartner : UIBehaviour, InfiniteScrolls.Item
     {
         #region 変数 (SerializeField)
         /// <summary>

@@ -1,4 +1,3 @@
-using CustomLitJson;
 
 
 namespace Saga
@@ -37,6 +36,22 @@ namespace Saga
             ORB_FRAGMENT = 3,
             ORB_CORE_FRAGMENT = 4,
             OTHER = 99,
+        }
+
+        /// <summary>
+        /// Kinds of content a price or reward is paid in; the values that have one follow
+        /// CONTENT_TYPE_* in CommonConst, so masters' content types cast to it.
+        /// </summary>
+        public enum ResourceType
+        {
+            MANA = 1,
+            GEM = 2,
+            ITEM = 3,
+            CHARACTER = 4,
+            GACHA_TOKEN = 5,
+            ORB = 10,
+            FRIENDSHIP_POINT = 11,
+            BATTLE_COIN = 12,
         }
 
     }

@@ -11,7 +11,7 @@ namespace Saga
     /// 他ユーザー情報の指データを持つ
     /// </summary>
     [RequireComponent(typeof(FriendListPlayerView))]
-    public class ItemFriend : UIBehaviour, Item
+    public class ItemFriend : UIBehaviour, InfiniteScrolls.Item
     {
         #region 変数 (SerializeField)
         /// <summary>

@@ -13,7 +13,7 @@ namespace Saga
 		#endregion
 
 		/// <summary>アイコンを生成する</summary>
-		public static ItemIcon CreateIcon(Item _item, ItemIcon.DefineParts _defParts, bool _isClickPopup = true, bool _isLongTapPopup = false)
+		public static ItemIcon CreateIcon(Item _item, ItemIcon.DefineParts _defParts = ItemIcon.DefineParts.BASIC_ICON, bool _isClickPopup = true, bool _isLongTapPopup = false)
 		{
 			// 元データを読み取る
 			var pref = Resources.Load<GameObject>(PATH);

@@ -9,7 +9,7 @@ namespace Saga
     /// 開放系ステージデータを保持するアイテム
     /// </summary>
     [RequireComponent(typeof(LockedQuestDifficultyPanel))]
-    public class ItemLockedQuestDifficulty : UIBehaviour, Item
+    public class ItemLockedQuestDifficulty : UIBehaviour, InfiniteScrolls.Item
     {
         #region Inspectorの変数
         /// <summary>

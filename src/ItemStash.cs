@@ -8,7 +8,7 @@ namespace Saga
     /// ステッシュボックスにあるアイテムのアイテム
     /// </summary>
     [RequireComponent(typeof(StashListItemView))]
-    public class ItemStash : UIBehaviour, Item
+    public class ItemStash : UIBehaviour, InfiniteScrolls.Item
     {
         #region 変数(SerializeField)
         /// <summary>

@@ -11,7 +11,7 @@ namespace Saga
 	/// Schedules local reminders for shop refreshes, stamina and tower recovery. All pending
 	/// reminders are rebuilt each time the app is paused.
 	/// </summary>
-	public class LocalNotification : SingletonMonoBehaviour<LocalNotification>, Player.IChangeStaminaMaxTimeListener, NotifyHandler.INotifyListener
+	public class LocalNotification : SingletonBehaviour<LocalNotification>, Player.IChangeStaminaMaxTimeListener, NotifyHandler.INotifyListener
 	{
 		protected const string _TEXT_FILE = "notification";
 

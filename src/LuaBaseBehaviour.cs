@@ -105,7 +105,7 @@ namespace Saga
         /// Lookups are cached per method name; a name the script lacks returns null and is looked
         /// up again on every call, since misses are never cached.
         /// </summary>
-        public object LuaCall(string _method, object[] _args = null)
+        public object LuaCall(string _method, params object[] _args)
         {
             LuaFunction func;
             if(!functionCache.TryGetValue(_method, out func)) {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using SLua;
 using Saga.Threading;
-using CodeGenerated;
 
 namespace Saga
 {
@@ -12,6 +11,10 @@ namespace Saga
   /// </summary>
   public class LuaManager : Singleton<LuaManager>
   {
+    public interface INetworkListener : NotifyHandler.INotifyListener
+    {
+    }
+
     public static readonly string LUA_BUNDLES_ROOT = "Additional/Lua/";
     public static readonly string LUA_BYTES_ROOT = "Additional/Lua/";
     public static readonly string SCENE_MAIN_PATH = LUA_BUNDLES_ROOT + "Scenes/{0}";
@@ -201,7 +204,7 @@ end
       // GetFunctionTable logs an error and returns null.
       LuaFunction func = this.lua.DoString( _bytes, _scriptName ) as LuaFunction;
       if( func == null ) {
-        DebugUtility.LogError( "Failed load script : " + _scriptName );
+        Debug.LogError( "Failed load script : " + _scriptName );
       }
 
       if( this.luaTemplateCache.ContainsKey( _scriptName ) ) {
@@ -225,13 +228,13 @@ end
     public LuaTable GetFunctionTable( string _scriptName, object _this, Dictionary<string, GameObject> _field )
     {
       if( !this.IsTemplateCached( _scriptName ) ) {
-        DebugUtility.LogError( "Cannot load script : " + _scriptName );
+        Debug.LogError( "Cannot load script : " + _scriptName );
         return null;
       }
 
       LuaFunction func = this.luaTemplateCache[ _scriptName ];
       if( func == null ) {
-        DebugUtility.LogError( "Failed to load Lua script : " + _scriptName );
+        Debug.LogError( "Failed to load Lua script : " + _scriptName );
         return null;
       }
 

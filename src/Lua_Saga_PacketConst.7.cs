@@ -1,5 +1,6 @@
 using System;
 using SLua;
+using LuaInterface;
 public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_GACHA_INFO(IntPtr l) {

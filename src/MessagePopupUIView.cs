@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using ResourceType = Saga.ItemConst.ResourceType;
 
 namespace Saga
 {
@@ -249,7 +250,7 @@ namespace Saga
 			contentItems.SetActive(true);
 
 			Item item = Item.Create(_leftItemId, _leftAmount);
-			ItemIcon icon = ItemHelper.CreateIcon(item);
+			ItemIcon icon = ItemHelper.CreateIcon(item, ItemIcon.DefineParts.FRAME);
 			icon.ChangeScale(0.8f);
 			icon.transform.SetParent(leftContentIcon, false);
 			// A negative amount hides that side's count, in the same way as SetContentItem.
@@ -263,7 +264,7 @@ namespace Saga
 			}
 
 			item = Item.Create(_rightItemId, _rightAmount);
-			icon = ItemHelper.CreateIcon(item);
+			icon = ItemHelper.CreateIcon(item, ItemIcon.DefineParts.FRAME);
 			icon.ChangeScale(0.8f);
 			icon.transform.SetParent(rightContentIcon, false);
 			if (_rightAmount >= 0)

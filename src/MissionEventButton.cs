@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Frog.AssetBundles;
-using UniRx;
 
 namespace Saga
 {

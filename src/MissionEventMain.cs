@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Frog.AssetBundles;
-using UniRx;
 
 namespace Saga
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Frog.AssetBundles;
 using Frog.Protocol;
-using UniRx;
 
 namespace Saga
 {

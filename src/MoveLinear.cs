@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 
-using Shared;
-using Player;
 
 namespace Saga {
 	/// <summary>

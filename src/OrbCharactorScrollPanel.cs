@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Saga.InfiniteScrolls;
-using Conf;
-using GameBase;
 
 namespace Saga
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Saga.InfiniteScrolls;
-using Conf;
 
 namespace Saga
 {

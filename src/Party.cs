@@ -6,6 +6,25 @@ namespace Saga
 	{
 		private const int MAX_PARTY_MEMBER = 5;
 
+		/// <summary>
+		/// The fixed party ids, CommonConst.PARTY_ID_*, by what the party is entered for.
+		/// </summary>
+		public enum EntryType
+		{
+			NORMAL_QUEST = CommonConst.PARTY_ID_QUEST,
+			ARENA = CommonConst.PARTY_ID_ARENA,
+			ARENA_DEFENSE = CommonConst.PARTY_ID_ARENA_DEFENSE,
+			GRANDARENA = CommonConst.PARTY_ID_GRAND_ARENA_1,
+			GRANDARENA1 = CommonConst.PARTY_ID_GRAND_ARENA_2,
+			GRANDARENA2 = CommonConst.PARTY_ID_GRAND_ARENA_3,
+			GRANDARENA_DEFENSE = CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1,
+			GRANDARENA_DEFENSE1 = CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2,
+			GRANDARENA_DEFENSE2 = CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3,
+			GUILD_BATTLE = CommonConst.PARTY_ID_GUILD_BATTLE,
+			GUILD_BATTLE_DEFENSE = CommonConst.PARTY_ID_GUILD_BATTLE_DEFENSE,
+			NORMAL_QUEST_ADMISSION = CommonConst.PARTY_ID_LOCKED_QUEST,
+		}
+
 		public List<int> units { get; private set; }
 		public int partyId { get; private set; }
 		public int slotNum { get; private set; }

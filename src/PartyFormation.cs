@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CharacterConst;
-using MessageBoxConst;
-using Task = Task<int>;
-using Character = Character;
+using Task = Saga.Task<int>;
+using Character = Saga.Character;
 
 namespace Saga
 {
@@ -1447,7 +1445,7 @@ namespace Saga
                     defParts |= CharacterRawIcon.DefineParts.RENTAL;
                 }
 
-                CharacterIcon icon = CharacterHelper.CreateIcon(_icon.GetCharacterData(), defParts);
+                CharacterIcon icon = CharacterHelper.CreateIcon(_icon.GetCharacterData(), defParts, false);
                 // The placed copy takes the hp and skill values of the list icon, so tower hp
                 // carries over to the party row.
                 icon.SetCharacterParams(_icon.GetCharacterIcon().characterHp, _icon.GetCharacterIcon().characterSkill);

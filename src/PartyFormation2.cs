@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Saga.Characters.HorizonScrollCharacters;
+using static Saga.Characters.HorizonScrollCharacters;
 using Saga.Tutorials;
 
 namespace Saga
@@ -1416,7 +1416,7 @@ namespace Saga
 				}
 
 				// パーティアイコンに追加
-				CharacterIcon partyIcon = CharacterHelper.CreateIcon(_icon.GetCharacterData(), defParts);
+				CharacterIcon partyIcon = CharacterHelper.CreateIcon(_icon.GetCharacterData(), defParts, false);
 				partyIcon.SetImages(defParts, this.eventId);
 				partyIcon.SetCharacterParams(_icon.GetCharacterIcon().characterHp, _icon.GetCharacterIcon().characterSkill);
 				this.typeProcess.IconUpdate(partyIcon);

@@ -228,7 +228,7 @@ namespace Saga
 			// リカバリー済みの場合はメッセージを出して帰る
 			if (allRecoveredCheck())
 			{
-				MessagePopup.Show(canvas, I18n.Instance.t("message_no_character_recover"), null, null, global::MessageBoxConst.MsgBoxButton.OK, 520, 390);
+				MessagePopup.Show(canvas, I18n.Instance.t("message_no_character_recover"), null, null, MessageBoxConst.MsgBoxButton.OK, 520, 390);
 				SoundPlayer.Instance.PlayButtonCancel();
 				return;
 			}

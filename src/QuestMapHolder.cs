@@ -1,6 +1,3 @@
-using Message;
-using MessagePack;
-using Network;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,8 +52,8 @@ namespace Saga
     {
       // The handler is registered once here and removed only in Kill, so Kill must run before this
       // holder is dropped or replies keep reaching it.
-      this.packetDispatchHandler = Network.Network.Instance.GetPacketHandler (this);
-      Network.Network.Instance.RegisterPacketHandler (this.packetDispatchHandler);
+      this.packetDispatchHandler = Network.Instance.GetPacketHandler (this);
+      Network.Instance.RegisterPacketHandler (this.packetDispatchHandler);
     }
 
     /// <summary>
@@ -149,12 +146,12 @@ namespace Saga
       if (_chapterId.HasValue) {
         parameters.Add ("chapter_id", _chapterId);
       }
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_MAP_INFO, parameters));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_MAP_INFO, parameters));
     }
 
     public void Kill ()
     {
-      Network.Network.Instance.UnregisterPacketHandler (this.packetDispatchHandler);
+      Network.Instance.UnregisterPacketHandler (this.packetDispatchHandler);
       this.data = null;
       this.characterQuestMaps = null;
       this.scenarioQuestMaps = null;
@@ -253,7 +250,7 @@ namespace Saga
         { "additional_id", _additionalId },
         { "chapter_id", _chapterId }
       };
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_DETAIL_INFO, dict));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_DETAIL_INFO, dict));
     }
 
     /// <summary>
@@ -285,7 +282,7 @@ namespace Saga
       this.getQuestInfoCallback = _callback;
       Dictionary<string,object> dict = new Dictionary<string, object>();
       dict.Add("character_id", _characterId);
-      Network.Network.Instance.GameServer.Send ( PacketMessage.Create((int)PacketConst.PK_CHARACTER_AVAILABLE_QUEST,dict));
+      Network.Instance.GameServer.Send ( PacketMessage.Create((int)PacketConst.PK_CHARACTER_AVAILABLE_QUEST,dict));
 
     }
 
@@ -309,7 +306,7 @@ namespace Saga
     {
       this.lockedQuestInfoCallback = _callback;
       this.waiting = true;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_INFO));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_INFO));
     }
 
     /// <summary>
@@ -339,7 +336,7 @@ namespace Saga
     {
       this.waiting = true;
       this.state = 1;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object> () {
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object> () {
         { "character_id", _characterId }
       }));
     }
@@ -384,7 +381,7 @@ namespace Saga
       Dictionary<string,object> parameters = new Dictionary<string, object>();
       parameters.Add("character_id", _characterId);
       parameters.Add("difficulty", _difficulty);
-      Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO,parameters));
+      Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO,parameters));
     }
 
     [PacketDispatch((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO)]
@@ -419,7 +416,7 @@ namespace Saga
 
       this.waiting = true;
       this.state = 1;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_INFO));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_INFO));
     }
 
     [PacketDispatch ((int)PacketConst.PK_CHARACTER_QUEST_INFO)]
@@ -482,7 +479,7 @@ namespace Saga
         }
       };
 
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO,param));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO,param));
     }
 
     [PacketDispatch ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO)]
@@ -620,7 +617,7 @@ namespace Saga
           }
         }
       };
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_MAP_INFO, parameters));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_MAP_INFO, parameters));
     }
 
     /// <summary>
@@ -700,7 +697,7 @@ namespace Saga
         { "quest_id", _questId },
         { "chapter_id", _chapterId }
       };
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO, param));
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO, param));
     }
 
     [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO)]
@@ -749,7 +746,7 @@ namespace Saga
       this.waiting = true;
 
       this.getScenarioQuestChaptersAction = _action;
-      Network.Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST, new Dictionary<string, object> () {
+      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST, new Dictionary<string, object> () {
         { "event_id", _eventId },
         { "difficulty", _difficulty }
       }));
@@ -814,7 +811,7 @@ namespace Saga
 	/// <param name="_eventId">イベントID</param>
 	public void GetScenarioQuestDebugAdvanceQuest(int _eventId){
 	  this.waiting = true;
-	  Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST,new Dictionary<string,object>{{"event_id",_eventId}}));
+	  Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST,new Dictionary<string,object>{{"event_id",_eventId}}));
 	}
 	[PacketDispatch((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST)]
 	public PacketResult ReceivedScenarioQuestDebugAdvanceQuest(IMessage _msg){
@@ -835,7 +832,7 @@ namespace Saga
 	/// <param name="_eventId">イベントID</param>
 	public void GetScenarioQuestDebugAdvanceChapter(int _eventId){
 	  this.waiting = true;
-	  Network.Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER,new Dictionary<string,object>{{"event_id",_eventId}}));
+	  Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER,new Dictionary<string,object>{{"event_id",_eventId}}));
 	}
 	[PacketDispatch((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER)]
 	public PacketResult ReceivedScenarioQuestDebugAdvanceChapter(IMessage _msg){

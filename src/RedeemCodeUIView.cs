@@ -1,5 +1,3 @@
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using Player;
 using System;
 using System.Collections.Generic;

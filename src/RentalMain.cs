@@ -80,10 +80,10 @@ public class RentalMain : MonoBehaviour {
 	public void RentalSettingCharacters(){
 		LoadingManager.Instance.ShowLoading();
 
-		Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.TYPE.RENTAL_REGISTERED_CHARACTER_GET));
+		Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_RENTAL_SETTING_CHARACTERS));
 	}
 	
-	[PacketDispatchAttribute(PacketMessage.TYPE.RENTAL_REGISTERED_CHARACTER_GET)]
+	[PacketDispatch(PacketConst.PK_RENTAL_SETTING_CHARACTERS)]
 	public PacketResult ReceivedRentalSettingCharacters(IMessage _msg){
 		UpdateParameter(_msg.MessageData);
 		gameObject.SetActive(true);
@@ -214,7 +214,7 @@ public class RentalMain : MonoBehaviour {
 							rrc.transform.SetParent(UIRoot.transform, false);
 						},
 						_character => {
-							CharacterDetailPopup.Show(_character, UIRoot.transform);
+							CharacterDetailPopup.Show(_character, UIRoot.transform, null);
 							SoundPlayer.Instance.PlayButtonOK();
 							return;
 						},
@@ -268,13 +268,13 @@ public class RentalMain : MonoBehaviour {
 	public void RegistCharacter(int _characterId, int _sort){
 		LoadingManager.Instance.ShowLoading();
 
-		Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.TYPE.RENTAL_SET, new Dictionary<string, object>(){
+		Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_RENTAL_SET, new Dictionary<string, object>(){
 			{ "character_id", _characterId },
 			{ "sort", _sort }
 		}));
 	}
 	
-	[PacketDispatchAttribute(PacketMessage.TYPE.RENTAL_SET)]
+	[PacketDispatch(PacketConst.PK_RENTAL_SET)]
 	public PacketResult ReceivedRentalSet(IMessage _msg){
 		LoadingManager.Instance.HideLoading();
 
@@ -291,12 +291,12 @@ public class RentalMain : MonoBehaviour {
 	public void UnsetCharacter(int _sort){
 		LoadingManager.Instance.ShowLoading();
 		
-		Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.TYPE.RENTAL_UNSET, new Dictionary<string, object>(){
+		Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_RENTAL_UNSET, new Dictionary<string, object>(){
 			{ "sort", _sort }
 		}));
 	}
 
-	[PacketDispatchAttribute(PacketMessage.TYPE.RENTAL_UNSET)]
+	[PacketDispatch(PacketConst.PK_RENTAL_UNSET)]
 	public PacketResult ReceivedRentalUnSet(IMessage _msg){
 		LoadingManager.Instance.HideLoading();
 
@@ -325,20 +325,20 @@ public class RentalMain : MonoBehaviour {
 	public void GetReward(int _sort){
 		LoadingManager.Instance.ShowLoading();
 		
-		Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.TYPE.RENTAL_RECIEVE, new Dictionary<string, object>(){
+		Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_RENTAL_GET_REWARD, new Dictionary<string, object>(){
 			{ "sort", _sort }
 		}));
 		
 		resiveSortIndex = _sort;
 	}
 
-	[PacketDispatchAttribute(PacketMessage.TYPE.RENTAL_RECIEVE)]
+	[PacketDispatch(PacketConst.PK_RENTAL_GET_REWARD)]
 	public PacketResult ReceivedRewardGet(IMessage _msg){
 		if(!_msg.IsStateOK){
 			LoadingManager.Instance.HideLoading();
 			// No reward left is not treated as a failure; other errors return
 			// POPUP_FAILURE_JUMP_START.
-			if(_msg.StateCode==PacketMessage.StatusCode.RENTAL_NO_REWARD)
+			if(_msg.StateCode==StateConst.STATE_RENTAL_NO_REWARD)
 			{
 				MessageBox.Show(I18n.Instance.t("reward_none", "rental"));
 				return PacketResult.SUCCESS;

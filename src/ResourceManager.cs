@@ -4,8 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SLua;
 using Frog.AssetBundles;
-using Frog.AssetBundles.WWWextention;
-using CharacterConst = SagaDBConst.CharacterConst;
+using CharacterConst = Saga.CharacterConst;
 
 
 namespace Saga {
@@ -1007,7 +1006,7 @@ namespace Saga {
 		public void CheckAssetBundles() {
 			// A check is started only from READY, so repeated calls while one is running are
 			// ignored.
-			if(abm.updateInfo.state != AssetBundleManager.UpdaterState.READY){
+			if(abm.updateInfo.state != AssetBundleManager.UpdateState.UNCHECKED){
 				return;
 			}
 			

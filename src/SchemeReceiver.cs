@@ -8,7 +8,7 @@ namespace Saga
 	/// Routes custom-scheme deep links to scene loads, the support mail, the currency shop, the
 	/// browser and info or help popups.
 	/// </summary>
-	public class SchemeReceiver : SingletonMonoBehaviour<SchemeReceiver>
+	public class SchemeReceiver : SingletonBehaviour<SchemeReceiver>
 	{
 		public const string HOST_CHANGE_SCENE = "scene";
 		public const string SCHEME_CHANGE_SCENE = "sdgvalkyrie://scene/";

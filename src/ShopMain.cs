@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using DG.Tweening;
 using Midnight;
 using Saga.Tutorials;
 using uGUIHelper;

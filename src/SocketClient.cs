@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Threading;
-using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
 
 using WebSocketSharp;
@@ -579,8 +578,7 @@ namespace Saga
         {
             // The async result is cast back to the EventHandler that was invoked, so EndInvoke can
             // finish that call.
-            AsyncResult result = (AsyncResult)_result;
-            EventHandler handler = (EventHandler)result.AsyncDelegate;
+            EventHandler handler = (EventHandler)_result.AsyncState;
 
             try
             {

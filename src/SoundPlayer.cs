@@ -1082,7 +1082,7 @@ namespace Saga
       }
     }
 
-    public void PlayVoice(string _voiceName, GameObject _target)
+    public void PlayVoice(string _voiceName, GameObject _target = null)
     {
       string loadPath = GetVoicePath(_voiceName);
 

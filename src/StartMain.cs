@@ -147,9 +147,7 @@ namespace Saga
 			Network.Instance.RegisterPacketHandler(packetDispatchHandler);
 			// Google サービスへの接続
 			NativePluginManager.Instance.Initialize(
-					NativePluginManager.NativePluginFeatures.AppStatePlugin |
-					NativePluginManager.NativePluginFeatures.SavedGamePlugin |
-					NativePluginManager.NativePluginFeatures.AchievementPlugin
+					NativePluginManager.NativePluginFeatures.GAME_SERVICES
 			);
 			string first_login_cancel_gameservices = EncryptedPlayerPrefs.GetString("first_login_cancel_gameservices", string.Empty);
 			if (string.IsNullOrEmpty(first_login_cancel_gameservices))
@@ -356,12 +354,12 @@ namespace Saga
 			ResourceManager.Instance.ClearIgnoreList();
 			ResourceManager.Instance.UnloadAll();
 
-			if (ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.NONE)
+			if (ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.UNCHECKED)
 			{
 				ResourceManager.Instance.CheckAssetBundles();
 			}
 				
-			while (ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.NONE
+			while (ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.UNCHECKED
 				   || ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.UPDATE_CHECKING)
 			{
 				yield return null;
@@ -987,19 +985,19 @@ namespace Saga
 		{
 			switch (_msg.StateCode)
 			{
-				case (int) PopUpTypeConst.Type.ERROR_OLD_CLIENTVERSION:
+				case StateConst.STATE_AUTH_VERSION_NEED_UPDATE:
 					RequestApplicationUpdate();
 					break;
-				case (int)PopUpTypeConst.Type.ERROR_NOW_MAINTENANCE:
-				case (int)PopUpTypeConst.Type.ERROR_MAINTENANCE_SERVER_STATUS:
+				case StateConst.STATE_SERVER_ON_MAINTENANCE:
+				case StateConst.STATE_SERVER_RESERVE_MAINTENANCE:
 					UnderMaintenanceServer();
 					break;
-				case (int)GameMessage.Code.CONNECTION_ERROR:
+				case (int)ExceptionType.TIMEOUT:
 					AuthenticationTimeout();
 					break;
-				case (int)LoginMessage.Code.POPUP_ACCOUNT_BAN:
-				case (int)LoginMessage.Code.POPUP_CHEAT_BAN:
-				case (int)LoginMessage.Code.POPUP_ACCOUNT_INVALID:
+				case StateConst.STATE_AUTH_ACCOUNT_LOCK:
+				case StateConst.STATE_AUTH_ACCOUNT_LIMIT_LOCK:
+				case StateConst.STATE_AUTH_PLAYER_LOCK:
 					AccountBanMessage.Show(_msg);
 					break;
 				default:

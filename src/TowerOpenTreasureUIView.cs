@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
-using Tower;
+using static Saga.Tower;
 
 namespace Saga
 {

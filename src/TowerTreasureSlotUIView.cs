@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System;
-using Tower;
+using static Saga.Tower;
 
 namespace Saga
 {

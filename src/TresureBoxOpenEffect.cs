@@ -3,11 +3,9 @@ namespace Saga {
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using Metis.Core;
 
-	using QuestMap;
+	using static QuestMap;
 
-	using DownloadAll;
 	using UnityEngine.UI;
 
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Matrix;
 
 namespace Saga.Characters {
     /// <summary>
@@ -213,10 +212,10 @@ namespace Saga.Characters {
             var controller = characterActor.controller as CharacterBaseController;
             var obj = GameObject.Find("CharacterRenderCamera");
             if (controller.model.info.Has) {
-                controller.view.SetResumeColor();
+                controller.view.SetResumeColor(CharacterEffect.MULCOLOR_BLACK_OUT);
             }
             else {
-                controller.view.SetPauseColor();
+                controller.view.SetPauseColor(CharacterEffect.MULCOLOR_BLACK_OUT);
             }
             obj.SetActive(true);
             var temp = obj.transform.position;
@@ -289,7 +288,7 @@ namespace Saga.Characters {
                 // after any initial delay.
                 yield return new WaitForSeconds(0.5f);
                 if (controller != null && controller.view != null) {
-                    controller.view.SetHomeWait();
+                    controller.view.SetHomeWait(true);
                 }
             }
         }

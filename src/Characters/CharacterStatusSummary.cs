@@ -259,7 +259,7 @@ namespace Saga.Characters
 		/// Previews a level and exp fill without changing the character; the gauge's grandparent is
 		/// hidden when _gaugeActive is false.
 		/// </summary>
-		public void SimulateEnhance(int _level, float _normalizeExp, bool _gaugeActive)
+		public void SimulateEnhance(int _level, float _normalizeExp, bool _gaugeActive = true)
 		{
 			this.SetLevelText(_level);
 			if (_gaugeActive)

@@ -10,7 +10,7 @@ namespace Saga.Characters
 	/// One recycled cell of the horizontal character scroll; UpdateItem rebuilds its icon for the
 	/// character at the given index.
 	/// </summary>
-	public class CharactersListIcon : UIBehaviour, Item
+	public class CharactersListIcon : UIBehaviour, InfiniteScrolls.Item
 	{
 		[SerializeField]
 		private HorizonScrollCharacters scrolls;
@@ -88,7 +88,7 @@ namespace Saga.Characters
 				return;
 			}
 			// Outside normal view mode, characters the player does not own cannot be selected.
-			if (this.scrolls.viewState != CharactersViewState.ViewMode.NORMAL && !this.iconComponent.character.Has)
+			if (this.scrolls.viewState != CharactersViewState.ViewState.NORMAL && !this.iconComponent.character.Has)
 			{
 				CharactersViewState.ShowUnavailablePopup();
 				return;

@@ -350,7 +350,7 @@ namespace Saga.Characters
 
 			// -1 matches DISABLED_ITEM_WIZARD, so no wizard is restored when none existed.
 			var equipOrbIndex = -1;
-			if (itemWizardForResore.createState != ItemWizard.ContentLoadingState.NOT_EXIST) 
+			if (itemWizardForResore.createState != ItemWizard.ContentLoadingState.NONE) 
 			{
 				equipOrbIndex = itemWizardForResore.orbIndex;
 			}

@@ -21,6 +21,10 @@ namespace Saga.Characters
 			NORMAL,
 			ORB,
 			EQUIPMENT,
+			/// <summary>
+			/// No view yet, before the main script is set.
+			/// </summary>
+			UNKNOWN,
 		}
 
 		[SerializeField]

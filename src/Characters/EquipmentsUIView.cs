@@ -1,5 +1,3 @@
-using Certify;
-using Saga.Skills;
 using Saga.Tutorials;
 using UnityEngine;
 using UnityEngine.UI;

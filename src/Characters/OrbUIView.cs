@@ -485,7 +485,7 @@ namespace Saga.Characters
 			Character chara = GameManager.Instance.charactersHolder.Get(currentCharacterId);
 			if (chara == null) return;
 
-			UserData userData = GameManager.GetPlayer();
+			Player userData = GameManager.GetPlayer();
 			// Mana is checked before sending. If it is short, a recommendation popup appears
 			// instead and nothing is sent.
 			if(chara.GetNeedManaForGradeUp() > userData.mana){

@@ -237,7 +237,7 @@ namespace RalnoTec
 			if (partyName != null && partyName == string.Empty) {
 				partyName = "无";
 			}
-			JsonObject obj = new JsonObject ();
+			JSONClass obj = new JSONClass ();
 			try {
 				obj.Add ("roleId", id);
 				obj.Add ("roleName", name);

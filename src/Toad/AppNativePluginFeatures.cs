@@ -1,4 +1,3 @@
-using VoxelBusters.Utility;
 using VoxelBusters.NativePlugins;
 
 namespace Toad

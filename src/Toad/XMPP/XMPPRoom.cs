@@ -45,7 +45,7 @@ namespace Toad.XMPP
             Message im = new Message()
             {
                 To = roomUri,
-                Type = MessageType.Groupchat,
+                Type = MessageType.groupchat,
                 Body = _message,
             };
 

@@ -7,15 +7,10 @@ using Matrix.License;
 using Matrix.Xml;
 using Matrix.Xmpp;
 using Matrix.Xmpp.Client;
-using Matrix.Xmpp.Component;
 using Matrix.Xmpp.Base;
 using Matrix.Xmpp.Sasl;
-using Matrix.Xmpp.Stream;
-using Matrix.Xmpp.Tls;
 using Matrix.Xmpp.Roster;
 using Matrix.Xmpp.Vcard;
-using Matrix.Xmpp.Register;
-using Matrix.Xmpp.Pubsub;
 
 namespace Toad.XMPP
 {

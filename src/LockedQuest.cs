@@ -1,0 +1,6 @@
+namespace Saga
+{
+	public class LockedQuest
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Saga
+{
+	public class PKGuildBattleSkillRecoverAllCharacters : RoundTripPacketRequest
+	{
+		protected override PacketResult OnRecived(IMessage message)
+		{
+			return PacketResult.SUCCESS;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Saga
+{
+	public class QuestMapIconUIView : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Saga
+{
+	public class ScenarioQuestChapters
+	{
+		public class Chapter
+		{
+		}
+	}
+}
