@@ -16,7 +16,8 @@ namespace Saga
 		{
 			NONE = 0,
 			SKILL = 1 << 1,
-			UI_PAUSE = 1 << 2
+			UI_PAUSE = 1 << 2,
+			ALL = SKILL | UI_PAUSE
 		};
 
 		public ActorModel model;

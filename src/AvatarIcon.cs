@@ -85,10 +85,21 @@ namespace Saga
 			}
 		}
 
+		/// <summary>
+		/// The frame comes from the character frame sheet, loaded first when it is not yet.
+		/// </summary>
 		public void SetFrameImage(int _iconFrameId)
 		{
 			iconFrameId = _iconFrameId;
-			frameImage.sprite = Singleton<ResourceManager>.Instance.FetchCharacterFrame(_iconFrameId);
+			Singleton<ResourceManager>.Instance.GetAssetBundle(ResourceManager.GetCharacterFrameAssetPath(), AssetType.SPRITESHEET, false, (UnityEngine.Object _res) =>
+			{
+				// A frame set again while this one loaded wins.
+				if (this == null || iconFrameId != _iconFrameId)
+				{
+					return;
+				}
+				frameImage.sprite = Singleton<ResourceManager>.Instance.FetchCharacterFrame(_iconFrameId);
+			});
 		}
 
 		/// <summary>

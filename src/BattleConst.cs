@@ -72,6 +72,23 @@ namespace Saga
 		/// </summary>
 		public const int	BATTLE_ID_LOCKED_QUEST		= 30;
 		/// <summary>
+		/// The battle ids under the names BattleModel reads them by.
+		/// </summary>
+		public enum BattleID
+		{
+			FIELD = BATTLE_ID_QUEST,
+			PVP = BATTLE_ID_ARENA,
+			GRAND_ARENA = BATTLE_ID_GRAND_ARENA,
+			GUILD = BATTLE_ID_GUILD_BATTLE,
+			STORY = BATTLE_ID_SCENARIO_QUEST,
+			FIELD_NEXTSTAGE = BATTLE_ID_SCENARIO_QUEST,
+			SCENARIO_EX = BATTLE_ID_SCENARIO_QUEST_BOSS,
+		}
+		/// <summary>
+		/// グランドアリーナの対戦数(パーティ数)
+		/// </summary>
+		public const int	GRAND_ARENA_TRY_MAX			= 3;
+		/// <summary>
 		/// 最大行動ポイント
 		/// </summary>
 		public const int	MAX_SKILL_POINT				= 100;
@@ -405,6 +422,7 @@ namespace Saga
 		/// </summary>
 		public enum AttackType
 		{
+			NONE = 0,			// 指定なし
 			PHYSICAL = 1,		// 物理
 			MAGIC ,				// 魔法
 			ALL,				// 全体
@@ -476,6 +494,9 @@ namespace Saga
 			NORMAL,				//通常
 			PLAYER,				//プレイヤー反撃
 			ENEMY,				//エネミー反撃
+			NONE = NORMAL,
+			GOOD = PLAYER,
+			BAD = ENEMY,
 		}
 
 		/// <summary>
@@ -483,6 +504,7 @@ namespace Saga
 		/// </summary>
 		public enum CameraType
 		{
+			NONE = 0,			// 未設定
 			ACTIVE = 1,			// 味方行動時
 			ACTIVE2,			// ボス行動時
 		}
@@ -539,9 +561,19 @@ namespace Saga
             FIRST_MEET = 3,                                 // 初見報酬
         }
 
+		/// <summary>
+		/// The "type" of a dropped reward: the content type of its item or equipment.
+		/// </summary>
+		public enum DropType
+		{
+			ITEM = CommonConst.CONTENT_TYPE_ITEM,
+			EQUIPMENT = CommonConst.CONTENT_TYPE_EQUIPMENT,
+		}
+
 		public enum DamageTextType
 		{
 			NORMAL,	//通常ダメージ
+			DAMAGE = NORMAL,
 			HEAL,	//回復
 			DODGE,	//回避
 			MISS,	//ミス
@@ -610,6 +642,7 @@ namespace Saga
 		public enum QuestBattlePhase
 		{
 			NONE,
+			START = NONE,
 			BATTLE_WAVE,			// バトル中
 			ULTIMATE_BURST,			// 必殺
 			ACTION_SKILL,			// 行動スキル

@@ -688,7 +688,7 @@ namespace Saga
 				uiView.SetResultViewBlock(true);
 
 				SoundPlayer.Instance.PlaySE(SoundPlayer.SE.BATTLE_WIN);
-				while (uiView != null && uiView.resultView.step != BattleResultView.Step.IDLE)
+				while (uiView != null && uiView.resultView.step != BattleResultUIView.STEP.NONE)
 				{
 					yield return null;
 				}
@@ -735,7 +735,7 @@ namespace Saga
 				uiView.SetResultViewBlock(true);
 
 				SoundPlayer.Instance.PlaySE(SoundPlayer.SE.BATTLE_LOSE);
-				while (uiView != null && uiView.resultView.step != BattleResultView.Step.IDLE)
+				while (uiView != null && uiView.resultView.step != BattleResultUIView.STEP.NONE)
 				{
 					yield return null;
 				}

@@ -28,7 +28,7 @@ namespace Saga
 			if(chat != null) chat.SetActive(false);
 
 			this.playerPartyList = new List<Dictionary<string, int>>();
-			int[] pList = SingletonMonoBehaviour<QuestBattleParameter>.Instance.party;
+			int[] pList = SingletonBehaviour<QuestBattleParameter>.Instance.party;
 			int playerId = GameManager.GetPlayer().playerId;
 			for(int i = 0; i < pList.Length; i++)
 			{
@@ -51,7 +51,7 @@ namespace Saga
 
 			Dictionary<string, object> battleData = new Dictionary<string, object>()
 			{
-				{ "questId", SingletonMonoBehaviour<QuestBattleParameter>.Instance.questId },
+				{ "questId", SingletonBehaviour<QuestBattleParameter>.Instance.questId },
 				{ "battleData", Singleton<Quest>.Instance.GetBattleData() },
 				{ "party", characterList },
 				{ "battleId", -2 },

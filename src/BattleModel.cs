@@ -12,6 +12,26 @@ namespace Saga
      */
     public class BattleModel : System.IDisposable {
 
+        /// <summary>
+        /// ストーリー発動のタイミング: the BattleConst.STORY_TYPE_ states.
+        /// </summary>
+        public enum EventStoryType
+        {
+            WAVE_ONE_START = BattleConst.STORY_TYPE_WAVE1_START,
+            WAVE_ONE_END = BattleConst.STORY_TYPE_WAVE1_END,
+            WAVE_TWO_INIT = BattleConst.STORY_TYPE_WAVE2_RUN,
+            WAVE_TWO_START = BattleConst.STORY_TYPE_WAVE2_START,
+            WAVE_TWO_END = BattleConst.STORY_TYPE_WAVE2_END,
+            WAVE_THREE_INIT = BattleConst.STORY_TYPE_WAVE3_RUN,
+            WAVE_THREE_START = BattleConst.STORY_TYPE_WAVE3_START,
+            WAVE_THREE_END = BattleConst.STORY_TYPE_WAVE3_END,
+            BOSS_HP_75 = BattleConst.STORY_TYPE_BOSS_75,
+            BOSS_HP_50 = BattleConst.STORY_TYPE_BOSS_50,
+            BOSS_HP_25 = BattleConst.STORY_TYPE_BOSS_25,
+            BOSS_HP_0 = BattleConst.STORY_TYPE_BOSS_0,
+            TUTORIAL = BattleConst.STORY_TYPE_TUTORIAL,
+        }
+
         // 高速再生フラグ
         private bool highSpeedPlay = false;
 
@@ -621,9 +641,7 @@ namespace Saga
             {
                 return this.BattleId == (int)BattleConst.BattleID.PVP ||
                         this.BattleId == (int)BattleConst.BattleID.GUILD ||
-                        this.BattleId == (int)BattleConst.BattleID.GRAND_ARENA||
-                        this.BattleId == (int)BattleConst.BattleID.TOURNAMENT_ARENA||
-                        this.BattleId == (int)BattleConst.BattleID.TOURNAMENT;
+                        this.BattleId == (int)BattleConst.BattleID.GRAND_ARENA;
             }
         }
 
@@ -1363,7 +1381,7 @@ namespace Saga
             {
                 if (_atkInfo != null)
                 {
-                    NotificationCenter.Instance.PostNotification("GlobalNotifyAttackHitCheck", _atkInfo);
+                    NotificationCenter.Instance.PostNotification("GlobalNotifyAttackHitCheck", new object[] { _atkInfo });
                 }
 
                 if (_actor != null)
@@ -1807,7 +1825,7 @@ namespace Saga
             return star;
         }
 
-        public void AddAttackValues(CharacterConst.PartyType _partyType, int _characterId, String _actorId, int _attackValue)
+        public void AddAttackValues(CharacterConst.PartyType _partyType, int _characterId, String _actorId, int _attackValue = 0)
         {
             if (!IsAddAttackValues(_partyType))
             {

@@ -523,7 +523,7 @@ namespace Saga
 			// The Grand Arena shows one ranking popup and one party row per round. Rounds judged
 			// NONE get no ranking data. These objects are named "TotalAttackValuesPopupN" and
 			// "partyN" and are created by ShowGrandArenaResultCoroutine, which must run first.
-			if (model.BattleId == QuestConst.GRAND_ARENA_QUEST_ID)
+			if (model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
 			{
 				for (int i = 0; i < BattleConst.GRAND_ARENA_TRY_MAX; ++i)
 				{
@@ -593,12 +593,12 @@ namespace Saga
 			resultItemLine.SetActive(false);
 
 			// Tips are skipped during the tutorial and in the Grand Arena.
-			if (!Saga.Tutorials.Tutorial.isAvailable && (model.BattleId != QuestConst.GRAND_ARENA_QUEST_ID))
+			if (!Saga.Tutorials.Tutorial.isAvailable && (model.BattleId != BattleConst.BATTLE_ID_GRAND_ARENA))
 			{
 				ShowResultTips();
 			}
 
-			if (model.BattleId == QuestConst.GRAND_ARENA_QUEST_ID)
+			if (model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
 			{
 				for (int i = 0; i < BattleConst.GRAND_ARENA_TRY_MAX; ++i)
 				{
@@ -776,7 +776,7 @@ namespace Saga
 				int amount = Extensions.ToInt(data["amount"]);
 
 				Transform icon = null;
-				if (type == Reward.REWARD_TYPE_MS_ITEM)
+				if (type == CommonConst.CONTENT_TYPE_ITEM)
 				{
 					Item item = Item.Create(id, amount);
 
@@ -788,12 +788,12 @@ namespace Saga
 						icon = ItemRuneIcon.transform;
 					}
 				}
-				else if (type == Reward.REWARD_TYPE_MS_EQUIPMENT)
+				else if (type == CommonConst.CONTENT_TYPE_EQUIPMENT)
 				{
 					int star = 1;
-					if (data.ContainsKey(Reward.REWARD_STAR))
+					if (data.ContainsKey(Equipment.PARAM_STAR))
 					{
-						star = Extensions.ToInt(data[Reward.REWARD_STAR]);
+						star = Extensions.ToInt(data[Equipment.PARAM_STAR]);
 					}
 
 					Dictionary<string, object> equipData = new Dictionary<string, object>()
@@ -958,7 +958,7 @@ namespace Saga
 				}
 
 				// 塔の場合はバーを表示する為、気持ち大きく表示する。
-				if (character.ownerPlayerId == playerId && model.BattleId == QuestConst.TOWER_QUEST_ID)
+				if (character.ownerPlayerId == playerId && model.BattleId == BattleConst.BATTLE_ID_TOWER)
 				{
 					// 塔は結果の葉ページで特性が被って表示されてしまうの消す。
 					view.SetTowerLayout();
@@ -967,7 +967,7 @@ namespace Saga
 				CharacterRawIcon charaIcon = CharacterHelper.CreateIcon(character, defines);
 				charaIcon.ChangeScale(1.4f);
 
-				if (character.ownerPlayerId == playerId && model.BattleId == QuestConst.TOWER_QUEST_ID)
+				if (character.ownerPlayerId == playerId && model.BattleId == BattleConst.BATTLE_ID_TOWER)
 				{
 					int currentHp = 0;
 					int maxHp = character.hp;
@@ -1270,7 +1270,7 @@ namespace Saga
 			ConnectBattleModel connectModel = model as ConnectBattleModel;
 			if (connectModel == null)
 			{
-				if (model.BattleId != QuestConst.GRAND_ARENA_QUEST_ID)
+				if (model.BattleId != BattleConst.BATTLE_ID_GRAND_ARENA)
 				{
 					btnData.gameObject.SetActive(true);
 				}
@@ -1441,8 +1441,8 @@ namespace Saga
 			}
 
 			// イベント（闇夜除く）、挑戦、塔はリトライ機能無効とする
-			if (model.BattleId == QuestConst.EVENT_QUEST_ID || model.BattleId == QuestConst.GRAND_ARENA_QUEST_ID ||
-				model.BattleId == QuestConst.TOWER_QUEST_ID || model.BattleId == QuestConst.CONNECT_QUEST_ID || model.BattleId == QuestConst.SOZ_EVENT_QUEST_ID)
+			if (model.BattleId == QuestConst.EVENT_QUEST_ID || model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA ||
+				model.BattleId == BattleConst.BATTLE_ID_TOWER || model.BattleId == BattleConst.BATTLE_ID_CONNECT || model.BattleId == QuestConst.SOZ_EVENT_QUEST_ID)
 			{
 				btnRetry.gameObject.SetActive(false);
 				return;
@@ -1454,7 +1454,7 @@ namespace Saga
 			// 各クエストの残り挑戦回数取得
 			if (Singleton<Quest>.Instance.IsCharacterQuest())
 			{
-				if (model.BattleId == QuestConst.LOCKED_QUEST_ID)
+				if (model.BattleId == BattleConst.BATTLE_ID_LOCKED_QUEST)
 				{
 					// 施錠クエストはリトライ経由でまた扉を開けることが出来る仕様なのでリトライ対象
 					btnRetry.gameObject.SetActive(true);
@@ -1483,7 +1483,7 @@ namespace Saga
 			}
 
 			// 施錠クエストのキー数確認
-			if (model.BattleId == QuestConst.LOCKED_QUEST_ID)
+			if (model.BattleId == BattleConst.BATTLE_ID_LOCKED_QUEST)
 			{
 				_active = false;
 				int totalKeyAmount = Singleton<Quest>.Instance.SpendKeys.KeyAmount + Singleton<Quest>.Instance.SpendKeys.SuperKeyAmount;
@@ -1558,7 +1558,7 @@ namespace Saga
 
 						gameObject.SetActive(true);
 
-						if (model.BattleId == QuestConst.GRAND_ARENA_QUEST_ID)
+						if (model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
 						{
 							StartCoroutine(ShowGrandArenaResultCoroutine());
 						}
@@ -1579,7 +1579,7 @@ namespace Saga
 							step = STEP.SHOW_PLAYER_EXP;
 						}
 
-						if (model.BattleId == QuestConst.GRAND_ARENA_QUEST_ID)
+						if (model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
 						{
 							if (model.GetGrandArenaTotalJudge() == BattleConst.Judge.WIN)
 							{
@@ -1715,7 +1715,7 @@ namespace Saga
 						{
 							// この二種類はレアドロップを発生させない。
 							if(model.BattleId == QuestConst.EVENT_QUEST_ID ||
-							   model.BattleId == QuestConst.GRAND_ARENA_QUEST_ID)
+							   model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
 							{
 								resultItemLine.SetActive(false);
 							}

@@ -56,7 +56,7 @@ namespace Saga
 			if(!GameManager.Instance.charactersHolder.IsInitialized())yield return null;
 
 			if (!parameter.ContainsKey("characterIds")) {
-				int[] pList = SingletonMonoBehaviour<QuestBattleParameter>.Instance.party;
+				int[] pList = SingletonBehaviour<QuestBattleParameter>.Instance.party;
 				for (int i = 0; i < pList.Length; i++)
 				{
 					Character character = GameManager.Instance.charactersHolder.Get (pList[i]);
@@ -77,7 +77,7 @@ namespace Saga
 
 			Dictionary<string, object> battleData = new Dictionary<string, object>()
 			{
-				{ "questId", SingletonMonoBehaviour<QuestBattleParameter>.Instance.questId },
+				{ "questId", SingletonBehaviour<QuestBattleParameter>.Instance.questId },
 				{ "battleData", GenerateBattleData() },
 				{ "party", this.playerList },
 				{ "battleId", -2 },
@@ -121,7 +121,7 @@ namespace Saga
                 }
 			    data.Add("stageId", this.configDatas[TestBattleConfigPopup.ConfigType.STAGE.ToString()].ToInt());
 
-                data.Add("battleMode", (int)BattleConst.BattleType.DEBUG);
+                data.Add("battleMode", BattleConst.BATTLE_ID_DEBUG);
 			return data;
             }
 		}

@@ -176,19 +176,19 @@ namespace Saga
                 transform.Find("HeaderArea/Mana").gameObject.SetActive(false);
                 transform.Find("HeaderArea/Tresure").gameObject.SetActive(false);
             }
-            else if(this.model.BattleId == Quest.GrandArenaBattleId)
+            else if(this.model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
             {
                 waveCount.SetActive(false);
                 transform.Find("HeaderArea/Mana").gameObject.SetActive(false);
                 transform.Find("HeaderArea/Tresure").gameObject.SetActive(false);
             }
-            else if(this.model.BattleId == Quest.TowerBattleId)
+            else if(this.model.BattleId == BattleConst.BATTLE_ID_TOWER)
             {
                 waveCount.SetActive(false);
                 transform.Find("HeaderArea/Mana").gameObject.SetActive(false);
                 transform.Find("HeaderArea/Tresure").gameObject.SetActive(false);
             }
-            else if(this.model.BattleId == Quest.RaidBattleId || this.model.BattleId == Quest.BossRaidBattleId)
+            else if(this.model.BattleId == BattleConst.BATTLE_ID_GUILD_BATTLE || this.model.BattleId == BattleConst.BATTLE_ID_GUILD_BATTLE_BOSS)
             {
                 waveCount.SetActive(false);
                 transform.Find("HeaderArea/Mana").gameObject.SetActive(false);
@@ -241,7 +241,7 @@ namespace Saga
             cam.orthographic = false;
             cutinCamera.transform.Find("UI/CutinImage").transform.position = new Vector3(0, 0, 120.0f);
 
-            if(this.model.BattleId == Quest.GrandArenaBattleId)
+            if(this.model.BattleId == BattleConst.BATTLE_ID_GRAND_ARENA)
             {
                 ResourceRequest ret = Resources.LoadAsync<GameObject>("UI/Arena/GrandArenaBattleTeamIcons");
                 yield return ret;
@@ -281,11 +281,11 @@ namespace Saga
                     // gets the highlight effect.
                     if(i+1 == this.model.BattleCount)
                     {
-                        GameObject eff = Instantiate(teamIcons.teamIconEffectPrefab);
+                        GameObject eff = Instantiate(teamIcons.teamIconEffectPrefab) as GameObject;
                         eff.transform.SetParent(teamIcons.teamIcons[i].transform, false);
                     }
 
-                    GrandArenaBattleTeamIconUIView teamIcon = Instantiate(teamIcons.teamIconPrefab).GetComponent<GrandArenaBattleTeamIconUIView>();
+                    GrandArenaBattleTeamIconUIView teamIcon = (Instantiate(teamIcons.teamIconPrefab) as GameObject).GetComponent<GrandArenaBattleTeamIconUIView>();
                     teamIcon.transform.SetParent(teamIcons.teamIcons[i].transform, false);
 
                     if(winSprite != null)   // 読込失敗時はありものを使用
@@ -328,7 +328,7 @@ namespace Saga
             }
 
             // UIエフェクト
-            if (this.model.BattleId == Quest.TowerBattleId) {
+            if (this.model.BattleId == BattleConst.BATTLE_ID_TOWER) {
                 //タワー用の追加UI（倍率表示のみ）
                 int tower_floor_no = 0;
                 TowerBattleData data = (TowerBattleData)this.model.battleParam["towerData"];
@@ -1379,15 +1379,15 @@ namespace Saga
         public void OnRetireButton()
         {
             QuestBattleRetirePopup.TYPE type = QuestBattleRetirePopup.TYPE.NONE;
-            if (model.BattleId == Quest.TowerBattleId)
+            if (model.BattleId == BattleConst.BATTLE_ID_TOWER)
             {
                 type = QuestBattleRetirePopup.TYPE.TOWER;
             }
-            else if (model.BattleId == Quest.RaidBattleId || model.BattleId == Quest.BossRaidBattleId)
+            else if (model.BattleId == BattleConst.BATTLE_ID_GUILD_BATTLE || model.BattleId == BattleConst.BATTLE_ID_GUILD_BATTLE_BOSS)
             {
                 type = QuestBattleRetirePopup.TYPE.GUILD_BATTLE;
             }
-            else if (model.BattleId == Quest.LockedQuestBattleId)
+            else if (model.BattleId == BattleConst.BATTLE_ID_LOCKED_QUEST)
             {
                 type = QuestBattleRetirePopup.TYPE.LOCKED_QUEST;
             }

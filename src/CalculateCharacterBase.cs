@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Saga.Tutorials;
-using Saga.Utility;
 
 namespace Saga
 {

@@ -47,6 +47,13 @@ namespace Saga
 		}
 
 		/// <summary>
+		/// A tap on the screen; the cameras that play an opening skip it on a tap.
+		/// </summary>
+		public virtual void TouchPointerDown()
+		{
+		}
+
+		/// <summary>
 		/// Moves the look target to _position.
 		/// </summary>
 		protected virtual void CameraMoveEvent(Vector3 _position)

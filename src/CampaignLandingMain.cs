@@ -115,13 +115,13 @@ namespace Saga
             var args = new Dictionary<string, object> {
                 { "landing_page_id", landingPadeId }
             };
-            Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketMessage.PACKET_CMD.CAMPAIGN_LANDING_DATA, args, 30));
+            Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_LANDING_PAGE_LOAD, args, 30));
         }
 
         /// <summary>
         /// キャンペーンランディングデータを取得後の処理
         /// </summary>
-        [PacketDispatch((int)PacketMessage.PACKET_CMD.CAMPAIGN_LANDING_DATA)]
+        [PacketDispatch(PacketConst.PK_LANDING_PAGE_LOAD)]
         public PacketResult ReceivedCampaignLandingData(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -178,10 +178,10 @@ namespace Saga
                 { "landing_page_id", landingPadeId },
                 { "landing_page_banner_id", _bannerId },
             };
-            Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketMessage.PACKET_CMD.CAMPAIGN_LANDING_UPDATE_FLAG, args, 30));
+            Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_LANDING_PAGE_FLUSH_BANNER_BADGES, args, 30));
         }
 
-        [PacketDispatch((int)PacketMessage.PACKET_CMD.CAMPAIGN_LANDING_UPDATE_FLAG)]
+        [PacketDispatch(PacketConst.PK_LANDING_PAGE_FLUSH_BANNER_BADGES)]
         public PacketResult ReceivedUpdateDisplayedFlag(IMessage _msg)
         {
             waitingUpdateBanner = false;

@@ -2058,7 +2058,7 @@ namespace Saga
                 // Healing oneself shows no line.
                 if (0 != _healInfo.actorId.CompareTo(actorId))
                 {
-                    object[] objs = new object[] { (int)CharacterConst.SerifType.HEAL, false, actorId };
+                    object[] objs = new object[] { (int)CharacterSerifType.HEAL, false, actorId };
                     Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyShowCharacterSerif", objs);
                 }
             }
@@ -2299,7 +2299,7 @@ namespace Saga
             notify.Notify<IChangeParamListener>((listener) => {
                     listener.NotifyDefeatEnemy();
             });
-            object[] objs = new object[] { (int)CharacterConst.SerifType.DEFEAT_ENEMY, false, actorId };
+            object[] objs = new object[] { (int)CharacterSerifType.DEFEAT_ENEMY, false, actorId };
             Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyShowCharacterSerif", objs);
         }
 

@@ -1854,7 +1854,7 @@ public class CharacterBaseView : ActorView, CharacterBaseModel.IChangeParamListe
     public void NotifyAddStatusEffect(CharacterConst.Parameter _id, int _value, BattleConst.EffectParamsType _type) {
         lifeCanvas.AddStatusEffect(_id, _value, _type, model.IsBoss());
 
-        if (PerformanceSetting.GetQuality() != PerformanceSetting.Quality.LOW) {
+        if (PerformanceSetting.GetQuality() != PerformanceSetting.QUALITY_LOW) {
             string effectPath = _value > 0 ? "Additional/Effects/Battle/AutoSkill/Prefab/EF_Battle_1052" : "Additional/Effects/Battle/AutoSkill/Prefab/EF_Battle_1053";
             string[] splits = effectPath.Split('/');
             Transform effect = transform.Find(splits[splits.Length - 1]);

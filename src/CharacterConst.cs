@@ -48,6 +48,12 @@ namespace Saga
             /// The skill pose played again from its start; masters that disable it mean SKILL.
             /// </summary>
             SKILL_LOOP_RESTART = SKILL,
+            /// <summary>
+            /// Menu entries of the motion test: IDLE with the home-wait blend, and the skill pose
+            /// without a skill.
+            /// </summary>
+            HOME_WAIT = 19,
+            SKILL_SIMPLE = 20,
         }
 
         /// <summary>
@@ -184,7 +190,11 @@ namespace Saga
             GROUND = 0,
             AVIATION = 1,
             MOVE_AVIATION = 2,
-            ODIN = 3
+            ODIN = 3,
+            /// <summary>
+            /// On the ground, as the battle view calls it.
+            /// </summary>
+            NORMAL = GROUND,
         }
 
         public enum State {
@@ -193,7 +203,11 @@ namespace Saga
 
         public enum PartyType {
             PLAYER = 0,
-            ENEMY = 1
+            ENEMY = 1,
+            /// <summary>
+            /// The player's side, as the battle model calls it.
+            /// </summary>
+            ALLIANCE = PLAYER,
         }
 
         /// <summary>

@@ -86,6 +86,10 @@ namespace Saga
 			/// The battle icon's defeat (死) image.
 			/// </summary>
 			BATTLE_ICON_SHI	= DEFEAT,
+			HIDE_COST_RARITY_JOB		= FRAME	| ICON	| LEVEL,
+			HIDE_COST_RARITY_JOB_LEVEL	= FRAME	| ICON,
+			ONLY_SHOW_CLASS_TYPE		= FRAME	| ICON	| FORMATION,
+			WITHOUT_CLASS_TYPE			= FRAME	| ICON,
 			/// <summary>
 			/// ALL covers bits 0-15 only, so HP_BAR, SKILL_BAR, PARTY_NUMBER and EVENT_SPECIAL
 			/// (bits 16-19) are not included in it.
@@ -98,6 +102,11 @@ namespace Saga
 			NORMAL,
 			DANGER,
 			DISABLE,
+			/// <summary>
+			/// A silhouette.
+			/// </summary>
+			BLACK,
+			GRAY = DISABLE,
 		}
 
 		/// <summary>
@@ -551,6 +560,10 @@ namespace Saga
 
 			case CharacterRawIcon.IconColors.DISABLE:
 				SetIconColor(new Color(0.5f, 0.5f, 0.5f, 1), _isDraw);
+				break;
+
+			case CharacterRawIcon.IconColors.BLACK:
+				SetIconColor(new Color(0, 0, 0, 1), _isDraw);
 				break;
 
 			default:

@@ -76,7 +76,7 @@ namespace Saga
 					{ ".ver", 2 }
 				}
 				,
-				( int )RequestId.CHARACTER_LIST
+				PacketMessage.DEFAULT_TIMEOUT
 			) );
 		}
 
@@ -93,7 +93,7 @@ namespace Saga
 			// Cleared only by ReceiveUptodateHolder. If no response comes, IsWaiting stays true.
 			isWaiting = true;
 			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CHARACTER_INITIALIZE,
-			                                                      null, (int)RequestId.CHARACTER_LIST));
+			                                                      null, PacketMessage.DEFAULT_TIMEOUT));
 		}
 
 		/// <summary>

@@ -232,7 +232,7 @@ namespace Saga
 							// On low quality the effect object is skipped, but the log line below
 							// is still written, so every client logs the burst whatever its
 							// settings.
-							if (PerformanceSetting.GetQuality() != PerformanceSetting.QUALITY.LOW)
+							if (PerformanceSetting.GetQuality() != PerformanceSetting.QUALITY_LOW)
 							{
 								Vector3 position = new Vector3(_battleCommand.param[1].ToFloat(), _battleCommand.param[2].ToFloat(), _battleCommand.param[3].ToFloat());
 								Quaternion rotation = new Quaternion(_battleCommand.param[4].ToFloat(), _battleCommand.param[5].ToFloat(), _battleCommand.param[6].ToFloat(), _battleCommand.param[7].ToFloat());
@@ -1177,7 +1177,7 @@ namespace Saga
 				if (_actor != null)
 				{
 					CharacterBaseController _con = _actor.controller as CharacterBaseController;
-					GameObjectExtensions.SetLayerRecursively(_con.view.gameObject, LayerMask.NameToLayer("FieldObject"));				
+					Extensions.SetLayerRecursively(_con.view.gameObject, LayerMask.NameToLayer("FieldObject"));				
 				}
 				model.skillUsers.Remove(model.skillUsers[j]);
 			}
@@ -1187,8 +1187,8 @@ namespace Saga
 			}
 			
 			uiView.ShowCutinImage(_actorId, charaController);
-			GameObjectExtensions.SetLayerRecursively(charaController.view.gameObject, LayerMask.NameToLayer("CutIn"));
-			GameObjectExtensions.SetLayerRecursively(charaController.view.LifeCanvas.gameObject, LayerMask.NameToLayer("FieldObject"));
+			Extensions.SetLayerRecursively(charaController.view.gameObject, LayerMask.NameToLayer("CutIn"));
+			Extensions.SetLayerRecursively(charaController.view.LifeCanvas.gameObject, LayerMask.NameToLayer("FieldObject"));
 			charaController.view.SetAilmentEffectLayer(LayerMask.NameToLayer("FieldObject"));
 
 			yield return new WaitForSeconds(0.8f);
@@ -1206,7 +1206,7 @@ namespace Saga
 				}	
 			}				
 			
-			GameObjectExtensions.SetLayerRecursively(charaController.view.gameObject, LayerMask.NameToLayer("FieldObject"));
+			Extensions.SetLayerRecursively(charaController.view.gameObject, LayerMask.NameToLayer("FieldObject"));
 			if (model.skillUsers.Contains(_actorId))
 			{
 				model.skillUsers.Remove(_actorId);
@@ -1258,7 +1258,7 @@ namespace Saga
 			}
 			
 			CharacterBaseController charaController = actor.controller as CharacterBaseController;
-			GameObjectExtensions.SetLayerRecursively(charaController.view.gameObject, LayerMask.NameToLayer("FieldObject"));
+			Extensions.SetLayerRecursively(charaController.view.gameObject, LayerMask.NameToLayer("FieldObject"));
 		}
 		
 

@@ -79,7 +79,7 @@ namespace Saga
             isConnectBattleReserveFixed = true;
 
             PacketMessage packet = PacketMessage.Create(
-                PacketMessage.PacketKind.CONNECT_BATTLE_FIXEDENTRY,
+                PacketConst.PK_CONNECT_BATTLE_RESERVE_FIXING,
                 new Dictionary<string, object>() { { "room_id", Extensions.ToInt(battleData["room_id"]) } }
                 );
 
@@ -243,7 +243,7 @@ namespace Saga
             {
                 // Only the fixed-entry reply is handled; every other packet type returns before
                 // the scene load below.
-                case PacketMessage.PacketKind.CONNECT_BATTLE_FIXEDENTRY:
+                case PacketConst.PK_CONNECT_BATTLE_RESERVE_FIXING:
                     if (!_msg.IsStateOK)
                     {
                         // On failure the connection is dropped and the player is sent home once
@@ -287,7 +287,7 @@ namespace Saga
 
             Network.Instance.ConnectBattleServer.Send(
                 PacketMessage.Create(
-                PacketMessage.PacketKind.CONNECT_BATTLE_RESERVE_CANCEL,
+                PacketConst.PK_CONNECT_BATTLE_RESERVE_CANCEL,
                 new Dictionary<string, object>() { { "room_id", Extensions.ToInt(battleData["room_id"]) } }
                 ));
         }

@@ -249,7 +249,7 @@ namespace Saga
 			if (_msg.MessageData.ContainsKey("event_id")) {
 				eventId = _msg.MessageData["event_id"].ToInt();
 			}
-			int playMode = (int)BattleConst.PlayMode.TWO;
+			int playMode = BattleConst.CONNECT_BATTLE_MULTI_PLAY;
 			if (_msg.MessageData.ContainsKey("play_mode")) {
 				playMode = _msg.MessageData["play_mode"].ToInt();
 			}

@@ -415,7 +415,7 @@ namespace Saga
                         }
                     );
 
-                    equipIcon = EquipmentHelper.CreateIcon(equipmentItem, EquipmentIcon.DefineParts.SIMPLE_ICON, isCount:false);
+                    equipIcon = EquipmentHelper.CreateIcon(equipmentItem, EquipmentIcon.DefineParts.SIMPLE_ICON, _isPopup:false);
                     equipIcon.notifyClicked = NotifyClickedEquipmentIcon;
                     equipIcon.EnableChangeScale(false);
                     equipIcon.ChangeScale(0.7f);

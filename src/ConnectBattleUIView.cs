@@ -536,7 +536,7 @@ namespace Saga
 			// Waits until the result view has gone back below its sequence step before sending the
 			// level-up notice, then waits for any open popup and for the remaining steps, so the
 			// first-meet reward popup comes last.
-			while (resultView.step >= ConnectBattleResultUIView.Step.SEQUENCE)
+			while (resultView.step > ConnectBattleResultUIView.STEP.NONE)
 			{
 				yield return null;
 			}
@@ -692,7 +692,7 @@ namespace Saga
 				_model.actorId,
 				_model.info.ultimeteSkillId,
 				_model.info.actionSkillId,
-                eventId: _eventId
+                _eventId: _eventId
 			);
             character.transform.SetParent(this.partyArea.transform, false);
             character.transform.localPosition = new Vector3(offset, -15, 0);

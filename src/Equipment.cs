@@ -20,6 +20,12 @@ namespace Saga
 		/// eight keys.
 		/// </summary>
 		public const int DISPLAY_PARAM_MAX = 4;
+
+		/// <summary>
+		/// Keys of the parameters Create reads.
+		/// </summary>
+		public const string PARAM_EQUIPMENT_ID = "equipment_id";
+		public const string PARAM_STAR = "star";
 		private Action<Equipment> getInformationCallback;
 
         /// <summary>

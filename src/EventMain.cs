@@ -672,13 +672,13 @@ namespace Saga
 		{
 			if(_msg.IsStateOK == false)
 			{
-				if(_msg.StateCode == (int)PacketState.MASTER_DATA_NOT_FOUND)
+				if(_msg.StateCode == StateConst.STATE_NO_MASTER_DATA)
 				{
 					MessageBox.Show(I18n.Instance.t("error_event_notexists", "error"), string.Empty, (sender, result)=>{
 						SceneManager.Instance.LoadScene(SceneManager.SceneId.EVENT);
 					});
 				}
-				else if(_msg.StateCode == (int)PacketState.SERVER_INTERNAL_ERROR)
+				else if(_msg.StateCode == StateConst.STATE_SYSTEM_ERROR)
 				{
 					SceneManager.Instance.LoadScene(SceneManager.SceneId.EVENT);
 				}
@@ -792,7 +792,7 @@ namespace Saga
 
 			if( ! _msg.IsStateOK)
 			{
-				if(_msg.StateCode == (int)PacketState.MASTER_DATA_NOT_FOUND)
+				if(_msg.StateCode == StateConst.STATE_NO_MASTER_DATA)
 				{
 					MessageBox.Show(I18n.Instance.t("error_event_notexists", "error"), string.Empty, (sender, result)=>{
 						SceneManager.Instance.LoadScene(SceneManager.SceneId.EVENT);
@@ -944,7 +944,7 @@ namespace Saga
 		{
 			if(_msg.IsStateOK == false)
 			{
-				if(_msg.StateCode == (int)PacketState.MASTER_DATA_NOT_FOUND)
+				if(_msg.StateCode == StateConst.STATE_NO_MASTER_DATA)
 				{
 					MessageBox.Show(I18n.Instance.t("error_event_notexists", "error"), string.Empty, (sender, result)=>{
 						SceneManager.Instance.LoadScene(SceneManager.SceneId.EVENT);
@@ -1108,7 +1108,7 @@ namespace Saga
 
 			if(_msg.IsStateOK == false)
 			{
-				if(_msg.StateCode == (int)PacketState.MASTER_DATA_NOT_FOUND)
+				if(_msg.StateCode == StateConst.STATE_NO_MASTER_DATA)
 				{
 					MessageBox.Show(I18n.Instance.t("error_event_notexists", "error"), string.Empty, (sender, result)=>{
 						SceneManager.Instance.LoadScene(SceneManager.SceneId.EVENT);
@@ -1171,7 +1171,7 @@ namespace Saga
 				if(quest.ContainsKey("item_" + i))
 				{
 					itemList.Add(new Dictionary<string, object>{
-						{"content_type", (int)ItemIcon.Kind.ITEM},
+						{"content_type", CommonConst.CONTENT_TYPE_ITEM},
 						{"item_id", Extensions.ToInt(quest["item_" + i])}});
 				}
 			}
@@ -1353,7 +1353,7 @@ namespace Saga
 				}
 				ItemIcon itemIcon = null;
 				EquipmentIcon equipmentIcon = null;
-				if(contentType == (int)ItemIcon.Kind.ITEM)
+				if(contentType == CommonConst.CONTENT_TYPE_ITEM)
 				{
 					Item holderItem = GameManager.Instance.itemHolder.Get(Extensions.ToInt(s["item_id"]));
 					// Items the holder does not know yet are built by the waiting coroutine, which
@@ -1373,7 +1373,7 @@ namespace Saga
 						}
 					}
 				}
-				else if(contentType == (int)ItemIcon.Kind.EQUIPMENT)
+				else if(contentType == CommonConst.CONTENT_TYPE_EQUIPMENT)
 				{
 					int star = 1;
 					if(s.ContainsKey("star"))

@@ -25,35 +25,35 @@ namespace Saga
             // itemの種別ごとの処理
             switch(_rewardData.contentType)
             {
-                case (int)GetItem.GetSupplyType.ITEM:
+                case CommonConst.CONTENT_TYPE_ITEM:
                     var itemBase = Item.Create(_rewardData.contentId, _rewardData.amount);
                     itemIcon = ItemHelper.CreateIcon(itemBase);
                     itemIcon.transform.SetParent(iconEmitter.transform, false);
                     rewardText.text = itemBase.itemName + " x " + _rewardData.amount;
                     break;
-                case (int)GetItem.GetSupplyType.TOKEN:
-                    itemIcon = ItemHelper.CreateIcon(ItemIcon.Type.TOKEN, _rewardData.contentId, _rewardData.amount);
+                case CommonConst.CONTENT_TYPE_TOKEN:
+                    itemIcon = ItemHelper.CreateIcon(CommonConst.CONTENT_TYPE_TOKEN, _rewardData.contentId, _rewardData.amount);
                     itemIcon.transform.SetParent(iconEmitter.transform, false);
                     rewardText.text = Token.GetTokenName(_rewardData.contentId) + " x " + _rewardData.amount;
                     break;
-                case (int)GetItem.GetSupplyType.GEM:
+                case CommonConst.CONTENT_TYPE_GEM:
                     // Gem, mana and stamina have a single kind each, so id 0 is passed and only
                     // the amount matters.
-                    itemIcon = ItemHelper.CreateIcon(ItemIcon.Type.GEM, 0, _rewardData.amount);
+                    itemIcon = ItemHelper.CreateIcon(CommonConst.CONTENT_TYPE_GEM, 0, _rewardData.amount);
                     itemIcon.transform.SetParent(iconEmitter.transform, false);
                     rewardText.text = I18n.Instance.t("gem") + " x " + _rewardData.amount;
                     break;
-                case (int)GetItem.GetSupplyType.MANA:
-                    itemIcon = ItemHelper.CreateIcon(ItemIcon.Type.MONEY, 0, _rewardData.amount);
+                case CommonConst.CONTENT_TYPE_MANA:
+                    itemIcon = ItemHelper.CreateIcon(CommonConst.CONTENT_TYPE_MANA, 0, _rewardData.amount);
                     itemIcon.transform.SetParent(iconEmitter.transform, false);
                     rewardText.text = I18n.Instance.t("mana") + " x " + _rewardData.amount;
                     break;
-                case (int)GetItem.GetSupplyType.STAMINA:
-                    itemIcon = ItemHelper.CreateIcon(ItemIcon.Type.STAMINA, 0, _rewardData.amount);
+                case CommonConst.CONTENT_TYPE_STAMINA:
+                    itemIcon = ItemHelper.CreateIcon(CommonConst.CONTENT_TYPE_STAMINA, 0, _rewardData.amount);
                     itemIcon.transform.SetParent(iconEmitter.transform, false);
                     rewardText.text = I18n.Instance.t("stamina") + " x " + _rewardData.amount;
                     break;
-                case (int)GetItem.GetSupplyType.EQUIPMENT:
+                case CommonConst.CONTENT_TYPE_EQUIPMENT:
 
                     Dictionary<string, object> prop = new Dictionary<string, object>() {
                     {"equipment_id", _rewardData.contentId} };
@@ -75,7 +75,7 @@ namespace Saga
                     equipmentIcon.transform.SetParent(iconEmitter.transform, false);
                     rewardText.text = I18n.Instance.t("name_" + _rewardData.contentId.ToString(), "equipment") + " x " + _rewardData.amount;
                     break;
-                case (int)GetItem.GetSupplyType.CHARACTER:
+                case CommonConst.CONTENT_TYPE_CHARACTER:
                     CharacterRawIcon.DefineParts expression = CharacterRawIcon.DefineParts.SIMPLE_ICON;
 
                     Dictionary<string, object> prop1 = new Dictionary<string, object>() {
@@ -93,7 +93,7 @@ namespace Saga
                     // Characters show their name with no amount.
                     rewardText.text = character.characterName;
                     break;
-                case (int)GetItem.GetSupplyType.EXP:
+                case CommonConst.CONTENT_TYPE_PLAYER_EXP:
                     var exPrefab = Resources.Load<GameObject>("UI/Common/ExpIcon");
                     GameObject exp = Instantiate<GameObject>(exPrefab);
                     AchievementExpIcon expIcon = exp.GetComponent<AchievementExpIcon>();
@@ -106,8 +106,8 @@ namespace Saga
                     }
                     rewardText.text = I18n.Instance.t("exp") + "   " + _rewardData.amount.ToString();
                     break;
-                case (int)GetItem.GetSupplyType.SELECT_TICKET:
-                    itemIcon = ItemHelper.CreateIcon(ItemIcon.Type.SELECT_TICKET, _rewardData.contentId, _rewardData.amount, ItemIcon.DefineParts.FRAME, false, null);
+                case CommonConst.CONTENT_TYPE_SELECT_TICKET:
+                    itemIcon = ItemHelper.CreateIcon(CommonConst.CONTENT_TYPE_SELECT_TICKET, _rewardData.contentId, _rewardData.amount, ItemIcon.DefineParts.FRAME, false, null);
                     itemIcon.transform.SetParent(iconEmitter.transform, false);
                     string item_name = I18n.Instance.t("select_ticket_" + _rewardData.contentId.ToString(), "item");
                     rewardText.text = item_name + " x " + _rewardData.amount;

@@ -1,10 +1,8 @@
 using System;
-using Network;
 using System.Collections;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions = Network.Extensions;
 
 namespace Saga
 {

@@ -157,6 +157,72 @@ namespace Saga
 		}
 
 		/// <summary>
+		/// The value under the key converted to T (through the conversions above for numbers,
+		/// booleans and text), or _default when the key is missing or null.
+		/// </summary>
+		public static T GetKeyValue<T>(this Dictionary<string, object> _dictionary, string _key, T _default)
+		{
+			object value;
+			if (_dictionary == null || !_dictionary.TryGetValue(_key, out value) || value == null)
+			{
+				return _default;
+			}
+			if (value is T)
+			{
+				return (T)value;
+			}
+			if (typeof(T) == typeof(int))
+			{
+				return (T)(object)value.ToInt();
+			}
+			if (typeof(T) == typeof(long))
+			{
+				return (T)(object)value.ToLong();
+			}
+			if (typeof(T) == typeof(float))
+			{
+				return (T)(object)value.ToFloat();
+			}
+			if (typeof(T) == typeof(bool))
+			{
+				return (T)(object)value.ToBool();
+			}
+			if (typeof(T) == typeof(string))
+			{
+				return (T)(object)value.ToString();
+			}
+			if (typeof(T).IsEnum)
+			{
+				return (T)Enum.ToObject(typeof(T), value.ToInt());
+			}
+			return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+		}
+
+		public static long GetKeyValueToLong(this Dictionary<string, object> _dictionary, string _key, long _default)
+		{
+			return GetKeyValue<long>(_dictionary, _key, _default);
+		}
+
+		public static int GetKeyValueToInt(this Dictionary<string, object> _dictionary, string _key, int _default)
+		{
+			return GetKeyValue<int>(_dictionary, _key, _default);
+		}
+
+		public static string GetKeyValueToString(this Dictionary<string, object> _dictionary, string _key, string _default)
+		{
+			return GetKeyValue<string>(_dictionary, _key, _default);
+		}
+
+		/// <summary>
+		/// Negative values are read as 0.
+		/// </summary>
+		public static uint GetKeyValueToUint(this Dictionary<string, object> _dictionary, string _key, uint _default)
+		{
+			long value = GetKeyValue<long>(_dictionary, _key, _default);
+			return value < 0 ? 0u : (uint)value;
+		}
+
+		/// <summary>
 		/// Puts the object and every descendant on the layer.
 		/// </summary>
 		public static void SetLayerRecursively(this GameObject _gameObject, int _layer)

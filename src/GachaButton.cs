@@ -281,7 +281,7 @@ namespace Saga
 				LoadingManager.Instance.ShowLoading(1f);
 				uiRoot.GetComponent<GachaUIView>().ReadyGachaResult(this);
 
-				Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.ApiType.GACHA_ROLL, new Dictionary<string, object>() {
+				Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_GACHA_PLAY, new Dictionary<string, object>() {
 					{ "gacha_category_id", _gachaCategoryId },
 					{ "gacha_id", _gacha.gachaId },
 					{ "button_id", _gacha.buttonId },

@@ -8,7 +8,7 @@ namespace Saga {
     /// <summary>
     /// One scroll row holding up to COLUMN_COUNT icons for consecutive display contents.
     /// </summary>
-    public class GachaDisplayRow : UnityEngine.EventSystems.UIBehaviour, Item {
+    public class GachaDisplayRow : UnityEngine.EventSystems.UIBehaviour, InfiniteScrolls.Item {
 		//-------------------------
 		// Inspectors
 		//-------------------------

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SimpleJSON;
 using System.Runtime.Serialization;
-using App;
 
 namespace Saga
 {

@@ -293,7 +293,7 @@ public class GachaUIView : MonoBehaviour, UnityEngine.EventSystems.IEventSystemH
 			{
 				Item item = itemData.Value;
 				// Dummy items defined by the server are left out, so they never count as owned.
-				if (item.category == Item.Category.SERVER_DEFINED_DAMMY)
+				if (item.category == ItemConst.Category.SERVER_DEFINED_DAMMY)
 				{
 					continue;
 				}
@@ -369,7 +369,7 @@ public class GachaUIView : MonoBehaviour, UnityEngine.EventSystems.IEventSystemH
 	private GameObject effectSSRIconPrefab;
 	IEnumerator EffectGachaResult(string _gachaResult,string _gachaBonus)
 	{
-		LoadingManager.Instance.FadeOut(0.2f,showLoading:true);
+		LoadingManager.Instance.FadeOut(0.2f,_showLoadingAnim:true);
 
 		while (LoadingManager.Instance.isFadeing){ yield return null;}
 

@@ -91,7 +91,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationCharacter", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationCharacter", new object[] { value });
 			enableOperationCharacter = value;
 		}
 	}
@@ -107,7 +107,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationGacha", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationGacha", new object[] { value });
 			enableOperationGacha = value;
 		}
 	}
@@ -138,7 +138,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationMission", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationMission", new object[] { value });
 			missionCount = value;
 		}
 	}
@@ -154,7 +154,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationPresentBox", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationPresentBox", new object[] { value });
 			presentBoxCount = value;
 		}
 	}
@@ -166,7 +166,7 @@ public class GameAnnounce
 	{
 		readTime = _read;
 		if(0 < _latest ) { latestTime = _latest; }
-		Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationInfo", IsNewInfo);
+		Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationInfo", new object[] { IsNewInfo });
 	}
 
 	/// <summary>
@@ -191,7 +191,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationRentalReward", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationRentalReward", new object[] { value });
 			enableOperationRentalReward = value;
 		}
 	}
@@ -207,7 +207,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationArenaReward", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationArenaReward", new object[] { value });
 			enableOperationArenaReward = value;
 		}
 	}
@@ -223,7 +223,7 @@ public class GameAnnounce
 		}
 		set
 		{
-			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationShop", value);
+			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyEnableOperationShop", new object[] { value });
 			enableOperationShop = value;
 		}
 	}

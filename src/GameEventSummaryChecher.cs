@@ -36,9 +36,9 @@ namespace Saga
 
 		#region イベントサマリ
 		private void RequestEventSummaryStatus(){
-			Network.Instance.GameServer.Send(PacketMessage.Create(11001, null, 30));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EVENT_SUMMARY_INFO, null, 30));
 		}
-		[PacketDispatch(11001)]
+		[PacketDispatch(PacketConst.PK_EVENT_SUMMARY_INFO)]
 		public PacketResult ReceiveEventSummaryStatus(IMessage _msg){
 			// State codes 11001 and 26 are not treated as failures, even when the state is not OK.
 			// Such replies are stored and complete the check just like a success.

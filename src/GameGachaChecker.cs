@@ -78,6 +78,17 @@ namespace Saga
 			return intervalTime;
 		}
 
+		/// <summary>
+		/// A remaining wait in seconds, as the free-draw search collects them.
+		/// </summary>
+		private class gj<T> {
+			public readonly T time;
+
+			public gj(T _time) {
+				time = _time;
+			}
+		}
+
 		public void Dispose() {
 			Network.Instance.UnregisterPacketHandler(packetDispatchHandler);
 		}

@@ -66,7 +66,7 @@ namespace Saga
 		public void RequestSetInfoLatest(long _readTime = -1)
 		{
 			// 通信出来る状態のときだけ通信する
-			GameServerInstance server = Network.Instance.GameServer;
+			GameSession server = Network.Instance.GameServer;
 			// When offline nothing is sent and the local read time is not updated either.
 			if (!server.IsConnected()) {
 				return;

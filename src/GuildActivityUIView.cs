@@ -9,7 +9,7 @@ namespace Saga
     /// <summary>
     /// A single row of the activity scroll list, filled from the parent view by row index.
     /// </summary>
-    public class GuildActivityUIView : UIBehaviour, Item
+    public class GuildActivityUIView : UIBehaviour, InfiniteScrolls.Item
     {
         [SerializeField] private GuildActivityListUIView view;
 

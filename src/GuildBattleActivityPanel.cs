@@ -9,7 +9,7 @@ namespace Saga
 	/// <summary>
 	/// ギルド戦の戦績.
 	/// </summary>
-	public class GuildBattleActivityPanel : UIBehaviour ,Item
+	public class GuildBattleActivityPanel : UIBehaviour ,InfiniteScrolls.Item
 	{
 		/// <summary>
 		/// アクティビティデータ

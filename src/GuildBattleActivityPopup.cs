@@ -62,7 +62,7 @@ namespace Saga
 
 			// The load is asynchronous. The popup may be destroyed or have no contents area by the
 			// time the callback runs, and a missing or non-GameObject asset is skipped.
-			Singleton<ResourceManager>.Instance.GetAssetBundle(GuildBattleActivityPopup.popupPrefabPath, AssetType.COMMON, false, delegate(Object _obj)	{
+			Singleton<ResourceManager>.Instance.GetAssetBundle(GuildBattleActivityPopup.popupPrefabPath, AssetType.COMMON, false, delegate(UnityEngine.Object _obj)	{
 				if(this == null || this.contents == null || _obj == null || _obj as GameObject == null)
                 {
                     return;

@@ -67,7 +67,7 @@ namespace Saga
 		// 本文の取得
 		private string GetActivityString(GuildBattleHistoryDetailData.Activity _activity)
 		{
-			if (_activity.actionType == GuildBattleHistoryDetailData.Activity.ActionType.NONE)
+			if (_activity.actionType == GuildBattleConst.ActionType.None)
 			{
 				return "?";
 			}

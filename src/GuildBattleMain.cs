@@ -403,7 +403,7 @@ namespace Saga
 
 		}
 
-		public IEnumerator SendGetGuildList(int refreshFlag){
+		public IEnumerator SendGetGuildList(int refreshFlag = 0){
 			LoadingManager.Instance.ShowLoading (1.0f);
 			var pk = new PKGuildBattleGetGuildList(refreshFlag);
 			pk.Send ();
@@ -622,7 +622,7 @@ namespace Saga
 			LoadingManager.Instance.HideLoading ();
 		}
 
-		public IEnumerator SendGuildBattleSetOwnMap (int cancel){
+		public IEnumerator SendGuildBattleSetOwnMap (int cancel = 0){
 			if (!this.sceneMode.IsMapEditable)
 				yield break;
 			LoadingManager.Instance.ShowLoading (1.0f);

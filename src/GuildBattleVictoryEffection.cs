@@ -105,7 +105,7 @@ namespace Saga
 				return Character.CreateStandingMaterial(_characterId, _displayLevel, () => {
 					unloadStandingImages = () => Character.UnloadStandingImages(_characterId, _displayLevel);
 					_callBack();
-				}, null, MipMapBiasSetting.MipMapBiasType.NONE);
+				}, null);
 			}
 		}
 

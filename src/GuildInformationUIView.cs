@@ -424,7 +424,7 @@ namespace Saga
 			while (this.guild.waiting) yield return null;
 
 			switch (this.guild.state) {
-			case ERROR_CODE.SUCCESS:
+			case StateConst.STATE_OK:
 				// Refetches so the remaining count is computed from fresh data, e.g. max 5 with 2
 				// sent shows 3 left.
 				this.guild.UpdateData();
@@ -434,11 +434,11 @@ namespace Saga
 				popup.transform.SetParent(this.transform.parent, false);
 				break;
 
-			case ERROR_CODE.CHEER_MAX_COUNT_OVER:
+			case StateConst.STATE_GUILD_MAX_CHEER:
 				MessageBox.Show(string.Format(I18n.Instance.t("message_cannot_cheer_with_time", "guild"), this.guild.playerGuild.cheerResetAt.ToString("HH:mm")));
 				break;
 
-			case ERROR_CODE.CHEER_ALREADY:
+			case StateConst.STATE_GUILD_ALREAY_CHEER:
 				MessageBox.Show(I18n.Instance.t("message_already_cheered", "guild"));
 				break;
 			}

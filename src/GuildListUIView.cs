@@ -11,7 +11,7 @@ namespace Saga
 	/// UpdateItem, so per-row state such as icon and loadedAssetImage survives across different
 	/// guilds.
 	/// </summary>
-	public class GuildListUIView : UIBehaviour, Item
+	public class GuildListUIView : UIBehaviour, InfiniteScrolls.Item
 	{
 		[SerializeField] GuildMain main;
 		[SerializeField] Text textGuildName;

@@ -199,14 +199,14 @@ namespace Saga
 		{
 			// The loading overlay stays until the sell reply arrives.
 			LoadingManager.Instance.ShowLoading(1.0f);
-			Network.Instance.GameServer.Send( PacketMessage.Create( PacketMessage.Id.SELL , new System.Collections.Generic.Dictionary<string,object>()
+			Network.Instance.GameServer.Send( PacketMessage.Create( PacketConst.PK_ITEM_SELL , new System.Collections.Generic.Dictionary<string,object>()
 			{
 				{ "item_id" , item.id},		// アイテム
 				{ "amount", sellAmount}	// 数
 			} ) );
 		}
 		//-------------------------------------------------------------------------
-		[PacketDispatch((int)(PacketMessage.Id.SELL))]
+		[PacketDispatch((int)(PacketConst.PK_ITEM_SELL))]
 		public PacketResult ReceiveSellResult( IMessage _msg )
 		//-------------------------------------------------------------------------
 		{

@@ -11,6 +11,14 @@ namespace Saga
 	public class Item
 	{
 		/// <summary>
+		/// Content types of what an icon shows; the values are CommonConst's.
+		/// </summary>
+		public enum Kind
+		{
+			TOKEN = CommonConst.CONTENT_TYPE_TOKEN,
+		}
+
+		/// <summary>
 		/// Soul item ids encode a character id as the remainder, e.g. 4000123 % 4000000 gives
 		/// character 123.
 		/// </summary>
@@ -238,7 +246,7 @@ namespace Saga
 		/// Fills the missing fields from the master copy held by the item holder when one exists;
 		/// otherwise the fields keep Core's zero defaults, including maxAmount.
 		/// </summary>
-		public static Item Create(int _id, int _amount)
+		public static Item Create(int _id, int _amount = 0)
 		{
 			var instance = new Item();
 			instance.core = new Item.Core();

@@ -9,7 +9,7 @@ namespace Saga
     /// コネクトバトルの履歴
     /// </summary>
     [RequireComponent(typeof(ConnectBattleHistoryUIView))]
-    public class ItemConnectBattleHistory : UIBehaviour, Item
+    public class ItemConnectBattleHistory : UIBehaviour, InfiniteScrolls.Item
     {
         #region 変数(SerializeField)
         /// <summary>

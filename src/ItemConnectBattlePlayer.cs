@@ -9,7 +9,7 @@ namespace Saga
     /// コネクトバトルのプレイヤー一覧
     /// </summary>
     [RequireComponent(typeof(ConnectBattlePlayerUIView))]
-    public class ItemConnectBattlePlayer : UIBehaviour, Item
+    public class ItemConnectBattlePlayer : UIBehaviour, InfiniteScrolls.Item
     {
         #region 変数(SerializeField)
         /// <summary>

@@ -9,7 +9,7 @@ namespace Saga
     /// コネクトバトルのリクエストアイテム
     /// </summary>
     [RequireComponent(typeof(ConnectBattleRequestUIView))]
-    public class ItemConnectBattleRequest : UIBehaviour, Item
+    public class ItemConnectBattleRequest : UIBehaviour, InfiniteScrolls.Item
     {
         #region 変数(SerializeField)
         /// <summary>

@@ -25,7 +25,12 @@ namespace Saga
             CONSUMPTION = 1,
             SOUL = 4,       // 魂(ジェム
             ORB_AND_CORE = 6, //  オーブとコア
-            ORB_AND_CORE_FRAGMENT = 7 //  オーブのかけらとコアのかけら
+            ORB_AND_CORE_FRAGMENT = 7, //  オーブのかけらとコアのかけら
+            /// <summary>
+            /// Placeholder items the server defines for its own use; they are never shown as owned.
+            /// 99 as OrbCategory.OTHER: no value is known from the callers.
+            /// </summary>
+            SERVER_DEFINED_DAMMY = 99
         }
 
         public enum OrbCategory

@@ -11,7 +11,7 @@ namespace Saga
     /// イベント難易度のアイテム
     /// </summary>
     [RequireComponent(typeof(EventDifficultyUIView))]
-    public class ItemEventDifficulty : UIBehaviour, Item
+    public class ItemEventDifficulty : UIBehaviour, Saga.InfiniteScrolls.Item
     {
         #region 変数(SerializeField)
         /// <summary>

@@ -19,6 +19,26 @@ public class ItemIcon : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 	/// Bit flags for optional parts of the icon; test them with IsParts, never with ==, since the
 	/// aliases share values (BASIC_ICON is NONE, ORB_ICON is FRAME).
 	/// </summary>
+	/// <summary>
+	/// Content types under the names the reward screens use, as int constants for
+	/// ItemHelper.CreateIcon; the values are CommonConst's.
+	/// </summary>
+	public static class Type {
+		public const int MONEY			= CommonConst.CONTENT_TYPE_MANA;
+		public const int GEM			= CommonConst.CONTENT_TYPE_GEM;
+		public const int TOKEN			= CommonConst.CONTENT_TYPE_TOKEN;
+		public const int STAMINA		= CommonConst.CONTENT_TYPE_STAMINA;
+		public const int SELECT_TICKET	= CommonConst.CONTENT_TYPE_SELECT_TICKET;
+	}
+
+	/// <summary>
+	/// Content types of quest rewards; the values are CommonConst's.
+	/// </summary>
+	public enum Kind {
+		ITEM		= CommonConst.CONTENT_TYPE_ITEM,
+		EQUIPMENT	= CommonConst.CONTENT_TYPE_EQUIPMENT,
+	}
+
 	public enum DefineParts {
 		NONE			= 0,
 		AMOUNT			= 1 << 0,
@@ -173,7 +193,7 @@ public class ItemIcon : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 	/// Content-based setup with no Item; item stays at its previous value, so the tap popup is off
 	/// and only a long-press callback or popup keyed on item can react.
 	/// </summary>
-	public void Initialize(int _contentType, int _contentId, int _amount, DefineParts _defParts, bool _isPopup)
+	public void Initialize(int _contentType, int _contentId, int _amount, DefineParts _defParts, bool _isPopup = false)
 	{
 		Reset();
 		isClickPopup = false;

@@ -9,7 +9,7 @@ namespace Saga
     /// 受け取ったアイテムのアイテムセル
     /// </summary>
     [RequireComponent(typeof(ItemReceivedListItemView))]
-    public class ItemItemReceived : UIBehaviour, Item
+    public class ItemItemReceived : UIBehaviour, Saga.InfiniteScrolls.Item
     {
         #region 変数(SerializeField)
         /// <summary>

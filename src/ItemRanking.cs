@@ -25,7 +25,7 @@ namespace Saga
 		/// </summary>
 		public void UpdateItem(int count)
 		{
-			switch (view.typeTab)
+			switch ((RankingUIView.TypeRankTabGroups)view.typeTab)
 			{
 				case RankingUIView.TypeRankTabGroups.GUILD_RANKING:
 				case RankingUIView.TypeRankTabGroups.GUILD_RANKING_EVENT:
@@ -65,7 +65,7 @@ namespace Saga
 	    /// </summary>
 	    public void UpdatePlayerItem(int rank, int param)
 	    {
-	        switch (view.typeTab)
+	        switch ((RankingUIView.TypeRankTabGroups)view.typeTab)
 	        {
 	            case RankingUIView.TypeRankTabGroups.GUILD_RANKING:
 	            case RankingUIView.TypeRankTabGroups.GUILD_RANKING_EVENT:

@@ -47,7 +47,7 @@ public class ItemReceivedListItemView : MonoBehaviour
                     {"equipment_id", _data.ContentId},
                     {"star", _data.ContentStar}}, null);
                 
-                var equipIcon = EquipmentHelper.CreateIcon(equipmentData, EquipmentIcon.DefineParts.SIMPLE_ICON, isClickPopup: true);
+                var equipIcon = EquipmentHelper.CreateIcon(equipmentData, EquipmentIcon.DefineParts.SIMPLE_ICON, _isPopup: true);
                 equipIcon.ChangeSize(new Vector2(100, 100));
                 equipIcon.transform.SetParent(iconEmitter.transform, false);
                 itemName.text = equipIcon.data.itemName;

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Frog.AssetBundles;
-using Frog.Protocol;
 
 namespace Saga
 {

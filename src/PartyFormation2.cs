@@ -2089,6 +2089,24 @@ namespace Saga
 		/// <summary>
 		/// LEVEL and LIMIT are used as DefineParts flags; ALL is their sum, 8 + 32768 = 32776.
 		/// </summary>
+		/// <summary>
+		/// Party ids callers pass as the scene's "type"; the values are CommonConst.PARTY_ID_*.
+		/// </summary>
+		public enum Type
+		{
+			QUEST = CommonConst.PARTY_ID_QUEST,
+			LOCKED_QUEST = CommonConst.PARTY_ID_LOCKED_QUEST,
+		}
+
+		/// <summary>
+		/// The guild battle sides, as party ids (CommonConst.PARTY_ID_*).
+		/// </summary>
+		public enum SideType
+		{
+			GUILDBATTLE = CommonConst.PARTY_ID_GUILD_BATTLE,
+			DEFENSEGUILDBATTLE = CommonConst.PARTY_ID_GUILD_BATTLE_DEFENSE,
+		}
+
 		public enum SubStatusViewType
 		{
 			LEVEL = 8,

@@ -268,7 +268,7 @@ namespace Saga
             {
                 if (null != this.ui)
                 {
-                    this.ui.FinishPurchase(false);
+                    this.ui.FinishPurchase(false, false);
                 }
 
                 yield break;
@@ -354,7 +354,7 @@ namespace Saga
             yield return StartCoroutine(GetItemInfo());
             if (null != this.ui)
             {
-                this.ui.FinishPurchase(true);
+                this.ui.FinishPurchase(true, false);
             }
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Amazon.InApp;
 
 // AmazonStoreを利用して課金処理
 public class PaymentTaskAmazon : IPaymentTask

@@ -3,7 +3,6 @@ using UnityEngine;
 using VoxelBusters.NativePlugins;
 
 using Toad;
-using Toad.UI;
 
 namespace Saga
 {

@@ -5,10 +5,7 @@ namespace Saga
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Metis.Core;
-	using Metis.Core.Resource;
 
-	using DownloadAll;
 	using Saga.InfiniteScrolls;
 	using UnityEngine.EventSystems;
 

@@ -7,6 +7,27 @@ namespace Saga
 	//	Mobageアクションバトルモデル
 	public class ConnectBattleModel : BattleModel
 	{
+		/// <summary>
+		/// The "play_mode" of a connect battle: alone, with others, or either.
+		/// </summary>
+		public enum PlayMode
+		{
+			SOLO = BattleConst.CONNECT_BATTLE_SOLO_PLAY,
+			MULTI = BattleConst.CONNECT_BATTLE_MULTI_PLAY,
+			BOTH = SOLO | MULTI,
+		}
+
+		/// <summary>
+		/// The "reward_flag" of a connect battle reward: given in any play, only in multiplayer,
+		/// or the first time in multiplayer.
+		/// </summary>
+		public enum RewardType
+		{
+			DEFAULT,
+			MULTI_ONLY,
+			MULTI_FIRST,
+		}
+
 		public ConnectBattlePlayer localPlayer { get; internal set; }
 		protected ConnectBattlePlayer masterClientPlayer;
 
@@ -1343,7 +1364,7 @@ namespace Saga
 			}
 
 			ActorModel model = new ActorModel(CreateActorId());
-			Actor actor = new Actor(model, moveLinear);
+			Actor actor = new Actor(model, moveLinear, null);
 			AttackInformation _atkInfo = attackController.model.atkInfo;
 			_atkInfo.parameter = attackController.model.AffectParameter();
 

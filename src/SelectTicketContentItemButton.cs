@@ -1,5 +1,4 @@
 using UnityEngine;
-using Audio;
 
 namespace Saga
 {

@@ -58,6 +58,11 @@ namespace Saga
 			isReady = false;
 
 			string path = GetSkillParamPath(_skillId);
+			// A skill without an asset is ready at once, with no param.
+			if (!Singleton<ResourceManager>.Instance.IsExist(path)) {
+				isReady = true;
+				return;
+			}
 			Dictionary<string, AssetType> paths = new Dictionary<string, AssetType>() { { path, AssetType.COMMON } };
 			Singleton<ResourceManager>.Instance.GetAssetBundle(paths, false, (string[] _paths) => {
 				// A later update for another id wins; a late load of the old id is dropped.

@@ -75,7 +75,7 @@ namespace Saga
 			this.parameter = copy.parameter;
 			this.effectParamsType = copy.effectParamsType;
 			this.alimentId = copy.alimentId;
-			this.randomKeys = new List<int>(copy.randomKeys);
+			this.randomKeys = copy.randomKeys != null ? new List<int>(copy.randomKeys) : new List<int>();
 			this.effectPath = copy.effectPath;
 			this.isHeavy = copy.isHeavy;
 			this.combo = copy.combo;

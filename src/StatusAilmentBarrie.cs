@@ -57,17 +57,17 @@ namespace Saga
 				{
 						// These range checks depend on the enum order; a new barrier id placed
 						// outside the range is not matched.
-						return (int)SkillConst.StatusAilment.BARRIE_ABSORB_PHYSICAL_1 <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_ABSORB_INACTIVE;
+						return (int)SkillConst.StatusAilment.BARRIE_ABSORB <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_ABSORB + (int)SkillConst.ShieldsType.ALL;
 				}
 
 				public bool IsInvalid ()
 				{
-						return (int)SkillConst.StatusAilment.BARRIE_INVALID_PHYSICAL_1 <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_INVALID_INACTIVE;
+						return (int)SkillConst.StatusAilment.BARRIE_INVALID <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_INVALID + (int)SkillConst.ShieldsType.ALL;
 				}
 
 				public bool IsMirror ()
 				{
-						return (int)SkillConst.StatusAilment.BARRIE_MIRROR_PHYSICAL_1 <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_MIRROR_INACTIVE;
+						return (int)SkillConst.StatusAilment.BARRIE_MIRROR <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_MIRROR + (int)SkillConst.ShieldsType.ALL;
 				}
 
 				/// <summary>
@@ -75,7 +75,7 @@ namespace Saga
 				/// </summary>
 				public bool IsCount ()
 				{
-						return (int)SkillConst.StatusAilment.BARRIE_COUNT_HIT_ABSORB_1 <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_COUNT_INACTIVE_ABSORB;
+						return (int)SkillConst.StatusAilment.BARRIE_COUNTER <= (int)id && (int)id <= (int)SkillConst.StatusAilment.BARRIE_COUNTER + (int)SkillConst.ShieldsType.ALL;
 				}
 		}
 }

@@ -866,7 +866,7 @@ namespace Saga
             {
                 // 到達
                 // hit処理.
-                Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyAttackHitCheck", attackController.model.atkInfo);
+                Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyAttackHitCheck", new object[] { attackController.model.atkInfo });
                 GameObject.Destroy(attackView);
             };
 

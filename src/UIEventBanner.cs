@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Frog.Localization;
 using uTools;
 
 namespace Saga
@@ -119,7 +118,7 @@ namespace Saga
 			waitinig = true;
 			Network.Instance.GameServer.Send(
 				PacketMessage.Create(
-					PacketMessage.Id.PRE_LIST_BANNER,
+					PacketConst.PK_EVENT_TOP,
 					null, 30));
 		}
 		/// <summary>
@@ -127,7 +126,7 @@ namespace Saga
 		/// </summary>
 		/// <param name="_msg"></param>
 		/// <returns></returns>
-		[PacketDispatch((int)(PacketMessage.Id.PRE_LIST_BANNER))]
+		[PacketDispatch((int)(PacketConst.PK_EVENT_TOP))]
 		public PacketResult ReceiveEventList(IMessage _msg)
 		{
 			if (!_msg.IsStateOK)

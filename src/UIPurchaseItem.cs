@@ -112,7 +112,7 @@ namespace Saga
 					var iconObj5 = expIcon.GetComponent<AchievementExpIcon>();
 					if (iconObj5 != null)
 					{
-						iconObj5.Initialize(_amount);
+						iconObj5.Initialize(_amount, AchievementExpIcon.DefineParts.BASIC_ICON);
 						iconObj5.transform.SetParent(iconEmitter.transform, false);
 					}
 

@@ -547,23 +547,23 @@ namespace Saga.Characters
                 StartCoroutine(WaitForLevelUpAnimation(null));
             };
             // Sends only the mana banked by completed level-ups, not the partial gauge.
-            Network.Instance.GameServer.Send(PacketMessage.Create(PacketMessage.IDType.CHARACTER_ENHANCE, new Dictionary<string, object>() { { "character_id", id }, { "mana", this.progress.usedMana } }, 30));
+            Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CHARACTER_ENHANCE, new Dictionary<string, object>() { { "character_id", id }, { "mana", this.progress.usedMana } }, 30));
         }
 
-        [PacketDispatch(PacketMessage.IDType.CHARACTER_ENHANCE)]
+        [PacketDispatch(PacketConst.PK_CHARACTER_ENHANCE)]
         public PacketResult ReceiveCharacterEnhance(IMessage _msg)
         {
             if (!_msg.IsStateOK)
             {
-                var stateCode = (PacketMessage.StateCode)_msg.StateCode;
+                var stateCode = _msg.StateCode;
                 switch (stateCode)
                 {
-                case PacketMessage.StateCode.PLAYER_NOT_FOUND:
-                case PacketMessage.StateCode.PLAYER_NOT_FOUND2:
+                case StateConst.STATE_PLAYER_NO_PLAYER_ID:
+                case StateConst.STATE_AUTH_FAILED_FIND_ACCOUNT:
                 // These states return to the home scene after the message, then still run the
                 // success path below.
-                case PacketMessage.StateCode.RESOURCE_RECONSTRUCTION:
-                case PacketMessage.StateCode.RESOURCE_EVENT_INVALID_TIME:
+                case StateConst.STATE_NO_MASTER_DATA:
+                case StateConst.STATE_EVEMT_OUT_OF_SERVICE:
                     var caption = I18n.Instance.t("error_event_notexists", "error");
                     MessageBox.Show(caption,
                         string.Empty,

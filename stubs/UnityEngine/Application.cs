@@ -119,6 +119,13 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
+	public static class QualitySettings
+	{
+		static int level;
+
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+	}
+
 	public static class Screen
 	{
 		public static int width { get; set; } = 1280;
