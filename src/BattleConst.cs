@@ -416,7 +416,7 @@ namespace Saga
 			STEP_MAX,
 		}
 		/// <summary>
-		/// Numbering starts at 1, so default(AttackType) is 0 and matches no member. The element
+		/// NONE (0) gives no attack type, e.g. to match every type in a look-up. The element
 		/// entries sit 3 above their Element counterparts (FIRE is 4 here and 1 in Element), so a
 		/// plain cast between the two enums gives the wrong element.
 		/// </summary>

@@ -18,7 +18,6 @@ namespace Saga
 		private GachaUIView view;
 
 		private List<GachaModel> gachaModels;
-		private SessionBase.EventHandler packetDispatchHandler;
 
 		/// <summary>
 		/// True from a gacha list request until its reply has updated the models.
@@ -28,13 +27,6 @@ namespace Saga
 		public override string GetTutorialName()
 		{
 			return TEXT_FILE_NAME;
-		}
-
-		protected override void Awake()
-		{
-			base.Awake();
-			packetDispatchHandler = Network.Instance.GetPacketHandler(this);
-			Network.Instance.RegisterPacketHandler(packetDispatchHandler);
 		}
 
 		protected override void Start()
@@ -184,13 +176,6 @@ namespace Saga
 			view.OnGachaResult(ToJson(_msg.MessageData["gacha_result"]), bonus);
 
 			return PacketResult.SUCCESS;
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
-			Network.Instance.UnregisterPacketHandler(packetDispatchHandler);
-			packetDispatchHandler = null;
 		}
 
 		/// <summary>

@@ -19,12 +19,21 @@ namespace Saga
 		private DateTime endTime;
 		private bool isCounting;
 
-		/// <summary>終わる時刻 (UTC) を設定して数え直す</summary>
+		/// <summary>
+		/// 終わる時刻 (UTC) を設定して数え直す。すでに過ぎた時刻なら数えず、onAction も呼ばない。
+		/// </summary>
 		public void SetTime(DateTime _endTime)
 		{
 			endTime = _endTime;
-			isCounting = true;
-			UpdateText();
+			isCounting = endTime > TimeUtil.UtcNow;
+			if (isCounting)
+			{
+				UpdateText();
+			}
+			else
+			{
+				SetFinishedText();
+			}
 		}
 
 		private void Update()
@@ -43,12 +52,18 @@ namespace Saga
 				timeText.text = TimeUtil.SecondsToFormatString(remain);
 				return;
 			}
+			// 数えている間に時間になったときだけ1回呼ぶ
 			isCounting = false;
-			timeText.text = finishWithNoText ? string.Empty : TimeUtil.SecondsToFormatString(0);
+			SetFinishedText();
 			if (onAction != null)
 			{
 				onAction();
 			}
+		}
+
+		private void SetFinishedText()
+		{
+			timeText.text = finishWithNoText ? string.Empty : TimeUtil.SecondsToFormatString(0);
 		}
 	}
 }

@@ -29,6 +29,11 @@ namespace Saga
 		private Stack<Action> backButtonEvents = new Stack<Action>();
 
 		/// <summary>
+		/// Hands the server's replies to the scene main's [PacketDispatch] methods.
+		/// </summary>
+		private SessionBase.EventHandler packetDispatchHandler;
+
+		/// <summary>
 		/// True once the game data is initialized; subclasses wait for it before they build the
 		/// scene.
 		/// </summary>
@@ -53,6 +58,8 @@ namespace Saga
 			SceneId = SceneManager.Instance.CurrentScene;
 			SceneManager.Instance.SetDisposable(this);
 			Tutorial.SetScenesDefineName(this);
+			packetDispatchHandler = Network.Instance.GetPacketHandler(this);
+			Network.Instance.RegisterPacketHandler(packetDispatchHandler);
 		}
 
 		protected virtual void Start()
@@ -155,6 +162,7 @@ namespace Saga
 		public virtual void Dispose()
 		{
 			readyForStart = false;
+			Network.Instance.UnregisterPacketHandler(packetDispatchHandler);
 		}
 
 		/// <summary>

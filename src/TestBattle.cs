@@ -73,7 +73,8 @@ namespace Saga
 		/// </summary>
 		public void RandomCharacterData(UnitType _unitType)
 		{
-			List<int> ids = GameManager.Instance.charactersHolder.Gets().Keys.ToList();
+			Dictionary<int, Character> owned = GameManager.Instance.charactersHolder.Gets();
+			List<int> ids = owned.Keys.ToList();
 			for (int i = 0; i < UNIT_MAX; i++) {
 				if (ids.Count <= 0) {
 					SetCharacterData(_unitType, i, null);
@@ -82,6 +83,7 @@ namespace Saga
 				int index = UnityEngine.Random.Range(0, ids.Count);
 				SetCharacterData(_unitType, i, new Dictionary<string, object>() {
 					{ "character_id", ids[index] },
+					{ "star", owned[ids[index]].star },
 					{ "level", levelLimit },
 					{ "grade", gradeLimit },
 				});

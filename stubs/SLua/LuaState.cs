@@ -11,8 +11,6 @@ namespace SLua
 	{
 		static readonly Dictionary<IntPtr, LuaState> states = new Dictionary<IntPtr, LuaState>();
 
-		public static LuaState main;
-
 		public IntPtr L;
 
 		internal KeraLua.Lua lua;
@@ -47,8 +45,6 @@ namespace SLua
 			lock(states) {
 				states[L] = this;
 			}
-			if(main == null)
-				main = this;
 			LuaObject.init(this);
 		}
 
@@ -165,8 +161,6 @@ namespace SLua
 			lock(states) {
 				states.Remove(L);
 			}
-			if(main == this)
-				main = null;
 			lua = null;
 			L = IntPtr.Zero;
 		}

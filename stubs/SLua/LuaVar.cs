@@ -17,16 +17,6 @@ namespace SLua
 			valueref = r;
 		}
 
-		public IntPtr L
-		{
-			get { return state.L; }
-		}
-
-		public int Ref
-		{
-			get { return valueref; }
-		}
-
 		~LuaVar()
 		{
 			if(valueref != 0 && state != null)
@@ -43,12 +33,7 @@ namespace SLua
 
 		public void push(IntPtr l)
 		{
-			LuaDLL_state(l).RawGetInteger(LuaRegistry.Index, valueref);
-		}
-
-		internal static KeraLua.Lua LuaDLL_state(IntPtr l)
-		{
-			return LuaInterface.LuaDLL.state(l);
+			LuaInterface.LuaDLL.state(l).RawGetInteger(LuaRegistry.Index, valueref);
 		}
 	}
 
@@ -155,18 +140,6 @@ namespace SLua
 			int n = (int)lua.RawLen(-1);
 			lua.Pop(1);
 			return n;
-		}
-
-		public bool IsEmpty
-		{
-			get {
-				KeraLua.Lua lua = state.lua;
-				lua.RawGetInteger(LuaRegistry.Index, valueref);
-				lua.PushNil();
-				bool empty = !lua.Next(-2);
-				lua.Pop(empty ? 1 : 3);
-				return empty;
-			}
 		}
 
 		// The pairs are read all at once, in lua_next order, so the table may change while they are walked.
