@@ -105,6 +105,11 @@ namespace SagaPlayer
 		/// <summary>Registers the SDK stand-ins, fills the scene table and loads the splash.</summary>
 		public static void Boot(StandInServers _servers)
 		{
+			// the console shows each exception's stack under the line the engine writes for it
+			Application.logMessageReceived += (string _text, string _stack, LogType _type) =>
+			{
+				if (_type == LogType.Exception) Console.Error.WriteLine(_stack);
+			};
 			PlatformSdk.Register();
 			PointAt(_servers);
 			List<string> missing = RegisterScenes();

@@ -289,7 +289,7 @@ namespace Saga
             if (IsParts(DefineParts.LEVEL, _defParts))
             {
                 textLevel.text = I18n.Instance.t("lv_with_param", string.Empty).Replace("{0}", data.level.ToString());
-                textLevel.SetColor(data.level == data.maxLevel ? StyledText.COLORS.ORANGE : StyledText.COLORS.WHITE_5);
+                textLevel.SetColor(data.level == data.maxLevel ? StyledText.COLORS.ORANGE : StyledText.COLORS.WHITE);
             }
             else
             {

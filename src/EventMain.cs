@@ -313,7 +313,7 @@ namespace Saga
 		public void PressShopButton()
 		{
 			SoundPlayer.Instance.PlayButtonOK();
-			SceneManager.Instance.LoadScene(SceneManager.SceneId.SHOP, (int)ShopMain.TabKind.Event);
+			SceneManager.Instance.LoadScene(SceneManager.SceneId.SHOP, CommonConst.SHOP_ID_CONNECT);
 		}
 
 		public void PressEventButton()

@@ -239,6 +239,14 @@ namespace Saga
 			}
 		}
 
+		/// <summary>
+		/// The transform as a RectTransform; null when it is a plain Transform.
+		/// </summary>
+		public static RectTransform AsRectTransform(this Transform _transform)
+		{
+			return _transform as RectTransform;
+		}
+
 		private static double ParseNumber(string _text)
 		{
 			double result;

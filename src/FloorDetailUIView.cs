@@ -289,7 +289,7 @@ namespace Saga
 				}
 
 				int contentType = Extensions.ToInt( _params[ "content_type" ] );
-				if( contentType == (int)ItemCategory.ITEM )
+				if( contentType == (int)ItemIcon.Kind.ITEM )
 				{	//	アイテム装備.
 					// BE-230 報酬のアイテム名称が表示されない [アイテム名称初期表示対応]
 					Item holderItem = GameManager.Instance.itemHolder.Get( Extensions.ToInt( _params[ "item_id" ] ) );
@@ -307,7 +307,7 @@ namespace Saga
 						}
 					}
 				}
-				else if( contentType == (int)ItemCategory.EQUIPMENT )
+				else if( contentType == (int)ItemIcon.Kind.EQUIPMENT )
 				{	//	装備.
 					// The star value defaults to 1 when the reward omits it.
 					int star = 1;

@@ -8,6 +8,15 @@ namespace Saga
 {
 	public class Quest : Singleton<Quest>
 	{
+		/// <summary>
+		/// Kinds of battleType: a boss quest (QuestConst.QUEST_TYPE_BOSS) is fought by the party
+		/// together.
+		/// </summary>
+		public enum BattleType
+		{
+			COOP = QuestConst.QUEST_TYPE_BOSS,
+		}
+
 		private Dictionary<string, object> battleInitializeData = new Dictionary<string, object>();
 
 		private Dictionary<string, object> battleData;

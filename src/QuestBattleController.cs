@@ -139,7 +139,7 @@ namespace Saga
 				model.SetFormationPosition(pos);
 
 				// 次の行動を設定
-				model.SetNextAction();
+				model.SetNextAction(0);
 
 				// 味方の全体回復
 				if(this.model.waveCount != 1)

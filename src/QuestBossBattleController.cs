@@ -106,7 +106,7 @@ namespace Saga
 				model.ResetFormationPosition();
 
 				// 次の行動を設定
-				model.SetNextAction();
+				model.SetNextAction(0);
 
 				// ターン経過ゲージを設定する
 				model.SetAttackDeltaMax();

@@ -105,7 +105,7 @@ namespace Saga
                         // This starts as the Normal name, so the first locked entry's notice names
                         // Normal. Each pass then updates it to that entry's name, so a notice
                         // always names the entry listed just before.
-                        string _beforeDifficultyName = I18n.Instance.t(string.Format("scenario_difficulty_{0:D2}", ( int )( QuestConst.DifficultyType.Normal )), string.Empty);
+                        string _beforeDifficultyName = I18n.Instance.t(string.Format("scenario_difficulty_{0:D2}", ( int )( QuestConst.SCENARIO_QUEST_NORMAL )), string.Empty);
                         foreach(ScenarioDifficultyInfo _difficultyInfo in GameManager.Instance.questMapHolder.ScenarioDiffucultyInfos)
                         {
                             // Any difficulty other than Hard or Hell drives the Normal button and
@@ -115,13 +115,13 @@ namespace Saga
                             Text _textClosed = normalClosed;
                             switch(_difficultyInfo.difficulty)
                             {
-                                case ( int )QuestConst.DifficultyType.Hard:
+                                case ( int )QuestConst.SCENARIO_QUEST_HARD:
                                     _clickButton = hardBtn;
                                     _clickButtonLock = hardLock;
                                     _textClosed = hardClosed;
                                     break;
 
-                                case ( int )QuestConst.DifficultyType.Hell:
+                                case ( int )QuestConst.SCENARIO_QUEST_HELL:
                                     _clickButton = hellBtn;
                                     _clickButtonLock = hellLock;
                                     _textClosed = hellClosed;

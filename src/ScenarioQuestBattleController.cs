@@ -147,8 +147,8 @@ namespace Saga
 
 			questData.Add("isAutoEnable", true);
 			questData.Add("party", partyList );
-			this.otherPlayer = _params.GetTableData<OtherPlayer>("otherPlayer", null);
-			this.rentalSort = _params.GetTableData<int>("rentalSort", 0);
+			this.otherPlayer = Utility.GetTableData<OtherPlayer>(_params, "otherPlayer", null);
+			this.rentalSort = Utility.GetTableData<int>(_params, "rentalSort", 0);
 			
 			model.InitBattle(questData);
 			this.readyForStart = true;

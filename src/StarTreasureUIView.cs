@@ -205,7 +205,7 @@ namespace Saga
 					break;
 
 				default:
-					MessageBox.Show(I18n.Instance.t("fail_item_receive", string.Empty), null);
+					MessageBox.Show(I18n.Instance.t("fail_item_receive", string.Empty), (string)null);
 					break;
 			}
 

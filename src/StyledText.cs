@@ -53,6 +53,7 @@ namespace Saga
             BREAK_LOG,  //ffff00 - 2d2d2d
 
             STYLE_MAX,
+            TEAL,       //008080 (after STYLE_MAX so serialized values of the others stay)
         }
 
         /// <summary>
@@ -125,6 +126,7 @@ namespace Saga
             { COLORS.DEVELOPER,             new ColorStyle( Utility.RGB(60,25,5,100),Color.white) },
             { COLORS.BREAK_LOG,             new ColorStyle( Color.yellow,Utility.RGB(45,45,45,100)) },
             { COLORS.STYLE_MAX,             new ColorStyle( Utility.RGB(220,0,0,100),Color.white) },
+            { COLORS.TEAL,                  new ColorStyle( Utility.RGB(0,128,128,100) ) },
 	    };
         /// <summary>
         /// Shared by outline and shadow, so both draw 2 units right and 2 units down.

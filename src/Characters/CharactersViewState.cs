@@ -427,7 +427,7 @@ namespace Saga.Characters
 						MessageBox.Show(I18n.Instance.t("this_character_is_max_evolution"));
 					}
 					else {
-						ConfirmUseResourcePopup.Show(ConfirmUseResourcePopup.TYPE.MANA_ONLY, chara.GetNeedManaForEvolution(), I18n.Instance.t("confirm_evolution_use_mana"), transform,
+						ConfirmUseResourcePopup.Show(CommonConst.CONTENT_TYPE_MANA, chara.GetNeedManaForEvolution(), I18n.Instance.t("confirm_evolution_use_mana"), transform,
 							() => { //OK button callback
 								Evolution(chara);
 							});
@@ -487,7 +487,7 @@ namespace Saga.Characters
 
 			if(!GameManager.GetFeature().IsOpened("locked_quest")) {
 				if(_isCharaQuestAvailable) {
-					ShowEvolutionRecommandPopup(_type == ON_EVOLUTION_TYPE.NORMAL ? RecommendPopup.Type.CHARA_RELEASE_CHALLENGE : RecommendPopup.Type.CHARA_PLUS_CHALLENGE,
+					ShowEvolutionRecommandPopup(_type == ON_EVOLUTION_TYPE.NORMAL ? RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST : RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST_PLUS,
 						() => {
 							SceneManager.Instance.LoadSceneByParams(new Dictionary<string, string>() { { "to", "questmap" }, { "characterId", currentCharacterId.ToString() } });
 						});
@@ -501,7 +501,7 @@ namespace Saga.Characters
 						return;
 					}
 					ShowEvolutionRecommandPopup(_type == ON_EVOLUTION_TYPE.NORMAL ?
-						RecommendPopup.Type.CHARA_NOT_EXISTS_RESULT_RELEASE_QUEST : RecommendPopup.Type.CHARA_NOT_EXISTS_RESULT_PLUS_QUEST, null);
+						RecommendPopup.Type.CHARA_DONT_OPEN_CHARACTER_QUEST : RecommendPopup.Type.CHARA_DONT_OPEN_CHARACTER_QUEST, null);
 				}
 				return;
 			}
@@ -518,7 +518,7 @@ namespace Saga.Characters
 				}
 			}
 
-			_popup.SetContents((_type == ON_EVOLUTION_TYPE.NORMAL) ? RecommendPopup.Type.CHARA_RELEASE : RecommendPopup.Type.CHARA_PLUS, null);
+			_popup.SetContents((_type == ON_EVOLUTION_TYPE.NORMAL) ? RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST_OR_LOCKED_QUEST : RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST_OR_LOCKED_QUEST_PLUS, null);
 			_popup.SetTransformParent(this.transform);
 			SetQuestButtonAction(_isCharaQuestAvailable, _isLockedQuestAvailable, _popup, _type);
 			// The lambdas read leftAction and rightAction when pressed, not when they are built,
@@ -547,7 +547,7 @@ namespace Saga.Characters
 				leftAction = () => {
 					_popup.Hide();
 					ShowEvolutionRecommandPopup(_type == ON_EVOLUTION_TYPE.NORMAL
-						? RecommendPopup.Type.CHARA_NOT_EXISTS_RESULT_RELEASE_QUEST : RecommendPopup.Type.CHARA_NOT_EXISTS_RESULT_PLUS_QUEST, null);
+						? RecommendPopup.Type.CHARA_DONT_OPEN_CHARACTER_QUEST : RecommendPopup.Type.CHARA_DONT_OPEN_CHARACTER_QUEST, null);
 				};
 			}
 

@@ -359,7 +359,7 @@ namespace Saga.Characters
 
 			// 覚醒するか確認
 			ConfirmUseResourcePopup.Show(
-				ConfirmUseResourcePopup.WindowType.ONE,
+				CommonConst.CONTENT_TYPE_MANA,
 				chara.GetNeedManaForGradeUp(),
 				I18n.Instance.t("confirm_grade_up_use_mana"),
 				transform.parent,

@@ -11,16 +11,12 @@ namespace MGPKCSharp
         /// </summary>
         public const string libname = "apssec";
 
-        [DllImport(libname)]
-        public static extern void mg00(string region_id, string server_id, string account_name, string role_name);
+        public static void mg00(string region_id, string server_id, string account_name, string role_name) { ApsSec.mg00(region_id, server_id, account_name, role_name); }
 
-        [DllImport(libname)]
-        public static extern bool mg01(byte[] key, int keylen);
+        public static bool mg01(byte[] key, int keylen) { return ApsSec.mg01(key, keylen); }
 
-        [DllImport(libname)]
-        public static extern int mg02(ref IntPtr ptr);
+        public static int mg02(ref IntPtr ptr) { return ApsSec.mg02(ref ptr); }
 
-        [DllImport(libname)]
-        public static extern int mg03(ref IntPtr ptr, byte[] inbuf, int inlen);
+        public static int mg03(ref IntPtr ptr, byte[] inbuf, int inlen) { return ApsSec.mg03(ref ptr, inbuf, inlen); }
     }
 }

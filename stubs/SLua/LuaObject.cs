@@ -435,7 +435,7 @@ return E, wrap, onerror
 		static int classIndex(IntPtr l, ClassInfo ci)
 		{
 			LuaState ls = LuaState.get(l);
-			KeraLua.Lua lua = ls.lua == null ? null : LuaDLL.state(l);
+			KeraLua.Lua lua = LuaDLL.state(l);
 			if(lua.Type(2) == LuaType.String) {
 				string name = lua.ToString(2, false);
 				int r;

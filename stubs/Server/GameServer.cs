@@ -65,6 +65,7 @@ namespace StandIn.Server
 						{
 							{ "packet_type", (long)PacketConst.PK_GENERAL_HEART_BEAT },
 							{ PacketSocket.PacketSequenceKey, 0L },
+							{ "state_code", (long)StateConst.STATE_OK },
 						}).ConfigureAwait(false);
 					}
 				}
@@ -99,6 +100,12 @@ namespace StandIn.Server
 			}
 			else
 			{
+				// A tutorial progress may ride on any request (Tutorial.AppendTutorialParameter).
+				var tutorial = Wire.Get(_request, "tutorial") as Dictionary<string, object>;
+				if (tutorial != null)
+				{
+					State.SaveTutorialProgress(tutorial);
+				}
 				Handler handler;
 				if (handlers.TryGetValue(type, out handler))
 				{
@@ -119,10 +126,12 @@ namespace StandIn.Server
 			{
 				{ PacketConst.PK_GENERAL_GET_SERVER_TIME, ServerTime },
 				{ PacketConst.PK_TUTORIAL_GET_PROGRESS, (q, r) => r["tutorials"] = State.Section("tutorials") },
+				{ PacketConst.PK_TUTORIAL_SET_PROGRESS, (q, r) => State.SaveTutorialProgress(q) },
 				{ PacketConst.PK_PLAYER_INFO, (q, r) => r["player"] = Wire.ToJson(State.Section("player")) },
 				{ PacketConst.PK_PLAYER_PROFILE, PlayerProfile },
 				{ PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, (q, r) => r["features"] = State.Section("features") },
 				{ PacketConst.PK_PLAYER_GET_INFO_LATEST_TIME, InfoLatestTime },
+				{ PacketConst.PK_PLAYER_SET_INFO_LATEST_TIME, (q, r) => State.ReadInfo() },
 				{ PacketConst.PK_CHARACTER_GET_LIST, Characters },
 				{ PacketConst.PK_CHARACTER_INITIALIZE, Characters },
 				{ PacketConst.PK_EQUIPMENT_GET_ALL, (q, r) => r["equipments"] = Wire.ToJson(State.Section("equipments")) },

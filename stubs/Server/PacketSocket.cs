@@ -72,60 +72,87 @@ namespace StandIn.Server
 			}
 		}
 
-		/// <summary>Receives packets until the game closes the connection, handing each to the handler in order.</summary>
+		/// <summary>
+		/// Receives packets until the game closes the connection, handing each to the handler in
+		/// order. When the servers stop, the connection is closed from this side (and dropped if
+		/// the game does not answer the close within two seconds).
+		/// </summary>
 		public async Task Run(Func<Dictionary<string, object>, Task> _handler, CancellationToken _stop)
 		{
 			var buffer = new byte[16384];
 			var message = new MemoryStream();
-			try
-			{
-				while (socket.State == WebSocketState.Open && !_stop.IsCancellationRequested)
-				{
-					WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), _stop).ConfigureAwait(false);
-					if (result.MessageType == WebSocketMessageType.Close)
-					{
-						await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).ConfigureAwait(false);
-						break;
-					}
-					message.Write(buffer, 0, result.Count);
-					if (!result.EndOfMessage)
-					{
-						continue;
-					}
-					byte[] data = message.ToArray();
-					message.SetLength(0);
-					Dictionary<string, object> packet;
-					try
-					{
-						packet = Wire.Unpack(data);
-					}
-					catch (Exception ex)
-					{
-						log(Name + ": unreadable packet (" + ex.Message + ")");
-						continue;
-					}
-					if (packet == null)
-					{
-						continue;
-					}
-					await _handler(packet).ConfigureAwait(false);
-				}
-			}
-			catch (OperationCanceledException)
-			{
-			}
-			catch (WebSocketException)
-			{
-			}
-			if (_stop.IsCancellationRequested && socket.State == WebSocketState.Open)
+			using (_stop.Register(() => { Task closing = CloseOnStop(); }))
 			{
 				try
 				{
-					await socket.CloseAsync(WebSocketCloseStatus.EndpointUnavailable, "server stopping", CancellationToken.None).ConfigureAwait(false);
+					while (socket.State == WebSocketState.Open)
+					{
+						WebSocketReceiveResult result = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).ConfigureAwait(false);
+						if (result.MessageType == WebSocketMessageType.Close)
+						{
+							if (socket.State == WebSocketState.CloseReceived)
+							{
+								await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).ConfigureAwait(false);
+							}
+							break;
+						}
+						message.Write(buffer, 0, result.Count);
+						if (!result.EndOfMessage)
+						{
+							continue;
+						}
+						byte[] data = message.ToArray();
+						message.SetLength(0);
+						Dictionary<string, object> packet;
+						try
+						{
+							packet = Wire.Unpack(data);
+						}
+						catch (Exception ex)
+						{
+							log(Name + ": unreadable packet (" + ex.Message + ")");
+							continue;
+						}
+						if (packet == null || _stop.IsCancellationRequested)
+						{
+							continue;
+						}
+						await _handler(packet).ConfigureAwait(false);
+					}
 				}
-				catch (Exception)
+				catch (WebSocketException)
 				{
 				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}
+		}
+
+		private async Task CloseOnStop()
+		{
+			await sendLock.WaitAsync().ConfigureAwait(false);
+			try
+			{
+				if (socket.State == WebSocketState.Open)
+				{
+					using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(2)))
+					{
+						await socket.CloseOutputAsync(WebSocketCloseStatus.EndpointUnavailable, "server stopping", timeout.Token).ConfigureAwait(false);
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				sendLock.Release();
+			}
+			await Task.Delay(TimeSpan.FromSeconds(2)).ConfigureAwait(false);
+			if (socket.State != WebSocketState.Closed)
+			{
+				socket.Abort();
 			}
 		}
 	}

@@ -175,6 +175,38 @@ namespace StandIn.Server
 			}
 		}
 
+		/// <summary>
+		/// Keeps a tutorial's progress as the game sends it ({name, version, step, phase, save});
+		/// only a progress marked "save" is kept, and the next progress request reads it back.
+		/// </summary>
+		public void SaveTutorialProgress(Dictionary<string, object> _progress)
+		{
+			string name = Wire.Str(Wire.Get(_progress, "name"));
+			if (string.IsNullOrEmpty(name) || Wire.Long(Wire.Get(_progress, "save")) == 0)
+			{
+				return;
+			}
+			lock (gate)
+			{
+				Live("tutorials")[name] = new Dictionary<string, object>()
+				{
+					{ "version", Wire.Long(Wire.Get(_progress, "version")) },
+					{ "step", Wire.Long(Wire.Get(_progress, "step")) },
+					{ "phase", Wire.Long(Wire.Get(_progress, "phase")) },
+				};
+			}
+		}
+
+		/// <summary>Marks the notices read up to the latest one.</summary>
+		public void ReadInfo()
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> info = Live("info");
+				info["read_time"] = Wire.Long(Wire.Get(info, "latest_time"));
+			}
+		}
+
 		/// <summary>The quest map of a chapter, or the first chapter when none is asked; null when there is none.</summary>
 		public Dictionary<string, object> GetQuestMap(int? _chapterId)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the rest of Unity's engine core: AnimationCurve, Input, ParticleSystem, AssetBundle, Hash128, and the Rendering/Audio/Director/Sprites namespaces (engine not on this machine).
+// Stand-in for the rest of Unity's engine core: AnimationCurve, Input, ParticleSystem, AssetBundle, Hash128, Gizmos, RenderSettings, Graphics, the IMGUI Event, and the Rendering/Audio/Director/Sprites namespaces (engine not on this machine).
 using System;
 using System.Collections.Generic;
 
@@ -527,6 +527,27 @@ namespace UnityEngine
 		public static void DrawCube(Vector3 center, Vector3 size) { }
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
 		public static void DrawIcon(Vector3 center, string name) { }
+	}
+
+	public static class RenderSettings
+	{
+		public static Material skybox { get; set; }
+	}
+
+	public static class Graphics
+	{
+		// Nothing is drawn, so there is no image to copy into dest.
+		public static void Blit(Texture source, RenderTexture dest) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+	}
+
+	/// <summary>
+	/// The IMGUI event being handled. There is no IMGUI pass here, so current stays null, as it is
+	/// outside OnGUI.
+	/// </summary>
+	public sealed class Event
+	{
+		public static Event current { get; internal set; }
 	}
 
 }

@@ -1,6 +1,0 @@
-namespace Saga
-{
-	public class LockedQuestListData
-	{
-	}
-}

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The player program's path: splash, CI animation, title, then the start button into the home
+	/// screen, against the stand-in servers.
+	/// </summary>
+	public class StartPathTests
+	{
+		[Fact]
+		public void StartButtonLeadsHomeShowingThePlayersName()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-start-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { Log = null }))
+			{
+				SagaPlayer.Program.Boot(servers);
+
+				Assert.True(Until(() => ActiveScene() == "Start", 60), "the title scene is not reached");
+				// the title is ready once its version check is done and the loading indicator is gone
+				Assert.True(Until(() => !LoadingShown(), 60), "the title stays loading");
+
+				Assert.Equal("ok", SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]));
+
+				string name = Wire.Str(Wire.Get(servers.State.Section("player"), "name"));
+				Assert.True(Until(() => ActiveScene() == "Home" && Scene().Contains("\"" + name + "\""), 120),
+					"the home scene does not show the player's name:\n" + Scene());
+			}
+		}
+
+		static bool Until(Func<bool> _condition, int _seconds)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(_seconds);
+			while (DateTime.UtcNow < end)
+			{
+				if (_condition()) return true;
+				if (!PlayerLoop.RunFrame()) break;
+				Thread.Sleep(2);
+			}
+			return _condition();
+		}
+
+		static string ActiveScene()
+		{
+			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+		}
+
+		static string Scene()
+		{
+			StringWriter print = new StringWriter();
+			SagaPlayer.Program.PrintScene(print);
+			return print.ToString();
+		}
+
+		static bool LoadingShown()
+		{
+			Type type = SagaPlayer.Program.FindType("LoadingManager");
+			object loading = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+			return (bool)type.GetProperty("IsShowLoading").GetValue(loading) || (bool)type.GetProperty("isFadeing").GetValue(loading);
+		}
+	}
+}
