@@ -1052,6 +1052,17 @@ namespace Saga
         public const int QUEST_TYPE_SCENARIO = 6; // シナリオクエスト
         public const int QUEST_TYPE_LOCKED = 7; // 鍵付きクエスト
 
+        public const int EVENT_QUEST_ID = 3; // イベントクエストのバトルID
+        public const int SOZ_EVENT_QUEST_ID = 4; // 闇夜イベントクエストのバトルID
+
+        /// <summary>
+        /// The "before_type" of a converted drop.
+        /// </summary>
+        public enum DropType
+        {
+            ABNORMAL_SEED = 13, // 異象の種
+        }
+
         public const int SUMMARY_ENEMIES_NUM = 5;
 
         /// <summary>

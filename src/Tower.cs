@@ -1005,6 +1005,14 @@ namespace Saga {
 			return false;
 		}
 
+		/// <summary>
+		/// The "type" of a floor: a passage is a battle floor, which shows its floor number.
+		/// </summary>
+		public enum EM_FLOOR_TYPE
+		{
+			PASSAGE = 0,
+		}
+
 		[Serializable]
 		public class Floor
 		{

@@ -11,7 +11,7 @@ namespace MsgPack
 	/// <summary>
 	/// Packs any object graph to MessagePack and unpacks MessagePack to boxed values: integers as
 	/// int when they fit (else long, or ulong above long's range), float32 as float, float64 as
-	/// double, strings as string, binary as byte[], arrays as object[] and maps as
+	/// double, strings as string, binary as byte[], arrays as List&lt;object&gt; (the game casts them so) and maps as
 	/// Dictionary&lt;string, object&gt;.
 	/// </summary>
 	public class BoxingPacker
@@ -56,10 +56,10 @@ namespace MsgPack
 				case MessagePackType.Array:
 				{
 					int count = reader.ReadArrayHeader();
-					var array = new object[count];
+					var list = new List<object>(count);
 					for (int i = 0; i < count; i++)
-						array[i] = ReadObject(ref reader);
-					return array;
+						list.Add(ReadObject(ref reader));
+					return list;
 				}
 				case MessagePackType.Map:
 				{

@@ -19,7 +19,7 @@ namespace Saga.Tests
 		{
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-start-" + Guid.NewGuid().ToString("N"));
 			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { Log = null }))
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
 			{
 				SagaPlayer.Program.Boot(servers);
 
