@@ -1,3 +1,4 @@
+// Stand-in for the SLua library's Lua class (library not on this machine); it stays beside SLua/ICompatibilityKLI.cs, which is internal to the game assembly.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the rest of Unity's engine core: AnimationCurve, Input, ParticleSystem, AssetBundle, Hash128, Gizmos, RenderSettings, Graphics, the IMGUI Event, and the Rendering/Audio/Director/Sprites namespaces (engine not on this machine).
+// Stand-in for the rest of Unity's engine core: AnimationCurve, Input, ParticleSystem, Hash128, Caching, Gizmos, RenderSettings, Graphics, the IMGUI Event, and the Rendering/Audio/Director/Sprites namespaces (engine not on this machine).
 using System;
 using System.Collections.Generic;
 
@@ -383,7 +383,7 @@ namespace UnityEngine
 		public bool IsAlive(bool withChildren) { return isPlaying; }
 	}
 
-	// --- asset bundles (none are on this machine) ---
+	// --- asset bundle hashes and the cache (AssetBundle.cs reads the bundles) ---
 
 	public struct Hash128
 	{
@@ -402,103 +402,6 @@ namespace UnityEngine
 		public static bool operator !=(Hash128 x, Hash128 y) { return !(x == y); }
 		public override bool Equals(object o) { return o is Hash128 && (Hash128)o == this; }
 		public override int GetHashCode() { return (int)(a ^ b ^ c ^ d); }
-	}
-
-	public class AssetBundleManifest : Object
-	{
-		public string[] GetAllAssetBundles() { return new string[0]; }
-		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
-		public Hash128 GetAssetBundleHash(string assetBundleName) { return new Hash128(); }
-		public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
-		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object assetValue;
-		internal Object[] allAssetsValue = new Object[0];
-		public Object asset { get { return assetValue; } }
-		public Object[] allAssets { get { return allAssetsValue; } }
-	}
-
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		internal AssetBundle bundle;
-		public AssetBundle assetBundle { get { return bundle; } }
-	}
-
-	// a bundle's assets are blank placeholders, named like Resources' ones
-	public class AssetBundle : Object
-	{
-		internal AssetBundle() { }
-
-		public bool isStreamedSceneAssetBundle { get { return false; } }
-
-		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : new AssetBundle(); }
-		public static AssetBundle LoadFromFile(string path) { return System.IO.File.Exists(path) ? new AssetBundle { name = System.IO.Path.GetFileName(path) } : null; }
-
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-		{
-			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
-			r.bundle = LoadFromMemory(binary);
-			r.Complete();
-			return r;
-		}
-
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-		{
-			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
-			r.bundle = LoadFromFile(path);
-			r.Complete();
-			return r;
-		}
-
-		public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
-
-		public Object mainAsset { get { return null; } }
-		public bool Contains(string name) { return false; }
-		public string[] GetAllAssetNames() { return new string[0]; }
-		public string[] GetAllScenePaths() { return new string[0]; }
-
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-		public Object LoadAsset(string name, Type type) { return Resources.Load(name, type); }
-
-		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
-
-		public AssetBundleRequest LoadAssetAsync(string name, Type type)
-		{
-			AssetBundleRequest r = new AssetBundleRequest();
-			r.assetValue = LoadAsset(name, type);
-			r.allAssetsValue = r.assetValue == null ? new Object[0] : new Object[] { r.assetValue };
-			r.Complete();
-			return r;
-		}
-
-		public Object[] LoadAssetWithSubAssets(string name) { return LoadAssetWithSubAssets(name, typeof(Object)); }
-		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { Object o = LoadAsset(name, typeof(T)); return o == null ? new T[0] : new T[] { (T)o }; }
-		public Object[] LoadAssetWithSubAssets(string name, Type type) { Object o = LoadAsset(name, type); return o == null ? new Object[0] : new Object[] { o }; }
-
-		public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-		public AssetBundleRequest LoadAssetWithSubAssetsAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
-		public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type) { return LoadAssetAsync(name, type); }
-
-		public Object[] LoadAllAssets() { return new Object[0]; }
-		public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
-		public Object[] LoadAllAssets(Type type) { return new Object[0]; }
-
-		public AssetBundleRequest LoadAllAssetsAsync()
-		{
-			AssetBundleRequest r = new AssetBundleRequest();
-			r.Complete();
-			return r;
-		}
-
-		public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAllAssetsAsync(); }
-		public AssetBundleRequest LoadAllAssetsAsync(Type type) { return LoadAllAssetsAsync(); }
-
-		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 
 	public static class Caching
