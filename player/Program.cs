@@ -125,36 +125,45 @@ namespace SagaPlayer
 			using (StandInServers servers = StandInServers.Start())
 			{
 				Boot(servers);
-				BlockingCollection<string> lines = new BlockingCollection<string>();
-				Thread reader = new Thread(() =>
-				{
-					string line;
-					while ((line = Console.ReadLine()) != null) lines.Add(line);
-					lines.CompleteAdding();
-				});
-				reader.IsBackground = true;
-				reader.Start();
+				Play();
+			}
+			// as the engine does on quit: the game's own threads (socket senders, workers) end with the process
+			Environment.Exit(0);
+			return 0;
+		}
 
-				// commands run between frames; "frames N" holds the next ones for N frames
-				int hold = 0;
-				while (true)
+		/// <summary>Runs frames and the typed commands until quit or the end of the input.</summary>
+		static void Play()
+		{
+			BlockingCollection<string> lines = new BlockingCollection<string>();
+			Thread reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.ReadLine()) != null) lines.Add(line);
+				lines.CompleteAdding();
+			});
+			reader.IsBackground = true;
+			reader.Start();
+
+			// commands run between frames; "frames N" holds the next ones for N frames
+			int hold = 0;
+			while (true)
+			{
+				string command;
+				while (hold == 0 && lines.TryTake(out command))
 				{
-					string command;
-					while (hold == 0 && lines.TryTake(out command))
+					string[] words = Split(command);
+					if (words.Length == 2 && words[0] == "frames")
 					{
-						string[] words = Split(command);
-						if (words.Length == 2 && words[0] == "frames")
-						{
-							int.TryParse(words[1], out hold);
-							continue;
-						}
-						if (!Execute(command, Console.Out)) return 0;
+						int.TryParse(words[1], out hold);
+						continue;
 					}
-					if (hold == 0 && lines.IsCompleted) return 0;
-					PlayerLoop.Run(1);
-					if (PlayerLoop.QuitRequested) return 0;
-					if (hold > 0) hold--;
+					if (!Execute(command, Console.Out)) return;
 				}
+				if (hold == 0 && lines.IsCompleted) return;
+				PlayerLoop.Run(1);
+				if (PlayerLoop.QuitRequested) return;
+				if (hold > 0) hold--;
 			}
 		}
 

@@ -32,9 +32,10 @@ public class PaymentTaskRalnoTec : IPaymentTask
         // A pending request is reused instead of starting a second SDK call. The field is cleared
         // in the callback, so the next call fetches again. The productIDs argument is not used,
         // because the SDK returns its whole catalogue.
+        GetProductRequest request = currentGetProduct;
         if (currentGetProduct == null)
         {
-            currentGetProduct = new GetProductRequest();
+            request = currentGetProduct = new GetProductRequest();
             var success = 0;
             GHomeUnityAPI.GetProductConfig(
             (code, message, data) =>
@@ -80,7 +81,7 @@ public class PaymentTaskRalnoTec : IPaymentTask
             });
         }
 
-        return currentGetProduct;
+        return request;
     }
 
     public override RunPaymentRequest RunPayment(string productID, IDictionary<string, object> option)
@@ -107,6 +108,7 @@ public class PaymentTaskRalnoTec : IPaymentTask
         TimeSpan span = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0));        
         string orderId = string.Concat(GameManager.GetPlayer().playerId.ToString(), Convert.ToInt64(span.TotalSeconds).ToString());
         var success = 0;
+        RunPaymentRequest request = currentRunPayment;
         GHomeUnityAPI.Pay(orderId, GameManager.Instance.serverArea, productID, GameManager.GetPlayer().playerId.ToString(),
         (code, message, data) =>
         {
@@ -130,7 +132,7 @@ public class PaymentTaskRalnoTec : IPaymentTask
             }
         });
 
-        return currentRunPayment;
+        return request;
     }
 
     public override FinishPaymentRequest FinishPayment(string targetID)

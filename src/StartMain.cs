@@ -407,6 +407,7 @@ namespace Saga
 
 			// 利用可能言語マスタの読み込み
 			yield return StartCoroutine(I18n.UpdateAvailableLanguage("Localized/AvailableLanguageMasterDataCN"));
+			I18n.Instance.PreLoad();
 
 			// fallbackフォントの設定
 			yield return StartCoroutine(StyledText.LoadAssetBundleFont());

@@ -4,6 +4,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+
+// the test suite starts each of its classes in a new world (PlayerLoop.Restart)
+[assembly: InternalsVisibleTo("Saga.Tests")]
 
 namespace UnityEngine
 {
@@ -24,6 +28,16 @@ namespace UnityEngine
 		public static void LoadFirstScene(string sceneName)
 		{
 			SceneManagement.SceneManager.LoadScene(sceneName);
+		}
+
+		// the world a new player process starts with: the old one quits, every object goes (DontDestroyOnLoad
+		// ones and loaded prefabs too) with the frame work left pending, and the scene table and the kept keys start over
+		internal static void Restart()
+		{
+			Engine.Restart();
+			FixedFrameTime = 0f;
+			SceneManagement.SceneManager.Restart();
+			PlayerPrefs.StoragePath = null;
 		}
 
 		// runs one frame; false once Application.Quit was called
@@ -461,6 +475,25 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray())
 				if (!go.destroyed && !go.isAsset && go.transform.parent == null && !go.keptOnLoad) DestroyNow(go);
+		}
+
+		internal static void Restart()
+		{
+			Quit();
+			// newest first, so a scene's OnDestroy still reaches the kept objects; a singleton remade on the way goes in the next pass
+			for (int pass = 0; pass < 10 && objects.Count > 0; pass++)
+			{
+				List<GameObject> roots = objects.FindAll(go => go.transform.parentTr == null);
+				roots.Reverse();
+				foreach (GameObject go in roots) DestroyNow(go);
+			}
+			objects.Clear();
+			behaviours.Clear();
+			coroutines.Clear();
+			invokers.Clear();
+			pendingDestroys.Clear();
+			quitRequested = false;
+			lastFrameClock = -1;
 		}
 
 		internal static void Quit()

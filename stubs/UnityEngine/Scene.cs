@@ -109,6 +109,19 @@ namespace UnityEngine.SceneManagement
 			return -1;
 		}
 
+		// a new player process: no scene in the table, loaded or on its way, and no listeners
+		internal static void Restart()
+		{
+			table.Clear();
+			handleToIndex.Clear();
+			loaded.Clear();
+			pending.Clear();
+			activeHandle = 0;
+			sceneLoaded = null;
+			sceneUnloaded = null;
+			activeSceneChanged = null;
+		}
+
 		internal static bool IsLoaded(int handle) { return loaded.Contains(handle); }
 
 		internal static bool LoadPending { get { return pending.Count > 0; } }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Threading;
-using StandIn.Server;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using PartyType = Saga.CharacterConst.PartyType;
@@ -10,69 +8,70 @@ using PartyType = Saga.CharacterConst.PartyType;
 namespace Saga.Tests
 {
 	/// <summary>
-	/// The battle's rules as BattleController joins them: a BattleModel holding two parties of the
-	/// player's characters (from the stand-in servers and the shipped masters), hits resolved
-	/// through the controller's notifications and the logic manager's command queue; nothing drawn.
+	/// The battle's rules as BattleController joins them: a BattleModel holding two parties of
+	/// characters (a character list answer, the shipped masters; logged in as QuestTests is), hits
+	/// resolved through the controller's notifications and the logic manager's command queue.
 	/// </summary>
-	public class BattleTests : IClassFixture<BattleTests.Online>
+	public class BattleTests : IClassFixture<QuestTests.Online>
 	{
-		/// <summary>Logged in and the game data loaded, as the start does it.</summary>
-		public class Online : IDisposable
+		/// <summary>
+		/// A battle of the given characters (id, hp, attack, defense, agility) against the given
+		/// enemies, their data delivered as a character list answer.
+		/// </summary>
+		static BattleModel Battle(int[][] _players, int[][] _enemies)
 		{
-			readonly StandInServers servers;
-
-			public Online()
+			GameManager game = GameManager.Instance;
+			if (!game.charactersHolder.IsInitialized())
 			{
-				Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-battle-" + Guid.NewGuid().ToString("N"));
-				PlayerLoop.FixedFrameTime = 1f / 30f;
-				servers = StandInServers.Start(new StandInOptions { AuthPort = 0 });
-				PlatformSdk.Register();
-				SagaPlayer.Program.PointAt(servers);
-				bool answered = false;
-				Authentication.Instance.Auth(servers.AuthUrl, (IMessage _msg) => answered = true);
-				Until(() => answered && Network.Instance.GameServer.IsConnected());
-				GameManager.Instance.StartCoroutine(GameManager.Instance.InitializeGameData());
-				Until(() => GameManager.Instance.IsInitializedGameData);
+				game.charactersHolder.Initialize();
+				Assert.True(QuestTests.Until(() => game.charactersHolder.IsInitialized()), "the character list is not answered");
 			}
-
-			public void Dispose()
+			if (GameManager.GetPlayer().playerId == 0)
 			{
-				Network.Instance.GameServer.Disconnect();
-				servers.Dispose();
+				game.UpdateGameModels(PacketMessage.Create(PacketConst.PK_PLAYER_INFO, new Dictionary<string, object>() {
+					{ "state_code", 1 }, { "player", MiniJSON.Json.Serialize(new Dictionary<string, object>() { { "player_id", 42 }, { "level", 30 } }) } }));
 			}
-		}
-
-		public BattleTests(Online _online)
-		{
-			Master m = GameManager.Instance.master;
-			Assert.True(GameManager.Instance.IsInitializedGameData, "the game data does not load " + (m == null ? "no master" : m.CommonMaster.isInitialized + " " + m.BattleMaster.isInitialized + " " + m.TowerMaster.isInitialized) + " player " + (GameManager.GetPlayer() != null) + " frame " + Time.frameCount);
-		}
-
-		static bool Until(Func<bool> _condition, int _seconds = 30)
-		{
-			DateTime end = DateTime.UtcNow.AddSeconds(_seconds);
-			while (DateTime.UtcNow < end && !_condition())
+			Dictionary<string, object> characters = new Dictionary<string, object>();
+			foreach (int[] c in _players.Concat(_enemies))
 			{
-				PlayerLoop.RunFrame();
-				Thread.Sleep(2);
+				characters[c[0].ToString()] = new Dictionary<string, object>() {
+					{ "character_id", c[0] }, { "player_id", GameManager.GetPlayer().playerId }, { "level", 10 }, { "star", 1 }, { "grade", 1 },
+					{ "base_parameters", new Dictionary<string, object>() { { "hp", c[1] }, { "physical_attack", c[2] }, { "magic_attack", c[2] },
+						{ "physical_defense", c[3] }, { "magic_defense", c[3] }, { "agility", c[4] } } },
+				};
 			}
-			return _condition();
-		}
+			PacketMessage answer = PacketMessage.Create(PacketConst.PK_CHARACTER_GET_LIST, new Dictionary<string, object>() {
+				{ "state_code", 1 }, { "characters", MiniJSON.Json.Serialize(characters) } });
+			game.UpdateGameModels(answer);
 
-		/// <summary>A battle of the given characters against the given enemies, set up as the battle scene does.</summary>
-		static BattleModel Battle(int[] _players, int[] _enemies)
-		{
 			BattleModel battle = new BattleModel();
 			BattleLogicManager.Instance.SetBattleModel(battle);
-			foreach (int id in _players)
+			foreach (int[] c in _players)
 			{
-				battle.partyManager.playerParty.Add(battle.CreateActor(GameManager.Instance.charactersHolder.Get(id), PartyType.PLAYER));
+				battle.partyManager.playerParty.Add(Join(battle, game.charactersHolder.Get(c[0]), PartyType.PLAYER));
 			}
-			foreach (int id in _enemies)
+			foreach (int[] c in _enemies)
 			{
-				battle.partyManager.enemyParty.Add(battle.CreateActor(GameManager.Instance.charactersHolder.Get(id), PartyType.ENEMY));
+				battle.partyManager.enemyParty.Add(Join(battle, game.charactersHolder.Get(c[0]), PartyType.ENEMY));
 			}
 			return battle;
+		}
+
+		/// <summary>
+		/// BattleModel.CreateActor's steps (Actor.CreateCharacterBase, party type, AI), with the debug
+		/// view the game makes when the model's bundle is missing, given the animator controller a
+		/// character prefab carries.
+		/// </summary>
+		static Actor Join(BattleModel _battle, Character _info, PartyType _type)
+		{
+			CharacterBaseView view = CharacterBaseView.DebugCreateCharacter(_info);
+			view.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+			CharacterBaseModel model = new CharacterBaseModel(_battle.CreateActorId(), _info);
+			Actor actor = new Actor(model, view, new CharacterBaseController());
+			model.SetPartyType(_type);
+			_battle.AddActor(actor);
+			actor.logic = new CharacterAI(_battle, model);
+			return actor;
 		}
 
 		static CharacterBaseModel Model(Actor _actor)
@@ -92,7 +91,7 @@ namespace Saga.Tests
 		[Fact]
 		public void BattleIsWonWhenTheHitsOfOnePartyFellTheOther()
 		{
-			BattleModel battle = Battle(new[] { 101001, 102001 }, new[] { 103001 });
+			BattleModel battle = Battle(new[] { new[] { 911001, 1000, 300, 300, 100 }, new[] { 912001, 1000, 300, 300, 100 } }, new[] { new[] { 913001, 2000, 100, 300, 100 } });
 			BattleController controller = new GameObject("battle").AddComponent<BattleController>();
 			controller.model = battle;
 			NotificationCenter.Instance.AddObserver(controller, "GlobalNotifyAttackHitCheck");
@@ -106,8 +105,8 @@ namespace Saga.Tests
 
 				NotificationCenter.Instance.PostNotification("GlobalNotifyAttackHitCheck", new object[] { Hit(hero, foe) });
 				BattleLogicManager.Instance.ExecuteCommand(battle);
-				int afterOne = Model(foe).currentHp;
-				Assert.InRange(afterOne, 0, full - 1);
+				// attack 300 on defense 300: (300/2500*1300*300/300 + 300/1400*1800) = 541, spread by 0.9..1.1
+				Assert.InRange(full - Model(foe).currentHp, 487, 596);
 				Assert.Equal(BattleConst.QuestBattlePhase.START, battle.currentPhase);
 
 				for (int i = 0; i < 1000 && !Model(foe).IsDefeat(); i++)
@@ -127,6 +126,120 @@ namespace Saga.Tests
 				NotificationCenter.Instance.RemoveAllObserver(controller);
 				UnityEngine.Object.Destroy(controller.gameObject);
 				Time.timeScale = 1f;
+			}
+		}
+
+		/// <summary>One hit of _attacker on _target, queued and run as the controller's hit check does; the damage dealt.</summary>
+		static int Strike(BattleModel _battle, Actor _attacker, Actor _target)
+		{
+			int before = Model(_target).currentHp;
+			BattleLogicManager.Instance.AddRange(CalculateCharacterBase.Damage(_battle, _target, Hit(_attacker, _target), true));
+			BattleLogicManager.Instance.ExecuteCommand(_battle);
+			return before - Math.Max(0, (int)Model(_target).currentHp);
+		}
+
+		[Fact]
+		public void FallenMembersCostStarsAndTheLastOneLosesTheParty()
+		{
+			BattleModel battle = Battle(new[] { new[] { 911001, 500, 300, 300, 100 }, new[] { 912001, 500, 300, 300, 100 }, new[] { 914001, 500, 300, 300, 100 } },
+				new[] { new[] { 913001, 5000, 3000, 300, 100 } });
+			List<Actor> party = battle.partyManager.playerParty;
+			Actor foe = battle.partyManager.enemyParty[0];
+
+			Strike(battle, foe, party[0]);
+			Assert.True(Model(party[0]).IsDefeat(), "a hit far above the HP does not fell");
+			Assert.Equal(2, battle.GetActiveCount(PartyType.PLAYER));
+			Assert.Equal(2, battle.GetResultStar());
+			// a fallen member takes no more damage
+			Assert.Empty(CalculateCharacterBase.Damage(battle, party[0], Hit(foe, party[0])));
+
+			Strike(battle, foe, party[1]);
+			Strike(battle, foe, party[2]);
+			Assert.Equal(0, battle.GetActiveCount(PartyType.PLAYER));
+			Assert.Equal(1, battle.GetActiveCount(PartyType.ENEMY));
+			// never less than one star
+			Assert.Equal(1, battle.GetResultStar());
+		}
+
+		[Fact]
+		public void AilmentsChangeTheDamageTaken()
+		{
+			BattleModel battle = Battle(new[] { new[] { 911001, 1000, 300, 300, 100 } }, new[] { new[] { 913001, 90000, 100, 300, 100 } });
+			Actor hero = battle.partyManager.playerParty[0];
+			Actor foe = battle.partyManager.enemyParty[0];
+
+			// asleep: every hit is critical (x1.3 of 541, spread 0.9..1.1), and the hit wakes it
+			Model(foe).AddAilment(SkillConst.StatusAilment.SLEEP, 1, 0, BattleConst.AttackType.NONE, BattleConst.Element.NONE, BattleConst.EffectParamsType.TEMPORARY);
+			Assert.True(Model(foe).IsAilment(SkillConst.StatusAilment.SLEEP));
+			Assert.InRange(Strike(battle, hero, foe), 633, 775);
+			Assert.False(Model(foe).IsAilment(SkillConst.StatusAilment.SLEEP));
+			Assert.InRange(Strike(battle, hero, foe), 487, 596);
+
+			// defenceless at 100%: defense counts as 1, (300/2500*1300*300 + 386) = 47186, spread 0.9..1.1
+			Model(foe).AddAilment(SkillConst.StatusAilment.DEFENSELESS, 1, 100, BattleConst.AttackType.NONE, BattleConst.Element.NONE, BattleConst.EffectParamsType.TEMPORARY);
+			Assert.InRange(Strike(battle, hero, foe), 42467, 51905);
+		}
+
+		[Fact]
+		public void FasterCharactersActSoonerAndSkillsPickTargetsByTheirSort()
+		{
+			BattleModel battle = Battle(new[] { new[] { 911001, 1000, 300, 300, 3000 } },
+				new[] { new[] { 913001, 900, 100, 300, 100 }, new[] { 914001, 400, 100, 300, 0 }, new[] { 915001, 700, 100, 300, 2000 } });
+			CharacterBaseModel fast = Model(battle.partyManager.playerParty[0]);
+			List<Actor> foes = battle.partyManager.enemyParty;
+
+			// wait before a normal attack: 4.1 - 2.9*a/(a+1500) + a^-0.02 + 0..0.3
+			Assert.InRange(CalculateCharacterBase.AttackChageTime(fast), 3.01f, 3.33f);
+			Assert.InRange(CalculateCharacterBase.AttackChageTime(Model(foes[0])), 4.83f, 5.14f);
+			// no agility counts as 1, not a division by zero
+			Assert.InRange(CalculateCharacterBase.AttackChageTime(Model(foes[1])), 5.09f, 5.41f);
+			Assert.Equal(4f * (3000 + 700) / 3000 + 17f, CalculateCharacterBase.SkillChageTime(fast), 3);
+
+			string hero = battle.partyManager.playerParty[0].ActorId;
+			Assert.Equal(new[] { foes[1] }, battle.GetTargets(hero, PartyType.ENEMY, BattleConst.TargetSort.HP_ASC));
+			Assert.Equal(new[] { foes[2], foes[0] }, battle.GetTargets(hero, PartyType.ENEMY, BattleConst.TargetSort.AGILITY_DESC, BattleConst.TargetCount.MAX_2));
+			// a fallen enemy is no target; a count above the party returns all that are left
+			Strike(battle, battle.partyManager.playerParty[0], foes[1]);
+			Assert.True(Model(foes[1]).IsDefeat());
+			Assert.Equal(new[] { foes[0], foes[2] }, battle.GetTargets(hero, PartyType.ENEMY, BattleConst.TargetSort.HP_DESC, BattleConst.TargetCount.MAX_5));
+		}
+
+		[Fact]
+		public void ActionSkillIsTakenOnlyInTheWaveAndOnlyWhenEnabled()
+		{
+			BattleModel battle = Battle(new[] { new[] { 911001, 1000, 300, 300, 100 } }, new[] { new[] { 913001, 2000, 100, 300, 100 } });
+			BattleController controller = new GameObject("battle").AddComponent<BattleController>();
+			controller.model = battle;
+			try
+			{
+				Actor hero = battle.partyManager.playerParty[0];
+				Skill skill = new Skill();
+				skill.SkillUpdate(990001, 1, SkillConst.Type.TYPE_ACTION);
+				// a skill without an asset is ready at once, with no sequences
+				Assert.True(skill.isReady);
+				Assert.Null(skill.param);
+
+				// a chargeable skill already charging: another request raises the charge count
+				Model(hero).IsChargeSkill = true;
+				Model(hero).ChargeSkillCount = 1;
+				Model(hero).IsActionSkillEnable = true;
+				Func<int> request = () => {
+					controller.GlobalNotifySkillCreate(hero.ActorId, skill);
+					BattleLogicManager.Instance.ExecuteCommand(battle);
+					return Model(hero).ChargeSkillCount;
+				};
+				Assert.Equal(1, request());		// before the wave
+				battle.currentPhase = BattleConst.QuestBattlePhase.BATTLE_WAVE;
+				battle.currentWavePhase = BattleConst.QuestBattleWavePhase.BATTLE_WAVE_START;
+				Assert.Equal(1, request());		// the wave not yet under way
+				battle.currentWavePhase = BattleConst.QuestBattleWavePhase.BATTLE_WAVE_MAIN;
+				Assert.Equal(2, request());
+				Model(hero).AddAilment(SkillConst.StatusAilment.SLEEP, 1, 0, BattleConst.AttackType.NONE, BattleConst.Element.NONE, BattleConst.EffectParamsType.TEMPORARY);
+				Assert.Equal(2, request());		// asleep: skills are blocked
+			}
+			finally
+			{
+				UnityEngine.Object.Destroy(controller.gameObject);
 			}
 		}
 	}

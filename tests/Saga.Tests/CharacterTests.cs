@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using MiniJSON;
 using Saga;
+using Saga.InfiniteScrolls;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Saga.Tests
@@ -11,19 +14,26 @@ namespace Saga.Tests
 	/// </summary>
 	public class CharacterTests
 	{
-		/// <summary>The game's holders, made as InitializeGameData makes them, with a player.</summary>
+		static CharactersHolder madeFor;
+
+		/// <summary>The game's holders and masters, made as InitializeGameData makes them, with a player.</summary>
 		internal static GameManager Game()
 		{
 			GameManager game = GameManager.Instance;
 			if (game.charactersHolder == null)
 			{
+				PlatformSdk.Register();		// as the start program does, before any game code
 				game.InitializeGameData().MoveNext();
-				UnityEngine.PlayerLoop.RunUntil(() => game.master.CombineMaster.isInitialized, 600);
+			}
+			UnityEngine.PlayerLoop.RunUntil(() => game.master.CombineMaster.isInitialized, 600);
+			if (madeFor != game.charactersHolder)
+			{
+				madeFor = game.charactersHolder;
 				game.charactersHolder.Initialize();
 				game.equipmentHolder.Initialize();
 				game.itemHolder.Initialize();
 				Deliver(null, PacketConst.PK_PLAYER_INFO, new Dictionary<string, object>() {
-					{ "player", Json.Serialize(new Dictionary<string, object>() { { "player_id", 42 }, { "level", 30 }, { "mana", 1000 }, { "gem_free", 50 } }) },
+					{ "player", Json.Serialize(new Dictionary<string, object>() { { "player_id", 42 }, { "level", 30 }, { "mana", 1000 }, { "gem_free", 50 }, { "gem_paid", 0 } }) },
 				});
 			}
 			return game;
@@ -84,6 +94,37 @@ namespace Saga.Tests
 				};
 			}
 			return new Dictionary<string, object>() { { "equipments", Json.Serialize(list) } };
+		}
+
+		[Fact]
+		public void OrbSlotsFollowTheServerStateTheHeldOrbsAndTheirLevel()
+		{
+			GameManager game = Game();
+			var items = new Dictionary<string, object>();
+			var orbMasters = new Dictionary<string, object>();
+			foreach (int orb in new[] { 612, 613 })
+			{
+				items[orb.ToString()] = new Dictionary<string, object>() { { "item_id", orb }, { "amount", 1 }, { "amount_max", 99 } };
+				orbMasters[orb.ToString()] = new Dictionary<string, object>() { { "necessity_level", orb == 612 ? 5 : 20 } };
+			}
+			Deliver(null, PacketConst.PK_ITEM_LIST, new Dictionary<string, object>() { { "items", Json.Serialize(items) } });
+			Deliver(game.itemHolder, PacketConst.PK_ITEM_GET_ORB_MASTERS, new Dictionary<string, object>() { { "orb_masters", Json.Serialize(orbMasters) } });
+			var orbs = new List<object>();
+			foreach (int orb in new[] { 611, 612, 613, 614, 615, 616 })
+			{
+				orbs.Add(new Dictionary<string, object>() { { "orb_id", orb }, { "orb_state", orb == 611 ? 1 : 0 } });
+			}
+			Deliver(null, PacketConst.PK_CHARACTER_GET_LIST, new Dictionary<string, object>() {
+				{ "characters", Json.Serialize(new Dictionary<string, object>() { { "1003", new Dictionary<string, object>() {
+					{ "character_id", 1003 }, { "player_id", 42 }, { "level", 10 }, { "orbs", orbs } } } }) },
+			});
+
+			Character c = game.charactersHolder.Get(1003);
+			Assert.Equal(Character.OrbState.EQUIPED, c.GetOrbState(0));
+			Assert.Equal(Character.OrbState.EQUIP, c.GetOrbState(1));
+			Assert.Equal(Character.OrbState.NOT_EQUIP, c.GetOrbState(2));		// needs level 20
+			Assert.Equal(Character.OrbState.NONE, c.GetOrbState(3));
+			Assert.True(c.IsOrbsEquipable());
 		}
 
 		[Fact]
@@ -173,6 +214,65 @@ namespace Saga.Tests
 			Assert.False(LimitChecker.IsItemLimit(501, 4));
 			Assert.True(LimitChecker.IsItemLimit(501, 5));
 			Assert.False(LimitChecker.IsItemLimit(502, 1000));		// nothing held: never over
+		}
+
+		/// <summary>Sets a [SerializeField], as the scene file would.</summary>
+		internal static void Serialized(object _component, string _field, object _value)
+		{
+			for (System.Type type = _component.GetType(); type != null; type = type.BaseType)
+			{
+				var field = type.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+				if (field != null) { field.SetValue(_component, _value); return; }
+			}
+		}
+
+		[Fact]
+		public void ItemListFillsItsRowsFourItemsARowAndHidesTheRest()
+		{
+			Game();
+			var icon = new GameObject("Icon", typeof(RectTransform));
+			icon.SetActive(false);
+			ItemIcon iconView = icon.AddComponent<ItemIcon>();
+			foreach (string part in new[] { "baseImage", "frameImage", "frameImageBase" })
+			{
+				Serialized(iconView, part, new GameObject(part, typeof(RectTransform)).AddComponent<Image>());
+			}
+			Serialized(iconView, "amountText", new GameObject("amount", typeof(RectTransform)).AddComponent<Text>());
+
+			var list = new GameObject("List", typeof(RectTransform));
+			list.SetActive(false);
+			var generator = list.AddComponent<ItemsListGenerator>();
+			var scroll = list.AddComponent<InfiniteScroll>();
+			list.AddComponent<ItemControllerLimited>();
+			var cell = new GameObject("Row", typeof(RectTransform));
+			cell.SetActive(false);
+			cell.transform.SetParent(list.transform, false);
+			var row = cell.AddComponent<ItemsListGeneratorRow>();
+			Serialized(row, "generator", generator);
+			Serialized(row, "baseObject", icon);
+			Serialized(scroll, "m_itemBase", cell.GetComponent<RectTransform>());
+			Serialized(scroll, "m_instantateItemCount", 4);
+			Serialized(generator, "infiniteScroll", scroll);
+			list.SetActive(true);
+			try
+			{
+				var items = new List<Item>();
+				for (int id = 1; id <= 10; id++) items.Add(Item.Create(900 + id, 2));
+				generator.Initialize(items);
+				generator.Generate();
+				UnityEngine.PlayerLoop.RunUntil(() => generator.isDoneInitializeCoroutine(), 10);
+
+				Assert.True(generator.IsInitialized());
+				Assert.NotNull(generator.GetListItemByItem(items[0]));
+				Assert.NotNull(generator.GetListItemByItem(items[9]));		// row 3 holds items 9 and 10
+				List<RectTransform> cells = scroll.GetItemList();
+				Assert.Equal(new[] { true, true, true, false }, cells.ConvertAll(c => c.gameObject.activeSelf));
+				Assert.Equal(2, cells[2].GetComponentsInChildren<ItemIcon>().Length);
+			}
+			finally
+			{
+				UnityEngine.Object.DestroyImmediate(list);
+			}
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using Saga;
+using Frog.AssetBundles;
 using Saga.SafeValue;
 using StandIn.Server;
 using UnityEngine;
@@ -18,23 +19,19 @@ namespace Saga.Tests
 	/// </summary>
 	public class CoreTests : IClassFixture<CoreTests.Online>
 	{
-		/// <summary>The stand-in servers, and the game logged in and its data loaded, as the start does it.</summary>
+		/// <summary>The stand-in servers, and the game logged in and its data loaded as the title does it.</summary>
 		public class Online : IDisposable
 		{
 			public readonly StandInServers Servers;
-			public IMessage AuthAnswer;
+			bool started;
 
 			public Online()
 			{
 				Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-core-" + Guid.NewGuid().ToString("N"));
 				PlayerLoop.FixedFrameTime = 1f / 30f;
-				// the stand-in's player.json gives its characters no "orbs", which the start reads (six slots each)
-				string orbs = "\"orbs\": [" + string.Join(", ", System.Linq.Enumerable.Repeat("{ \"orb_id\": 0, \"orb_state\": 0 }", 6)) + "], ";
-				string playerData = Path.Combine(Application.persistentDataPath, "player.json");
-				Directory.CreateDirectory(Application.persistentDataPath);
-				File.WriteAllText(playerData, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "player.json")).Replace("\"equipped_sequence_ids\"", orbs + "\"equipped_sequence_ids\""));
-				Servers = StandInServers.Start(new StandInOptions { AuthPort = 0, PlayerDataPath = playerData, Log = l => File.AppendAllText("/tmp/tcore-server.log", l + "\n") }); Application.logMessageReceived += (a, b, c) => File.AppendAllText("/tmp/tcore-server.log", c + ": " + a + "\n" + (c == LogType.Exception ? b : ""));
+				Servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null });
 				PlatformSdk.Register();
+				Answers.UiPrefabs();
 				SagaPlayer.Program.PointAt(Servers);
 			}
 
@@ -42,16 +39,25 @@ namespace Saga.Tests
 			{
 				if (!Network.Instance.GameServer.IsConnected())
 				{
-					AuthAnswer = null;
-					Authentication.Instance.Auth(Servers.AuthUrl, (IMessage _msg) => AuthAnswer = _msg);
-					Assert.True(Until(() => AuthAnswer != null && Network.Instance.GameServer.IsConnected()), "not logged in");
+					IMessage answer = null;
+					Authentication.Instance.Auth(Servers.AuthUrl, (IMessage _msg) => answer = _msg);
+					Assert.True(Until(() => answer != null && Network.Instance.GameServer.IsConnected()), "not logged in");
 				}
-				if (!GameManager.Instance.IsInitializedGameData)
+				if (ResourceManager.Instance.GetUpdateState().state != AssetBundleManager.UpdateState.UPDATED)
 				{
-					// the game runs it on the scene's main, since it stops GameManager's own coroutines
-					SceneManager.Instance.StartCoroutine(GameManager.Instance.InitializeGameData());
-					Assert.True(Until(() => GameManager.Instance.IsInitializedGameData), "the game data does not load");
+					// the title's resource set-up: the bundle list from the address the version check gave
+					ResourceManager.Instance.CheckAssetBundles();
+					Assert.True(Until(() => ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.UPDATE), "no bundle list");
+					ResourceManager.Instance.UpdateAssetBundles(true);
+					Assert.True(Until(() => ResourceManager.Instance.GetUpdateState().state == AssetBundleManager.UpdateState.UPDATED), "the bundles do not load");
 				}
+				if (!started)
+				{
+					started = true;
+					// the scene's main runs it, as GameManager stops its own coroutines on the way
+					SceneManager.Instance.StartCoroutine(GameManager.Instance.InitializeGameData());
+				}
+				Assert.True(Until(() => GameManager.Instance.IsInitializedGameData), "the game data does not load");
 			}
 
 			public void Dispose()
@@ -80,14 +86,6 @@ namespace Saga.Tests
 			return _condition();
 		}
 
-		/// <summary>A message arriving on the game session, handed to Network as the socket hands it on.</summary>
-		static void Arrive(int _type, Dictionary<string, object> _data)
-		{
-			FieldInfo field = typeof(SessionBase).GetField("handler", BindingFlags.NonPublic | BindingFlags.Instance);
-			((SessionBase.EventHandler)field.GetValue(Network.Instance.GameServer))(PacketMessage.Create(_type, _data));
-			PlayerLoop.RunFrame();
-		}
-
 		[Fact]
 		public void RequestIsAnsweredThroughItsDispatchedHandler()
 		{
@@ -110,22 +108,30 @@ namespace Saga.Tests
 			try
 			{
 				// 11: the session failed; the reply reaches no handler
-				Arrive(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(11));
+				Answers.Arrive(PacketMessage.Create(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(11)));
 				Assert.True(Network.Instance.IsSessionFail);
 				Assert.False(feature.IsOpened("tower"));
 				// 19: maintenance; only the auth packets (101..199) reach handlers
-				Arrive(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(19));
+				Answers.Arrive(PacketMessage.Create(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(19)));
 				Assert.True(Network.Instance.IsServerMaintenance);
 				Assert.False(feature.IsOpened("tower"));
+				// a failing reply its handler reports raises the error notification and a popup
+				int notified = 0;
+				Action count = () => notified++;
+				Network.Instance.errorNotification += count;
+				Answers.Arrive(PacketMessage.Create(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(2)));
+				Network.Instance.errorNotification -= count;
+				Assert.Equal(1, notified);
+				Assert.Single(Answers.TakeMessages());
 				// a failing reply updates no holder
-				Arrive(PacketConst.PK_ITEM_LIST_BY_IDS, new Dictionary<string, object>()
-					{ { "state_code", 2 }, { "items", "{\"1001\":{\"item_id\":1001,\"amount\":" + (amount + 7) + "}}" } });
+				Answers.Arrive(PacketMessage.Create(PacketConst.PK_ITEM_LIST_BY_IDS, new Dictionary<string, object>()
+					{ { "state_code", 2 }, { "items", "{\"1001\":{\"item_id\":1001,\"amount\":" + (amount + 7) + "}}" } }));
 				Assert.Equal(amount, items.Get(1001).amount);
 				// an OK reply reaches both
-				Arrive(PacketConst.PK_ITEM_LIST_BY_IDS, new Dictionary<string, object>()
-					{ { "state_code", 1 }, { "items", "{\"1001\":{\"item_id\":1001,\"amount\":" + (amount + 7) + "}}" } });
+				Answers.Arrive(PacketMessage.Create(PacketConst.PK_ITEM_LIST_BY_IDS, new Dictionary<string, object>()
+					{ { "state_code", 1 }, { "items", "{\"1001\":{\"item_id\":1001,\"amount\":" + (amount + 7) + "}}" } }));
 				Assert.Equal(amount + 7, items.Get(1001).amount);
-				Arrive(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(1));
+				Answers.Arrive(PacketMessage.Create(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, features(1)));
 				Assert.True(feature.IsOpened("tower"));
 			}
 			finally
@@ -181,12 +187,14 @@ namespace Saga.Tests
 		[Fact]
 		public void AuthExchangesTheSharedKeyAndStoresTheDecryptedAccount()
 		{
-			Network.Instance.GameServer.Disconnect();
-			RSAUtils.SharedKey = null;
 			online.Ensure();
-
-			Assert.Equal(100, online.AuthAnswer.PacketType);
-			Assert.True(online.AuthAnswer.IsStateOK);
+			RSAUtils.SharedKey = null;
+			IMessage answer = null;
+			// as the title does it: the auth server's exchange, then the game server
+			Authentication.Instance.Auth(online.Servers.AuthUrl, (IMessage _msg) => answer = _msg);
+			Assert.True(Until(() => answer != null && Network.Instance.GameServer.IsConnected()), "not logged in");
+			Assert.Equal(100, answer.PacketType);
+			Assert.True(answer.IsStateOK);
 			// the server read the RC4-encrypted auth information, and the game its encrypted answer
 			Account account = Account.LoadFromVolatileStorage();
 			Assert.Equal(online.Servers.State.AccountId, account.accountId);
@@ -221,8 +229,12 @@ namespace Saga.Tests
 				Assert.False(scenes.LoadScene(SceneId.None));
 				Assert.Equal(SceneId.OPTION, scenes.CurrentScene);
 
+				// what the scene registered is disposed when it is left
+				System.IO.MemoryStream owned = new System.IO.MemoryStream();
+				scenes.SetDisposable(owned);
 				Assert.True(scenes.LoadSceneByScheme("scene/?to=achievement&tab=2"));
 				Assert.True(Until(() => ActiveScene() == "Achievement"));
+				Assert.False(owned.CanRead);
 				Assert.Equal("2", ((Dictionary<string, object>)scenes.LoadSceneData(SceneId.ACHIEVEMENT))["tab"]);
 
 				Assert.True(Until(() => scenes.BackScene()));
@@ -300,7 +312,8 @@ namespace Saga.Tests
 				object edited = kept;
 				FieldInfo masked = typeof(SafeInt).GetField("masked", BindingFlags.NonPublic | BindingFlags.Instance);
 				masked.SetValue(edited, (int)masked.GetValue(edited) ^ 0x40);
-				int read = (SafeInt)edited;
+				// the edited copy is read, and the disagreement recorded
+				Assert.Equal(120 ^ 0x40, (int)(SafeInt)edited);
 				Assert.True(SafeValueFlag.corrupted);
 				Assert.Equal(true, PacketMessage.Create(PacketConst.PK_PARTY_SAVES).MessageData["pandora"]);
 			}

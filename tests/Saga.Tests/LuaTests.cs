@@ -35,7 +35,6 @@ namespace Saga.Tests
 				}
 				Assert.True(LuaManager.Instance.ready, "Lua does not start");
 			}
-			Application.logMessageReceived += (a, b, c) => Console.WriteLine("LOG " + c + " " + a);
 			LuaManager.Instance.AddScript(_name, Encoding.UTF8.GetBytes(_source));
 			return LuaManager.Instance.GetFunctionTable(_name, null, new Dictionary<string, GameObject>());
 		}
@@ -49,11 +48,10 @@ namespace Saga.Tests
 		public void ScriptReachesBoundGameMembersAndBack()
 		{
 			LuaTable table = Template("Test/Members", @"
-local this, field = ...
-return { Run = function(state)
+return function(this, field) return { Run = function(state)
 	local msg = PacketMessage.Create(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, nil, PacketMessage.DEFAULT_TIMEOUT)
 	return msg.PacketType, SceneManager.Instance:GetCurrentSceneName(), Saga.Network.Instance.IsSessionFail, String.Format('{0}-{1}', state, 2)
-end }");
+end } end");
 			object[] result = (object[])Call(table, "Run", "x");
 			Assert.Equal(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, Convert.ToInt32(result[0]));
 			Assert.Equal(SceneManager.Instance.GetCurrentSceneName(), result[1]);
@@ -62,10 +60,28 @@ end }");
 		}
 
 		[Fact]
+		public void BridgeReachesUnboundMembersByNameWithConvertedArguments()
+		{
+			// Lua numbers reach C# untyped: "to_i" strings and the types table pick ints and enums
+			LuaTable table = Template("Test/Reflect", @"
+return function() return { Run = function()
+	local msg = Bridge:CallStatic('PacketMessage', 'Create', {'207to_i', Bridge:NewDictSO(), '30to_i'})
+	local name = Bridge:Call(SceneManager.Instance, 'GetSceneName', {1}, {'Saga.SceneManager.SceneId'})
+	local fail = Bridge:GetProperty(Bridge:GetStaticProperty('Network', 'Instance'), 'IsSessionFail')
+	return msg.PacketType, msg.TimeOutSecond, name, fail
+end } end");
+			object[] result = (object[])Call(table, "Run");
+			Assert.Equal(PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, Convert.ToInt32(result[0]));
+			Assert.Equal(30, Convert.ToInt32(result[1]));
+			Assert.Equal(SceneManager.Instance.GetSceneName(SceneManager.SceneId.START), result[2]);
+			Assert.Equal(Network.Instance.IsSessionFail, result[3]);
+		}
+
+		[Fact]
 		public void ErrorsInScriptsAndBindingsReachTheGamesCallerAsLuaErrors()
 		{
 			LuaTable table = Template("Test/Errors", @"
-return {
+return function() return {
 	Raise = function() error('script fault') end,
 	BadArgument = function() return PacketMessage.Create('no id', nil, 1) end,
 	NoSelf = function() return SceneManager.GetCurrentSceneName(nil) end,
@@ -73,7 +89,7 @@ return {
 		local ok, err = pcall(PacketMessage.Create, 'no id', nil, 1)
 		return ok, tostring(err), PacketConst.PK_GENERAL_ECHO
 	end,
-}");
+} end");
 			List<string> errors = new List<string>();
 			Application.LogCallback log = (string _text, string _trace, LogType _type) => { if (_type == LogType.Error) errors.Add(_text); };
 			int failures = 0;
@@ -93,7 +109,7 @@ return {
 				Assert.Contains("arg 1", (string)caught[1]);
 				Assert.Equal(PacketConst.PK_GENERAL_ECHO, Convert.ToInt32(caught[2]));
 				// a C# callback made from a Lua function by the Bridge goes through the same guard
-				LuaTable bridge = Template("Test/Bridge", "return { Action = Bridge:GetAction(function() error('callback fault') end) }");
+				LuaTable bridge = Template("Test/Bridge", "return function() return { Action = Bridge:GetAction(function() error('callback fault') end) } end");
 				((Action)bridge["Action"])();
 				Assert.Equal(4, failures);
 				// a script that does not compile is cached as failed: no table, an error logged
@@ -112,12 +128,11 @@ return {
 		public void PacketsReachTheScriptFunctionTheirTypeIsDispatchedTo()
 		{
 			Template(LuaManager.LUA_BYTES_ROOT + "Test/Probe", @"
-local this, field = ...
 got = {}
-return {
+return function(this, field) return {
 	PacketDispatch = { [PacketConst.PK_GENERAL_ECHO] = 'OnEcho' },
 	OnEcho = function(msg) got[#got + 1] = msg.PacketType end,
-}");
+} end");
 			ProbeBehaviour probe = new GameObject("Probe").AddComponent<ProbeBehaviour>();
 			Arrive(PacketConst.PK_GENERAL_ECHO);
 			Arrive(PacketConst.PK_GENERAL_HEART_BEAT);

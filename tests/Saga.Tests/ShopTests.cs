@@ -53,7 +53,7 @@ namespace Saga.Tests
 			shop.Buy(items[0]);
 			Assert.True(shop.waiting);
 			var answer = Shelf(Article(1, 701, true), Article(2, 702, false));
-			answer["player"] = Json.Serialize(new Dictionary<string, object>() { { "gem_free", 20 } });
+			answer["player"] = Json.Serialize(new Dictionary<string, object>() { { "gem_free", 20 }, { "gem_paid", 0 } });
 			Deliver(shop, PacketConst.PK_SHOP_BUY, answer);
 
 			Assert.False(shop.waiting);
@@ -128,6 +128,70 @@ namespace Saga.Tests
 
 			Assert.Equal(PaymentRequest.Result.Faild, products.result);
 			Assert.Empty(products.productList);
+		}
+
+		static Dictionary<string, object> Category(int _id, int _freeUsed, int _nextFree, bool _complete = true)
+		{
+			var category = new Dictionary<string, object>() {
+				{ "gacha_category_id", _id }, { "sort", _id }, { "button", "menu" }, { "layout_no", 1 }, { "balloon_type", 0 },
+				{ "gacha", new Dictionary<string, object>() { { "1", new Dictionary<string, object>() {
+					{ "gacha_master", new Dictionary<string, object>() { { "button_id", 1 }, { "gacha_id", 10 + _id }, { "content_type", 2 }, { "free_count", 1 }, { "content_amount", 1 } } },
+					{ "gacha_count", new Dictionary<string, object>() { { "count", _freeUsed }, { "next_free_remain_time", _nextFree } } },
+				} } } },
+			};
+			if (_complete) category["banner"] = "banner";
+			return new Dictionary<string, object>() { { "gacha_info", Json.Serialize(new Dictionary<string, object>() { { _id.ToString(), category } }) } };
+		}
+
+		[Fact]
+		public void GrantedGachaDrawRefetchesTheListWhichThenShowsTheFreeDrawUsed()
+		{
+			Game();
+			var scene = new UnityEngine.GameObject("GachaMain");
+			try
+			{
+				GachaMain main = scene.AddComponent<GachaMain>();
+				Deliver(main, PacketConst.PK_GACHA_INFO_LIST, Category(1, 0, 0));
+				Assert.False(main.waitForReceiveGachaInfoList);
+				Assert.True(GameManager.GetGameAnnounce().EnableOperationGacha);
+
+				// the result view waits for the list the granted draw fetches again
+				var view = new UnityEngine.GameObject("UIRoot");
+				view.SetActive(false);
+				Serialized(main, "view", view.AddComponent<GachaUIView>());
+				Deliver(main, PacketConst.PK_GACHA_PLAY, new Dictionary<string, object>() {
+					{ "gacha_result", Json.Serialize(new List<object>() { new Dictionary<string, object>() { { "type", 3 }, { "id", 501 } } }) },
+				});
+				Assert.True(main.waitForReceiveGachaInfoList);
+				Deliver(main, PacketConst.PK_GACHA_INFO_LIST, Category(1, 1, 3600));
+				Assert.False(main.waitForReceiveGachaInfoList);
+				Assert.False(GameManager.GetGameAnnounce().EnableOperationGacha);
+				UnityEngine.Object.DestroyImmediate(view);
+			}
+			finally
+			{
+				UnityEngine.Object.DestroyImmediate(scene);
+			}
+		}
+
+		[Theory]
+		[InlineData(0, 0, true, true)]			// a free draw is ready
+		[InlineData(0, 600, true, false)]		// cooling down
+		[InlineData(1, 0, true, false)]			// the day's free draws are used
+		[InlineData(0, 0, false, false)]		// a category missing a key is left out of the menu
+		public void GachaFreeDrawMarkFollowsTheCountersAndCompleteCategories(int _used, int _next, bool _complete, bool _free)
+		{
+			Game();
+			var scene = new UnityEngine.GameObject("GachaMain");
+			try
+			{
+				Deliver(scene.AddComponent<GachaMain>(), PacketConst.PK_GACHA_INFO_LIST, Category(2, _used, _next, _complete));
+				Assert.Equal(_free, GameManager.GetGameAnnounce().EnableOperationGacha);
+			}
+			finally
+			{
+				UnityEngine.Object.DestroyImmediate(scene);
+			}
 		}
 	}
 }

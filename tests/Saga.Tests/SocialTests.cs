@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Saga;
+using System.Reflection;
 using Toad.XMPP;
 using UnityEngine;
 using Xunit;
@@ -91,10 +91,18 @@ namespace Saga.Tests
 			return texts;
 		}
 
-		/// <summary>Starts the game data as the title does, which makes the player and every holder anew.</summary>
-		public static void NewGame()
+		/// <summary>A message arriving on the game session, handed to Network as the socket hands it on, and one frame run.</summary>
+		public static void Arrive(IMessage _msg)
 		{
-			GameManager.Instance.StartCoroutine(GameManager.Instance.InitializeGameData());
+			FieldInfo field = typeof(SessionBase).GetField("handler", BindingFlags.NonPublic | BindingFlags.Instance);
+			((SessionBase.EventHandler)field.GetValue(Network.Instance.GameServer))(_msg);
+			PlayerLoop.RunFrame();
+		}
+
+		/// <summary>The sequence number the next packet the game makes will carry.</summary>
+		public static long NextSequence()
+		{
+			return PacketMessage.Create(0).SequenceID + 1;
 		}
 
 		public static Dictionary<string, object> Dict(params object[] _fields)
@@ -176,9 +184,31 @@ namespace Saga.Tests
 		}
 
 		[Fact]
+		public void GrandArenaInfoAnswerRanksTheUnrankedLastAndALevelLimitTellsWhy()
+		{
+			GrandArena grand = new GrandArena(Answers.View<GrandArenaUIView>());
+			grand.RequestGrandArenaGetInfo();
+			Answers.Deliver(grand, Answers.Make(PacketConst.PK_GRAND_ARENA_GET_INFO, StateConst.STATE_GRAND_ARENA_LEVEL_LIMIT));
+			Assert.Equal(new[] { I18n.Instance.t("unlock_grand_arena_with_player_level") }, Answers.TakeMessages().ToArray());
+			Assert.True(grand.IsWaiting);
+
+			Answers.Deliver(grand, Answers.Make(PacketConst.PK_GRAND_ARENA_GET_INFO, 1, "ranking", 0, "reward", 8, "reward_per_hour", -1,
+				"cool_down_time", 0, "cool_down_reset_price", 0, "grand_arena_group_no", 3, "best_grand_arena_ranking", 9, "rivals", Rivals,
+				"grand_arena_notice", 1, "arena_notice", 0));
+			Assert.False(grand.IsWaiting);
+			Assert.Equal(50000, grand.Ranking);
+			Assert.Equal(0, grand.HourReward);
+			Assert.Equal(9, grand.HighestRank);
+			Assert.Equal(0, grand.RewardNotice);
+			Assert.Equal(2, grand.rivals.Count);
+			Assert.False(grand.IsFirstView);
+			grand.Dispose();
+		}
+
+		[Fact]
 		public void FriendsFollowListAnswerFillsTheFriendsAndAFailureShowsAnError()
 		{
-			Answers.NewGame();
+			CharacterTests.Game();
 			FriendsHolder friends = GameManager.Instance.friendsHolder;
 			friends.GetFollowFromServer(1, 0, true);
 			Assert.False(friends.IsInitializedFollows());
@@ -193,6 +223,24 @@ namespace Saga.Tests
 			Answers.Deliver(friends, Answers.Make(PacketConst.PK_FRIEND_FOLLOW_LIST, 2));
 			Assert.Single(Answers.TakeMessages());
 			Assert.Equal(2, friends.GetFriends().Count);
+		}
+
+		[Fact]
+		public void FriendSearchFindingNoOneEmptiesTheResultsQuietly()
+		{
+			FriendsHolder friends = CharacterTests.Game().friendsHolder;
+			friends.SetSearchPlayerId(21);
+			friends.GetSearchFromServer(1);
+			Answers.Deliver(friends, Answers.Make(PacketConst.PK_FRIEND_SEARCH, 1, "players", new List<object> { Answers.Dict("player_id", 21) }));
+			Assert.True(friends.IsInitializedSearches());
+			Assert.Single(friends.GetSearches());
+
+			friends.GetSearchFromServer(1);
+			Assert.False(friends.IsInitializedSearches());
+			Answers.Deliver(friends, Answers.Make(PacketConst.PK_FRIEND_SEARCH, 2));
+			Assert.True(friends.IsInitializedSearches());
+			Assert.Empty(friends.GetSearches());
+			Assert.Empty(Answers.TakeMessages());
 		}
 
 		[Theory]

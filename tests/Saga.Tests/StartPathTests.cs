@@ -24,14 +24,15 @@ namespace Saga.Tests
 				SagaPlayer.Program.Boot(servers);
 
 				Assert.True(Until(() => ActiveScene() == "Start", 60), "the title scene is not reached");
-				// the title is ready once its version check is done and the loading indicator is gone
-				Assert.True(Until(() => !LoadingShown(), 60), "the title stays loading");
+				// the title is ready once its version check brought the server's pages and the loading indicator is gone
+				Assert.True(Until(() => PagesFrom(servers.HttpUrl) && !LoadingShown(), 60), "the title's version check does not finish");
 
 				Assert.Equal("ok", SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]));
 
 				string name = Wire.Str(Wire.Get(servers.State.Section("player"), "name"));
 				Assert.True(Until(() => ActiveScene() == "Home" && Scene().Contains("\"" + name + "\""), 120),
 					"the home scene does not show the player's name:\n" + Scene());
+				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
 		}
 
@@ -57,6 +58,15 @@ namespace Saga.Tests
 			StringWriter print = new StringWriter();
 			SagaPlayer.Program.PrintScene(print);
 			return print.ToString();
+		}
+
+		static bool PagesFrom(string _url)
+		{
+			Type type = SagaPlayer.Program.FindType("Authentication");
+			object auth = type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			if (auth == null) return false;
+			var pages = (System.Collections.Generic.Dictionary<string, string>)type.GetProperty("wwwUrls").GetValue(auth);
+			return pages != null && pages["terms_url"].StartsWith(_url);
 		}
 
 		static bool LoadingShown()

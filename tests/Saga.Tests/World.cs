@@ -1,0 +1,46 @@
+using UnityEngine;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// A test class's own world, as a new player process starts it: the game's Lua state closed, then the
+	/// engine's world restarted (the old player quits, so Network disconnects its sessions; every object goes,
+	/// so GameManager, Network, SceneManager and the other component singletons are made afresh on their next
+	/// use), and the game's plain singletons dropped. Every test class takes it as its class fixture
+	/// (IClassFixture&lt;World&gt;), or derives its own fixture from it, so it comes before the class's set-up.
+	/// </summary>
+	public class World
+	{
+		public World()
+		{
+			if (Made<LuaManager>.Instance != null)
+			{
+				LuaManager.Instance.Exit();
+			}
+			if (Made<EffectManager>.Instance != null)
+			{
+				EffectManager.Instance.Dispose();
+			}
+			PlayerLoop.Restart();
+			Made<NotificationCenter>.Drop();
+			Made<EffectManager>.Drop();
+			Made<BattleLogicManager>.Drop();
+			Made<LuaManager>.Drop();
+			Made<Quest>.Drop();
+			Made<LuaBridge>.Drop();
+			Made<ResourceManager>.Drop();
+			Made<AteamidManager>.Drop();
+		}
+
+		/// <summary>A plain singleton's instance as its Instance getter sees it (null while none is made).</summary>
+		class Made<T> : Singleton<T> where T : class, new()
+		{
+			public static new T Instance { get { return instance; } }
+
+			public static void Drop()
+			{
+				instance = null;
+			}
+		}
+	}
+}
