@@ -143,7 +143,7 @@ namespace StandIn.Server
 			// one that names an account must name this one, with its hash.
 			string accountId = Wire.Str(Wire.Get(info, "account_id"));
 			string hashcode = Wire.Str(Wire.Get(info, "hashcode"));
-			if (!string.IsNullOrEmpty(accountId))
+			if (!string.IsNullOrEmpty(accountId) && string.IsNullOrEmpty(Wire.Str(Wire.Get(info, "ticket_id"))))
 			{
 				if (accountId != state.AccountId)
 				{

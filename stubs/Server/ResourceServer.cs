@@ -16,15 +16,16 @@ namespace StandIn.Server
 	///
 	/// Bundle form, for the engine stand-in's AssetBundle.LoadFromMemory: a ZIP archive with one
 	/// entry per asset, named "Type/asset name" (Type is the Unity type's name: TextAsset, Sprite,
-	/// GameObject, Font, AssetBundleManifest...). A TextAsset entry holds the asset's bytes; any
+	/// GameObject, Font, AssetBundleManifest...). A TextAsset entry holds the asset's bytes, a
+	/// ScriptableObject entry (named by the game's class) may hold its fields as JSON; any
 	/// other entry is empty and stands for a blank placeholder of that type. The
 	/// AssetBundleManifest entry is text, one line per bundle: "bundle name\thash\tdependency,...",
 	/// the hash being 32 hex digits as Hash128.Parse reads them.
 	///
 	/// A bundle is made for each of the game's text assets (the files under the game's Resources
 	/// folder, by path without extension, holding that text as a TextAsset named by file name) and
-	/// for each placeholder path listed in bundles.txt ("path,Type" per line, or "path,TextAsset,text"
-	/// for a text the servers supply themselves).
+	/// for each placeholder path listed in bundles.txt ("path,Type" per line, or "path,Type,text"
+	/// for a text or JSON the servers supply themselves).
 	/// </summary>
 	public class ResourceServer
 	{

@@ -152,7 +152,7 @@ namespace StandIn.Server
 				Log("version control: " + context.Request.QueryString);
 				return Results.Text(JsonSerializer.Serialize(new Dictionary<string, string>()
 				{
-					{ "authUrl", Host },
+					{ "authUrl", AuthPort == 9003 ? Host : "" },
 					{ "exchange", Options.Exchange ? "true" : "false" },
 				}), "application/json");
 			});

@@ -1,9 +1,13 @@
 // Stand-in for Unity's UnityEngine.AssetBundle and AssetBundleManifest: a bundle is a ZIP of "Type/asset name" entries, as the servers' stand-in writes them (engine not on this machine).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -47,7 +51,7 @@ namespace UnityEngine
 		public Object[] allAssets { get { return allAssetsValue; } }
 	}
 
-	// a TextAsset entry holds its bytes, the AssetBundleManifest entry its text; any other entry is a blank placeholder made as Resources makes them
+	// a TextAsset entry holds its bytes, the AssetBundleManifest entry its text, a ScriptableObject entry with data its serialized fields as JSON; any other entry is a blank placeholder made as Resources makes them
 	public class AssetBundle : Object
 	{
 		class Entry
@@ -99,6 +103,10 @@ namespace UnityEngine
 		static Type EntryType(Entry e)
 		{
 			Type t = typeof(Object).Assembly.GetType("UnityEngine." + e.typeName);
+			if (t == null)
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+					foreach (Type x in Engine.TypesOf(a))
+						if (x.Name == e.typeName && typeof(ScriptableObject).IsAssignableFrom(x)) t = x;
 			return t != null && typeof(Object).IsAssignableFrom(t) ? t : typeof(Object);
 		}
 
@@ -118,8 +126,37 @@ namespace UnityEngine
 				o.name = name;
 			}
 			else if (type == typeof(TextAsset) || type == typeof(AssetBundleManifest)) return null;
+			else if (typeof(ScriptableObject).IsAssignableFrom(entryType) && e.data.Length > 0)
+			{
+				if (!type.IsAssignableFrom(entryType)) return null;
+				o = ScriptableObject.CreateInstance(entryType);
+				FromJson(JsonDocument.Parse(e.data).RootElement, entryType, o);
+				o.name = name;
+			}
 			else o = Resources.Load(name, type);
 			if (o != null) e.loaded[type] = o;
+			return o;
+		}
+
+		// as Unity's serializer fills serialized fields: numbers, strings, enums as numbers, lists, and [Serializable] classes made without their constructors
+		static object FromJson(JsonElement j, Type t, object target)
+		{
+			if (j.ValueKind == JsonValueKind.Null) return null;
+			if (t == typeof(string)) return j.GetString();
+			if (t.IsEnum) return Enum.ToObject(t, j.GetInt64());
+			if (t.IsPrimitive) return Convert.ChangeType(j.GetDouble(), t);
+			if (SerializedFields.IsList(t))
+			{
+				IList list = (IList)Activator.CreateInstance(t);
+				foreach (JsonElement x in j.EnumerateArray()) list.Add(FromJson(x, t.GetGenericArguments()[0], null));
+				return list;
+			}
+			object o = target ?? RuntimeHelpers.GetUninitializedObject(t);
+			foreach (FieldInfo f in SerializedFields.Of(t))
+			{
+				JsonElement v;
+				if (j.TryGetProperty(f.Name, out v)) f.SetValue(o, FromJson(v, f.FieldType, null));
+			}
 			return o;
 		}
 

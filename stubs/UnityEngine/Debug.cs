@@ -49,7 +49,7 @@ namespace UnityEngine
 		public static void LogException(Exception exception)
 		{
 			if (exception == null) return;
-			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.ToString());
 		}
 
 		public static void LogException(Exception exception, Object context) { LogException(exception); }

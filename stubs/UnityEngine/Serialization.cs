@@ -123,7 +123,7 @@ namespace UnityEngine
 					child.transform.SetParent(parent, false);
 					if (parent is RectTransform) child.AddComponent<RectTransform>();
 				}
-				if (type == typeof(GameObject)) return child;
+				if (type == typeof(GameObject)) { child.fromPlaceholder = true; return child; }
 				if (typeof(Transform).IsAssignableFrom(type)) return child.AddComponent(type);
 				Component c = child.AddComponent(type);
 				if (c != null) Fill(c, depth);

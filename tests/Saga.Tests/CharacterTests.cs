@@ -12,7 +12,7 @@ namespace Saga.Tests
 	/// Characters, equipment, party and item lists, fed server answers as Network hands them on:
 	/// GameManager.UpdateGameModels first, then the receiver's [PacketDispatch] methods.
 	/// </summary>
-	public class CharacterTests
+	public class CharacterTests : IClassFixture<World>
 	{
 		static CharactersHolder madeFor;
 

@@ -20,7 +20,7 @@ namespace Saga.Tests
 	public class CoreTests : IClassFixture<CoreTests.Online>
 	{
 		/// <summary>The stand-in servers, and the game logged in and its data loaded as the title does it.</summary>
-		public class Online : IDisposable
+		public class Online : World, IDisposable
 		{
 			public readonly StandInServers Servers;
 			bool started;

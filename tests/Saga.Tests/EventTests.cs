@@ -7,7 +7,7 @@ namespace Saga.Tests
 	/// Events, event summary, missions, achievements, the login bonus calendar and ranking, fed the
 	/// server's answers through Network's packet dispatch.
 	/// </summary>
-	public class EventTests
+	public class EventTests : IClassFixture<World>
 	{
 		public EventTests()
 		{

@@ -7,7 +7,7 @@ namespace Saga.Tests
 	/// <summary>
 	/// The guild holder and the guild battle's answers, pushes and maintenance states.
 	/// </summary>
-	public class GuildTests
+	public class GuildTests : IClassFixture<World>
 	{
 		const string OwnGuild = "{\"guild_id\":77,\"name\":\"g\",\"level\":4,\"chat_room_name\":\"room77\",\"members\":[{\"player_id\":42,\"role\":1},{\"player_id\":5,\"role\":2}]}";
 

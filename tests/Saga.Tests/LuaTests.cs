@@ -13,7 +13,7 @@ namespace Saga.Tests
 	/// The game's Lua bridge: the state SceneManager starts through LuaManager, script templates,
 	/// the bindings BindCustom registers, Lua errors, and packets routed to script functions.
 	/// </summary>
-	public class LuaTests
+	public class LuaTests : IClassFixture<World>
 	{
 		/// <summary>A Lua component whose prefab names its script, as a scene's would.</summary>
 		class ProbeBehaviour : LuaMonoBehaviour

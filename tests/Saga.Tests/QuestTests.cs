@@ -15,7 +15,7 @@ namespace Saga.Tests
 	public class QuestTests : IClassFixture<QuestTests.Online>
 	{
 		/// <summary>Logged in to the stand-in servers, with the game's holders and masters made as InitializeGameData makes them.</summary>
-		public class Online : IDisposable
+		public class Online : World, IDisposable
 		{
 			public readonly StandInServers Servers;
 

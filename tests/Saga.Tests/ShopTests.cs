@@ -10,7 +10,7 @@ namespace Saga.Tests
 	/// Shop, gacha, select ticket and payment, fed answers as Network hands them on (see
 	/// CharacterTests.Deliver).
 	/// </summary>
-	public class ShopTests
+	public class ShopTests : IClassFixture<World>
 	{
 		static Dictionary<string, object> Article(int _position, int _itemId, bool _bought)
 		{

@@ -116,7 +116,7 @@ namespace Saga.Tests
 		}
 	}
 
-	public class SocialTests
+	public class SocialTests : IClassFixture<World>
 	{
 		const string Rivals = "[{\"player_id\":11,\"name\":\"a\",\"ranking\":3,\"state\":{},\"party\":{},\"options\":{}},"
 			+ "{\"player_id\":12,\"name\":\"b\",\"ranking\":7,\"state\":{},\"party\":{},\"options\":{}}]";

@@ -12,7 +12,7 @@ namespace Saga.Tests
 	/// The player program's path: splash, CI animation, title, then the start button into the home
 	/// screen, against the stand-in servers.
 	/// </summary>
-	public class StartPathTests
+	public class StartPathTests : IClassFixture<World>
 	{
 		[Fact]
 		public void StartButtonLeadsHomeShowingThePlayersName()

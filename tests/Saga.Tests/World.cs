@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 
 namespace Saga.Tests
@@ -6,7 +7,7 @@ namespace Saga.Tests
 	/// A test class's own world, as a new player process starts it: the game's Lua state closed, then the
 	/// engine's world restarted (the old player quits, so Network disconnects its sessions; every object goes,
 	/// so GameManager, Network, SceneManager and the other component singletons are made afresh on their next
-	/// use), and the game's plain singletons dropped. Every test class takes it as its class fixture
+	/// use), and the game's plain singletons (and I18n's tables) dropped. Every test class takes it as its class fixture
 	/// (IClassFixture&lt;World&gt;), or derives its own fixture from it, so it comes before the class's set-up.
 	/// </summary>
 	public class World
@@ -30,6 +31,8 @@ namespace Saga.Tests
 			Made<LuaBridge>.Drop();
 			Made<ResourceManager>.Drop();
 			Made<AteamidManager>.Drop();
+			// I18n keeps its text tables, loads still pending from the old world among them, and has no teardown
+			typeof(I18n).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>A plain singleton's instance as its Instance getter sees it (null while none is made).</summary>
