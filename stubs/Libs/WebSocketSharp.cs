@@ -78,7 +78,10 @@ namespace WebSocketSharp
 		{
 			try
 			{
-				await socket.ConnectAsync(url, CancellationToken.None).ConfigureAwait(false);
+				// only this machine, or a host that the player's host map points at it
+				Uri target = UnityEngine.WebHosts.ResolveSocket(url);
+				if (target == null) throw new WebSocketException("Cannot resolve destination host: " + url.Host);
+				await socket.ConnectAsync(target, CancellationToken.None).ConfigureAwait(false);
 			}
 			catch (Exception ex)
 			{

@@ -36,6 +36,7 @@ namespace UnityEngine
 		{
 			Engine.Restart();
 			FixedFrameTime = 0f;
+			Time.timeScale = 1f;
 			SceneManagement.SceneManager.Restart();
 			PlayerPrefs.StoragePath = null;
 		}

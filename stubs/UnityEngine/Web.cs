@@ -40,6 +40,15 @@ namespace UnityEngine
 			return null;
 		}
 
+		// a WebSocket address to really use, mapped by "host:port" or host, or null if neither mapped nor this machine
+		public static Uri ResolveSocket(Uri uri)
+		{
+			string target;
+			lock (gate) if (!map.TryGetValue(uri.Host + ":" + uri.Port, out target)) map.TryGetValue(uri.Host, out target);
+			if (target != null) return new UriBuilder(target) { Scheme = uri.Scheme, Path = uri.AbsolutePath, Query = uri.Query.TrimStart('?') }.Uri;
+			return uri.IsLoopback ? uri : null;
+		}
+
 		internal static string ReasonPhrase(int code)
 		{
 			switch (code)

@@ -1,14 +1,18 @@
+using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
 namespace Saga.Tests
 {
 	/// <summary>
-	/// A test class's own world, as a new player process starts it: the game's Lua state closed, then the
-	/// engine's world restarted (the old player quits, so Network disconnects its sessions; every object goes,
-	/// so GameManager, Network, SceneManager and the other component singletons are made afresh on their next
-	/// use), and the game's plain singletons (and I18n's tables) dropped. Every test class takes it as its class fixture
-	/// (IClassFixture&lt;World&gt;), or derives its own fixture from it, so it comes before the class's set-up.
+	/// A test class's own world, as a new player process on a fresh install starts it: the game's Lua state
+	/// closed, then the engine's world restarted (the old player quits, so Network disconnects its sessions;
+	/// every object goes, so GameManager, Network, SceneManager and the other component singletons are made
+	/// afresh on their next use), data folders of its own (nothing a class before kept on disk, such as saved
+	/// keys or the bundles' saved version, is seen), and the game's plain singletons and I18n's tables dropped.
+	/// Every test class takes it as its class fixture (IClassFixture&lt;World&gt;), or derives its own fixture
+	/// from it, so it comes before the class's set-up.
 	/// </summary>
 	public class World
 	{
@@ -23,6 +27,9 @@ namespace Saga.Tests
 				EffectManager.Instance.Dispose();
 			}
 			PlayerLoop.Restart();
+			string device = Path.Combine(Path.GetTempPath(), "saga-world-" + Guid.NewGuid().ToString("N"));
+			Application.persistentDataPath = Path.Combine(device, "persistent");
+			Application.temporaryCachePath = Path.Combine(device, "cache");
 			Made<NotificationCenter>.Drop();
 			Made<EffectManager>.Drop();
 			Made<BattleLogicManager>.Drop();
