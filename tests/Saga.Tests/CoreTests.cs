@@ -213,6 +213,7 @@ namespace Saga.Tests
 		[Fact]
 		public void SceneManagerLoadsScenesByNameKeepsTheirDataAndGoesBack()
 		{
+			online.Ensure();
 			SceneManager scenes = SceneManager.Instance;
 			PlayerLoop.RegisterScene("Option");
 			PlayerLoop.RegisterScene("Achievement");
