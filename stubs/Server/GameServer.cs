@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the game server and the connect battle server (WebSocket, the game's packet maps).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using PacketConst = Saga.PacketConst;
@@ -15,11 +16,25 @@ namespace StandIn.Server
 	/// each answered with state_code 1 and the fields its handler reads, taken from the player's
 	/// state. A request this server has no data for is answered with state_code 1 alone, so the
 	/// game's one-request-at-a-time queue moves on. The connect battle server is the same
-	/// connection with only the link and the heartbeat.
+	/// connection with its own requests. Each job's requests stand in a file of their own (a
+	/// partial class of this one), each handler marked with the packet type it answers.
 	/// </summary>
-	public class GameServer
+	public partial class GameServer
 	{
 		private delegate void Handler(Dictionary<string, object> _request, Dictionary<string, object> _reply);
+
+		/// <summary>Marks a handler of a partial file with the packet it answers (on the connect battle server with ConnectBattle).</summary>
+		[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+		private class PacketAttribute : Attribute
+		{
+			public readonly int Type;
+			public bool ConnectBattle;
+
+			public PacketAttribute(int _type)
+			{
+				Type = _type;
+			}
+		}
 
 		private readonly StandInServers servers;
 		private readonly PacketSocket socket;
@@ -33,6 +48,22 @@ namespace StandIn.Server
 			socket = _socket;
 			connectBattle = _connectBattle;
 			handlers = connectBattle ? new Dictionary<int, Handler>() : GameHandlers();
+			AddMarkedHandlers();
+		}
+
+		/// <summary>Adds the handlers marked with [Packet] for this server; they take the place of the ones above.</summary>
+		private void AddMarkedHandlers()
+		{
+			foreach (MethodInfo method in typeof(GameServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				foreach (PacketAttribute packet in method.GetCustomAttributes<PacketAttribute>())
+				{
+					if (packet.ConnectBattle == connectBattle)
+					{
+						handlers[packet.Type] = (Handler)method.CreateDelegate(typeof(Handler), this);
+					}
+				}
+			}
 		}
 
 		private PlayerState State

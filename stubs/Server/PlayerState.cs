@@ -10,7 +10,7 @@ namespace StandIn.Server
 	/// game's own). It starts from the data file and changes only through the requests that change
 	/// it (a party saved, an item sold), so the next load reads the change back.
 	/// </summary>
-	public class PlayerState
+	public partial class PlayerState
 	{
 		private const int MAX_PARTY_MEMBER = 5;
 
@@ -23,9 +23,29 @@ namespace StandIn.Server
 			data = _data ?? new Dictionary<string, object>();
 		}
 
-		public static PlayerState Load(string _path)
+		/// <summary>
+		/// The player's file, then each job's data file (*.json) in the data folder: a job's
+		/// sections are added where the player's file does not hold them.
+		/// </summary>
+		public static PlayerState Load(string _path, string _dataDirectory = null)
 		{
-			return new PlayerState(Wire.FromJson(File.ReadAllText(_path)) as Dictionary<string, object>);
+			var data = Wire.FromJson(File.ReadAllText(_path)) as Dictionary<string, object>;
+			if (data != null && _dataDirectory != null && Directory.Exists(_dataDirectory))
+			{
+				string[] files = Directory.GetFiles(_dataDirectory, "*.json");
+				Array.Sort(files, StringComparer.Ordinal);
+				foreach (string file in files)
+				{
+					foreach (KeyValuePair<string, object> section in Wire.Map(Wire.FromJson(File.ReadAllText(file))) ?? new Dictionary<string, object>())
+					{
+						if (!data.ContainsKey(section.Key))
+						{
+							data[section.Key] = section.Value;
+						}
+					}
+				}
+			}
+			return new PlayerState(data);
 		}
 
 		/// <summary>A copy of one section of the data file ("player", "characters", "items"...), or an empty map.</summary>

@@ -30,7 +30,7 @@ namespace StandIn.Server
 		public int ConnectBattlePort = 0;
 		/// <summary>The chat (XMPP) address given in the auth information; nothing here listens on it.</summary>
 		public int ChatPort = 5222;
-		/// <summary>The player's starting data; default: player.json beside this program.</summary>
+		/// <summary>The player's starting data; default: player.json beside this program. The jobs' data files (data/*.json beside it) add their sections.</summary>
 		public string PlayerDataPath;
 		/// <summary>The game's text assets served in bundles; default: the Resources folder beside this program (the game's build copies it there).</summary>
 		public string TextAssetsDirectory;
@@ -98,7 +98,7 @@ namespace StandIn.Server
 		private void Run()
 		{
 			string dir = AppContext.BaseDirectory;
-			State = PlayerState.Load(Options.PlayerDataPath ?? Path.Combine(dir, "player.json"));
+			State = PlayerState.Load(Options.PlayerDataPath ?? Path.Combine(dir, "player.json"), Path.Combine(dir, "data"));
 			Resources = new ResourceServer(Options.TextAssetsDirectory ?? Path.Combine(dir, "Resources"),
 			                               Options.PlaceholderListPath ?? Path.Combine(dir, "bundles.txt"));
 
