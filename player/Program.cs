@@ -122,7 +122,8 @@ namespace SagaPlayer
 
 		public static int Main(string[] _args)
 		{
-			using (StandInServers servers = StandInServers.Start())
+			// a free port for the auth server too, so that players run side by side; the game takes its address from AUTH_URL
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0 }))
 			{
 				Boot(servers);
 				Play();
