@@ -71,16 +71,17 @@ namespace Saga
 		}
 
 		/// <summary>
-		/// "count" is the number of follows and "limit" the most the player may have; the follower
-		/// and block counts come along when the server sends them.
+		/// "count" is the number of follows and "limit" the most the player may have (the player's
+		/// own, which the follow button checks); the follower and block counts come along when the
+		/// server sends them.
 		/// </summary>
 		[PacketDispatch(PacketConst.PK_FRIEND_GET_FOLLOW_COUNT)]
 		public PacketResult ReceiveFollowCount(IMessage _msg)
 		{
 			if (_msg.IsStateOK) {
 				Dictionary<string, object> data = _msg.MessageData;
-				if (data.ContainsKey("count")) countFollow = data["count"].ToInt();
-				if (data.ContainsKey("limit")) limitFollow = data["limit"].ToInt();
+				if (data.ContainsKey("count")) GameManager.GetPlayer().SetFollowNum(countFollow = data["count"].ToInt());
+				if (data.ContainsKey("limit")) GameManager.GetPlayer().SetFollowLimit(limitFollow = data["limit"].ToInt());
 				if (data.ContainsKey("follower_count")) countFollower = data["follower_count"].ToInt();
 				if (data.ContainsKey("block_count")) countBlock = data["block_count"].ToInt();
 			}
