@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The friend list reached from the home screen against the stand-in servers: the server's
+	/// players in the follow list, a search, and a follow that the counts follow.
+	/// </summary>
+	public class FriendTests : IClassFixture<World>
+	{
+		[Fact]
+		public void FriendListShowsTheServersPlayersAndAFollowFromASearchCountsUp()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-friend-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				SagaPlayer.Program.Boot(servers);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
+				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
+				// the count the game read at login is the player's own, which the follow button checks
+				Player player = GameManager.GetPlayer();
+				Assert.Equal(new[] { 2, 50 }, new[] { player.followNum, player.followLimit });
+
+				FriendsHolder friends = GameManager.Instance.friendsHolder;
+				SagaPlayer.Program.Call("SceneManager", "LoadScene", new[] { "FRIEND_LIST" });
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "FriendList" && friends.IsInitializedFollows(), 30));
+				Assert.Equal(new long[] { 20001, 20002 }, new List<long>(friends.GetFriends().Keys).ToArray());
+
+				friends.SetSearchPlayerName("dal");
+				friends.GetSearchFromServer(1);
+				Assert.True(StartPathTests.Until(() => friends.IsInitializedSearches(), 10));
+				OtherPlayer found = Assert.Single(friends.GetSearches()).Value;
+				Assert.Equal("Dalia", found.name);
+
+				FriendRequester requester = GameManager.GetFriendRequester();
+				requester.SendFollow(found);
+				Assert.True(StartPathTests.Until(() => !requester.waiting, 10));
+				Assert.True(found.state.follow);
+				Assert.Equal(3, player.followNum);
+				Assert.Equal(3, friends.countFollow);
+				SagaPlayer.Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
+}
