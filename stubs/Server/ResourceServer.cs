@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace StandIn.Server
 {
@@ -24,8 +25,10 @@ namespace StandIn.Server
 	///
 	/// A bundle is made for each of the game's text assets (the files under the game's Resources
 	/// folder, by path without extension, holding that text as a TextAsset named by file name) and
-	/// for each placeholder path listed in bundles.txt ("path,Type" per line, or "path,Type,text"
-	/// for a text or JSON the servers supply themselves).
+	/// for each placeholder path listed in bundles.txt and in each bundles/*.txt beside it ("path,Type"
+	/// per line, or "path,Type,text" for a text or JSON the servers supply themselves). In a path,
+	/// "{a,b}" stands for each of its words and "{0-12}" for each number from the first to the
+	/// last, written as wide as the first is: the paths the game forms from ids.
 	/// </summary>
 	public class ResourceServer
 	{
@@ -58,22 +61,38 @@ namespace StandIn.Server
 					assets[path] = new KeyValuePair<string, byte[]>("TextAsset/" + Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
 				}
 			}
+			var lists = new List<string>();
 			if (_placeholderList != null && File.Exists(_placeholderList))
 			{
-				foreach (string line in File.ReadAllLines(_placeholderList))
+				lists.Add(_placeholderList);
+				string more = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(_placeholderList)), "bundles");
+				if (Directory.Exists(more))
+				{
+					string[] files = Directory.GetFiles(more, "*.txt");
+					Array.Sort(files, StringComparer.Ordinal);
+					lists.AddRange(files);
+				}
+			}
+			foreach (string list in lists)
+			{
+				foreach (string line in File.ReadAllLines(list))
 				{
 					string row = line.Trim();
 					if (row.Length == 0 || row.StartsWith("#"))
 					{
 						continue;
 					}
-					string[] cols = row.Split(',');
-					string path = cols[0].Trim();
+					// the path's "{a,b}" hold commas of their own
+					string pattern = Regex.Match(row, @"^(\{[^}]*\}|[^,{])*").Value;
+					string[] cols = row.Substring(pattern.Length).Split(',');
 					string type = cols.Length > 1 ? cols[1].Trim() : "Object";
 					byte[] text = cols.Length > 2 ? Encoding.UTF8.GetBytes(string.Join(",", cols, 2, cols.Length - 2)) : new byte[0];
-					if (!assets.ContainsKey(path))
+					foreach (string path in Expand(pattern.Trim()))
 					{
-						assets[path] = new KeyValuePair<string, byte[]>(type + "/" + path.Substring(path.LastIndexOf('/') + 1), text);
+						if (!assets.ContainsKey(path))
+						{
+							assets[path] = new KeyValuePair<string, byte[]>(type + "/" + path.Substring(path.LastIndexOf('/') + 1), text);
+						}
 					}
 				}
 			}
@@ -109,6 +128,37 @@ namespace StandIn.Server
 		{
 			byte[] bundle;
 			return bundles.TryGetValue(_bundleName, out bundle) ? bundle : null;
+		}
+
+		/// <summary>Each path a list's path stands for: its first "{...}" replaced by each of its words or numbers, then the rest alike.</summary>
+		private static IEnumerable<string> Expand(string _path)
+		{
+			int open = _path.IndexOf('{');
+			int close = open < 0 ? -1 : _path.IndexOf('}', open);
+			if (close < 0)
+			{
+				yield return _path;
+				yield break;
+			}
+			string body = _path.Substring(open + 1, close - open - 1);
+			string[] range = body.Split('-');
+			var words = new List<string>(body.Split(','));
+			int first, last;
+			if (range.Length == 2 && int.TryParse(range[0], out first) && int.TryParse(range[1], out last))
+			{
+				words.Clear();
+				for (int n = first; n <= last; n++)
+				{
+					words.Add(n.ToString().PadLeft(range[0].Length, '0'));
+				}
+			}
+			foreach (string word in words)
+			{
+				foreach (string rest in Expand(_path.Substring(close + 1)))
+				{
+					yield return _path.Substring(0, open) + word + rest;
+				}
+			}
 		}
 
 		private static byte[] MakeBundle(IEnumerable<KeyValuePair<string, byte[]>> _entries)

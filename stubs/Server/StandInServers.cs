@@ -162,9 +162,11 @@ namespace StandIn.Server
 				Log("resources: " + name + (bundle == null ? " (none)" : ""));
 				return bundle == null ? Results.NotFound() : Results.Bytes(bundle, "application/octet-stream");
 			});
+			// the pages the auth information names: news (information/top), terms, support, help (top, detail?id=)
 			app.MapGet("/web/saga/{**page}", (string page) =>
 			{
-				return Results.Text("<html><body></body></html>", "text/html");
+				Log("web pages: " + page);
+				return Results.Text("<html><head><title>" + WebUtility.HtmlEncode(page) + "</title></head><body></body></html>", "text/html");
 			});
 
 			app.StartAsync().GetAwaiter().GetResult();
