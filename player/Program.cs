@@ -112,6 +112,7 @@ namespace SagaPlayer
 			};
 			PlatformSdk.Register();
 			PointAt(_servers);
+			SceneParts.Register();
 			List<string> missing = RegisterScenes();
 			if (missing.Count > 0)
 			{
