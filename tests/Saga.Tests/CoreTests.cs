@@ -264,7 +264,7 @@ namespace Saga.Tests
 			Assert.Equal(5, master.CharacterMaster.Data.evolutions.Count);
 			Assert.Equal(0, master.EquipmentMaster.Data.levels[0].expAccumulated);
 			// look-ups of what the data does not hold answer null
-			Assert.Null(master.CharacterOffsetMaster.Data.GetCharacterOffset(101001));
+			Assert.Null(master.CharacterOffsetMaster.Data.GetCharacterOffset(999001));
 			Assert.Null(master.ShopMaster.Data.GetMedalDataByName("no such medal"));
 		}
 
