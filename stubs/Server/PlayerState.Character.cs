@@ -34,8 +34,8 @@ namespace StandIn.Server
 
 		/// <summary>
 		/// Spends mana as a character's exp: its level rises while the exp reaches the level's end,
-		/// up to the player's level, and the exp stops at the end of that level (only the mana used
-		/// is taken). Refused for a character not held, no mana, or mana the player lacks.
+		/// up to the player's level, each level adding "level_parameters" to its base parameters; the
+		/// exp stops at the end of the player's level (only the mana used is taken). Refused for a character not held, no mana, or mana the player lacks.
 		/// </summary>
 		public int EnhanceCharacter(int _characterId, long _mana)
 		{
@@ -55,9 +55,14 @@ namespace StandIn.Server
 				}
 				exp += added;
 				int level = Wire.Int(Wire.Get(chara, "level"));
+				Dictionary<string, object> parameters = Wire.Map(Wire.Get(chara, "base_parameters"));
 				while (level < playerLevel && Growth("levels", level, null) >= 0 && exp >= Growth("levels", level, null))
 				{
 					level++;
+					foreach (KeyValuePair<string, object> grown in Wire.Map(Wire.Get(Live("character_growth"), "level_parameters")))
+					{
+						parameters[grown.Key] = Wire.Long(Wire.Get(parameters, grown.Key)) + Wire.Long(grown.Value);
+					}
 				}
 				chara["exp"] = exp;
 				chara["level"] = (long)level;
