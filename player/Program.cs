@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using StandIn.Server;
 
 namespace SagaPlayer
@@ -47,6 +49,22 @@ namespace SagaPlayer
 			{ "Option", "OptionMain" },
 			{ "TestMotion", "TestMotion" },
 			{ "TestBattle", "TestBattle" },
+			{ "SuperUser", "SuperUser" },
+			{ "TestLoading", "TestLoadingMain" },
+			{ "LoginBonus", "LoginBonusMain" },
+		};
+
+		/// <summary>
+		/// The objects a scene holds besides its main, which the code finds by name or type and Unity's scene would
+		/// hold: the scenes (a space between; "*" each but LoginBonus, which loads over home), the object's name
+		/// and its component (none: a plain object, whose children and components come as the code asks for them).
+		/// </summary>
+		public static readonly string[,] SceneObjects =
+		{
+			{ "*", "EventSystem", "UnityEngine.EventSystems.EventSystem" },
+			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop Gacha SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
+			{ "Home QuestMap CharacterList Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
+			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
@@ -85,7 +103,19 @@ namespace SagaPlayer
 					missing.Add(Scenes[i, 0]);
 					continue;
 				}
-				PlayerLoop.RegisterScene(Scenes[i, 0], main);
+				// the named objects come first, so that the main's Awake finds them active
+				List<string> names = new List<string>();
+				List<Type> roots = new List<Type>();
+				for (int k = 0; k < SceneObjects.GetLength(0); k++)
+				{
+					string scenes = SceneObjects[k, 0];
+					if (scenes == "*" ? Scenes[i, 0] == "LoginBonus" : Array.IndexOf(Split(scenes), Scenes[i, 0]) < 0) continue;
+					names.Add(SceneObjects[k, 1]);
+					roots.Add(SceneObjects[k, 2] == "" ? typeof(Transform) : FindType(SceneObjects[k, 2]));
+				}
+				names.Add(null);
+				roots.Add(main);
+				PlayerLoop.RegisterScene(Scenes[i, 0], names.ToArray(), roots.ToArray());
 			}
 			return missing;
 		}
@@ -123,7 +153,10 @@ namespace SagaPlayer
 		public static int Main(string[] _args)
 		{
 			// a free port for the auth server too, so that players run side by side; the game takes its address from AUTH_URL
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0 }))
+			StandInOptions options = new StandInOptions { AuthPort = 0 };
+			int player = Array.IndexOf(_args, "--player");
+			if (player >= 0 && player + 1 < _args.Length) options.PlayerDataPath = _args[player + 1];
+			using (StandInServers servers = StandInServers.Start(options))
 			{
 				Boot(servers);
 				Play();
@@ -173,14 +206,27 @@ namespace SagaPlayer
 			return _line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
+		/// <summary>The first word of _rest, or its "quoted" text, taken off _rest.</summary>
+		static string Take(ref string _rest)
+		{
+			_rest = _rest.TrimStart();
+			bool quoted = _rest.StartsWith("\"");
+			int end = quoted ? _rest.IndexOf('"', 1) : _rest.IndexOfAny(new char[] { ' ', '\t' });
+			if (end < 0) end = _rest.Length;
+			string word = quoted ? _rest.Substring(1, Math.Max(end - 1, 0)) : _rest.Substring(0, end);
+			_rest = _rest.Substring(Math.Min(end + (quoted ? 1 : 0), _rest.Length));
+			return word;
+		}
+
 		/// <summary>
-		/// One typed command: "call Class Method [args...]", "scene", "frames N", "quit"
-		/// (or "help"). False once the player should stop.
+		/// One typed command: "call Class Method [args...]", "tap PATH", "type PATH TEXT", "load SCENE", "scene",
+		/// "frames N", "quit" (or "help"). False once the player should stop.
 		/// </summary>
 		public static bool Execute(string _line, TextWriter _output)
 		{
 			string[] words = Split(_line);
 			if (words.Length == 0) return true;
+			string rest = _line.TrimStart().Substring(words[0].Length);
 			switch (words[0])
 			{
 				case "quit":
@@ -200,8 +246,27 @@ namespace SagaPlayer
 					Array.Copy(words, 3, args, 0, args.Length);
 					_output.WriteLine(Call(words[1], words[2], args));
 					return true;
+				case "tap":
+					if (words.Length < 2) break;
+					_output.WriteLine(Tap(Take(ref rest)));
+					return true;
+				case "type":
+					if (words.Length < 3) break;
+					string path = Take(ref rest);
+					_output.WriteLine(TypeInto(path, rest.Trim().StartsWith("\"") ? Take(ref rest) : rest.Trim()));
+					return true;
+				case "load":
+					if (words.Length < 2) break;
+					if (!Application.CanStreamedLevelBeLoaded(words[1]))
+					{
+						_output.WriteLine("no scene " + words[1]);
+						return true;
+					}
+					UnityEngine.SceneManagement.SceneManager.LoadScene(words[1]);
+					_output.WriteLine("ok");
+					return true;
 			}
-			_output.WriteLine("commands: call Class Method [args...] | scene | frames N | quit");
+			_output.WriteLine("commands: call Class Method [args...] | tap PATH | type PATH TEXT | load SCENE | scene | frames N | quit");
 			return true;
 		}
 
@@ -252,16 +317,62 @@ namespace SagaPlayer
 			return "no method " + _className + "." + _method + " for " + _args.Length + " argument(s)";
 		}
 
+		/// <summary>
+		/// Presses the active object at that path as a finger would: pointer down, up and click, each to the first
+		/// handler on the object or its parents.
+		/// </summary>
+		public static string Tap(string _path)
+		{
+			GameObject go = FindPath(_path);
+			if (go == null) return "no active " + _path;
+			PointerEventData data = new PointerEventData(EventSystem.current) { eligibleForClick = true, clickCount = 1, rawPointerPress = go };
+			data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+			bool up = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler) != null;
+			bool click = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) != null;
+			return (data.pointerPress != null || up || click ? "tapped " : "nothing takes a tap on ") + PathOf(go);
+		}
+
+		/// <summary>Types _text into the InputField at that path as the keyboard would: its text changes, then the edit ends.</summary>
+		public static string TypeInto(string _path, string _text)
+		{
+			GameObject go = FindPath(_path);
+			InputField[] fields = go == null ? new InputField[0] : go.GetComponents<InputField>();
+			if (fields.Length == 0) return "no active InputField " + _path;
+			fields[0].text = _text;
+			if (fields[0].isFocused) fields[0].DeactivateInputField();
+			else fields[0].onEndEdit.Invoke(fields[0].text);
+			return "typed \"" + fields[0].text + "\" into " + PathOf(go);
+		}
+
+		/// <summary>The active object whose path is _path or ends with it; of several, the last made (the dialog on top).</summary>
+		public static GameObject FindPath(string _path)
+		{
+			GameObject found = null;
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+			{
+				string path = PathOf(go);
+				if (path == _path || path.EndsWith("/" + _path)) found = go;
+			}
+			return found;
+		}
+
+		static string PathOf(GameObject _go)
+		{
+			StringBuilder path = new StringBuilder(_go.name);
+			for (Transform t = _go.transform.parent; t != null; t = t.parent) path.Insert(0, t.name + "/");
+			return path.ToString();
+		}
+
 		/// <summary>The active scene, then each active object's path with its Text's text.</summary>
 		public static void PrintScene(TextWriter _output)
 		{
 			_output.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 			{
-				StringBuilder path = new StringBuilder(go.name);
-				for (Transform t = go.transform.parent; t != null; t = t.parent) path.Insert(0, t.name + "/");
-				UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
-				if (text != null && !string.IsNullOrEmpty(text.text)) path.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+				StringBuilder path = new StringBuilder(PathOf(go));
+				// GetComponents: a placeholder object would get a Text added by GetComponent
+				Text[] texts = go.GetComponents<Text>();
+				if (texts.Length > 0 && !string.IsNullOrEmpty(texts[0].text)) path.Append(" \"").Append(texts[0].text.Replace("\n", "\\n")).Append('"');
 				_output.WriteLine(path.ToString());
 			}
 		}

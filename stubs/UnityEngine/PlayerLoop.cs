@@ -22,7 +22,13 @@ namespace UnityEngine
 		// a scene of the game: its name and the root components built for it, each on its own root GameObject
 		public static void RegisterScene(string sceneName, params Type[] rootComponents)
 		{
-			SceneManagement.SceneManager.Register(sceneName, rootComponents);
+			SceneManagement.SceneManager.Register(sceneName, rootComponents, null);
+		}
+
+		// the same with a name for each root (null: its component's class name); a Transform root is a plain object
+		public static void RegisterScene(string sceneName, string[] rootNames, Type[] rootComponents)
+		{
+			SceneManagement.SceneManager.Register(sceneName, rootComponents, rootNames);
 		}
 
 		public static void LoadFirstScene(string sceneName)

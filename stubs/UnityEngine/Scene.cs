@@ -41,6 +41,7 @@ namespace UnityEngine.SceneManagement
 		{
 			public string name;
 			public Type[] roots;
+			public string[] names;
 		}
 
 		class PendingLoad
@@ -76,11 +77,11 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
-		internal static void Register(string sceneName, Type[] roots)
+		internal static void Register(string sceneName, Type[] roots, string[] names)
 		{
 			int i = IndexOf(sceneName);
-			if (i >= 0) table[i].roots = roots ?? Type.EmptyTypes;
-			else table.Add(new Entry { name = sceneName, roots = roots ?? Type.EmptyTypes });
+			if (i >= 0) { table[i].roots = roots ?? Type.EmptyTypes; table[i].names = names; }
+			else table.Add(new Entry { name = sceneName, roots = roots ?? Type.EmptyTypes, names = names });
 		}
 
 		internal static int IndexOf(string sceneName)
@@ -267,9 +268,10 @@ namespace UnityEngine.SceneManagement
 
 			// every root first with its fields filled, then activated so Awake/OnEnable see a whole scene
 			List<GameObject> roots = new List<GameObject>();
+			string[] names = table[index].names;
 			foreach (Type t in table[index].roots)
 			{
-				GameObject go = new GameObject(t.Name); go.fromPlaceholder = true;
+				GameObject go = new GameObject(names != null && names[roots.Count] != null ? names[roots.Count] : t.Name); go.fromPlaceholder = true;
 				go.SetActiveSilently(false);
 				roots.Add(go);
 				try
