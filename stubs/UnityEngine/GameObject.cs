@@ -130,7 +130,7 @@ namespace UnityEngine
 				bool wasActive = activeSelfValue;
 				activeSelfValue = false;
 				Component added = AddComponent(type);
-				if (added != null) AutoFill.Fill(added, AutoFill.MaxDepth);
+				if (added != null) AutoFill.Fill(added);
 				activeSelfValue = wasActive;
 				if (wasActive) Engine.RefreshTree(this);
 				return added;
@@ -173,16 +173,24 @@ namespace UnityEngine
 
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
+		// a placeholder adds the component to itself only when no child holds one
 		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			Component c = FindInChildren(type, includeInactive);
+			if (c == null && (includeInactive || ActiveIgnoringAsset)) c = GetComponent(type);
+			return c;
+		}
+
+		Component FindInChildren(Type type, bool includeInactive)
 		{
 			if (includeInactive || ActiveIgnoringAsset)
 			{
-				Component c = GetComponent(type);
+				Component c = FindComponent(type);
 				if (c != null) return c;
 			}
 			foreach (Transform child in tr.children)
 			{
-				Component c = child.gameObject.GetComponentInChildren(type, includeInactive);
+				Component c = child.gameObject.FindInChildren(type, includeInactive);
 				if (c != null) return c;
 			}
 			return null;
@@ -195,10 +203,10 @@ namespace UnityEngine
 		{
 			for (Transform t = tr; t != null; t = t.parent)
 			{
-				Component c = t.gameObject.GetComponent(type);
+				Component c = t.gameObject.FindComponent(type);
 				if (c != null) return c;
 			}
-			return null;
+			return GetComponent(type);
 		}
 
 		public T GetComponentInParent<T>() { object c = GetComponentInParent(typeof(T)); return c == null ? default(T) : (T)c; }

@@ -169,7 +169,7 @@ namespace UnityEngine
 			return Activator.CreateInstance(type, true);
 		}
 
-		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>();
+		static readonly Dictionary<Type, List<Type>> concrete = new Dictionary<Type, List<Type>>();
 
 		// the kind a scene would most likely hold for an abstract reference
 		static readonly Dictionary<string, string> preferred = new Dictionary<string, string>
@@ -189,27 +189,31 @@ namespace UnityEngine
 			foreach (Type t in types) if (t != null) yield return t;
 		}
 
-		// a non-abstract class for one of the stand-in's abstract types (Renderer, Collider, Graphic...);
-		// the game's own abstract types have none (which of their kinds a scene held is not known)
+		// a non-abstract class for an abstract type (Renderer, Collider, Graphic, uTweener...): the preferred one, else the first of its kinds
 		internal static Type ConcreteType(Type type)
 		{
 			if (!type.IsAbstract && !type.IsInterface) return type;
-			if (type.Assembly != typeof(Engine).Assembly) return null;
-			Type found;
+			List<Type> kinds = KindsOf(type);
+			string want;
+			if (type.FullName != null && preferred.TryGetValue(type.FullName, out want))
+				foreach (Type t in kinds) if (t.FullName == want) return t;
+			return kinds.Count > 0 ? kinds[0] : null;
+		}
+
+		// the non-abstract classes of a type (itself among them), the least derived first
+		internal static List<Type> KindsOf(Type type)
+		{
+			List<Type> found;
 			if (concrete.TryGetValue(type, out found)) return found;
-			List<Type> candidates = new List<Type>();
+			found = new List<Type>();
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 				foreach (Type t in TypesOf(a))
-					if (!t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t) && typeof(Object).IsAssignableFrom(t)) candidates.Add(t);
-			candidates.Sort((x, y) =>
+					if (!t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t) && typeof(Object).IsAssignableFrom(t)) found.Add(t);
+			found.Sort((x, y) =>
 			{
 				int dx = Depth(x), dy = Depth(y);
 				return dx != dy ? dx.CompareTo(dy) : string.CompareOrdinal(x.FullName, y.FullName);
 			});
-			found = candidates.Count > 0 ? candidates[0] : null;
-			string want;
-			if (type.FullName != null && preferred.TryGetValue(type.FullName, out want))
-				foreach (Type t in candidates) if (t.FullName == want) found = t;
 			concrete[type] = found;
 			return found;
 		}
@@ -341,14 +345,15 @@ namespace UnityEngine
 			go.transform.parentTr = null;
 		}
 
+		// a parent's scripts go first, so that their OnDestroy still finds the children
 		static void DestroyTree(GameObject go)
 		{
-			foreach (Transform t in go.transform.children.ToArray()) DestroyTree(t.gameObject);
 			foreach (Component c in go.components.ToArray())
 			{
 				if (c is Transform) continue;
 				DestroyComponent(c);
 			}
+			foreach (Transform t in go.transform.children.ToArray()) DestroyTree(t.gameObject);
 			go.transform.destroyed = true;
 			go.destroyed = true;
 			objects.Remove(go);

@@ -106,20 +106,15 @@ namespace UnityEngine
 				GameObject prefab = PlaceholderPrefab(name, type);
 				return prefab.GetComponent(type);
 			}
-			return AutoFill.Blank(type, name, null, AutoFill.MaxDepth);
+			return AutoFill.Blank(Engine.ConcreteType(type), name, null, false);
 		}
 
 		// a prefab whose content is not written: an empty object; GetComponent on its instances adds what is asked for
 		internal static GameObject PlaceholderPrefab(string name, Type component)
 		{
-			GameObject go = new GameObject(name);
+			GameObject go = AutoFill.Placeholder(name);
 			go.isAsset = true;
-			go.fromPlaceholder = true;
-			if (component != null)
-			{
-				if (typeof(RectTransform) == component) go.AddComponent<RectTransform>();
-				else go.GetComponent(component);
-			}
+			if (component != null) go.GetComponent(component);
 			return go;
 		}
 

@@ -275,7 +275,7 @@ namespace UnityEngine.SceneManagement
 				try
 				{
 					Component c = go.AddComponent(t);
-					if (c != null && !(c is Transform)) AutoFill.Fill(c, AutoFill.MaxDepth);
+					if (c != null && !(c is Transform)) AutoFill.Fill(c);
 				}
 				catch (Exception e)
 				{

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -49,25 +50,31 @@ namespace UnityEngine
 		internal static bool IsEventType(Type t) { return t.Namespace == "UnityEngine.Events"; }
 	}
 
+	// The scene rules: what a scene or prefab would hold in the serialized references that the stand-in has no data for.
 	internal static class AutoFill
 	{
-		internal const int MaxDepth = 3;
 		const int MaxNesting = 7;
+		// the blanks a list or array the scene fills gets: the code indexes such lists up to a digit (0-9)
+		const int ListLength = 10;
 		// at most this many blank objects for one scene root or prefab, however wide its references fan out
 		const int Budget = 2000;
 		static int remaining;
 		static int active;
+		// GameObject lists of listeners, filled once the whole root is built
+		static readonly List<KeyValuePair<object, FieldInfo>> listeners = new List<KeyValuePair<object, FieldInfo>>();
+		static readonly HashSet<Type> heldSeveral = new HashSet<Type>();
 
 		// fills the null serialized references of a component or asset as a scene/prefab would have
-		internal static void Fill(object target, int depth)
+		internal static void Fill(object target)
 		{
 			if (active == 0) remaining = Budget;
 			active++;
-			try { Fill(target, depth, target as Component, 0); }
+			try { Fill(target, target as Component, 0); }
 			finally { active--; }
+			if (active == 0) FillListeners();
 		}
 
-		static void Fill(object target, int depth, Component owner, int nesting)
+		static void Fill(object target, Component owner, int nesting)
 		{
 			if (target == null || nesting > MaxNesting) return;
 			foreach (FieldInfo f in SerializedFields.Of(target.GetType()))
@@ -76,22 +83,28 @@ namespace UnityEngine
 				object value = f.GetValue(target);
 				try
 				{
+					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType() : SerializedFields.IsList(ft) ? ft.GetGenericArguments()[0] : null;
 					if (typeof(Object).IsAssignableFrom(ft))
 					{
-						if (value == null && depth > 0 && remaining > 0)
+						if (value == null) f.SetValue(target, Reference(ft, f, owner));
+					}
+					else if (element != null)
+					{
+						IList list = (IList)value;
+						bool scene = typeof(Object).IsAssignableFrom(element) || (SerializedFields.IsSerializableClass(element) && HoldsObjects(element));
+						if (list == null || (scene && list.Count == 0)) list = ft.IsArray ? Array.CreateInstance(element, scene ? ListLength : 0) : (IList)Activator.CreateInstance(ft);
+						if (scene && element == typeof(GameObject) && Listens(f.DeclaringType)) listeners.Add(new KeyValuePair<object, FieldInfo>(target, f));
+						else if (scene)
 						{
-							remaining--;
-							Object blank = Blank(ft, f.Name, owner, depth - 1);
-							if (blank != null) f.SetValue(target, blank);
+							if (list.Count == 0) for (int i = 0; i < ListLength; i++) list.Add(null);
+							for (int i = 0; i < list.Count; i++)
+							{
+								if (list[i] != null) continue;
+								if (typeof(Object).IsAssignableFrom(element)) list[i] = Reference(element, f, owner);
+								else { list[i] = Activator.CreateInstance(element, true); Fill(list[i], owner, nesting + 1); }
+							}
 						}
-					}
-					else if (ft.IsArray)
-					{
-						if (value == null && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
-					}
-					else if (SerializedFields.IsList(ft))
-					{
-						if (value == null) f.SetValue(target, Activator.CreateInstance(ft));
+						f.SetValue(target, list);
 					}
 					else if (SerializedFields.IsSerializableClass(ft))
 					{
@@ -100,7 +113,7 @@ namespace UnityEngine
 							value = Activator.CreateInstance(ft, true);
 							f.SetValue(target, value);
 						}
-						Fill(value, depth, owner, nesting + 1);
+						Fill(value, owner, nesting + 1);
 					}
 				}
 				catch (Exception e)
@@ -110,33 +123,244 @@ namespace UnityEngine
 			}
 		}
 
-		// a blank object for a reference: components on a new child named after the field, assets created empty
-		internal static Object Blank(Type type, string fieldName, Component owner, int depth)
+		// a reference of the field's type: the object the scene already holds, else a blank of the kind the owner would hold
+		static Object Reference(Type type, FieldInfo f, Component owner)
 		{
-			if (type == typeof(Object) || (type.IsAbstract && Engine.ConcreteType(type) == null)) return null;
+			Component held = Held(type, owner);
+			if (held != null) return held;
+			if (remaining <= 0) return null;
+			remaining--;
+			Type ownerType = owner == null ? f.DeclaringType : owner.GetType();
+			Type kind = CastOf(ownerType, f) ?? Kind(type, ownerType);
+			return Blank(kind, f.Name, owner, kind != null && (Opens(ownerType, f) || Opens(kind, null)));
+		}
+
+		// a game class's object the scene holds: on the owner's parents first; then, for a class the code
+		// never holds several of (in a list, or in two fields of one class), anywhere in the scene
+		static Component Held(Type type, Component owner)
+		{
+			if (owner == null || !typeof(Component).IsAssignableFrom(type) || type.Assembly == engineAssembly) return null;
+			for (Transform t = owner.transform; t != null; t = t.parent)
+				foreach (Component c in t.gameObject.components)
+					if (c != owner && !c.destroyed && type.IsInstanceOfType(c)) return c;
+			if (HeldSeveral(type)) return null;
+			foreach (GameObject go in Engine.LiveObjects())
+				foreach (Component c in go.components)
+					if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		static bool HeldSeveral(Type type)
+		{
+			if (heldSeveral.Count == 0)
+			{
+				heldSeveral.Add(typeof(Object));
+				foreach (Type t in Engine.KindsOf(typeof(Object)))
+				{
+					if (t.Assembly == engineAssembly) continue;
+					HashSet<Type> seen = new HashSet<Type>();
+					foreach (FieldInfo f in SerializedFields.Of(t))
+					{
+						Type ft = f.FieldType;
+						if (ft.IsArray) heldSeveral.Add(ft.GetElementType());
+						else if (SerializedFields.IsList(ft)) heldSeveral.Add(ft.GetGenericArguments()[0]);
+						else if (!seen.Add(ft)) heldSeveral.Add(ft);
+					}
+				}
+			}
+			for (Type t = type; t != null; t = t.BaseType) if (heldSeveral.Contains(t)) return true;
+			return false;
+		}
+
+		// the kind of a game class the scene holds: of the class and its subclasses, the one whose name begins
+		// most like the owner's (QuestBattleScene holds a QuestBattleController), else the least derived
+		static Type Kind(Type type, Type ownerType)
+		{
+			if (type.Assembly == engineAssembly || ownerType == null) return Engine.ConcreteType(type);
+			Type best = null;
+			int bestLength = -1;
+			foreach (Type t in Engine.KindsOf(type))
+			{
+				int n = 0;
+				while (n < t.Name.Length && n < ownerType.Name.Length && t.Name[n] == ownerType.Name[n]) n++;
+				if (n > bestLength) { best = t; bestLength = n; }
+			}
+			return best;
+		}
+
+		static readonly Assembly engineAssembly = typeof(Object).Assembly;
+
+		static bool HoldsObjects(Type t)
+		{
+			foreach (FieldInfo f in SerializedFields.Of(t))
+				if (typeof(Object).IsAssignableFrom(f.FieldType)) return true;
+			return false;
+		}
+
+		// a class that declares listener interfaces (IEventSystemHandler) sends to the objects its GameObject lists hold
+		static bool Listens(Type t)
+		{
+			foreach (Type n in t.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
+				if (n.IsInterface && typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(n)) return true;
+			return false;
+		}
+
+		// each GameObject list of listeners holds the scene's objects that implement its class's listener interfaces
+		static void FillListeners()
+		{
+			KeyValuePair<object, FieldInfo>[] pending = listeners.ToArray();
+			listeners.Clear();
+			foreach (KeyValuePair<object, FieldInfo> p in pending)
+			{
+				List<GameObject> found = new List<GameObject>();
+				foreach (GameObject go in Engine.LiveObjects())
+					foreach (Type n in p.Value.DeclaringType.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
+						if (n.IsInterface && typeof(EventSystems.IEventSystemHandler).IsAssignableFrom(n) && go.FindComponent(n) != null && !found.Contains(go)) found.Add(go);
+				p.Value.SetValue(p.Key, p.Value.FieldType.IsArray ? (object)found.ToArray() : found);
+			}
+		}
+
+		// a blank object for a reference: components on a new child named after the field (inactive when the code
+		// opens it), assets created empty
+		internal static Object Blank(Type type, string fieldName, Component owner, bool hidden)
+		{
+			if (type == null || type == typeof(Object) || type.IsAbstract) return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				Transform parent = owner == null ? null : owner.transform;
-				GameObject child = new GameObject(fieldName);
-				if (parent != null)
-				{
-					child.transform.SetParent(parent, false);
-					if (parent is RectTransform) child.AddComponent<RectTransform>();
-				}
-				if (type == typeof(GameObject)) { child.fromPlaceholder = true; return child; }
-				if (typeof(Transform).IsAssignableFrom(type)) return child.AddComponent(type);
+				GameObject child = Placeholder(fieldName);
+				if (hidden) child.SetActiveSilently(false);
+				if (owner != null) child.transform.SetParent(owner.transform, false);
+				if (type == typeof(GameObject)) return child;
+				if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
 				Component c = child.AddComponent(type);
-				if (c != null) Fill(c, depth);
+				// a control comes as the UI menu makes it, with an Image as its target graphic
+				if (c is UI.Selectable) ((UI.Selectable)c).targetGraphic = child.AddComponent<UI.Image>();
+				if (c != null) Fill(c);
 				return c;
 			}
-			Type concrete = Engine.ConcreteType(type);
-			if (concrete == null) return null;
 			Object asset;
-			if (typeof(ScriptableObject).IsAssignableFrom(concrete)) asset = ScriptableObject.CreateInstance(concrete);
-			else asset = (Object)Engine.Create(concrete);
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = ScriptableObject.CreateInstance(type);
+			else asset = (Object)Engine.Create(type);
 			asset.name = fieldName;
-			Fill(asset, depth, null, 0);
+			Fill(asset, null, 0);
 			return asset;
+		}
+
+		// an object the stand-in makes for content it has no data for: a UI object, whose missing components and
+		// children are added when the code asks for them
+		internal static GameObject Placeholder(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.fromPlaceholder = true;
+			go.AddComponent<RectTransform>();
+			return go;
+		}
+
+		// what a class's code tells of the objects its fields hold: those it opens with SetActive(true) outside a
+		// method that closes, cancels or goes back (null: its own object), and the subclass it casts a field to
+		class Code
+		{
+			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
+			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
+		}
+
+		static readonly Dictionary<Type, Code> codes = new Dictionary<Type, Code>();
+		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
+
+		// a scene holds inactive what its code opens
+		static bool Opens(Type type, FieldInfo field)
+		{
+			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
+				if (CodeOf(t).opened.Contains(field)) return true;
+			return false;
+		}
+
+		static Type CastOf(Type type, FieldInfo field)
+		{
+			Type cast;
+			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
+				if (CodeOf(t).casts.TryGetValue(field, out cast)) return cast;
+			return null;
+		}
+
+		static Code CodeOf(Type type)
+		{
+			Code found;
+			if (codes.TryGetValue(type, out found)) return found;
+			codes[type] = found = new Code();
+			if (opCodes.Count == 0)
+				foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+				{
+					OpCode op = (OpCode)o.GetValue(null);
+					opCodes[op.Value] = op;
+				}
+			List<Type> types = new List<Type> { type };
+			foreach (Type n in type.GetNestedTypes(BindingFlags.NonPublic)) if (n.Name.StartsWith("<")) types.Add(n);
+			foreach (Type t in types)
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					string name = t == type ? m.Name : t.Name + m.Name;
+					MethodBody body = m.GetMethodBody();
+					if (body == null) continue;
+					bool closes = name.Contains("Close") || name.Contains("Cancel") || name.Contains("Back") || name.Contains("Hide");
+					// each instruction as its opcode and its 4-byte token, if any
+					byte[] il = body.GetILAsByteArray();
+					List<KeyValuePair<OpCode, int>> code = new List<KeyValuePair<OpCode, int>>();
+					for (int i = 0; i < il.Length; )
+					{
+						short v = il[i++];
+						if (v == 0xFE) v = (short)(0xFE00 | il[i++]);
+						OpCode op = opCodes[v];
+						int token = 0;
+						switch (op.OperandType)
+						{
+							case OperandType.InlineNone: break;
+							case OperandType.ShortInlineBrTarget:
+							case OperandType.ShortInlineI:
+							case OperandType.ShortInlineVar: i += 1; break;
+							case OperandType.InlineVar: i += 2; break;
+							case OperandType.InlineI8:
+							case OperandType.InlineR: i += 8; break;
+							case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+							default: token = BitConverter.ToInt32(il, i); i += 4; break;
+						}
+						code.Add(new KeyValuePair<OpCode, int>(op, token));
+					}
+					for (int k = 1; k < code.Count; k++)
+					{
+						try
+						{
+							// this.field as Kind, (Kind)this.field
+							if (code[k - 1].Key == OpCodes.Ldfld && (code[k].Key == OpCodes.Isinst || code[k].Key == OpCodes.Castclass))
+							{
+								FieldInfo cf = m.Module.ResolveField(code[k - 1].Value, Generic(t), null);
+								Type kind = m.Module.ResolveType(code[k].Value, Generic(t), null);
+								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract) found.casts[cf] = kind;
+							}
+							// this.field[.gameObject].SetActive(true), this.gameObject.SetActive(true)
+							if (closes || k < 2 || code[k - 1].Key != OpCodes.Ldc_I4_1 || Member(m, code[k]) != "SetActive") continue;
+							int j = k - 2;
+							bool viaGameObject = Member(m, code[j]) == "get_gameObject";
+							if (viaGameObject && --j < 0) continue;
+							if (code[j].Key == OpCodes.Ldarg_0 && viaGameObject && t == type) found.opened.Add(null);
+							if (code[j].Key != OpCodes.Ldfld) continue;
+							FieldInfo fi = m.Module.ResolveField(code[j].Value, Generic(t), null);
+							if (fi.FieldType == type) { if (viaGameObject) found.opened.Add(null); }
+							else if (j > 0 && (code[j - 1].Key == OpCodes.Ldarg_0 || code[j - 1].Key == OpCodes.Ldfld)) found.opened.Add(fi);
+						}
+						catch (Exception) { }
+					}
+				}
+			return found;
+		}
+
+		static Type[] Generic(Type t) { return t.IsGenericType ? t.GetGenericArguments() : null; }
+
+		static string Member(MethodInfo m, KeyValuePair<OpCode, int> instruction)
+		{
+			if (instruction.Key.OperandType != OperandType.InlineMethod) return null;
+			try { return m.Module.ResolveMethod(instruction.Value).Name; }
+			catch (Exception) { return null; }
 		}
 	}
 
@@ -161,7 +385,7 @@ namespace UnityEngine
 			clone.SetActiveSilently(false);
 
 			foreach (KeyValuePair<Component, Component> p in pairs) CopyFields(p.Key, p.Value, map);
-			foreach (KeyValuePair<Component, Component> p in pairs) AutoFill.Fill(p.Value, AutoFill.MaxDepth);
+			foreach (KeyValuePair<Component, Component> p in pairs) AutoFill.Fill(p.Value);
 
 			if (parent != null)
 			{
