@@ -154,7 +154,6 @@ namespace UnityEngine
 		{
 			if (heldSeveral.Count == 0)
 			{
-				heldSeveral.Add(typeof(Object));
 				foreach (Type t in Engine.KindsOf(typeof(Object)))
 				{
 					if (t.Assembly == engineAssembly) continue;
@@ -168,7 +167,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			for (Type t = type; t != null; t = t.BaseType) if (heldSeveral.Contains(t)) return true;
+			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType) if (heldSeveral.Contains(t)) return true;
 			return false;
 		}
 
@@ -257,10 +256,12 @@ namespace UnityEngine
 		}
 
 		// what a class's code tells of the objects its fields hold: those it opens with SetActive(true) outside a
-		// method that closes, cancels or goes back (null: its own object), and the subclass it casts a field to
+		// method that closes, cancels or goes back (null: its own object), whether it hides its own object when it
+		// wakes (so the scene holds it active), and the subclass it casts a field to
 		class Code
 		{
 			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
+			internal bool hidesOnWake;
 			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
 		}
 
@@ -270,9 +271,13 @@ namespace UnityEngine
 		// a scene holds inactive what its code opens
 		static bool Opens(Type type, FieldInfo field)
 		{
+			bool opens = false;
 			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
-				if (CodeOf(t).opened.Contains(field)) return true;
-			return false;
+			{
+				if (field == null && CodeOf(t).hidesOnWake) return false;
+				opens |= CodeOf(t).opened.Contains(field);
+			}
+			return opens;
 		}
 
 		static Type CastOf(Type type, FieldInfo field)
@@ -303,6 +308,7 @@ namespace UnityEngine
 					MethodBody body = m.GetMethodBody();
 					if (body == null) continue;
 					bool closes = name.Contains("Close") || name.Contains("Cancel") || name.Contains("Back") || name.Contains("Hide");
+					bool wakes = name == "Awake" || name == "OnEnable" || name == "Start" || name.StartsWith("<Start>");
 					// each instruction as its opcode and its 4-byte token, if any
 					byte[] il = body.GetILAsByteArray();
 					List<KeyValuePair<OpCode, int>> code = new List<KeyValuePair<OpCode, int>>();
@@ -337,16 +343,17 @@ namespace UnityEngine
 								Type kind = m.Module.ResolveType(code[k].Value, Generic(t), null);
 								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract) found.casts[cf] = kind;
 							}
-							// this.field[.gameObject].SetActive(true), this.gameObject.SetActive(true)
-							if (closes || k < 2 || code[k - 1].Key != OpCodes.Ldc_I4_1 || Member(m, code[k]) != "SetActive") continue;
+							// this.field[.gameObject].SetActive(true or false), this.gameObject.SetActive(true or false)
+							bool show = code[k - 1].Key == OpCodes.Ldc_I4_1;
+							if (k < 2 || (!show && code[k - 1].Key != OpCodes.Ldc_I4_0) || Member(m, code[k]) != "SetActive") continue;
 							int j = k - 2;
 							bool viaGameObject = Member(m, code[j]) == "get_gameObject";
 							if (viaGameObject && --j < 0) continue;
-							if (code[j].Key == OpCodes.Ldarg_0 && viaGameObject && t == type) found.opened.Add(null);
-							if (code[j].Key != OpCodes.Ldfld) continue;
-							FieldInfo fi = m.Module.ResolveField(code[j].Value, Generic(t), null);
-							if (fi.FieldType == type) { if (viaGameObject) found.opened.Add(null); }
-							else if (j > 0 && (code[j - 1].Key == OpCodes.Ldarg_0 || code[j - 1].Key == OpCodes.Ldfld)) found.opened.Add(fi);
+							FieldInfo fi = code[j].Key == OpCodes.Ldfld ? m.Module.ResolveField(code[j].Value, Generic(t), null) : null;
+							bool self = viaGameObject && (fi == null ? code[j].Key == OpCodes.Ldarg_0 && t == type : fi.FieldType == type);
+							if (!self && (fi == null || fi.FieldType == type || j == 0 || (code[j - 1].Key != OpCodes.Ldarg_0 && code[j - 1].Key != OpCodes.Ldfld))) continue;
+							if (show && !closes) found.opened.Add(self ? null : fi);
+							if (!show && self && wakes) found.hidesOnWake = true;
 						}
 						catch (Exception) { }
 					}

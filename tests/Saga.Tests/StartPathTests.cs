@@ -36,7 +36,7 @@ namespace Saga.Tests
 			}
 		}
 
-		static bool Until(Func<bool> _condition, int _seconds)
+		internal static bool Until(Func<bool> _condition, int _seconds)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(_seconds);
 			while (DateTime.UtcNow < end)
@@ -48,7 +48,7 @@ namespace Saga.Tests
 			return _condition();
 		}
 
-		static string ActiveScene()
+		internal static string ActiveScene()
 		{
 			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 		}
@@ -60,7 +60,7 @@ namespace Saga.Tests
 			return print.ToString();
 		}
 
-		static bool PagesFrom(string _url)
+		internal static bool PagesFrom(string _url)
 		{
 			Type type = SagaPlayer.Program.FindType("Authentication");
 			object auth = type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -69,7 +69,7 @@ namespace Saga.Tests
 			return pages != null && pages["terms_url"].StartsWith(_url);
 		}
 
-		static bool LoadingShown()
+		internal static bool LoadingShown()
 		{
 			Type type = SagaPlayer.Program.FindType("LoadingManager");
 			object loading = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
