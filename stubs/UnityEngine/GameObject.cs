@@ -129,8 +129,7 @@ namespace UnityEngine
 				// the component is filled before its Awake, as if the prefab had carried it
 				bool wasActive = activeSelfValue;
 				activeSelfValue = false;
-				Component added = AddComponent(type);
-				if (added != null) AutoFill.Fill(added);
+				Component added = AutoFill.Add(this, type);
 				activeSelfValue = wasActive;
 				if (wasActive) Engine.RefreshTree(this);
 				return added;
@@ -181,7 +180,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		Component FindInChildren(Type type, bool includeInactive)
+		internal Component FindInChildren(Type type, bool includeInactive)
 		{
 			if (includeInactive || ActiveIgnoringAsset)
 			{

@@ -269,7 +269,7 @@ namespace UnityEngine.SceneManagement
 			List<GameObject> roots = new List<GameObject>();
 			foreach (Type t in table[index].roots)
 			{
-				GameObject go = new GameObject(t.Name); go.fromPlaceholder = true;
+				GameObject go = AutoFill.Placeholder(t.Name);
 				go.SetActiveSilently(false);
 				roots.Add(go);
 				try

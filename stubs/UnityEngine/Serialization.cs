@@ -136,7 +136,8 @@ namespace UnityEngine
 		}
 
 		// a game class's object the scene holds: on the owner's parents first; then, for a class the code
-		// never holds several of (in a list, or in two fields of one class), anywhere in the scene
+		// never holds several of (in a list, or in two fields of one class), anywhere under the owner's root
+		// (the scene's main, or the prefab being made) or on a root object (a scene's main, a kept singleton)
 		static Component Held(Type type, Component owner)
 		{
 			if (owner == null || !typeof(Component).IsAssignableFrom(type) || type.Assembly == engineAssembly) return null;
@@ -144,10 +145,10 @@ namespace UnityEngine
 				foreach (Component c in t.gameObject.components)
 					if (c != owner && !c.destroyed && type.IsInstanceOfType(c)) return c;
 			if (HeldSeveral(type)) return null;
+			Component held = owner.transform.root.gameObject.FindInChildren(type, true);
 			foreach (GameObject go in Engine.LiveObjects())
-				foreach (Component c in go.components)
-					if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			return null;
+				if (held == null && go.transform.parent == null) held = go.FindComponent(type);
+			return held;
 		}
 
 		static bool HeldSeveral(Type type)
@@ -231,10 +232,9 @@ namespace UnityEngine
 				if (owner != null) child.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject)) return child;
 				if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
-				Component c = child.AddComponent(type);
+				Component c = Add(child, type);
 				// a control comes as the UI menu makes it, with an Image as its target graphic
-				if (c is UI.Selectable) ((UI.Selectable)c).targetGraphic = child.AddComponent<UI.Image>();
-				if (c != null) Fill(c);
+				if (c is UI.Selectable) ((UI.Selectable)c).targetGraphic = (UI.Graphic)Add(child, typeof(UI.Image));
 				return c;
 			}
 			Object asset;
@@ -243,6 +243,15 @@ namespace UnityEngine
 			asset.name = fieldName;
 			Fill(asset, null, 0);
 			return asset;
+		}
+
+		// adds a component with those it requires, each filled as the scene or prefab would hold it
+		internal static Component Add(GameObject go, Type type)
+		{
+			int count = go.components.Count;
+			Component c = go.AddComponent(type);
+			foreach (Component added in go.components.GetRange(count, go.components.Count - count)) Fill(added);
+			return c;
 		}
 
 		// an object the stand-in makes for content it has no data for: a UI object, whose missing components and
