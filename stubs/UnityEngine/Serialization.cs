@@ -264,12 +264,14 @@ namespace UnityEngine
 			return go;
 		}
 
-		// what a class's code tells of the objects its fields hold: those it opens with SetActive(true) outside a
-		// method that closes, cancels or goes back (null: its own object), whether it hides its own object when it
-		// wakes (so the scene holds it active), and the subclass it casts a field to
+		// what a class's code tells of the objects its fields hold (null: its own object): those it opens with
+		// SetActive(true), those it shows again in a method that closes, cancels or goes back (so they were shown
+		// before), whether it hides its own object when it wakes (so the scene holds it active), and the subclass
+		// it casts a field to
 		class Code
 		{
 			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
+			internal readonly HashSet<FieldInfo> reshown = new HashSet<FieldInfo>();
 			internal bool hidesOnWake;
 			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
 		}
@@ -277,13 +279,13 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Code> codes = new Dictionary<Type, Code>();
 		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
 
-		// a scene holds inactive what its code opens
+		// a scene holds inactive what its code opens, unless it shows it again on the way back
 		static bool Opens(Type type, FieldInfo field)
 		{
 			bool opens = false;
 			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
 			{
-				if (field == null && CodeOf(t).hidesOnWake) return false;
+				if (CodeOf(t).reshown.Contains(field) || (field == null && CodeOf(t).hidesOnWake)) return false;
 				opens |= CodeOf(t).opened.Contains(field);
 			}
 			return opens;
@@ -361,7 +363,7 @@ namespace UnityEngine
 							FieldInfo fi = code[j].Key == OpCodes.Ldfld ? m.Module.ResolveField(code[j].Value, Generic(t), null) : null;
 							bool self = viaGameObject && (fi == null ? code[j].Key == OpCodes.Ldarg_0 && t == type : fi.FieldType == type);
 							if (!self && (fi == null || fi.FieldType == type || j == 0 || (code[j - 1].Key != OpCodes.Ldarg_0 && code[j - 1].Key != OpCodes.Ldfld))) continue;
-							if (show && !closes) found.opened.Add(self ? null : fi);
+							if (show) (closes ? found.reshown : found.opened).Add(self ? null : fi);
 							if (!show && self && wakes) found.hidesOnWake = true;
 						}
 						catch (Exception) { }
