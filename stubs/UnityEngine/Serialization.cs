@@ -86,7 +86,7 @@ namespace UnityEngine
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType() : SerializedFields.IsList(ft) ? ft.GetGenericArguments()[0] : null;
 					if (typeof(Object).IsAssignableFrom(ft))
 					{
-						if (value == null) f.SetValue(target, Reference(ft, f, owner));
+						if ((Object)value == null) f.SetValue(target, Reference(ft, f, owner));
 					}
 					else if (element != null)
 					{
@@ -99,7 +99,8 @@ namespace UnityEngine
 							if (list.Count == 0) for (int i = 0; i < ListLength; i++) list.Add(null);
 							for (int i = 0; i < list.Count; i++)
 							{
-								if (list[i] != null) continue;
+								object item = list[i];
+								if (item is Object ? (Object)item != null : item != null) continue;
 								if (typeof(Object).IsAssignableFrom(element)) list[i] = Reference(element, f, owner);
 								else { list[i] = Activator.CreateInstance(element, true); Fill(list[i], owner, nesting + 1); }
 							}
