@@ -133,6 +133,7 @@ namespace UnityEngine
 			remaining--;
 			Type ownerType = owner == null ? f.DeclaringType : owner.GetType();
 			Type kind = CastOf(ownerType, f) ?? Kind(type, ownerType);
+			if (Instantiates(ownerType, f)) owner = null;
 			return Blank(kind, f.Name, owner, kind != null && (Opens(ownerType, f) || Opens(kind, null)));
 		}
 
@@ -222,13 +223,14 @@ namespace UnityEngine
 		}
 
 		// a blank object for a reference: components on a new child named after the field (inactive when the code
-		// opens it), assets created empty
+		// opens it), or with no owner a prefab, which is not in the scene; assets created empty
 		internal static Object Blank(Type type, string fieldName, Component owner, bool hidden)
 		{
 			if (type == null || type == typeof(Object) || type.IsAbstract) return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject child = Placeholder(fieldName);
+				child.isAsset = owner == null;
 				if (hidden) child.SetActiveSilently(false);
 				if (owner != null) child.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject)) return child;
@@ -267,12 +269,13 @@ namespace UnityEngine
 
 		// what a class's code tells of the objects its fields hold (null: its own object): those it opens with
 		// SetActive(true), those it shows again in a method that closes, cancels or goes back (so they were shown
-		// before), whether it hides its own object when it wakes (so the scene holds it active), and the subclass
-		// it casts a field to
+		// before), those it makes copies of, whether it hides its own object when it wakes (so the scene holds it
+		// active), and the subclass it casts a field to
 		class Code
 		{
 			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> reshown = new HashSet<FieldInfo>();
+			internal readonly HashSet<FieldInfo> instantiated = new HashSet<FieldInfo>();
 			internal bool hidesOnWake;
 			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
 		}
@@ -290,6 +293,14 @@ namespace UnityEngine
 				opens |= CodeOf(t).opened.Contains(field);
 			}
 			return opens;
+		}
+
+		// a field the code makes copies of holds a prefab
+		static bool Instantiates(Type type, FieldInfo field)
+		{
+			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
+				if (CodeOf(t).instantiated.Contains(field)) return true;
+			return false;
 		}
 
 		static Type CastOf(Type type, FieldInfo field)
@@ -348,13 +359,14 @@ namespace UnityEngine
 					{
 						try
 						{
-							// this.field as Kind, (Kind)this.field
+							// this.field as Kind, (Kind)this.field, Instantiate(this.field)
 							if (code[k - 1].Key == OpCodes.Ldfld && (code[k].Key == OpCodes.Isinst || code[k].Key == OpCodes.Castclass))
 							{
 								FieldInfo cf = m.Module.ResolveField(code[k - 1].Value, Generic(t), null);
 								Type kind = m.Module.ResolveType(code[k].Value, Generic(t), null);
 								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract) found.casts[cf] = kind;
 							}
+							if (code[k - 1].Key == OpCodes.Ldfld && Member(m, code[k]) == "Instantiate") found.instantiated.Add(m.Module.ResolveField(code[k - 1].Value, Generic(t), null));
 							// this.field[.gameObject].SetActive(true or false), this.gameObject.SetActive(true or false)
 							bool show = code[k - 1].Key == OpCodes.Ldc_I4_1;
 							if (k < 2 || (!show && code[k - 1].Key != OpCodes.Ldc_I4_0) || Member(m, code[k]) != "SetActive") continue;
