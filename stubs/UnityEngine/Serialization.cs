@@ -269,13 +269,14 @@ namespace UnityEngine
 
 		// what a class's code tells of the objects its fields hold (null: its own object): those it opens with
 		// SetActive(true), those it shows again in a method that closes, cancels or goes back (so they were shown
-		// before), those it makes copies of, whether it hides its own object when it wakes (so the scene holds it
-		// active), and the subclass it casts a field to
+		// before), those it makes copies of, those it hides, whether it hides its own object when it wakes (so the
+		// scene holds it active), and the subclass it casts a field to
 		class Code
 		{
 			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> reshown = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> instantiated = new HashSet<FieldInfo>();
+			internal readonly HashSet<FieldInfo> hidden = new HashSet<FieldInfo>();
 			internal bool hidesOnWake;
 			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
 		}
@@ -295,12 +296,16 @@ namespace UnityEngine
 			return opens;
 		}
 
-		// a field the code makes copies of holds a prefab
+		// a field the code makes copies of holds a prefab, unless the code hides it (a template in the scene)
 		static bool Instantiates(Type type, FieldInfo field)
 		{
+			bool copied = false;
 			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
-				if (CodeOf(t).instantiated.Contains(field)) return true;
-			return false;
+			{
+				if (CodeOf(t).hidden.Contains(field)) return false;
+				copied |= CodeOf(t).instantiated.Contains(field);
+			}
+			return copied;
 		}
 
 		static Type CastOf(Type type, FieldInfo field)
@@ -378,6 +383,7 @@ namespace UnityEngine
 							if (!self && (fi == null || fi.FieldType == type || j == 0 || (code[j - 1].Key != OpCodes.Ldarg_0 && code[j - 1].Key != OpCodes.Ldfld))) continue;
 							if (show) (closes ? found.reshown : found.opened).Add(self ? null : fi);
 							if (!show && self && wakes) found.hidesOnWake = true;
+							if (!show && !self) found.hidden.Add(fi);
 						}
 						catch (Exception) { }
 					}
