@@ -271,13 +271,13 @@ namespace UnityEngine.SceneManagement
 			string[] names = table[index].names;
 			foreach (Type t in table[index].roots)
 			{
-				GameObject go = new GameObject(names != null && names[roots.Count] != null ? names[roots.Count] : t.Name); go.fromPlaceholder = true;
+				GameObject go = AutoFill.Placeholder(names != null && names[roots.Count] != null ? names[roots.Count] : t.Name);
 				go.SetActiveSilently(false);
 				roots.Add(go);
 				try
 				{
 					Component c = go.AddComponent(t);
-					if (c != null && !(c is Transform)) AutoFill.Fill(c, AutoFill.MaxDepth);
+					if (c != null && !(c is Transform)) AutoFill.Fill(c);
 				}
 				catch (Exception e)
 				{
