@@ -65,6 +65,9 @@ namespace SagaPlayer
 			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop Gacha SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
 			{ "Home QuestMap CharacterList Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
+			{ "CharacterList", "Main Camera", "UnityEngine.Camera" },
+			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
+			{ "CharacterList", "EF_Evolution", "" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
