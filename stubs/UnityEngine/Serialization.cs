@@ -88,6 +88,11 @@ namespace UnityEngine
 					{
 						if ((Object)value == null) f.SetValue(target, Reference(ft, f, owner));
 					}
+					// Unity's serializer gives a string the scene leaves unset its empty text, never null
+					else if (ft == typeof(string))
+					{
+						if (value == null) f.SetValue(target, "");
+					}
 					else if (element != null)
 					{
 						IList list = (IList)value;
