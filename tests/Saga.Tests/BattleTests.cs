@@ -38,6 +38,7 @@ namespace Saga.Tests
 					{ "character_id", c[0] }, { "player_id", GameManager.GetPlayer().playerId }, { "level", 10 }, { "star", 1 }, { "grade", 1 },
 					{ "base_parameters", new Dictionary<string, object>() { { "hp", c[1] }, { "physical_attack", c[2] }, { "magic_attack", c[2] },
 						{ "physical_defense", c[3] }, { "magic_defense", c[3] }, { "agility", c[4] } } },
+					{ "orbs", Enumerable.Repeat<object>(new Dictionary<string, object>() { { "orb_id", 0 }, { "orb_state", 0 } }, 6).ToList() },
 				};
 			}
 			PacketMessage answer = PacketMessage.Create(PacketConst.PK_CHARACTER_GET_LIST, new Dictionary<string, object>() {
