@@ -1,8 +1,6 @@
-using System;
 using System.IO;
 using Saga.Characters;
 using StandIn.Server;
-using UnityEngine;
 using Xunit;
 
 namespace Saga.Tests
@@ -17,14 +15,8 @@ namespace Saga.Tests
 		[Fact]
 		public void CharacterListLevelsUpAndEvolvesAndTheServerRefusesAnEvolutionShortOfSoulStones()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-characters-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("characters"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
 				SagaPlayer.Program.Call("HomeMainMenu", "PressToCharacterList", new string[0]);
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "CharacterList" && UnityEngine.Object.FindObjectOfType<CharactersMain>().isInitialized, 60));
 

@@ -36,6 +36,19 @@ namespace Saga.Tests
 			}
 		}
 
+		/// <summary>The start path as a player on a fresh install takes it to the home screen, against servers of its own.</summary>
+		internal static StandInServers Home(string _name)
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-" + _name + "-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null });
+			SagaPlayer.Program.Boot(servers);
+			Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60), "the title is not ready");
+			SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+			Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120), "home is not reached");
+			return servers;
+		}
+
 		internal static bool Until(Func<bool> _condition, int _seconds)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(_seconds);
