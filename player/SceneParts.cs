@@ -9,7 +9,7 @@ namespace SagaPlayer
 		/// <summary>
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
-		/// (m_itemBase) the row, which each copied row carries.
+		/// (m_itemBase) the row, which each copied row carries; a scene that shows the player's mana, its header.
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -17,6 +17,9 @@ namespace SagaPlayer
 			{ "FriendList", "FriendListMain/view/infiniteScrollCommon/m_itemBase", "Saga.ItemFriend" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch/m_itemBase", "Saga.ItemFriend" },
+			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
+			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table.</summary>
