@@ -53,7 +53,7 @@ namespace Saga.Tests
 			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 		}
 
-		static string Scene()
+		internal static string Scene()
 		{
 			StringWriter print = new StringWriter();
 			SagaPlayer.Program.PrintScene(print);
