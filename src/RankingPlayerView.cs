@@ -78,6 +78,12 @@ namespace Saga
 		private OtherPlayer otherPlayer = null;
 		private GuildData guildData = null;
 
+		private void Awake()
+		{
+			// the row's description button shows the player's details, as the row's prefab wires it
+			this.descriptionButton.onClick.AddListener(OnClickShowDescription);
+		}
+
 		/// <summary>
 		/// Reused rows are re-initialized in place, so the listener on the previous OtherPlayer is
 		/// released before a new one is attached.

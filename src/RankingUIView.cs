@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
+using Saga.InfiniteScrolls;
 
 namespace Saga
 {
@@ -79,6 +80,11 @@ namespace Saga
 				RankingToggleParam toggle = Instantiate(togglePrefab);
 				toggle.transform.SetParent(toggleContent, false);
 				toggle.Initialize(Utility.GetTableData(tab, "ranking_type", 0), Utility.GetTableData(tab, "event_id", 0), Utility.GetTableData(tab, "event_season", 0));
+				// each tab's toggle, named after its ranking type and one of the content's group, shows its ranking when turned on
+				toggle.name = "Tab" + toggle.rankingType;
+				Toggle tabToggle = toggle.GetComponent<Toggle>();
+				tabToggle.group = toggleContent.GetComponent<ToggleGroup>();
+				tabToggle.onValueChanged.AddListener(toggle.OnToggleClick);
 				if (selected == null || (toggle.rankingType == _tabType && selected.rankingType != _tabType))
 				{
 					selected = toggle;
@@ -138,6 +144,16 @@ namespace Saga
 			if (rankingScroll.isInitialized)
 			{
 				rankingScroll.ResetData();
+			}
+			else
+			{
+				// the list's controller fills the rows, each an ItemRanking, as the scene holds them
+				rankingScroll.GetComponent<ItemControllerLimited>();
+				rankingScroll.GenerateItemList();
+				foreach (RectTransform row in rankingScroll.GetItemList())
+				{
+					row.GetComponent<ItemRanking>();
+				}
 			}
 			rankingScroll.Initialize(count, 0);
 			noRankingText.SetActive(count == 0);
@@ -206,7 +222,7 @@ namespace Saga
 		{
 			players.Clear();
 			guilds.Clear();
-			playerRank = Utility.GetTableData(_msg.MessageData, "own_rank", -1);
+			playerRank = Utility.GetTableData(_msg.MessageData, "own_rank", 0);
 			playerScore = Utility.GetTableData(_msg.MessageData, "own_score", 0);
 
 			var entries = _msg.IsStateOK ? Utility.GetTableData<List<object>>(_msg.MessageData, "ranking", null) : null;
