@@ -255,7 +255,7 @@ namespace Saga
 			Network.Instance.UnregisterPacketHandler(packetDispatchHandler);
 			packetDispatchHandler = null;
 			waiting = false;
-			return _msg.IsStateOK ? PacketResult.SUCCESS : PacketResult.POPUP_FAILURE;
+			return _msg.IsStateOK ? PacketResult.SUCCESS : PacketResult.POPUP_FAILURE_SCENE_RELOAD;
 		}
 
 		private void OnDestroy()
