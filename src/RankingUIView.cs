@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
-using Saga.InfiniteScrolls;
 
 namespace Saga
 {
@@ -144,16 +143,6 @@ namespace Saga
 			if (rankingScroll.isInitialized)
 			{
 				rankingScroll.ResetData();
-			}
-			else
-			{
-				// the list's controller fills the rows, each an ItemRanking, as the scene holds them
-				rankingScroll.GetComponent<ItemControllerLimited>();
-				rankingScroll.GenerateItemList();
-				foreach (RectTransform row in rankingScroll.GetItemList())
-				{
-					row.GetComponent<ItemRanking>();
-				}
 			}
 			rankingScroll.Initialize(count, 0);
 			noRankingText.SetActive(count == 0);
