@@ -74,10 +74,13 @@ namespace Saga
 		public IEnumerator Initialize(int _tabType)
 		{
 			RankingToggleParam selected = null;
+			// the tab is a template the scene holds hidden, whose uiView is this view; each tab is a shown copy
+			togglePrefab.gameObject.SetActive(false);
 			foreach (var tab in GameManager.Instance.rankingHolder.rankingTabs)
 			{
 				RankingToggleParam toggle = Instantiate(togglePrefab);
 				toggle.transform.SetParent(toggleContent, false);
+				toggle.gameObject.SetActive(true);
 				toggle.Initialize(Utility.GetTableData(tab, "ranking_type", 0), Utility.GetTableData(tab, "event_id", 0), Utility.GetTableData(tab, "event_season", 0));
 				// each tab's toggle, named after its ranking type and one of the content's group, shows its ranking when turned on
 				toggle.name = "Tab" + toggle.rankingType;
