@@ -20,6 +20,8 @@ namespace SagaPlayer
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
 			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
+			{ "Ranking", "RankingMain/view/rankingScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Ranking", "RankingMain/view/rankingScroll/m_itemBase", "Saga.ItemRanking" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table.</summary>
