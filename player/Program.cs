@@ -220,7 +220,7 @@ namespace SagaPlayer
 		}
 
 		/// <summary>
-		/// One typed command: "call Class Method [args...]", "tap PATH", "type PATH TEXT", "load SCENE", "scene",
+		/// One typed command: "call Class|PATH Method [args...]", "tap PATH", "type PATH TEXT", "load SCENE", "scene",
 		/// "frames N", "quit" (or "help"). False once the player should stop.
 		/// </summary>
 		public static bool Execute(string _line, TextWriter _output)
@@ -267,16 +267,31 @@ namespace SagaPlayer
 					_output.WriteLine("ok");
 					return true;
 			}
-			_output.WriteLine("commands: call Class Method [args...] | tap PATH | type PATH TEXT | load SCENE | scene | frames N | quit");
+			_output.WriteLine("commands: call Class|PATH Method [args...] | tap PATH | type PATH TEXT | load SCENE | scene | frames N | quit");
 			return true;
 		}
 
-		/// <summary>Calls a public method of the live component of that class, as a button of the scene would.</summary>
+		/// <summary>
+		/// Calls a public method of the live component of that class, as a button of the scene would; given a PATH
+		/// (with a "/") in place of the class, of the component of that active object that has the method.
+		/// </summary>
 		public static string Call(string _className, string _method, string[] _args)
 		{
 			Type type = FindType(_className);
-			if (type == null || !typeof(Component).IsAssignableFrom(type)) return "no class " + _className;
-			UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
+			UnityEngine.Object[] live;
+			if (_className.Contains("/"))
+			{
+				GameObject go = FindPath(_className);
+				if (go == null) return "no active " + _className;
+				live = Array.FindAll(go.GetComponents<Component>(), (Component _c) => _c.GetType().GetMember(_method).Length > 0);
+				if (live.Length == 0) return "no method " + _method + " on " + PathOf(go);
+				type = live[0].GetType();
+			}
+			else
+			{
+				if (type == null || !typeof(Component).IsAssignableFrom(type)) return "no class " + _className;
+				live = UnityEngine.Object.FindObjectsOfType(type);
+			}
 			if (live.Length == 0) return "no live " + _className;
 			foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
 			{
