@@ -269,13 +269,13 @@ namespace UnityEngine.SceneManagement
 			List<GameObject> roots = new List<GameObject>();
 			foreach (Type t in table[index].roots)
 			{
-				GameObject go = new GameObject(t.Name); go.fromPlaceholder = true;
+				GameObject go = AutoFill.Placeholder(t.Name);
 				go.SetActiveSilently(false);
 				roots.Add(go);
 				try
 				{
 					Component c = go.AddComponent(t);
-					if (c != null && !(c is Transform)) AutoFill.Fill(c, AutoFill.MaxDepth);
+					if (c != null && !(c is Transform)) AutoFill.Fill(c);
 				}
 				catch (Exception e)
 				{
