@@ -19,6 +19,8 @@ namespace SagaPlayer
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch/m_itemBase", "Saga.ItemFriend" },
 			{ "Achievement", "AchievementMain/view/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Achievement", "AchievementMain/view/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
+			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "Achievement", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table.</summary>

@@ -85,6 +85,8 @@ namespace StandIn.Server
 				}
 			}
 			SoldReply(itemIds, _reply);
+			Dictionary<string, object> player = State.Section("player");
+			servers.Log(socket.Name + ": " + _received.Count + " achievement reward(s) received; mana " + Wire.Get(player, "mana") + ", gem_free " + Wire.Get(player, "gem_free") + ", items " + _reply["items"]);
 		}
 	}
 }
