@@ -16,14 +16,8 @@ namespace Saga.Tests
 		[Fact]
 		public void FriendListShowsTheServersPlayersAndAFollowFromASearchCountsUp()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-friend-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("friend"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
 				// the count the game read at login is the player's own, which the follow button checks
 				Player player = GameManager.GetPlayer();
 				Assert.Equal(new[] { 2, 50 }, new[] { player.followNum, player.followLimit });

@@ -36,6 +36,19 @@ namespace Saga.Tests
 			}
 		}
 
+		/// <summary>Boots the player on a fresh device against new stand-in servers and presses start, until the home screen is up.</summary>
+		internal static StandInServers Home(string _device)
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-" + _device + "-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null });
+			SagaPlayer.Program.Boot(servers);
+			Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
+			SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+			Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
+			return servers;
+		}
+
 		internal static bool Until(Func<bool> _condition, int _seconds)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(_seconds);
