@@ -9,7 +9,9 @@ namespace SagaPlayer
 		/// <summary>
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
-		/// (m_itemBase) the row, which each copied row carries.
+		/// (m_itemBase) the row, which each copied row carries. A prefab the code loads from Resources is
+		/// named by its path there, its objects by their paths under its root (its view first, whose
+		/// fields make them).
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -17,16 +19,20 @@ namespace SagaPlayer
 			{ "FriendList", "FriendListMain/view/infiniteScrollCommon/m_itemBase", "Saga.ItemFriend" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch/m_itemBase", "Saga.ItemFriend" },
+			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
+			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },
 		};
 
-		/// <summary>Gives each scene, once loaded, the parts of the table.</summary>
+		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
 		public static void Register()
 		{
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (_scene, _mode) =>
 			{
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
-					GameObject go = Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
+					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
+					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
 					if (type != null && go.GetComponent(type) == null)
