@@ -271,13 +271,18 @@ namespace SagaPlayer
 			return true;
 		}
 
-		/// <summary>Calls a public method of the live component of that class, as a button of the scene would.</summary>
+		/// <summary>
+		/// Calls a public method of the live component of that class, as a button of the scene would; Class#N
+		/// the N-th live one (from 0, in the order `scene` lists them), as a finger picks one row of a list.
+		/// </summary>
 		public static string Call(string _className, string _method, string[] _args)
 		{
-			Type type = FindType(_className);
-			if (type == null || !typeof(Component).IsAssignableFrom(type)) return "no class " + _className;
+			string[] pick = _className.Split('#');
+			int at;
+			Type type = FindType(pick[0]);
+			if (type == null || !typeof(Component).IsAssignableFrom(type) || !int.TryParse(pick.Length > 1 ? pick[1] : "0", out at)) return "no class " + _className;
 			UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
-			if (live.Length == 0) return "no live " + _className;
+			if (live.Length <= at) return "no live " + _className;
 			foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
 			{
 				ParameterInfo[] parameters = method.GetParameters();
@@ -306,7 +311,7 @@ namespace SagaPlayer
 				object result;
 				try
 				{
-					result = method.Invoke(method.IsStatic ? null : live[0], values);
+					result = method.Invoke(method.IsStatic ? null : live[at], values);
 				}
 				catch (TargetInvocationException e)
 				{
