@@ -9,9 +9,9 @@ namespace SagaPlayer
 		/// <summary>
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
-		/// (m_itemBase) the row, which each copied row carries. A prefab the code loads from Resources is
-		/// named by its path there, its objects by their paths under its root (its view first, whose
-		/// fields make them).
+		/// (m_itemBase) the row, which each copied row carries; a scene that shows the player's mana, its header.
+		/// A prefab the code loads from Resources is named by its path there, its objects by their paths under
+		/// its root (its view first, whose fields make them).
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -19,6 +19,11 @@ namespace SagaPlayer
 			{ "FriendList", "FriendListMain/view/infiniteScrollCommon/m_itemBase", "Saga.ItemFriend" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch/m_itemBase", "Saga.ItemFriend" },
+			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
+			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
+			{ "Ranking", "RankingMain/view/rankingScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Ranking", "RankingMain/view/rankingScroll/m_itemBase", "Saga.ItemRanking" },
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },

@@ -74,11 +74,19 @@ namespace Saga
 		public IEnumerator Initialize(int _tabType)
 		{
 			RankingToggleParam selected = null;
+			// the tab is a template the scene holds hidden, whose uiView is this view; each tab is a shown copy
+			togglePrefab.gameObject.SetActive(false);
 			foreach (var tab in GameManager.Instance.rankingHolder.rankingTabs)
 			{
 				RankingToggleParam toggle = Instantiate(togglePrefab);
 				toggle.transform.SetParent(toggleContent, false);
+				toggle.gameObject.SetActive(true);
 				toggle.Initialize(Utility.GetTableData(tab, "ranking_type", 0), Utility.GetTableData(tab, "event_id", 0), Utility.GetTableData(tab, "event_season", 0));
+				// each tab's toggle, named after its ranking type and one of the content's group, shows its ranking when turned on
+				toggle.name = "Tab" + toggle.rankingType;
+				Toggle tabToggle = toggle.GetComponent<Toggle>();
+				tabToggle.group = toggleContent.GetComponent<ToggleGroup>();
+				tabToggle.onValueChanged.AddListener(toggle.OnToggleClick);
 				if (selected == null || (toggle.rankingType == _tabType && selected.rankingType != _tabType))
 				{
 					selected = toggle;
@@ -206,7 +214,7 @@ namespace Saga
 		{
 			players.Clear();
 			guilds.Clear();
-			playerRank = Utility.GetTableData(_msg.MessageData, "own_rank", -1);
+			playerRank = Utility.GetTableData(_msg.MessageData, "own_rank", 0);
 			playerScore = Utility.GetTableData(_msg.MessageData, "own_score", 0);
 
 			var entries = _msg.IsStateOK ? Utility.GetTableData<List<object>>(_msg.MessageData, "ranking", null) : null;
@@ -239,7 +247,7 @@ namespace Saga
 			Network.Instance.UnregisterPacketHandler(packetDispatchHandler);
 			packetDispatchHandler = null;
 			waiting = false;
-			return _msg.IsStateOK ? PacketResult.SUCCESS : PacketResult.POPUP_FAILURE;
+			return _msg.IsStateOK ? PacketResult.SUCCESS : PacketResult.POPUP_FAILURE_SCENE_RELOAD;
 		}
 
 		private void OnDestroy()
