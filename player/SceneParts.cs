@@ -27,6 +27,13 @@ namespace SagaPlayer
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },
+			{ "Achievement", "AchievementMain/view/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Achievement", "AchievementMain/view/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
+			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "Achievement", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "UI/Popup/ItemReceived", "", "Saga.ItemReceivedPopupUIView" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll/m_itemBase", "Saga.ItemItemReceived" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
