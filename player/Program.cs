@@ -275,12 +275,15 @@ namespace SagaPlayer
 		}
 
 		/// <summary>
-		/// Calls a public method of the live component of that class, as a button of the scene would; given a PATH
-		/// (with a "/") in place of the class, of the component of that active object that has the method.
+		/// Calls a public method of the live component of that class, as a button of the scene would; Class#N
+		/// the N-th live one (from 0, in the order `scene` lists them), as a finger picks one row of a list; given a
+		/// PATH (with a "/") in place of the class, the component of that active object that has the method.
 		/// </summary>
 		public static string Call(string _className, string _method, string[] _args)
 		{
-			Type type = FindType(_className);
+			string[] pick = _className.Split('#');
+			int at = 0;
+			Type type = FindType(pick[0]);
 			UnityEngine.Object[] live;
 			if (_className.Contains("/"))
 			{
@@ -292,10 +295,10 @@ namespace SagaPlayer
 			}
 			else
 			{
-				if (type == null || !typeof(Component).IsAssignableFrom(type)) return "no class " + _className;
+				if (type == null || !typeof(Component).IsAssignableFrom(type) || !int.TryParse(pick.Length > 1 ? pick[1] : "0", out at)) return "no class " + _className;
 				live = UnityEngine.Object.FindObjectsOfType(type);
 			}
-			if (live.Length == 0) return "no live " + _className;
+			if (live.Length <= at) return "no live " + _className;
 			foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
 			{
 				ParameterInfo[] parameters = method.GetParameters();
@@ -324,7 +327,7 @@ namespace SagaPlayer
 				object result;
 				try
 				{
-					result = method.Invoke(method.IsStatic ? null : live[0], values);
+					result = method.Invoke(method.IsStatic ? null : live[at], values);
 				}
 				catch (TargetInvocationException e)
 				{

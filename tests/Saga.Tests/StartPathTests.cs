@@ -36,16 +36,16 @@ namespace Saga.Tests
 			}
 		}
 
-		/// <summary>The start path as a player on a fresh install takes it to the home screen, against servers of its own.</summary>
-		internal static StandInServers Home(string _name)
+		/// <summary>Boots the player on a fresh device against new stand-in servers and presses start, until the home screen is up.</summary>
+		internal static StandInServers Home(string _device)
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-" + _name + "-" + Guid.NewGuid().ToString("N"));
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-" + _device + "-" + Guid.NewGuid().ToString("N"));
 			PlayerLoop.FixedFrameTime = 1f / 30f;
 			StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null });
 			SagaPlayer.Program.Boot(servers);
-			Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60), "the title is not ready");
+			Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
 			SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-			Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120), "home is not reached");
+			Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
 			return servers;
 		}
 
