@@ -10,8 +10,8 @@ namespace SagaPlayer
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase) the row, which each copied row carries; a scene that shows the player's mana, its header.
-		/// A prefab the code loads from Resources is named by its path there, its objects by their paths under
-		/// its root (its view first, whose fields make them).
+		/// A prefab the code loads from Resources is named by its path there (one from an asset bundle by its name), its
+		/// objects by their paths under its root (its view first, whose fields make them).
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -38,6 +38,12 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore", "Saga.Characters.HorizonScrollCharacters" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll/m_itemBase", "Saga.Characters.CharactersListIcon" },
+			// the chat's channel popup: a page of world channels, two channel buttons a row
+			{ "WorldChannels", "", "Saga.ChatWorldChannels" },
+			{ "WorldChannels", "infScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "WorldChannels", "infScroll/m_itemBase", "Saga.ChatChannelRow" },
+			{ "WorldChannels", "infScroll/m_itemBase/channel1", "UnityEngine.UI.Button" },
+			{ "WorldChannels", "infScroll/m_itemBase/channel2", "UnityEngine.UI.Button" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
@@ -47,7 +53,7 @@ namespace SagaPlayer
 			{
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
-					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
+					GameObject prefab = !Application.CanStreamedLevelBeLoaded(Parts[i, 0]) ? Resources.Load<GameObject>(Parts[i, 0]) : null;
 					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled

@@ -3,8 +3,7 @@ using UnityEngine;
 namespace Saga
 {
 	/// <summary>
-	/// Root of the chat UI ("UIChatRoot"), kept across scenes. ChatWindow is null when the root
-	/// was made without a chat window, so callers check it before use.
+	/// Root of the chat UI ("UIChatRoot"), kept across scenes; its prefab holds the chat window.
 	/// </summary>
 	public class ChatRoot : MonoBehaviour
 	{
@@ -16,7 +15,7 @@ namespace Saga
 		private ChatWindow chatWindow;
 
 		/// <summary>
-		/// The root in the scene; an empty one is made when there is none.
+		/// The root in the scene; one is made from its prefab when there is none.
 		/// </summary>
 		public static ChatRoot Instance
 		{
@@ -27,7 +26,8 @@ namespace Saga
 					GameObject root = GameObject.Find(ROOT_NAME);
 					if (root == null)
 					{
-						root = new GameObject(ROOT_NAME);
+						root = Instantiate(Resources.Load<GameObject>("UI/Chat/" + ROOT_NAME));
+						root.name = ROOT_NAME;
 					}
 					instance = root.GetComponent<ChatRoot>();
 					if (instance == null)

@@ -173,6 +173,7 @@ namespace Matrix.Xmpp.Client
 			string reason;
 			if (!LicenseManager.IsValid(out reason))
 			{
+				UnityEngine.Debug.Log("[Matrix] " + reason + " OnError raised; not connecting to " + XmppDomain + ":" + Port);
 				if (OnError != null)
 					OnError(this, new ExceptionEventArgs(new InvalidOperationException(reason)));
 				return;
