@@ -27,6 +27,9 @@ namespace SagaPlayer
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },
+			{ "UI/Popup/Stash", "", "Saga.StashUIView" },
+			{ "UI/Popup/Stash", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/Stash", "infiniteScroll/m_itemBase", "Saga.ItemStash" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

@@ -827,6 +827,7 @@ public class HomeMain : SceneMainBase
 			state = stash.state;
 		}
 		stashPopup.GetStashUIView().UpdatePage();
+		LoadingManager.Instance.HideLoading();
 
 		// アイテム取得演出.
 		ItemReceivedPopup.Show(GetStash().GetReceivedItems(), uiRoot, state, GetStash().GetConvertedItems());

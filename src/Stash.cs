@@ -240,6 +240,7 @@ namespace Saga
                         StashData newStash = new StashData();
                         newStash.Initialize(newStashNode);
                         receivedItems.Add(newStash);
+                        RemoveStashData(newStash.inboxId);
                     }
                 }
             }
