@@ -30,6 +30,9 @@ namespace SagaPlayer
 			{ "UI/Popup/Stash", "", "Saga.StashUIView" },
 			{ "UI/Popup/Stash", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/Stash", "infiniteScroll/m_itemBase", "Saga.ItemStash" },
+			{ "UI/Popup/ItemReceived", "", "Saga.ItemReceivedPopupUIView" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll/m_itemBase", "Saga.ItemItemReceived" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

@@ -86,7 +86,7 @@ namespace StandIn.Server
 			}
 		}
 
-		/// <summary>The events open now (data/home.json's "events"), for the home banner and the event list.</summary>
+		/// <summary>The events (data/home.json's "events"), for the home banner and the event list.</summary>
 		[Packet(PacketConst.PK_EVENT_TOP)]
 		private void EventTop(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
