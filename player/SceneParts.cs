@@ -22,6 +22,8 @@ namespace SagaPlayer
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
 			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
+			{ "Option", "OptionMain/gameSetting", "Saga.GameSettingsUIView" },
+			{ "Option", "OptionMain/gameSetting", "Saga.UISoundSetting" },
 			{ "Ranking", "RankingMain/view/rankingScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Ranking", "RankingMain/view/rankingScroll/m_itemBase", "Saga.ItemRanking" },
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
@@ -37,7 +39,7 @@ namespace SagaPlayer
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
 					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
-					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
+					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
 					if (type != null && go.GetComponent(type) == null)
@@ -46,6 +48,17 @@ namespace SagaPlayer
 					}
 				}
 			};
+		}
+
+		/// <summary>The scene's object at that path, shown or not (a panel the code opens starts hidden).</summary>
+		static GameObject Find(UnityEngine.SceneManagement.Scene _scene, string _path)
+		{
+			foreach (GameObject root in _scene.GetRootGameObjects())
+			{
+				Transform found = root.name == _path ? root.transform : _path.StartsWith(root.name + "/") ? root.transform.Find(_path.Substring(root.name.Length + 1)) : null;
+				if (found != null) return found.gameObject;
+			}
+			return null;
 		}
 	}
 }

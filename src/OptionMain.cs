@@ -238,6 +238,7 @@ namespace Saga
 		/// </summary>
 		public void PressRedeemCodeButton()
 		{
+			PressChangeLocaleButton();
 		}
 		/// <summary>
 		/// アイテム一覧ボタンを押下したとき
