@@ -29,6 +29,17 @@ namespace SagaPlayer
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },
+			{ "Achievement", "AchievementMain/view/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Achievement", "AchievementMain/view/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
+			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "Achievement", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "UI/Popup/ItemReceived", "", "Saga.ItemReceivedPopupUIView" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll/m_itemBase", "Saga.ItemItemReceived" },
+			// the character list under the screen's views, which the main tells it is ready (the equipment view shows and hides its own)
+			{ "CharacterList", "CharactersMain/viewStateForRestore", "Saga.Characters.HorizonScrollCharacters" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll/m_itemBase", "Saga.Characters.CharactersListIcon" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
