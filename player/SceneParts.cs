@@ -50,7 +50,7 @@ namespace SagaPlayer
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
 					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
-					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) : null;
+					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) ?? GameObject.Find(Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
 					if (type != null && go.GetComponent(type) == null)

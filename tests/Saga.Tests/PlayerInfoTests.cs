@@ -14,7 +14,7 @@ namespace Saga.Tests
 	/// </summary>
 	public class PlayerInfoTests : IClassFixture<World>
 	{
-		static void Play(string _commands)
+		internal static void Play(string _commands)
 		{
 			foreach (string line in _commands.Split('\n'))
 			{
