@@ -218,6 +218,8 @@ return E, wrap, onerror
 			setFunction(ls, "__newindex", delegate(IntPtr s) { return classNewIndex(s, ci); });
 			if(con != null)
 				setFunction(ls, "__call", con);
+			pushObject(ls.L, ci.type);
+			lua.SetField(-2, "__type");
 			lua.SetMetaTable(-2);
 		}
 
@@ -829,6 +831,14 @@ return E, wrap, onerror
 				case LuaType.String:
 					return lua.ToString(p, false);
 				case LuaType.Table:
+					// a class table stands for its type, as in go:GetComponent(UnityEngine.UI.Button)
+					if(lua.GetMetaTable(p)) {
+						lua.GetField(-1, "__type");
+						Type t = checkObj(l, -1) as Type;
+						lua.Pop(2);
+						if(t != null)
+							return t;
+					}
 					lua.PushCopy(p);
 					return new LuaTable(LuaState.get(l), lua.Ref(LuaRegistry.Index));
 				case LuaType.Function:

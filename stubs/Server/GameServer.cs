@@ -156,8 +156,6 @@ namespace StandIn.Server
 			return new Dictionary<int, Handler>()
 			{
 				{ PacketConst.PK_GENERAL_GET_SERVER_TIME, ServerTime },
-				{ PacketConst.PK_TUTORIAL_GET_PROGRESS, (q, r) => r["tutorials"] = State.Section("tutorials") },
-				{ PacketConst.PK_TUTORIAL_SET_PROGRESS, (q, r) => State.SaveTutorialProgress(q) },
 				{ PacketConst.PK_PLAYER_INFO, (q, r) => r["player"] = Wire.ToJson(State.Section("player")) },
 				{ PacketConst.PK_PLAYER_PROFILE, PlayerProfile },
 				{ PacketConst.PK_PLAYER_CHECK_UNLOCK_FEATURE_ALL, (q, r) => r["features"] = State.Section("features") },

@@ -13,7 +13,7 @@ namespace Saga.Tests
 	/// </summary>
 	public class OptionTests : IClassFixture<World>
 	{
-		static string Message()
+		internal static string Message()
 		{
 			GameObject text = SagaPlayer.Program.FindPath("MessageBox(Clone)/Text");
 			return text == null ? null : text.GetComponent<Text>().text;
