@@ -1318,6 +1318,11 @@ public class GachaUIView : MonoBehaviour, UnityEngine.EventSystems.IEventSystemH
 					ChangeGachaContents(_models[argIndex],_bool,selectFrame);
 					#endregion
 				});
+				// The selected menu's contents are shown at once; the toggle above only follows changes.
+				if (toggle.isOn)
+				{
+					CreateUpdateDetailContents(model, selectFrame);
+				}
 			}
 		});
 	}
