@@ -24,6 +24,7 @@ namespace StandIn.Server
 				_reply["state_code"] = (long)state;
 				return;
 			}
+			servers.Log(socket.Name + ": gacha drew " + Wire.ToJson(drawn));
 			_reply["gacha_result"] = Wire.ToJson(new List<object>() { new Dictionary<string, object>() { { "type", drawn["type"] }, { "id", drawn["id"] } } });
 			_reply["player"] = Wire.ToJson(State.Section("player"));
 			_reply["items"] = Wire.ToJson(State.GetItems(new List<int>() { Wire.Int(drawn["id"]) }));

@@ -102,6 +102,11 @@ namespace CinemaDirector
 					pauseAt = point;
 				}
 			}
+			// a cutscene placed without its timeline's pause events holds at each whole second, as at one of them
+			if (pausePoints.Count == 0 && Mathf.Floor(next) > previous)
+			{
+				pauseAt = Mathf.Floor(next);
+			}
 			if (pauseAt != float.MaxValue)
 			{
 				runningTime = pauseAt;
