@@ -62,9 +62,11 @@ namespace SagaPlayer
 		public static readonly string[,] SceneObjects =
 		{
 			{ "*", "EventSystem", "UnityEngine.EventSystems.EventSystem" },
-			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop Gacha SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
+			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
 			{ "Home QuestMap CharacterList Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
+			{ "Gacha", "UIRoot", "Saga.GachaUIView" },
+			{ "Gacha", "Main Camera", "UnityEngine.Camera" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
