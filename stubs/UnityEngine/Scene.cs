@@ -284,7 +284,8 @@ namespace UnityEngine.SceneManagement
 					Debug.LogException(e);
 				}
 			}
-			foreach (GameObject go in roots) go.SetActive(true);
+			foreach (GameObject go in roots) go.SetActiveSilently(true);
+			foreach (GameObject go in roots) Engine.RefreshTree(go);
 			if (mode == LoadSceneMode.Additive && previousActive != 0) activeHandle = previousActive;
 
 			Scene scene = new Scene(handle);
