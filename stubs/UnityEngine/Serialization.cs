@@ -101,7 +101,7 @@ namespace UnityEngine
 							{
 								object item = list[i];
 								if (item is Object ? (Object)item != null : item != null) continue;
-								if (typeof(Object).IsAssignableFrom(element)) list[i] = Reference(element, f, owner);
+								if (typeof(Object).IsAssignableFrom(element)) list[i] = Numbered(Reference(element, f, owner), i);
 								else { list[i] = Activator.CreateInstance(element, true); Fill(list[i], owner, nesting + 1); }
 							}
 						}
@@ -122,6 +122,15 @@ namespace UnityEngine
 					Debug.LogWarning("Could not fill " + target.GetType().Name + "." + f.Name + ": " + e.Message);
 				}
 			}
+		}
+
+		// a list's entry as the scene sets it: its own ids (ints named ...Id) left 0 are its place in the list, from 1
+		static Object Numbered(Object entry, int index)
+		{
+			if (entry != null)
+				foreach (FieldInfo f in SerializedFields.Of(entry.GetType()))
+					if (f.FieldType == typeof(int) && f.Name.EndsWith("Id") && (int)f.GetValue(entry) == 0) f.SetValue(entry, index + 1);
+			return entry;
 		}
 
 		// a reference of the field's type: the object the scene already holds, else a blank of the kind the owner would hold
