@@ -550,6 +550,7 @@ namespace UnityEngine
 		readonly Dictionary<int, int> layerStates = new Dictionary<int, int>();
 		readonly Dictionary<int, float> layerStarts = new Dictionary<int, float>();
 		readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+		readonly float madeAt = Time.time;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public Avatar avatar { get; set; }
@@ -675,6 +676,13 @@ namespace UnityEngine
 				info.lengthValue = 1f;
 				info.speedValue = speed;
 				info.normalizedTimeValue = (Time.time - layerStarts[layerIndex]) * speed;
+			}
+			else
+			{
+				// before a state is played the layer is in its default state, playing since the animator was made
+				info.lengthValue = 1f;
+				info.speedValue = speed;
+				info.normalizedTimeValue = (Time.time - madeAt) * speed;
 			}
 			return info;
 		}
