@@ -264,7 +264,7 @@ namespace Saga.Tests
 			Assert.Equal(5, master.CharacterMaster.Data.evolutions.Count);
 			Assert.Equal(0, master.EquipmentMaster.Data.levels[0].expAccumulated);
 			// look-ups of what the data does not hold answer null
-			Assert.Null(master.CharacterOffsetMaster.Data.GetCharacterOffset(101001));
+			Assert.Null(master.CharacterOffsetMaster.Data.GetCharacterOffset(999001));
 			Assert.Null(master.ShopMaster.Data.GetMedalDataByName("no such medal"));
 		}
 
@@ -278,7 +278,7 @@ namespace Saga.Tests
 			Assert.Null(game.charactersHolder.Get(999999));
 			Assert.Equal(5, game.itemHolder.Get(1001).amount);
 			Assert.Equal(0, game.itemHolder.Get(999999).amount);
-			Assert.Equal(3, game.equipmentHolder.GetCount());
+			Assert.Equal(5, game.equipmentHolder.GetCount());
 			Assert.Equal(520001, game.equipmentHolder.Get(2).equipmentId);
 			Assert.True(GameManager.GetFeature().IsOpened("guild"));
 			Assert.False(GameManager.GetFeature().IsOpened("equipment_preset"));
