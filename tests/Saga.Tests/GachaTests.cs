@@ -51,9 +51,10 @@ namespace Saga.Tests
 				Assert.True(Until(() => Scene().Contains("MenuDaily(Clone)/rollableBadge\n") && Scene().Contains("contentAmount \"free_chance\""), 60), Scene());
 				Assert.DoesNotContain("MenuPremium(Clone)/rollableBadge", Scene());
 
+				int gems = GameManager.GetPlayer().gem;
 				int daily = Held(1001, 1003);
 				Draw();
-				Assert.Equal(300, GameManager.GetPlayer().gem);
+				Assert.Equal(gems, GameManager.GetPlayer().gem);
 				Assert.Equal(daily + 1, Held(1001, 1003));
 				// the list fetched again shows the free draw used: no mark, and the price
 				Assert.True(Until(() => !Scene().Contains("MenuDaily(Clone)/rollableBadge\n"), 10), Scene());
@@ -63,13 +64,14 @@ namespace Saga.Tests
 				Assert.True(Until(() => Scene().Contains("contentAmount \"250\""), 10), Scene());
 				int premium = Held(1002, 1004);
 				Draw();
-				Assert.Equal(50, GameManager.GetPlayer().gem);
+				Assert.Equal(gems - 250, GameManager.GetPlayer().gem);
 				Assert.Equal(premium + 1, Held(1002, 1004));
 
-				// 50 gems do not cover 250: the game offers gems instead of sending the draw
+				// the gems left do not cover 250: the game offers gems instead of sending the draw
 				Run("tap gachaButtons");
 				Assert.True(Until(() => Scene().Contains("Recommend(Clone)/textBody \"confirm_purchase_gem\""), 10), Scene());
-				Assert.Equal(50L, Wire.Long(Wire.Get(servers.State.Section("player"), "gem_free")));
+				var player = servers.State.Section("player");
+				Assert.Equal(gems - 250, Wire.Long(Wire.Get(player, "gem_free")) + Wire.Long(Wire.Get(player, "gem_paid")));
 				Run("quit");
 			}
 		}
