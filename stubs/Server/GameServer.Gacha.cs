@@ -24,9 +24,10 @@ namespace StandIn.Server
 				_reply["state_code"] = (long)state;
 				return;
 			}
-			servers.Log(socket.Name + ": gacha drew " + Wire.ToJson(drawn));
+			Dictionary<string, object> player = State.Section("player");
+			servers.Log(socket.Name + ": gacha drew " + Wire.ToJson(drawn) + ", gems left " + (Wire.Long(Wire.Get(player, "gem_free")) + Wire.Long(Wire.Get(player, "gem_paid"))));
 			_reply["gacha_result"] = Wire.ToJson(new List<object>() { new Dictionary<string, object>() { { "type", drawn["type"] }, { "id", drawn["id"] } } });
-			_reply["player"] = Wire.ToJson(State.Section("player"));
+			_reply["player"] = Wire.ToJson(player);
 			_reply["items"] = Wire.ToJson(State.GetItems(new List<int>() { Wire.Int(drawn["id"]) }));
 		}
 	}
