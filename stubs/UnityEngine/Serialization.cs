@@ -134,6 +134,13 @@ namespace UnityEngine
 			Type ownerType = owner == null ? f.DeclaringType : owner.GetType();
 			Type kind = CastOf(ownerType, f) ?? Kind(type, ownerType);
 			if (Instantiates(ownerType, f)) owner = null;
+			// an object whose parent the code reaches (to hide a title bar, a frame) sits in an object of its own
+			if (owner != null && Parented(ownerType, f))
+			{
+				GameObject parent = Placeholder(f.Name + "Parent");
+				parent.transform.SetParent(owner.transform, false);
+				owner = parent.transform;
+			}
 			return Blank(kind, f.Name, owner, kind != null && (Opens(ownerType, f) || Opens(kind, null)));
 		}
 
@@ -269,14 +276,15 @@ namespace UnityEngine
 
 		// what a class's code tells of the objects its fields hold (null: its own object): those it opens with
 		// SetActive(true), those it shows again in a method that closes, cancels or goes back (so they were shown
-		// before), those it makes copies of, those it hides, whether it hides its own object when it wakes (so the
-		// scene holds it active), and the subclass it casts a field to
+		// before), those it makes copies of, those it hides, those whose parent it reaches, whether it hides its own
+		// object when it wakes (so the scene holds it active), and the subclass it casts a field to
 		class Code
 		{
 			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> reshown = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> instantiated = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> hidden = new HashSet<FieldInfo>();
+			internal readonly HashSet<FieldInfo> parented = new HashSet<FieldInfo>();
 			internal bool hidesOnWake;
 			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
 		}
@@ -306,6 +314,13 @@ namespace UnityEngine
 				copied |= CodeOf(t).instantiated.Contains(field);
 			}
 			return copied;
+		}
+
+		static bool Parented(Type type, FieldInfo field)
+		{
+			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
+				if (CodeOf(t).parented.Contains(field)) return true;
+			return false;
 		}
 
 		static Type CastOf(Type type, FieldInfo field)
@@ -372,6 +387,8 @@ namespace UnityEngine
 								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract) found.casts[cf] = kind;
 							}
 							if (code[k - 1].Key == OpCodes.Ldfld && Member(m, code[k]) == "Instantiate") found.instantiated.Add(m.Module.ResolveField(code[k - 1].Value, Generic(t), null));
+							// this.field.transform.parent
+							if (k >= 2 && code[k - 2].Key == OpCodes.Ldfld && Member(m, code[k - 1]) == "get_transform" && Member(m, code[k]) == "get_parent") found.parented.Add(m.Module.ResolveField(code[k - 2].Value, Generic(t), null));
 							// this.field[.gameObject].SetActive(true or false), this.gameObject.SetActive(true or false)
 							bool show = code[k - 1].Key == OpCodes.Ldc_I4_1;
 							if (k < 2 || (!show && code[k - 1].Key != OpCodes.Ldc_I4_0) || Member(m, code[k]) != "SetActive") continue;
