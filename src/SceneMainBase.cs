@@ -33,11 +33,23 @@ namespace Saga
 		/// </summary>
 		private SessionBase.EventHandler packetDispatchHandler;
 
+		private bool ready;
+		private bool preparing;
+
 		/// <summary>
 		/// True once the game data is initialized; subclasses wait for it before they build the
-		/// scene.
+		/// scene. A subclass whose own Start hides this class's (a private Start, which the engine
+		/// calls instead) starts the preparation when it first waits here.
 		/// </summary>
-		protected bool readyForStart { get; private set; }
+		protected bool readyForStart
+		{
+			get
+			{
+				Prepare();
+				return ready;
+			}
+			private set { ready = value; }
+		}
 
 		/// <summary>
 		/// The id this scene was loaded under.
@@ -64,7 +76,16 @@ namespace Saga
 
 		protected virtual void Start()
 		{
-			StartCoroutine(PrepareScene());
+			Prepare();
+		}
+
+		private void Prepare()
+		{
+			if (!preparing)
+			{
+				preparing = true;
+				StartCoroutine(PrepareScene());
+			}
 		}
 
 		private IEnumerator PrepareScene()
