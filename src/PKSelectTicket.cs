@@ -27,7 +27,9 @@ namespace Saga
 				return PacketResult.POPUP_FAILURE_SCENE_RELOAD;
 			}
 
-			List<object> records = message.MessageData.GetKeyValue("items", null) as List<object>;
+			// The choices come as "details": "items" in any reply is the player's item list, which
+			// GameManager.UpdateGameModels reads first.
+			List<object> records = message.MessageData.GetKeyValue("details", null) as List<object>;
 			if (records != null)
 			{
 				foreach (object record in records)

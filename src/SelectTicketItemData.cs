@@ -21,8 +21,8 @@ namespace Saga
 		public Equipment equipment { get; private set; }
 
 		/// <summary>
-		/// The character or equipment is built from the entry's content id with its star, level
-		/// and equipment type when given.
+		/// The character is built from the entry's content id with its star and level when given,
+		/// the equipment from the entry's fields (star, level, type, restrictions).
 		/// </summary>
 		public SelectTicketItemData(Dictionary<string, object> _data)
 		{
@@ -39,10 +39,9 @@ namespace Saga
 			}
 			else if (contentType == CONTENT_TYPE_EQUIPMENT)
 			{
-				Dictionary<string, object> parameters = new Dictionary<string, object>() { { "equipment_id", contentId } };
-				CopyIfPresent(_data, parameters, "star");
-				CopyIfPresent(_data, parameters, "level");
-				CopyIfPresent(_data, parameters, "equipment_type");
+				// Equipment reads its restriction lists unchecked, so it takes the entry's fields whole.
+				Dictionary<string, object> parameters = new Dictionary<string, object>(_data);
+				parameters["equipment_id"] = contentId;
 				equipment = Equipment.Create(parameters);
 			}
 		}

@@ -97,7 +97,7 @@ namespace StandIn.Server
 				_reply["state_code"] = (long)StateConst.STATE_NO_MASTER_SELECT_TICKET;
 				return;
 			}
-			_reply["items"] = Wire.List(Wire.Get(Wire.Map(ticket), "items"));
+			_reply["details"] = Wire.List(Wire.Get(Wire.Map(ticket), "details"));
 		}
 
 		/// <summary>The choice goes to the present box, as the game tells the player.</summary>

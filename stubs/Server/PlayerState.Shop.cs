@@ -132,7 +132,7 @@ namespace StandIn.Server
 					return StateConst.STATE_WRONG_PARAMETERS;
 				}
 				Dictionary<string, object> choice = null;
-				foreach (object entry in Wire.List(Wire.Get(Wire.Map(Wire.Get(Live("select_tickets"), Wire.Str(Wire.Get(ticket, "content_id")))), "items")))
+				foreach (object entry in Wire.List(Wire.Get(Wire.Map(Wire.Get(Live("select_tickets"), Wire.Str(Wire.Get(ticket, "content_id")))), "details")))
 				{
 					choice = Wire.Int(Wire.Get(Wire.Map(entry), "detail_id")) == _detailId ? (Dictionary<string, object>)Wire.Copy(entry) : choice;
 				}

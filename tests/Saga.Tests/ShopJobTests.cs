@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using Program = SagaPlayer.Program;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+using static Saga.Tests.StartPathTests;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The shop and the select ticket reached from the home screen against the stand-in servers, as the
+	/// player drives them: the server's shelf in slot order and a buy, an article the player cannot afford,
+	/// the gem shop's purchase left unpaid, and the select ticket scene (whose own Start hides
+	/// SceneMainBase's) spending the held ticket once.
+	/// </summary>
+	public class ShopJobTests : IClassFixture<World>
+	{
+		static bool Shows(string _text)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(_t => _t.text == _text);
+		}
+
+		[Fact]
+		public void ShopSellsFromTheServersShelfTheGemShopStaysUnpaidAndATicketIsSpentOnce()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-shop-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				Program.Boot(servers);
+				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
+				Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
+				Player player = GameManager.GetPlayer();
+
+				Program.Call("HomeMain", "PressShopButton", new string[0]);
+				ShopMain main = null;
+				Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<ShopMain>()) != null && main.shop.IsInitialized() && !LoadingShown(), 30));
+				Assert.Equal(new[] { 1001, 1002, 1003, 1004 }, main.shop.Get(1).GetAllItems().Select(_i => _i.contentId));
+				Program.Call("UIShopItem", "OnClick", new string[0]);
+				Program.Tap("buttonBuy");
+				Assert.True(Until(() => main.shop.Get(1).GetAllItems()[0].isBought && !main.shop.waiting && !LoadingShown(), 10));
+				Assert.Equal(new[] { 11500, 6 }, new[] { player.mana, GameManager.Instance.itemHolder.Get(1001).amount });
+
+				// the last article costs more gems than held: nothing is sent, the gem offer leads to the gem shop
+				Program.Tap("UIShopItem(Clone)/transIconItem/ItemIcon(Clone)");
+				Program.Tap("buttonBuy");
+				Assert.False(main.shop.waiting);
+				Program.Call("UIRecommend", "OnOk", new string[0]);
+				Program.Call("ExchangeGemUIView", "OnClickShowCrystalShop", new string[0]);
+				Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<UINewGemShop>() != null && !LoadingShown(), 30));
+				Program.Call("PaymentManager", "Purchase", new[] { "gem_pack_60" });
+				Assert.True(Until(() => Shows("purchase_failed"), 10));
+				Assert.Equal(300, player.gem);
+				Assert.Equal(300L, Convert.ToInt64(servers.State.Section("player")["gem_free"]));
+
+				Program.Call("ShopMain", "PressBackButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 30));
+				Program.Call("HomeMain", "ToSelectTicket", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "SelectTicket" && !LoadingShown() && UnityEngine.Object.FindObjectsOfType<SelectTicketContentItemButton>().Count(_b => _b.itemData != null) == 2, 30));
+				Program.Call("SelectTicketMain", "SendTicketConsume", new string[0]);
+				Assert.True(Until(() => Shows("send_present_box"), 10));
+				Program.Call("SelectTicketMain", "SendTicketConsume", new string[0]);
+				Assert.True(Until(() => Shows("error_netowork_state"), 10));
+				Assert.Equal(new[] { "510003" }, servers.State.Section("inbox").Values.Select(_e => Convert.ToString(((System.Collections.Generic.Dictionary<string, object>)_e)["content_id"])));
+				Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
+}
