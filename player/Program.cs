@@ -65,6 +65,9 @@ namespace SagaPlayer
 			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop Gacha SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
 			{ "Home QuestMap CharacterList Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
+			{ "CharacterList", "Main Camera", "UnityEngine.Camera" },
+			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
+			{ "CharacterList", "EF_Evolution", "" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
@@ -220,7 +223,7 @@ namespace SagaPlayer
 		}
 
 		/// <summary>
-		/// One typed command: "call Class Method [args...]", "tap PATH", "type PATH TEXT", "load SCENE", "scene",
+		/// One typed command: "call Class|PATH Method [args...]", "tap PATH", "type PATH TEXT", "load SCENE", "scene",
 		/// "frames N", "quit" (or "help"). False once the player should stop.
 		/// </summary>
 		public static bool Execute(string _line, TextWriter _output)
@@ -267,17 +270,35 @@ namespace SagaPlayer
 					_output.WriteLine("ok");
 					return true;
 			}
-			_output.WriteLine("commands: call Class Method [args...] | tap PATH | type PATH TEXT | load SCENE | scene | frames N | quit");
+			_output.WriteLine("commands: call Class|PATH Method [args...] | tap PATH | type PATH TEXT | load SCENE | scene | frames N | quit");
 			return true;
 		}
 
-		/// <summary>Calls a public method of the live component of that class, as a button of the scene would.</summary>
+		/// <summary>
+		/// Calls a public method of the live component of that class, as a button of the scene would; Class#N
+		/// the N-th live one (from 0, in the order `scene` lists them), as a finger picks one row of a list; given a
+		/// PATH (with a "/") in place of the class, the component of that active object that has the method.
+		/// </summary>
 		public static string Call(string _className, string _method, string[] _args)
 		{
-			Type type = FindType(_className);
-			if (type == null || !typeof(Component).IsAssignableFrom(type)) return "no class " + _className;
-			UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
-			if (live.Length == 0) return "no live " + _className;
+			string[] pick = _className.Split('#');
+			int at = 0;
+			Type type = FindType(pick[0]);
+			UnityEngine.Object[] live;
+			if (_className.Contains("/"))
+			{
+				GameObject go = FindPath(_className);
+				if (go == null) return "no active " + _className;
+				live = Array.FindAll(go.GetComponents<Component>(), (Component _c) => _c.GetType().GetMember(_method).Length > 0);
+				if (live.Length == 0) return "no method " + _method + " on " + PathOf(go);
+				type = live[0].GetType();
+			}
+			else
+			{
+				if (type == null || !typeof(Component).IsAssignableFrom(type) || !int.TryParse(pick.Length > 1 ? pick[1] : "0", out at)) return "no class " + _className;
+				live = UnityEngine.Object.FindObjectsOfType(type);
+			}
+			if (live.Length <= at) return "no live " + _className;
 			foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
 			{
 				ParameterInfo[] parameters = method.GetParameters();
@@ -306,7 +327,7 @@ namespace SagaPlayer
 				object result;
 				try
 				{
-					result = method.Invoke(method.IsStatic ? null : live[0], values);
+					result = method.Invoke(method.IsStatic ? null : live[at], values);
 				}
 				catch (TargetInvocationException e)
 				{

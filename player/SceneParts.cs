@@ -10,6 +10,8 @@ namespace SagaPlayer
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase, inactive) the row, which each copied row carries; a scene that shows the player's mana, its header.
+		/// A prefab the code loads from Resources is named by its path there, its objects by their paths under
+		/// its root (its view first, whose fields make them).
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -17,6 +19,25 @@ namespace SagaPlayer
 			{ "FriendList", "FriendListMain/view/infiniteScrollCommon/m_itemBase", "Saga.ItemFriend" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "FriendList", "FriendListMain/view/infiniteScrollSearch/m_itemBase", "Saga.ItemFriend" },
+			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
+			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
+			{ "Ranking", "RankingMain/view/rankingScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Ranking", "RankingMain/view/rankingScroll/m_itemBase", "Saga.ItemRanking" },
+			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
+			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },
+			{ "Achievement", "AchievementMain/view/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Achievement", "AchievementMain/view/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
+			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "Achievement", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
+			{ "UI/Popup/ItemReceived", "", "Saga.ItemReceivedPopupUIView" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/ItemReceived", "infiniteScroll/m_itemBase", "Saga.ItemItemReceived" },
+			// the character list under the screen's views, which the main tells it is ready (the equipment view shows and hides its own)
+			{ "CharacterList", "CharactersMain/viewStateForRestore", "Saga.Characters.HorizonScrollCharacters" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll/m_itemBase", "Saga.Characters.CharactersListIcon" },
 			{ "Shop", "ShopMain/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Shop", "ShopMain/generator/infiniteScroll/m_itemBase", "Saga.ShopTabUIView" },
 			{ "Shop", "ShopMain", "Saga.GlobalPlayerHeader" },
@@ -25,44 +46,28 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
 		};
 
-		/// <summary>Gives each scene, once loaded, the parts of the table; a prefab's (named by its resource path, the object by its path in the prefab) it gives the prefab, which each copy carries.</summary>
+		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
 		public static void Register()
 		{
-			for (int i = 0; i < Parts.GetLength(0); i++)
-			{
-				GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
-				Transform part = prefab == null ? null : Parts[i, 1] == "" ? prefab.transform : prefab.transform.Find(Parts[i, 1]);
-				Type type = part == null ? null : Program.FindType(Parts[i, 2]);
-				if (type != null)
-				{
-					Give(part.gameObject, type, Parts[i, 1]);
-				}
-			}
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (_scene, _mode) =>
 			{
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
-					GameObject go = Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
+					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
+					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
-					if (type != null)
+					// a list's row prototype is held inactive (the list shows its copies), so the row wakes in its copies only
+					if (type != null && Parts[i, 1].EndsWith("m_itemBase"))
 					{
-						Give(go, type, Parts[i, 1]);
+						go.SetActive(false);
+					}
+					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
+					if (type != null && go.GetComponent(type) == null)
+					{
+						go.AddComponent(type);
 					}
 				}
 			};
-		}
-
-		/// <summary>A list's row prototype is held inactive (the list shows its copies); a blank object makes the component it is asked for as the scene's would be, filled.</summary>
-		static void Give(GameObject _go, Type _type, string _path)
-		{
-			if (_path.EndsWith("m_itemBase"))
-			{
-				_go.SetActive(false);
-			}
-			if (_go.GetComponent(_type) == null)
-			{
-				_go.AddComponent(_type);
-			}
 		}
 	}
 }
