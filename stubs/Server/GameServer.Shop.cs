@@ -89,7 +89,7 @@ namespace StandIn.Server
 			int ticketId = Wire.Int(Wire.Get(_request, "ticket_id"));
 			if (ticketId == 0)
 			{
-				ticketId = Wire.Int(Wire.Get(State.HeldSelectTicket(0, 0), "content_id"));
+				ticketId = Wire.Int(Wire.Get(State.HeldSelectTicket(0), "content_id"));
 			}
 			object ticket = Wire.Get(State.Section("select_tickets"), ticketId.ToString());
 			if (ticket == null)
@@ -104,9 +104,7 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_SELECT_TICKET_CONSUME)]
 		private void SelectTicketConsume(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
-			int detailId = Wire.Int(Wire.Get(_request, "detail_id"));
-			_reply["state_code"] = (long)State.ConsumeSelectTicket(Wire.Long(Wire.Get(_request, "stash_sequence_id")), detailId);
-			servers.Log("game: select ticket choice " + detailId + (Wire.Long(_reply["state_code"]) == StateConst.STATE_OK ? " sent to the present box: " + Wire.ToJson(State.Section("inbox")) : " refused"));
+			_reply["state_code"] = (long)State.ConsumeSelectTicket(Wire.Long(Wire.Get(_request, "stash_sequence_id")), Wire.Int(Wire.Get(_request, "detail_id")));
 		}
 	}
 }

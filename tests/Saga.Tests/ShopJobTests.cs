@@ -34,6 +34,7 @@ namespace Saga.Tests
 				Program.Call("StartMain", "OnStartButton", new string[0]);
 				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
 				Player player = GameManager.GetPlayer();
+				int gems = player.gem;
 
 				Program.Call("HomeMain", "PressShopButton", new string[0]);
 				ShopMain main = null;
@@ -45,7 +46,7 @@ namespace Saga.Tests
 				Assert.Equal(new[] { 11500, 6 }, new[] { player.mana, GameManager.Instance.itemHolder.Get(1001).amount });
 
 				// the last article costs more gems than held: nothing is sent, the gem offer leads to the gem shop
-				Program.Tap("UIShopItem(Clone)/transIconItem/ItemIcon(Clone)");
+				Program.Call("UIShopItem#3", "OnClick", new string[0]);
 				Program.Tap("buttonBuy");
 				Assert.False(main.shop.waiting);
 				Program.Call("UIRecommend", "OnOk", new string[0]);
@@ -53,8 +54,8 @@ namespace Saga.Tests
 				Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<UINewGemShop>() != null && !LoadingShown(), 30));
 				Program.Call("PaymentManager", "Purchase", new[] { "gem_pack_60" });
 				Assert.True(Until(() => Shows("purchase_failed"), 10));
-				Assert.Equal(300, player.gem);
-				Assert.Equal(300L, Convert.ToInt64(servers.State.Section("player")["gem_free"]));
+				Assert.Equal(gems, player.gem);
+				Assert.Equal((long)gems, Convert.ToInt64(servers.State.Section("player")["gem_free"]));
 
 				Program.Call("ShopMain", "PressBackButton", new string[0]);
 				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 30));
@@ -64,7 +65,8 @@ namespace Saga.Tests
 				Assert.True(Until(() => Shows("send_present_box"), 10));
 				Program.Call("SelectTicketMain", "SendTicketConsume", new string[0]);
 				Assert.True(Until(() => Shows("error_netowork_state"), 10));
-				Assert.Equal(new[] { "510003" }, servers.State.Section("inbox").Values.Select(_e => Convert.ToString(((System.Collections.Generic.Dictionary<string, object>)_e)["content_id"])));
+				Assert.Equal(510003L, Convert.ToInt64(Wire.Map(servers.State.ListSection("inbox").Last())["content_id"]));
+				Assert.Empty(servers.State.ListSection("select_tickets_held"));
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
