@@ -10,8 +10,8 @@ namespace SagaPlayer
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase, inactive) the row, which each copied row carries; a scene that shows the player's mana, its header.
-		/// A prefab the code loads from Resources is named by its path there, its objects by their paths under
-		/// its root (its view first, whose fields make them).
+		/// A prefab the code loads from Resources is named by its path there (one from an asset bundle by its name), its
+		/// objects by their paths under its root (its view first, whose fields make them).
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -22,6 +22,8 @@ namespace SagaPlayer
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
 			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
+			{ "Option", "OptionMain/gameSetting", "Saga.GameSettingsUIView" },
+			{ "Option", "OptionMain/gameSetting", "Saga.UISoundSetting" },
 			{ "Ranking", "RankingMain/view/rankingScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Ranking", "RankingMain/view/rankingScroll/m_itemBase", "Saga.ItemRanking" },
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
@@ -41,6 +43,12 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore", "Saga.Characters.HorizonScrollCharacters" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll/m_itemBase", "Saga.Characters.CharactersListIcon" },
+			// the chat's channel popup: a page of world channels, two channel buttons a row
+			{ "WorldChannels", "", "Saga.ChatWorldChannels" },
+			{ "WorldChannels", "infScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "WorldChannels", "infScroll/m_itemBase", "Saga.ChatChannelRow" },
+			{ "WorldChannels", "infScroll/m_itemBase/channel1", "UnityEngine.UI.Button" },
+			{ "WorldChannels", "infScroll/m_itemBase/channel2", "UnityEngine.UI.Button" },
 			{ "Shop", "ShopMain/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Shop", "ShopMain/generator/infiniteScroll/m_itemBase", "Saga.ShopTabUIView" },
 			{ "Shop", "ShopMain", "Saga.GlobalPlayerHeader" },
@@ -56,8 +64,8 @@ namespace SagaPlayer
 			{
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
-					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
-					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
+					GameObject prefab = !Application.CanStreamedLevelBeLoaded(Parts[i, 0]) ? Resources.Load<GameObject>(Parts[i, 0]) : null;
+					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) ?? GameObject.Find(Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
 					// a list's row prototype is held inactive (the list shows its copies), so the row wakes in its copies only
 					if (type != null && Parts[i, 1].EndsWith("m_itemBase"))
@@ -71,6 +79,17 @@ namespace SagaPlayer
 					}
 				}
 			};
+		}
+
+		/// <summary>The scene's object at that path, shown or not (a panel the code opens starts hidden).</summary>
+		static GameObject Find(UnityEngine.SceneManagement.Scene _scene, string _path)
+		{
+			foreach (GameObject root in _scene.GetRootGameObjects())
+			{
+				Transform found = root.name == _path ? root.transform : _path.StartsWith(root.name + "/") ? root.transform.Find(_path.Substring(root.name.Length + 1)) : null;
+				if (found != null) return found.gameObject;
+			}
+			return null;
 		}
 	}
 }
