@@ -9,7 +9,7 @@ namespace SagaPlayer
 		/// <summary>
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
-		/// (m_itemBase) the row, which each copied row carries; a scene that shows the player's mana, its header.
+		/// (m_itemBase, inactive) the row, which each copied row carries; a scene that shows the player's mana, its header.
 		/// A prefab the code loads from Resources is named by its path there (one from an asset bundle by its name), its
 		/// objects by their paths under its root (its view first, whose fields make them).
 		/// </summary>
@@ -49,6 +49,12 @@ namespace SagaPlayer
 			{ "WorldChannels", "infScroll/m_itemBase", "Saga.ChatChannelRow" },
 			{ "WorldChannels", "infScroll/m_itemBase/channel1", "UnityEngine.UI.Button" },
 			{ "WorldChannels", "infScroll/m_itemBase/channel2", "UnityEngine.UI.Button" },
+			{ "Shop", "ShopMain/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Shop", "ShopMain/generator/infiniteScroll/m_itemBase", "Saga.ShopTabUIView" },
+			{ "Shop", "ShopMain", "Saga.GlobalPlayerHeader" },
+			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
+			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
@@ -61,6 +67,11 @@ namespace SagaPlayer
 					GameObject prefab = !Application.CanStreamedLevelBeLoaded(Parts[i, 0]) ? Resources.Load<GameObject>(Parts[i, 0]) : null;
 					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) ?? GameObject.Find(Parts[i, 1]) : null;
 					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
+					// a list's row prototype is held inactive (the list shows its copies), so the row wakes in its copies only
+					if (type != null && Parts[i, 1].EndsWith("m_itemBase"))
+					{
+						go.SetActive(false);
+					}
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
 					if (type != null && go.GetComponent(type) == null)
 					{
