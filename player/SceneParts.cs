@@ -38,6 +38,23 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore", "Saga.Characters.HorizonScrollCharacters" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll/m_itemBase", "Saga.Characters.CharactersListIcon" },
+			// the guild's lists: the searched guilds, its members (the player's guild, another's, those asking to join), a role button's count and label, and the emblems
+			{ "Guild", "GuildMain/information/search/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/information/search/generator/infiniteScroll/m_itemBase", "Saga.GuildListUIView" },
+			{ "Guild", "GuildMain/information/memberListGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/information/memberListGenerator/infiniteScroll/m_itemBase", "Saga.GuildMemberUIView" },
+			{ "Guild", "GuildMain/information/otherMemberListGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/information/otherMemberListGenerator/infiniteScroll/m_itemBase", "Saga.GuildMemberUIView" },
+			{ "Guild", "GuildMain/manage/memberListGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/manage/memberListGenerator/infiniteScroll/m_itemBase", "Saga.GuildMemberUIView" },
+			{ "UI/Popup/GuildRole", "", "Saga.GuildRoleUIView" },
+			{ "UI/Popup/GuildRole", "roleTemplate/num", "UnityEngine.UI.Text" },
+			{ "UI/Popup/GuildRole", "roleTemplate/role", "Saga.GuildRole" },
+			{ "UI/Popup/EmblemEditor", "", "Saga.EmblemEditorUIView" },
+			{ "UI/Popup/EmblemEditor", "generatorEquipment/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/EmblemEditor", "generatorEquipment/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
+			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

@@ -267,7 +267,7 @@ namespace StandIn.Server
 				Dictionary<string, object> guild = LiveGuild(PlayerGuildId());
 				Dictionary<string, object> target = GuildMemberOf(guild, _targetPlayerId);
 				Dictionary<string, object> role = null;
-				foreach (object entry in Wire.List(Live("guild_roles")))
+				foreach (object entry in Wire.List(Wire.Get(data, "guild_roles")))
 				{
 					role = Wire.Int(Wire.Get(Wire.Map(entry), "role")) == _role ? Wire.Map(entry) : role;
 				}
