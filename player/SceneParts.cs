@@ -1,5 +1,6 @@
 // The player: the components a scene's objects carry that the code finds by type and nothing references (a list's controller, its rows), as the scene would hold them.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace SagaPlayer
@@ -10,6 +11,7 @@ namespace SagaPlayer
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase) the row, which each copied row carries; a scene that shows the player's mana, its header.
+		/// A value the scene sets on the component in the editor follows its class as "field=value".
 		/// A prefab the code loads from Resources is named by its path there, its objects by their paths under
 		/// its root (its view first, whose fields make them).
 		/// </summary>
@@ -53,6 +55,7 @@ namespace SagaPlayer
 			{ "UI/Popup/EmblemEditor", "", "Saga.EmblemEditorUIView" },
 			{ "UI/Popup/EmblemEditor", "generatorEquipment/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/EmblemEditor", "generatorEquipment/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
+			{ "UI/Popup/EmblemEditor", "generatorSkill", "Saga.EmblemListGenerator type=SKILL" },
 			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
 		};
@@ -66,11 +69,19 @@ namespace SagaPlayer
 				{
 					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
 					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
-					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
+					string[] part = Parts[i, 2].Split(' ');
+					Type type = go == null ? null : Program.FindType(part[0]);
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
 					if (type != null && go.GetComponent(type) == null)
 					{
 						go.AddComponent(type);
+					}
+					// then the values the scene sets on it in the editor ("field=value" after the class)
+					for (int f = 1; type != null && f < part.Length; f++)
+					{
+						FieldInfo field = type.GetField(part[f].Split('=')[0]);
+						string value = part[f].Split('=')[1];
+						field.SetValue(go.GetComponent(type), field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 					}
 				}
 			};
