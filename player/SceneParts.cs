@@ -12,8 +12,8 @@ namespace SagaPlayer
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase) the row, which each copied row carries; a scene that shows the player's mana, its header.
 		/// A value the scene sets on the component in the editor follows its class as "field=value".
-		/// A prefab the code loads from Resources is named by its path there, its objects by their paths under
-		/// its root (its view first, whose fields make them).
+		/// A prefab the code loads from Resources is named by its path there (one from an asset bundle by its name), its
+		/// objects by their paths under its root (its view first, whose fields make them).
 		/// </summary>
 		public static readonly string[,] Parts =
 		{
@@ -24,11 +24,16 @@ namespace SagaPlayer
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Inventory", "InventoryMain/view/generator/infiniteScroll/m_itemBase", "Saga.ItemsListGeneratorRow" },
 			{ "Inventory", "InventoryMain", "Saga.GlobalPlayerHeader" },
+			{ "Option", "OptionMain/gameSetting", "Saga.GameSettingsUIView" },
+			{ "Option", "OptionMain/gameSetting", "Saga.UISoundSetting" },
 			{ "Ranking", "RankingMain/view/rankingScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Ranking", "RankingMain/view/rankingScroll/m_itemBase", "Saga.ItemRanking" },
 			{ "UI/Popup/AvatarEditor", "", "Saga.AvatarEditorUIView" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/AvatarEditor", "generator/infiniteScroll/m_itemBase", "Saga.AvatarListGeneratorRow" },
+			{ "UI/Popup/Stash", "", "Saga.StashUIView" },
+			{ "UI/Popup/Stash", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/Stash", "infiniteScroll/m_itemBase", "Saga.ItemStash" },
 			{ "Achievement", "AchievementMain/view/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Achievement", "AchievementMain/view/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
 			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
@@ -58,6 +63,12 @@ namespace SagaPlayer
 			{ "UI/Popup/EmblemEditor", "generatorSkill", "Saga.EmblemListGenerator type=SKILL" },
 			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
+			// the chat's channel popup: a page of world channels, two channel buttons a row
+			{ "WorldChannels", "", "Saga.ChatWorldChannels" },
+			{ "WorldChannels", "infScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "WorldChannels", "infScroll/m_itemBase", "Saga.ChatChannelRow" },
+			{ "WorldChannels", "infScroll/m_itemBase/channel1", "UnityEngine.UI.Button" },
+			{ "WorldChannels", "infScroll/m_itemBase/channel2", "UnityEngine.UI.Button" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
@@ -67,8 +78,8 @@ namespace SagaPlayer
 			{
 				for (int i = 0; i < Parts.GetLength(0); i++)
 				{
-					GameObject prefab = Parts[i, 0].Contains("/") ? Resources.Load<GameObject>(Parts[i, 0]) : null;
-					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? GameObject.Find(Parts[i, 1]) : null;
+					GameObject prefab = !Application.CanStreamedLevelBeLoaded(Parts[i, 0]) ? Resources.Load<GameObject>(Parts[i, 0]) : null;
+					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) ?? GameObject.Find(Parts[i, 1]) : null;
 					string[] part = Parts[i, 2].Split(' ');
 					Type type = go == null ? null : Program.FindType(part[0]);
 					// a blank object of the scene makes the component it is asked for as the scene's would be, filled
@@ -85,6 +96,17 @@ namespace SagaPlayer
 					}
 				}
 			};
+		}
+
+		/// <summary>The scene's object at that path, shown or not (a panel the code opens starts hidden).</summary>
+		static GameObject Find(UnityEngine.SceneManagement.Scene _scene, string _path)
+		{
+			foreach (GameObject root in _scene.GetRootGameObjects())
+			{
+				Transform found = root.name == _path ? root.transform : _path.StartsWith(root.name + "/") ? root.transform.Find(_path.Substring(root.name.Length + 1)) : null;
+				if (found != null) return found.gameObject;
+			}
+			return null;
 		}
 	}
 }
