@@ -1,5 +1,6 @@
 // The player: the components a scene's objects carry that the code finds by type and nothing references (a list's controller, its rows), as the scene would hold them.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace SagaPlayer
@@ -10,6 +11,7 @@ namespace SagaPlayer
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase, inactive) the row, which each copied row carries; a scene that shows the player's mana, its header.
+		/// A value the scene sets on the component in the editor follows its class as "field=value".
 		/// A prefab the code loads from Resources is named by its path there (one from an asset bundle by its name), its
 		/// objects by their paths under its root (its view first, whose fields make them).
 		/// </summary>
@@ -43,6 +45,24 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore", "Saga.Characters.HorizonScrollCharacters" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/infiniteScroll/m_itemBase", "Saga.Characters.CharactersListIcon" },
+			// the guild's lists: the searched guilds, its members (the player's guild, another's, those asking to join), a role button's count and label, and the emblems
+			{ "Guild", "GuildMain/information/search/generator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/information/search/generator/infiniteScroll/m_itemBase", "Saga.GuildListUIView" },
+			{ "Guild", "GuildMain/information/memberListGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/information/memberListGenerator/infiniteScroll/m_itemBase", "Saga.GuildMemberUIView" },
+			{ "Guild", "GuildMain/information/otherMemberListGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/information/otherMemberListGenerator/infiniteScroll/m_itemBase", "Saga.GuildMemberUIView" },
+			{ "Guild", "GuildMain/manage/memberListGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Guild", "GuildMain/manage/memberListGenerator/infiniteScroll/m_itemBase", "Saga.GuildMemberUIView" },
+			{ "UI/Popup/GuildRole", "", "Saga.GuildRoleUIView" },
+			{ "UI/Popup/GuildRole", "roleTemplate/num", "UnityEngine.UI.Text" },
+			{ "UI/Popup/GuildRole", "roleTemplate/role", "Saga.GuildRole" },
+			{ "UI/Popup/EmblemEditor", "", "Saga.EmblemEditorUIView" },
+			{ "UI/Popup/EmblemEditor", "generatorEquipment/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/EmblemEditor", "generatorEquipment/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
+			{ "UI/Popup/EmblemEditor", "generatorSkill", "Saga.EmblemListGenerator type=SKILL" },
+			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/EmblemEditor", "generatorSkill/infiniteScroll/m_itemBase", "Saga.EmblemListGeneratorRow" },
 			// the chat's channel popup: a page of world channels, two channel buttons a row
 			{ "WorldChannels", "", "Saga.ChatWorldChannels" },
 			{ "WorldChannels", "infScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
@@ -66,7 +86,8 @@ namespace SagaPlayer
 				{
 					GameObject prefab = !Application.CanStreamedLevelBeLoaded(Parts[i, 0]) ? Resources.Load<GameObject>(Parts[i, 0]) : null;
 					GameObject go = prefab != null ? prefab.transform.Find(Parts[i, 1]).gameObject : Parts[i, 0] == _scene.name ? Find(_scene, Parts[i, 1]) ?? GameObject.Find(Parts[i, 1]) : null;
-					Type type = go == null ? null : Program.FindType(Parts[i, 2]);
+					string[] part = Parts[i, 2].Split(' ');
+					Type type = go == null ? null : Program.FindType(part[0]);
 					// a list's row prototype is held inactive (the list shows its copies), so the row wakes in its copies only
 					if (type != null && Parts[i, 1].EndsWith("m_itemBase"))
 					{
@@ -76,6 +97,13 @@ namespace SagaPlayer
 					if (type != null && go.GetComponent(type) == null)
 					{
 						go.AddComponent(type);
+					}
+					// then the values the scene sets on it in the editor ("field=value" after the class)
+					for (int f = 1; type != null && f < part.Length; f++)
+					{
+						FieldInfo field = type.GetField(part[f].Split('=')[0]);
+						string value = part[f].Split('=')[1];
+						field.SetValue(go.GetComponent(type), field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 					}
 				}
 			};
