@@ -62,10 +62,11 @@ namespace SagaPlayer
 		public static readonly string[,] SceneObjects =
 		{
 			{ "*", "EventSystem", "UnityEngine.EventSystems.EventSystem" },
-			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop Gacha SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
+			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
 			{ "Home QuestMap CharacterList Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
-			{ "CharacterList", "Main Camera", "UnityEngine.Camera" },
+			{ "Gacha", "UIRoot", "Saga.GachaUIView" },
+			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
 		};
