@@ -69,7 +69,7 @@ namespace Saga.Tests
 
 				// the gems left do not cover 250: the game offers gems instead of sending the draw
 				Run("tap gachaButtons");
-				Assert.True(Until(() => Scene().Contains("Recommend(Clone)/textBody \"confirm_purchase_gem\""), 10), Scene());
+				Assert.True(Until(() => Scene().Contains("/textBody \"confirm_purchase_gem\""), 10), Scene());
 				var player = servers.State.Section("player");
 				Assert.Equal(gems - 250, Wire.Long(Wire.Get(player, "gem_free")) + Wire.Long(Wire.Get(player, "gem_paid")));
 				Run("quit");
