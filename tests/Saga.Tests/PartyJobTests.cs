@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The quest party formation against the stand-in servers: it lists the held characters and the saved party,
+	/// a member taken out is saved (401) and read back from the server (402), and an empty party is refused.
+	/// </summary>
+	public class PartyJobTests : IClassFixture<World>
+	{
+		[Fact]
+		public void FormationListsTheHeldCharactersSavesAChangedPartyReadsItBackAndRefusesAnEmptyOne()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-party-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				SagaPlayer.Program.Boot(servers);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
+				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && GameManager.Instance.IsInitializedGameData, 120));
+				SagaPlayer.Program.Call("HomeMain", "PressQuestButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("Buttons/Button") != null, 10));
+				SagaPlayer.Program.Execute("tap Buttons/Button", TextWriter.Null);
+				PartyFormation2 formation = OpenedOnTheMap();
+				Assert.True(StartPathTests.Until(() => formation.gameObject.activeInHierarchy, 20));
+				Assert.Equal(new[] { 101001, 102001, 103001 }, formation.CharacterList.Select(c => c.characterId).OrderBy(i => i));
+				Assert.Equal(new[] { 101001, 102001, 103001 }, Members());
+
+				// the last member taken out, and the party saved
+				SagaPlayer.Program.Tap("partyUnitArea/IconChara(Clone)");
+				Assert.Equal("ok", SagaPlayer.Program.Call("PartyFormation2", "PressStartButton", new string[0]));
+				Assert.True(StartPathTests.Until(() => !servers.State.GetParty(1).ContainsKey("character_id_3"), 10));
+				Assert.Equal(102001L, servers.State.GetParty(1)["character_id_2"]);
+
+				// the start goes on to the battle; back on the map, the formation reads the party from the server
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "QuestBattle", 20));
+				GameManager.Instance.partyHolder.ClearParty(1);
+				SceneManager.Instance.LoadScene(SceneManager.SceneId.QUEST_MAP);
+				formation = OpenedOnTheMap();
+				Assert.True(StartPathTests.Until(() => formation.gameObject.activeInHierarchy && Members().Count == 2, 20));
+				Assert.Equal(new[] { 101001, 102001 }, Members());
+
+				// an empty party is not saved
+				SagaPlayer.Program.Execute("tap partyUnitArea/IconChara(Clone)", TextWriter.Null);
+				SagaPlayer.Program.Execute("frames 1", TextWriter.Null);
+				SagaPlayer.Program.Execute("tap partyUnitArea/IconChara(Clone)", TextWriter.Null);
+				SagaPlayer.Program.Execute("frames 1", TextWriter.Null);
+				Assert.Empty(Members());
+				SagaPlayer.Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("\"must_select_character\""), 10));
+				Assert.Equal(102001L, servers.State.GetParty(1)["character_id_2"]);
+				SagaPlayer.Program.Execute("quit", TextWriter.Null);
+			}
+		}
+
+		/// <summary>The quest map's formation, opened as the quest detail's start button opens it (the detail is the quests job's).</summary>
+		static PartyFormation2 OpenedOnTheMap()
+		{
+			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "QuestMap" && UnityEngine.Object.FindObjectOfType<QuestMapMain>() != null, 60));
+			PartyFormation2 formation = (PartyFormation2)typeof(QuestMapMain).GetField("partyFormation", BindingFlags.NonPublic | BindingFlags.Instance)
+				.GetValue(UnityEngine.Object.FindObjectOfType<QuestMapMain>());
+			Assert.True(StartPathTests.Until(() => formation.IsInitialized, 20));
+			SceneManager.Instance.StoreSceneData(SceneManager.SceneId.PARTY, new Dictionary<string, object> { { "type", (int)PartyFormation2.Type.QUEST } });
+			formation.Open(null, "title", false, 0);
+			return formation;
+		}
+
+		/// <summary>The party strip's members, in order.</summary>
+		static List<int> Members()
+		{
+			return UnityEngine.Object.FindObjectsOfType<CharacterIcon>().Where(i => i.transform.parent.name == "partyUnitArea" && i.gameObject.activeInHierarchy)
+				.Select(i => i.character.characterId).ToList();
+		}
+	}
+}
