@@ -282,7 +282,7 @@ namespace SagaPlayer
 		/// </summary>
 		public static string Call(string _className, string _method, string[] _args)
 		{
-			string[] pick = _className.Split('#');
+			string[] pick = _className.Contains("/") ? new[] { _className } : _className.Split('#');
 			int at = 0;
 			Type type = FindType(pick[0]);
 			UnityEngine.Object[] live;
@@ -367,16 +367,23 @@ namespace SagaPlayer
 			return "typed \"" + fields[0].text + "\" into " + PathOf(go);
 		}
 
-		/// <summary>The active object whose path is _path or ends with it; of several, the last made (the dialog on top).</summary>
+		/// <summary>
+		/// The active object whose path is _path or ends with it; of several, the last made (the dialog on top);
+		/// PATH#N the N-th of them (from 0, in the order `scene` lists them), as a finger picks one of alike cells.
+		/// </summary>
 		public static GameObject FindPath(string _path)
 		{
 			GameObject found = null;
+			int hash = _path.LastIndexOf('#'), at = -1;
+			if (hash > 0 && int.TryParse(_path.Substring(hash + 1), out at)) _path = _path.Substring(0, hash);
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 			{
 				string path = PathOf(go);
-				if (path == _path || path.EndsWith("/" + _path)) found = go;
+				if (path != _path && !path.EndsWith("/" + _path)) continue;
+				if (at-- == 0) return go;
+				found = go;
 			}
-			return found;
+			return at < -1 ? found : null;
 		}
 
 		static string PathOf(GameObject _go)

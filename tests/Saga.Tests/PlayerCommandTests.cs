@@ -20,6 +20,10 @@ namespace Saga.Tests
 			// both dialogs hold ModalDialog/Buttons/Button (OK below, cancel on top): the one on top takes the tap
 			SagaPlayer.Program.Execute("tap ModalDialog/Buttons/Button", TextWriter.Null);
 			Assert.Equal(new[] { "top CANCEL" }, results);
+			// #0: the first made of them, the dialog under it; #9, none
+			Assert.Null(SagaPlayer.Program.FindPath("ModalDialog/Buttons/Button#9"));
+			SagaPlayer.Program.Execute("tap ModalDialog/Buttons/Button#0", TextWriter.Null);
+			Assert.Equal(new[] { "top CANCEL", "under OK" }, results);
 
 			InputField field = new GameObject("NameField").AddComponent<InputField>();
 			field.characterLimit = 8;
