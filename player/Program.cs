@@ -43,6 +43,7 @@ namespace SagaPlayer
 			{ "Gacha", "GachaMain" },
 			{ "SelectTicket", "SelectTicketMain" },
 			{ "CharacterList", "CharactersMain" },
+			{ "Blacksmith", "BlacksmithMain" },
 			{ "Inventory", "InventoryMain" },
 			{ "FriendList", "FriendListMain" },
 			{ "Achievement", "AchievementMain" },
@@ -62,8 +63,8 @@ namespace SagaPlayer
 		public static readonly string[,] SceneObjects =
 		{
 			{ "*", "EventSystem", "UnityEngine.EventSystems.EventSystem" },
-			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop SelectTicket CharacterList Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
-			{ "Home QuestMap CharacterList Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
+			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop SelectTicket CharacterList Blacksmith Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
+			{ "Home QuestMap CharacterList Blacksmith Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
 			{ "Gacha", "UIRoot", "Saga.GachaUIView" },
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },

@@ -75,6 +75,12 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
+			// the equipment lists of the blacksmith and of the character screen's equipment view, and their icons
+			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
+			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
