@@ -24,6 +24,7 @@ namespace StandIn.Server
 			_equipments.ForEach(id => changed[id.ToString()] = Wire.Get(equipments, id.ToString()));
 			_reply["equipments"] = Wire.ToJson(changed);
 			_reply["player"] = Wire.ToJson(State.Section("player"));
+			servers.Log(socket.Name + ": characters " + _reply["characters"] + ", equipment " + _reply["equipments"] + ", mana " + Wire.Get(State.Section("player"), "mana"));
 		}
 
 		private void Wear(Dictionary<string, object> _reply, int _characterId, long _sequenceId, int _type, int _sort, int _slot)
@@ -149,6 +150,7 @@ namespace StandIn.Server
 			_reply["state_code"] = (long)State.SellEquipments(Wire.List(Wire.Get(_request, "sequence_ids")), removed);
 			_reply["removed_sequence_ids"] = removed;
 			_reply["tokens"] = Wire.ToJson(State.Section("tokens"));
+			servers.Log(socket.Name + ": sold equipment " + Wire.ToJson(removed) + ", tokens " + _reply["tokens"]);
 		}
 	}
 }
