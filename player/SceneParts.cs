@@ -81,6 +81,7 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
 			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
+			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
