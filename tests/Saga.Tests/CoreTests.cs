@@ -278,10 +278,10 @@ namespace Saga.Tests
 			Assert.Null(game.charactersHolder.Get(999999));
 			Assert.Equal(5, game.itemHolder.Get(1001).amount);
 			Assert.Equal(0, game.itemHolder.Get(999999).amount);
-			Assert.Equal(5, game.equipmentHolder.GetCount());
+			Assert.Equal(10, game.equipmentHolder.GetCount());
 			Assert.Equal(520001, game.equipmentHolder.Get(2).equipmentId);
 			Assert.True(GameManager.GetFeature().IsOpened("guild"));
-			Assert.False(GameManager.GetFeature().IsOpened("equipment_preset"));
+			Assert.True(GameManager.GetFeature().IsOpened("equipment_preset"));
 			Assert.False(GameManager.GetFeature().IsOpened("no_such_feature"));
 			Assert.Equal(new List<int>() { 101001, 102001, 103001 }, game.partyHolder.Get(1).units);
 		}
