@@ -82,6 +82,9 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
 			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
 			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
+			// the event screen's difficulties
+			{ "Event", "EventMain/difficultyScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
