@@ -85,6 +85,10 @@ namespace SagaPlayer
 			// the event screen's difficulties
 			{ "Event", "EventMain/difficultyScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
+			// the connect battle's view, on the scene's UIRoot
+			{ "ConnectBattle", "UIRoot", "Saga.ConnectBattleUIView" },
+			// the connect battle requester stays awake while the chat window is hidden
+			{ "UI/Chat/UIChatRoot", "", "Saga.ConnectBattleRequester" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

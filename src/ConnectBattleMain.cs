@@ -11,6 +11,38 @@ namespace Saga
 	{
 		public ConnectBattleController controller;
 		public ConnectBattleModel model;
+		public ConnectBattleLocalMode localMode;
+
+		/// <summary>
+		/// Starts the battle of the room the party formation fixed: the controller on a new model, then the room
+		/// joined on the connect battle server, whose members are matched in ReceiveJoinRoom.
+		/// </summary>
+		protected override void Start()
+		{
+			base.Start();
+			int roomId = (SceneManager.Instance.LoadSceneData(SceneManager.SceneId.CONNECT_BATTLE) as Dictionary<string, object>)["room_id"].ToInt();
+			model = new ConnectBattleModel();
+			localMode.Initialize(this);
+			controller.Initialize(this, model, localMode, roomId, 0);
+			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM, new Dictionary<string, object>() { { "room_id", roomId } }, 30));
+		}
+
+		/// <summary>The room's members take their seats (the player's own is local); then the scene shows.</summary>
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM)]
+		public PacketResult ReceiveJoinRoom(IMessage _msg)
+		{
+			List<object> members = _msg.MessageData["members"] as List<object>;
+			for (int i = 0; i < members.Count; i++)
+			{
+				Dictionary<string, object> member = (Dictionary<string, object>)members[i];
+				int playerId = member["player_id"].ToInt();
+				bool isLocal = playerId == GameManager.GetPlayer().playerId;
+				model.AddNewPlayer(playerId, new ConnectBattlePlayer(isLocal, playerId, member["name"].ToString(), member["level"].ToInt(), i, 0, 0, true));
+				model.CreatePlayerInfo(playerId, member["name"].ToString(), member["level"].ToInt(), 0, 0, isLocal, i);
+			}
+			LoadingManager.Instance.FadeIn();
+			return PacketResult.SUCCESS;
+		}
 
 		/// <summary>
 		/// A break notification updates the boss's break gauge; any other one goes to the

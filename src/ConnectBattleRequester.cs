@@ -10,7 +10,7 @@ namespace Saga
 	/// <summary>
 	/// Polls for joinable battles, shows the badge, matches, and joins new or suspended rooms.
 	/// </summary>
-	public class ConnectBattleRequester : MonoBehaviour, IDisposable {
+	public class ConnectBattleRequester : MonoBehaviour, IDisposable, ConnectBattleRequester.IConnectBattleListener {
 
 		[SerializeField] GameObject connectBadge;
 
@@ -46,6 +46,12 @@ namespace Saga
 			IsSuspendedCheck = false;
 			IsSuspendedBattle = false;
 			isMultiPlay = true;
+			AddListener(this);
+		}
+
+		// The player chose the join (the badge, the suspended battle's return): it goes on.
+		public void NotifyRequestConnectBattleJoin(System.Action<int> _resultCallback) {
+			_resultCallback(1);
 		}
 
 		private void Update()
