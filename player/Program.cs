@@ -70,6 +70,9 @@ namespace SagaPlayer
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
+			{ "ConnectBattle", "ResultCameraTarget", "" },
+			{ "ConnectBattle", "ResultCamera01", "" },
+			{ "ConnectBattle", "ResultCamera02", "" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
