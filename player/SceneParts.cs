@@ -78,6 +78,8 @@ namespace SagaPlayer
 			// the event screen's difficulties
 			{ "Event", "EventMain/difficultyScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
+			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

@@ -141,6 +141,8 @@ namespace Saga
 		{
 			missionEventList.Clear();
 			assetPathList.Clear();
+			// the banner prefab the list is built from
+			assetPathList.Add("Additional/MissionEvent/MissionEventBanner", AssetType.COMMON);
 			List<object> events = _msg.IsStateOK ? Utility.GetTableData<List<object>>(_msg.MessageData, "mission_events", null) : null;
 			if (events != null)
 			{
