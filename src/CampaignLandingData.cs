@@ -48,7 +48,8 @@ namespace Saga
 				}
 			}
 
-			var items = Utility.GetTableData<List<object>>(_data, "items", null);
+			// "items" in any reply is the player's item list, which GameManager.UpdateGameModels reads first
+			var items = Utility.GetTableData<List<object>>(_data, "landing_page_items", null);
 			if (items != null)
 			{
 				foreach (var value in items)
