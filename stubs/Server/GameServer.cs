@@ -148,7 +148,7 @@ namespace StandIn.Server
 				}
 			}
 			servers.Log(socket.Name + ": " + type + " -> state " + reply["state_code"]);
-			return socket.Send(reply);
+			return SendWithPushes(reply);
 		}
 
 		private Dictionary<int, Handler> GameHandlers()
