@@ -34,7 +34,7 @@ namespace Saga.Tests
 				GuildBattleMain main = UnityEngine.Object.FindObjectOfType<GuildBattleMain>();
 				Assert.Equal(GuildBattleConst.BattleState.Open, main.battleState);
 				Assert.InRange((main.battleEndTime - TimeUtil.UtcNow).TotalSeconds, 10800 - 120, 10800);
-				Assert.StartsWith("02:5", GuildJobTests.Text("progressView/remainTimeText"));
+				Assert.Matches("^(03:00:00|02:5)", GuildJobTests.Text("progressView/remainTimeText"));
 				Assert.Equal("Knights of the Vale", GuildJobTests.Text("view/guildFlag/guildNameText"));
 				Assert.Equal("20%", GuildJobTests.Text("progressView/completeRateText"));
 				Assert.Equal(20003, main.mapData.GetObjectDataFromCellId(2).player.playerId);
