@@ -75,6 +75,11 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
+			// the event screen's difficulties
+			{ "Event", "EventMain/difficultyScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
+			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
 			// the equipment lists of the blacksmith and of the character screen's equipment view, and their icons
 			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
