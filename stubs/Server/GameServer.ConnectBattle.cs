@@ -31,8 +31,8 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_CONNECT_BATTLE_UI_MATCHING_ROOM)]
 		private void MatchingRoom(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
-			List<Dictionary<string, object>> rooms = State.OpenRooms();
-			_reply["room"] = rooms.Count > 0 ? RoomAddress(rooms[0]) : new Dictionary<string, object>();
+			Dictionary<string, object> room = State.MatchRoom();
+			_reply["room"] = room != null ? RoomAddress(room) : new Dictionary<string, object>();
 		}
 
 		[Packet(PacketConst.PK_CONNECT_BATTLE_UI_NOTIFICATION)]

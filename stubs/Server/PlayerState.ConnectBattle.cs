@@ -52,6 +52,23 @@ namespace StandIn.Server
 			}
 		}
 
+		/// <summary>The first open room not matched yet, marked matched; null when none is left.</summary>
+		public Dictionary<string, object> MatchRoom()
+		{
+			lock (gate)
+			{
+				foreach (Dictionary<string, object> room in OpenRooms())
+				{
+					if (!Live("connect_battle_matched").ContainsKey(Wire.Str(room["room_id"])))
+					{
+						Live("connect_battle_matched")[Wire.Str(room["room_id"])] = true;
+						return room;
+					}
+				}
+				return null;
+			}
+		}
+
 		/// <summary>
 		/// Reserves the player a seat in the room (the player joins its members, unfixed): the room's copy, or null with
 		/// the state code when there is no such room (5001) or no seat left (5009). A member already in it keeps the seat.

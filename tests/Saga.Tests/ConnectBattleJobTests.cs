@@ -8,8 +8,8 @@ using Xunit;
 namespace Saga.Tests
 {
 	/// <summary>
-	/// The connect battle rooms against the stand-in servers: the room joined at home has an unusable address
-	/// ("invalid_connectbattle", then home); the badge's matching reserves a seat in the open room, the party's start
+	/// The connect battle rooms against the stand-in servers: the badge's first match has an unusable address
+	/// ("invalid_connectbattle", then home); the next reserves a seat in the open room, the party's start
 	/// fixes it and the battle scene seats the room's members from data/connectbattle.json.
 	/// </summary>
 	public class ConnectBattleJobTests : IClassFixture<World>
@@ -24,8 +24,8 @@ namespace Saga.Tests
 				SagaPlayer.Program.Boot(servers);
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
 				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("\"suspended_battle_return\""), 120));
-				SagaPlayer.Program.Execute("tap \"Buttons/Button(Clone)\"", TextWriter.Null);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && SagaPlayer.Program.FindPath("connectBadge") != null, 120));
+				SagaPlayer.Program.Execute("tap connectBadge", TextWriter.Null);
 				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("\"invalid_connectbattle\""), 20));
 				SagaPlayer.Program.Execute("tap Buttons/Button", TextWriter.Null);
 
@@ -36,10 +36,10 @@ namespace Saga.Tests
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "ConnectBattle" && UnityEngine.Object.FindObjectOfType<ConnectBattleMain>()?.model?.PlayerCount == 3, 60));
 
 				var seated = UnityEngine.Object.FindObjectOfType<ConnectBattleMain>().model.Players.Select(p => p.Name).ToList();
-				var room = (System.Collections.Generic.Dictionary<string, object>)servers.State.Section("connect_battle_rooms")["7001"];
+				var room = (System.Collections.Generic.Dictionary<string, object>)servers.State.Section("connect_battle_rooms")["7002"];
 				Assert.Equal(Wire.List(room["members"]).Select(m => Wire.Str(Wire.Map(m)["name"])).OrderBy(n => n), seated.OrderBy(n => n));
 				Assert.Equal(true, Wire.Map(Wire.List(room["members"]).Last())["fixed"]);
-				Assert.Equal(7001, Wire.Int(servers.State.Section("connect_battle_joining_room")["room_id"]));
+				Assert.Equal(7002, Wire.Int(servers.State.Section("connect_battle_joining_room")["room_id"]));
 				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
 		}
