@@ -54,7 +54,7 @@ namespace Saga
 			Singleton<ResourceManager>.Instance.GetAssetBundle(
 				Character.GetModelPrefabPath(character),
 				AssetType.COMMON,
-				true,
+				false,
 				(UnityEngine.Object _res) => {
 					isLoad = true;
 				},

@@ -57,6 +57,8 @@ namespace StandIn.Server
 		public StandInOptions Options { get; private set; }
 		public PlayerState State { get; private set; }
 		public ResourceServer Resources { get; private set; }
+		/// <summary>The RC4 key the last key exchange gave the game, which the game server's encrypted fields use.</summary>
+		public byte[] SharedKey { get; set; }
 
 		public int HttpPort { get; private set; }
 		public int AuthPort { get; private set; }
