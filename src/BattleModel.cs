@@ -778,6 +778,40 @@ namespace Saga
             }
         }
 
+        /// <summary>The characters of the battle's parameters: the party's, then each wave's enemies.</summary>
+        public List<Character> BattleCharacters()
+        {
+            List<Character> characters = new List<Character>(this.PartyUnits);
+            for (int wave = 1; wave <= this.WaveMaxCount; wave++)
+            {
+                characters.AddRange((List<Enemy>)this.battleParam["enemy" + wave]);
+            }
+            return characters;
+        }
+
+        /// <summary>
+        /// The party's actors and each wave's enemies (kept hidden in enemyStackParty under their wave
+        /// number until the wave starts) from the battle's parameters.
+        /// </summary>
+        public void CreateParties()
+        {
+            foreach (Character character in this.PartyUnits)
+            {
+                this.partyManager.playerParty.Add(this.CreateActor(character, CharacterConst.PartyType.PLAYER, true));
+            }
+            for (int wave = 1; wave <= this.WaveMaxCount; wave++)
+            {
+                List<Actor> enemies = new List<Actor>();
+                foreach (Enemy enemy in (List<Enemy>)this.battleParam["enemy" + wave])
+                {
+                    Actor actor = this.CreateActor(enemy, CharacterConst.PartyType.ENEMY, true);
+                    (actor.controller as CharacterBaseController).view.SetActive(false);
+                    enemies.Add(actor);
+                }
+                this.partyManager.enemyStackParty[wave] = enemies;
+            }
+        }
+
         /* バトルパラメーターの追加
          */
         public void AddBattleParam(String key, System.Object value)
