@@ -220,11 +220,13 @@ namespace Saga.Tests
 			Assert.Equal(12, quest.GetExpPlayer());
 			Assert.Equal(300, quest.GetRewardMana());
 
-			// the result goes back sealed with the start's key, and waits for the server's answer
+			// the result goes back sealed with the start's key, and waits for the server's answer: a key
+			// the server never gave is refused
 			quest.End((int)BattleConst.Judge.WIN, 3, new List<Character>());
 			Assert.True(quest.waiting);
 			Assert.True(Until(() => !quest.waiting), "the quest end is not answered");
-			Assert.False(quest.isError);
+			Assert.True(quest.isError);
+			quest.Initialize();
 			quest.ReceivedQuestEndCheck(Answer(604, 2, D()));
 			Assert.True(quest.isError);
 		}

@@ -222,7 +222,8 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		if (isPaused)
+		// a tween component no Launch started (one a copied object or a prefab carried) has nothing to play
+		if (isPaused || args == null)
 		{
 			return;
 		}
