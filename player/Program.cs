@@ -70,9 +70,12 @@ namespace SagaPlayer
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
-			{ "ConnectBattle", "ResultCameraTarget", "" },
-			{ "ConnectBattle", "ResultCamera01", "" },
-			{ "ConnectBattle", "ResultCamera02", "" },
+			{ "ConnectBattle QuestBattle", "ResultCameraTarget", "" },
+			{ "ConnectBattle QuestBattle", "ResultCamera01", "" },
+			{ "ConnectBattle QuestBattle", "ResultCamera02", "" },
+			{ "QuestBattle", "UltimateBurst", "" },
+			{ "QuestBattle", "BurstCameraTarget", "" },
+			{ "QuestBattle", "BurstCamera", "UnityEngine.Camera" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
