@@ -8,7 +8,7 @@ namespace Saga.Tests
 	/// <summary>
 	/// The character list reached from the footer menu against the stand-in servers: the held
 	/// characters, a level up paid in mana, an evolution paid in soul stones, and the next one
-	/// refused for want of them.
+	/// refused for want of them; an orb set, equipment worn in two preset slots and applied, and a skin.
 	/// </summary>
 	public class CharacterJobTests : IClassFixture<World>
 	{
@@ -45,6 +45,45 @@ namespace Saga.Tests
 				SagaPlayer.Program.Call("EvolutionUIView", "Evolution", new[] { "101001" });
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("ModalDialog") != null, 10));
 				Assert.Equal(new[] { 4, 2, 9900 }, new[] { chara.star, souls.amount, GameManager.GetPlayer().mana });
+				// the first orb set into its slot (306), one orb spent
+				Item orb = GameManager.Instance.itemHolder.Get(chara.GetOrbId(0));
+				int orbs = orb.amount;
+				SagaPlayer.Program.Call("CharactersViewState", "OnPressOrb", new string[0]);
+				SagaPlayer.Program.Call("OrbUIView", "OnPressOrb", new[] { "0" });
+				SagaPlayer.Program.Execute("frames 30", TextWriter.Null);
+				SagaPlayer.Program.Call("ItemWizard", "PressEuipButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => chara.GetOrbState(0) == Character.OrbState.EQUIPED, 10));
+				Assert.Equal(orbs - 1, orb.amount);
+
+				// the equipment view: the free accessory (9) into the empty accessory place of preset slot 1 (309), then in
+				// slot 2 the gear 3; slot 1 applied again wears gear 1 and accessory 9, slot 2 gear 3
+				SagaPlayer.Program.Call("CharactersViewState", "OnPressEquip", new string[0]);
+				SagaPlayer.Program.Execute("frames 30", TextWriter.Null);
+				SagaPlayer.Program.Execute("tap scrollContentPrefab(Clone)/iconObject#1", TextWriter.Null);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("listGenerator/infiniteScroll/0/EquipmentIcon(Clone)") != null, 10));
+				SagaPlayer.Program.Execute("tap listGenerator/infiniteScroll/0/EquipmentIcon(Clone)#1", TextWriter.Null);
+				SagaPlayer.Program.Call("EquipmentsUIView", "OnEquip", new string[0]);
+				Assert.True(StartPathTests.Until(() => chara.GetAccessory(0) != null && chara.GetAccessory(0).id == 9, 10));
+				SagaPlayer.Program.Call("EquipmentsUIView", "ChangePresets", new[] { "2" });
+				Assert.Null(chara.GetGear(0));
+				SagaPlayer.Program.Execute("tap scrollContentPrefab(Clone)/iconObject#0", TextWriter.Null);
+				SagaPlayer.Program.Execute("frames 30", TextWriter.Null);
+				SagaPlayer.Program.Execute("tap listGenerator/infiniteScroll/0/EquipmentIcon(Clone)#1", TextWriter.Null);
+				SagaPlayer.Program.Call("EquipmentsUIView", "OnEquip", new string[0]);
+				Assert.True(StartPathTests.Until(() => chara.GetGear(0) != null && chara.GetGear(0).id == 3, 10));
+				SagaPlayer.Program.Call("EquipmentsUIView", "ChangePresets", new[] { "1" });
+				Assert.Equal(new long[] { 1, 9 }, new long[] { chara.GetGear(0).id, chara.GetAccessory(0).id });
+				SagaPlayer.Program.Call("EquipmentsUIView", "ChangePresets", new[] { "2" });
+				Assert.Equal(3, chara.GetGear(0).id);
+
+				// a skin of the character's (315), confirmed in its preview
+				SagaPlayer.Program.Execute("tap skinContent/iconObject", TextWriter.Null);
+				SagaPlayer.Program.Execute("frames 30", TextWriter.Null);
+				SagaPlayer.Program.Execute("tap listGenerator/infiniteScroll/0/EquipmentIcon(Clone)#0", TextWriter.Null);
+				SagaPlayer.Program.Call("EquipmentsUIView", "OnEquip", new string[0]);
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectOfType<ChangeSkinConfirmUIView>() != null, 10));
+				SagaPlayer.Program.Call("ChangeSkinConfirmUIView", "OnPressOK", new string[0]);
+				Assert.True(StartPathTests.Until(() => chara.GetSkinEquipment() != null && chara.GetSkinEquipment().id == 4, 10));
 				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
 		}
