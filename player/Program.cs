@@ -69,6 +69,7 @@ namespace SagaPlayer
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
+			{ "Arena GrandArena", "PartyFormation", "Saga.PartyFormation2" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>

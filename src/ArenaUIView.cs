@@ -87,6 +87,11 @@ namespace Saga
 
 		private Arena arena;
 
+		private void Start()
+		{
+			StartCoroutine(Initialize());
+		}
+
 		public virtual IEnumerator Initialize(bool _initScene = true)
 		{
 			arena = new Arena(this);

@@ -284,7 +284,8 @@ namespace UnityEngine.SceneManagement
 					Debug.LogException(e);
 				}
 			}
-			foreach (GameObject go in roots) go.SetActiveSilently(true);
+			// a named object whose code opens it (a panel) is held inactive, as the scene holds it
+			for (int i = 0; i < roots.Count; i++) roots[i].SetActiveSilently(names == null || names[i] == null || !AutoFill.Opens(table[index].roots[i], null));
 			foreach (GameObject go in roots) Engine.RefreshTree(go);
 			if (mode == LoadSceneMode.Additive && previousActive != 0) activeHandle = previousActive;
 

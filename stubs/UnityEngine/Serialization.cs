@@ -307,7 +307,7 @@ namespace UnityEngine
 		static readonly Dictionary<short, OpCode> opCodes = new Dictionary<short, OpCode>();
 
 		// a scene holds inactive what its code opens, unless it shows it again on the way back
-		static bool Opens(Type type, FieldInfo field)
+		internal static bool Opens(Type type, FieldInfo field)
 		{
 			bool opens = false;
 			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)

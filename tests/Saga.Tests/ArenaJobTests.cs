@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using Program = SagaPlayer.Program;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+using static Saga.Tests.StartPathTests;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The arena reached from home and the grand arena against the stand-in servers, as the player drives
+	/// them: the server's rivals shown, a rival index out of range sending nothing, a start check opening
+	/// the party; the grand arena's start refused in its cool down, which gems then end.
+	/// </summary>
+	public class ArenaJobTests : IClassFixture<World>
+	{
+		static bool Shows(string _text)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(_t => _t.text == _text);
+		}
+
+		static bool PartyOpen(int _partyId)
+		{
+			PartyFormation2 party = UnityEngine.Object.FindObjectOfType<PartyFormation2>();
+			return party != null && party.gameObject.activeInHierarchy && party.PartyId == _partyId && !LoadingShown();
+		}
+
+		[Fact]
+		public void ArenaShowsTheServersRivalsAndOpensThePartyTheGrandArenaRefusesAStartInItsCoolDown()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-arena-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				Program.Boot(servers);
+				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
+				Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
+
+				Program.Call("HomeMain", "PressArenaButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Arena" && UnityEngine.Object.FindObjectOfType<ArenaUIView>().IsInitialized && !LoadingShown(), 30));
+				Assert.All(Wire.List(servers.State.ArenaInfo("arena")["rivals"]), _rival => Assert.True(Shows(Wire.Str(Wire.Map(_rival)["name"]))));
+				Program.Call("ArenaUIView", "PressBattleStart", new[] { "3" });
+				Assert.False(LoadingShown());
+				Program.Call("ArenaUIView", "PressBattleStart", new[] { "1" });
+				Assert.True(Until(() => PartyOpen(5), 30));
+
+				Program.Execute("load GrandArena", TextWriter.Null);
+				Assert.True(Until(() => ActiveScene() == "GrandArena" && UnityEngine.Object.FindObjectOfType<GrandArenaUIView>().IsInitialized && !LoadingShown(), 30));
+				Program.Call("GrandArenaUIView", "PressBattleStart", new[] { "0" });
+				Assert.True(Until(() => Shows("error_connection"), 10));
+				Program.Tap("Buttons/Button");
+				int gems = GameManager.GetPlayer().gem;
+				Program.Call("GrandArenaUIView", "PressResetCoolDownButton", new string[0]);
+				Program.Call("ConfirmUseResourceUIView", "OnOk", new string[0]);
+				Assert.True(Until(() => GameManager.GetPlayer().gem == gems - Wire.Int(servers.State.ArenaInfo("grand_arena")["cool_down_reset_price"]), 10));
+				Program.Call("GrandArenaUIView", "PressBattleStart", new[] { "0" });
+				Assert.True(Until(() => PartyOpen(11), 30));
+				Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
+}
