@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: the arena's and the grand arena's packets (issue 45), from data/arena.json.
+using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;
@@ -76,6 +77,35 @@ namespace StandIn.Server
 			}
 			_reply["cool_down_time"] = Wire.Long(Wire.Get(State.ArenaInfo(arena), "cool_down_time"));
 			_reply["player"] = Wire.ToJson(State.Section("player"));
+		}
+
+		/// <summary>The battle against the rival begins: its key, the rival's characters, stage and seed RC4-encrypted under "enc".</summary>
+		[Packet(PacketConst.PK_ARENA_BATTLE_START)]
+		private void ArenaBattleStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> battle;
+			int state = State.StartArenaBattle(ArenaOf(_request), Wire.Int(Wire.Get(_request, "ranking")), Wire.Int(Wire.Get(_request, "player_id")), out battle);
+			_reply["state_code"] = (long)state;
+			if (state == StateConst.STATE_OK)
+			{
+				_reply["enc"] = Convert.ToBase64String(QuestCipher().Encrypt(Wire.ToJson(battle)));
+			}
+		}
+
+		/// <summary>The battle's end (key and judge, encrypted) read back: the rank after it and the player with the best rank.</summary>
+		[Packet(PacketConst.PK_ARENA_BATTLE_END)]
+		private void ArenaBattleEnd(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			var end = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
+			Dictionary<string, object> result;
+			int state = State.EndArenaBattle(ArenaOf(_request), Wire.Str(Wire.Get(end, "ak")), Wire.Int(Wire.Get(end, "judge")), out result);
+			_reply["state_code"] = (long)state;
+			foreach (KeyValuePair<string, object> pair in result)
+			{
+				_reply[pair.Key] = pair.Value;
+			}
+			_reply["player"] = Wire.ToJson(State.Section("player"));
+			servers.Log(socket.Name + ": " + ArenaOf(_request) + " battle end judge " + Wire.Get(end, "judge") + " -> rank " + Wire.Get(result, "ranking"));
 		}
 
 		/// <summary>The grand arena's packets are numbered from 2900, the arena's from 1800.</summary>

@@ -75,5 +75,71 @@ namespace StandIn.Server
 				return state;
 			}
 		}
+
+		/// <summary>
+		/// A battle against an offered rival begins: a key for its end, the rival's characters (those of
+		/// player.json's characters the rival's data names) and a seed. Refused as the start check refuses.
+		/// </summary>
+		public int StartArenaBattle(string _arena, int _rivalRanking, int _rivalPlayerId, out Dictionary<string, object> _battle)
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> rival;
+				_battle = null;
+				int state = ArenaStartCheck(_arena, _rivalRanking, _rivalPlayerId, out rival);
+				if (state != StateConst.STATE_OK)
+				{
+					return state;
+				}
+				var characters = new List<object>();
+				foreach (object id in Wire.List(Wire.Get(rival, "characters")))
+				{
+					characters.Add(Wire.Copy(Wire.Get(Live("characters"), Wire.Str(id))));
+				}
+				string key = Guid.NewGuid().ToString("N");
+				Live(_arena)["battle"] = new Dictionary<string, object>() { { "ak", key }, { "rival_player_id", (long)_rivalPlayerId } };
+				_battle = new Dictionary<string, object>() { { "ak", key }, { "rival_characters", characters }, { "seed", (long)new Random().Next(1, int.MaxValue) },
+					{ "arena_stage_id", Wire.Long(Wire.Get(Live(_arena), "arena_stage_id")) } };
+				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>
+		/// The battle of that key ends: a win over a rival ranked above takes the rival's rank (the rival
+		/// the player's), a new best rank is kept in the player's record; either way the cool down starts.
+		/// The result holds the rank, and the ranks gained and the old best when it changed. Refused for another key.
+		/// </summary>
+		public int EndArenaBattle(string _arena, string _key, int _judge, out Dictionary<string, object> _result)
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> arena = Live(_arena);
+				Dictionary<string, object> battle = Wire.Map(Wire.Get(arena, "battle"));
+				_result = new Dictionary<string, object>();
+				if (battle == null || Wire.Str(Wire.Get(battle, "ak")) != _key)
+				{
+					return StateConst.STATE_WRONG_PARAMETERS;
+				}
+				arena.Remove("battle");
+				arena["cool_down_end"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Wire.Long(Wire.Get(arena, "cool_down_after_battle"));
+				long ranking = Wire.Long(Wire.Get(arena, "ranking"));
+				long best = Wire.Long(Wire.Get(arena, "highest_ranking"));
+				var rival = Wire.Map(Wire.List(Wire.Get(arena, "rivals")).Find(_entry => Wire.Long(Wire.Get(Wire.Map(_entry), "player_id")) == Wire.Long(Wire.Get(battle, "rival_player_id"))));
+				if (_judge == (int)Saga.BattleConst.Judge.WIN && rival != null && Wire.Long(Wire.Get(rival, "ranking")) < ranking)
+				{
+					arena["ranking"] = rival["ranking"];
+					rival["ranking"] = ranking;
+					_result["update_ranking_num"] = ranking - Wire.Long(Wire.Get(arena, "ranking"));
+					_result["origin_best_arena_ranking"] = best;
+					if (Wire.Long(Wire.Get(arena, "ranking")) < best)
+					{
+						arena["highest_ranking"] = arena["ranking"];
+						Live("player")[_arena + "_highest_ranking"] = arena["ranking"];
+					}
+				}
+				_result["ranking"] = Wire.Long(Wire.Get(arena, "ranking"));
+				return StateConst.STATE_OK;
+			}
+		}
 	}
 }
