@@ -99,7 +99,7 @@ namespace StandIn.Server
 				string key = Guid.NewGuid().ToString("N");
 				Live(_arena)["battle"] = new Dictionary<string, object>() { { "ak", key }, { "rival_player_id", (long)_rivalPlayerId } };
 				_battle = new Dictionary<string, object>() { { "ak", key }, { "rival_characters", characters }, { "seed", (long)new Random().Next(1, int.MaxValue) },
-					{ "arena_stage_id", Wire.Long(Wire.Get(Live(_arena), "arena_stage_id")) } };
+					{ "arena_stage_id", Wire.Long(Wire.Get(Live(_arena), "arena_stage_id")) }, { "arena_battle_decision", Wire.Long(Wire.Get(Live(_arena), "arena_battle_decision")) } };
 				return StateConst.STATE_OK;
 			}
 		}
