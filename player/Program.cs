@@ -70,6 +70,7 @@ namespace SagaPlayer
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
+			{ "Arena GrandArena", "PartyFormation", "Saga.PartyFormation2" },
 			{ "ConnectBattle QuestBattle", "ResultCameraTarget", "" },
 			{ "ConnectBattle QuestBattle", "ResultCamera01", "" },
 			{ "ConnectBattle QuestBattle", "ResultCamera02", "" },
