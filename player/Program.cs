@@ -367,14 +367,21 @@ namespace SagaPlayer
 			return "typed \"" + fields[0].text + "\" into " + PathOf(go);
 		}
 
-		/// <summary>The active object whose path is _path or ends with it; of several, the last made (the dialog on top).</summary>
+		/// <summary>
+		/// The active object whose path is _path or ends with it; of several, the last made (the dialog on top);
+		/// PATH#N the N-th of them (from 0, in the order `scene` lists them), as a finger picks one of a row of like icons.
+		/// </summary>
 		public static GameObject FindPath(string _path)
 		{
+			int hash = _path.LastIndexOf('#'), at = -1;
+			if (hash > 0 && int.TryParse(_path.Substring(hash + 1), out at)) _path = _path.Substring(0, hash);
 			GameObject found = null;
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 			{
 				string path = PathOf(go);
-				if (path == _path || path.EndsWith("/" + _path)) found = go;
+				if (path != _path && !path.EndsWith("/" + _path)) continue;
+				if (at < 0) found = go;
+				else if (at-- == 0) return go;
 			}
 			return found;
 		}

@@ -102,6 +102,7 @@ namespace StandIn.Server
 					byte[] key = RandomNumberGenerator.GetBytes(SHARED_KEY_SIZE);
 					encrypted = rsa.Encrypt(key, RSAEncryptionPadding.Pkcs1);
 					sharedKey = key;
+					servers.SharedKey = key;
 				}
 			}
 			catch (Exception ex)

@@ -57,6 +57,8 @@ namespace StandIn.Server
 		public StandInOptions Options { get; private set; }
 		public PlayerState State { get; private set; }
 		public ResourceServer Resources { get; private set; }
+		/// <summary>The RC4 key of the auth server's last key exchange, which the game's sealed battle requests use.</summary>
+		public byte[] SharedKey { get; set; }
 
 		public int HttpPort { get; private set; }
 		public int AuthPort { get; private set; }

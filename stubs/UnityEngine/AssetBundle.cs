@@ -180,7 +180,8 @@ namespace UnityEngine
 			return r;
 		}
 
-		// a placeholder has no sub-assets: the assets of that name that are (or stand blank for) a T
+		// a placeholder has no sub-assets: the assets of that name that are (or stand blank for) a T; a sheet's
+		// (a Sprite entry whose text names its sprites, comma-separated) are a blank sprite of each name
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object
 		{
 			List<T> list = new List<T>();
@@ -189,6 +190,9 @@ namespace UnityEngine
 				if (!Matches(e, name)) continue;
 				T o = Load(e, typeof(T)) as T;
 				if (o != null) list.Add(o);
+				if (o is Sprite && e.data.Length > 0)
+					foreach (string sub in Encoding.UTF8.GetString(e.data).Split(','))
+						list.Add(Resources.Load(sub.Trim(), typeof(T)) as T);
 			}
 			return list.ToArray();
 		}
