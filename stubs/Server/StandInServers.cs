@@ -57,7 +57,7 @@ namespace StandIn.Server
 		public StandInOptions Options { get; private set; }
 		public PlayerState State { get; private set; }
 		public ResourceServer Resources { get; private set; }
-		/// <summary>The RC4 key of the auth server's last key exchange, which the game's sealed battle requests use.</summary>
+		/// <summary>The RC4 key the last key exchange gave the game, which the game server's encrypted fields use.</summary>
 		public byte[] SharedKey { get; set; }
 
 		public int HttpPort { get; private set; }
