@@ -75,8 +75,6 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
-			// the tower's party formation: the free recovery's button (the code finds the icon by path and wires its button)
-			{ "Tower", "TowerMain/view/partyFormation/ScrollUnitContainer/ScrollUnitArea/ViewPort/CharacterList/UnlockCharacters/RecoverIcon", "UnityEngine.UI.Button" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;
-using RC4 = Saga.RC4;
 
 namespace StandIn.Server
 {
@@ -166,26 +165,19 @@ namespace StandIn.Server
 					{ "rival", new Dictionary<string, object> { { "lb", 0L }, { "init_ac", Wire.Get(tower, "init_ac") } } } } },
 				{ "seed", (long)Environment.TickCount & 0x7fffffff },
 			};
-			_reply["enc"] = Convert.ToBase64String(SharedRc4().Encrypt(Wire.ToJson(battle)));
+			_reply["enc"] = Convert.ToBase64String(QuestCipher().Encrypt(Wire.ToJson(battle)));
 		}
 
 		/// <summary>The battle's end: a win clears the floor and gives its rewards ("results").</summary>
 		[Packet(PacketConst.PK_TOWER_BATTLE_END)]
 		private void TowerBattleEnd(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
-			Dictionary<string, object> end = Wire.Map(Wire.FromJson(SharedRc4().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
+			Dictionary<string, object> end = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
 			int eventId = Wire.Int(Wire.Get(end, "event_id"));
 			var rewards = new List<object>();
 			_reply["state_code"] = (long)State.EndTowerBattle(eventId, Wire.Str(Wire.Get(end, "tk"), null), Wire.Int(Wire.Get(end, "judge")), rewards);
 			servers.Log("game: tower " + eventId + " battle end, judge " + Wire.Get(end, "judge") + " -> state " + _reply["state_code"]);
 			_reply["results"] = rewards.ConvertAll(_r => (object)new Dictionary<string, object> { { "id", Wire.Get(Wire.Map(_r), "item_id") } });
-		}
-
-		private RC4 SharedRc4()
-		{
-			var rc4 = new RC4();
-			rc4.SetKey(servers.SharedKey);
-			return rc4;
 		}
 	}
 }

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The tower of home.json's tower event, reached by its scene link against the stand-in servers: its floors in the
+	/// server's order with their treasures, a floor not yet open refused, the open floor's enemy.
+	/// </summary>
+	public class TowerJobTests : IClassFixture<World>
+	{
+		[Fact]
+		public void FloorsShowInOrderWithTreasuresAndOnlyTheOpenFloorShowsItsEnemy()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-tower-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				SagaPlayer.Program.Boot(servers);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
+				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && GameManager.Instance.IsInitializedGameData, 120));
+				SagaPlayer.Program.Call("SceneManager", "LoadSceneByScheme", new[] { "scene/?to=tower&event_id=101&tower_id=15001" });
+				List<object> floors = Wire.List(servers.State.GetTower(101)["floors"]);
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectsOfType<FloorIcon>().Length == floors.Count, 30), StartPathTests.Scene());
+
+				string scene = StartPathTests.Scene();
+				string[] numbers = floors.Select(Wire.Map).Where(f => f.ContainsKey("battle_floor_no")).Select(f => f["battle_floor_no"] + "\"").ToArray();
+				Assert.Equal(numbers, scene.Split('\n').Select(l => l.Trim()).Where(l => l.Contains("/floorText")).Select(l => l.Substring(l.IndexOf('"') + 1)).ToArray());
+				Assert.Equal(floors.Count(f => Wire.Map(f).ContainsKey("appeal_reward")), scene.Split('\n').Count(l => l.Trim().EndsWith("/balloon/DropItem/IconEmitter/ItemIcon(Clone)")));
+
+				// the last floor (a large door, its number on floorTextLarge) is not open: its tap asks nothing; the open one's shows its enemy
+				int open = PlayerState.OpenFloorIndex(servers.State.GetTower(101));
+				SagaPlayer.Program.Execute("tap floorIconPrefab(Clone)/button#" + (floors.Count - 1), TextWriter.Null);
+				SagaPlayer.Program.Execute("frames 30", TextWriter.Null);
+				Assert.DoesNotContain("floorDetail/enemyNameText", StartPathTests.Scene());
+				SagaPlayer.Program.Execute("tap floorIconPrefab(Clone)/button#" + open, TextWriter.Null);
+				string name = Wire.Str(Wire.Map(Wire.Map(floors[open])["rival"])["name"]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("floorDetail/enemyNameText \"" + name + "\""), 10), StartPathTests.Scene());
+				SagaPlayer.Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
+}
