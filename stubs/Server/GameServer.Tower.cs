@@ -148,7 +148,12 @@ namespace StandIn.Server
 			int eventId = Wire.Int(Wire.Get(_request, "event_id"));
 			Dictionary<string, object> tower = TowerOf(_request, _reply);
 			string token = Guid.NewGuid().ToString("N");
-			if (tower == null || (_reply["state_code"] = (long)State.StartTowerBattle(eventId, token)).Equals((long)StateConst.STATE_OK) == false)
+			if (tower == null)
+			{
+				return;
+			}
+			_reply["state_code"] = (long)State.StartTowerBattle(eventId, token);
+			if (Wire.Long(_reply["state_code"]) != StateConst.STATE_OK)
 			{
 				return;
 			}
