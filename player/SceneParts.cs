@@ -80,6 +80,13 @@ namespace SagaPlayer
 			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
 			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
+			// the equipment lists of the blacksmith and of the character screen's equipment view, and their icons
+			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
+			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
+			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
