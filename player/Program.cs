@@ -70,6 +70,12 @@ namespace SagaPlayer
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
+			{ "QuestBattle", "ResultCameraTarget", "" },
+			{ "QuestBattle", "ResultCamera01", "" },
+			{ "QuestBattle", "ResultCamera02", "" },
+			{ "QuestBattle", "UltimateBurst", "" },
+			{ "QuestBattle", "BurstCameraTarget", "" },
+			{ "QuestBattle", "BurstCamera", "UnityEngine.Camera" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
