@@ -76,6 +76,9 @@ namespace SagaPlayer
 			{ "QuestBattle", "UltimateBurst", "" },
 			{ "QuestBattle", "BurstCameraTarget", "" },
 			{ "QuestBattle", "BurstCamera", "UnityEngine.Camera" },
+			{ "ConnectBattle", "ResultCameraTarget", "" },
+			{ "ConnectBattle", "ResultCamera01", "" },
+			{ "ConnectBattle", "ResultCamera02", "" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>
