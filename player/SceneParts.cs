@@ -75,6 +75,12 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
+			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
+			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents/m_itemBase", "Saga.ItemCharacterQuest" },
+			{ "LockedQuestDifficultyList", "", "Saga.LockedQuestDifficultyUIView" },
+			{ "LockedQuestDifficultyList", "scroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

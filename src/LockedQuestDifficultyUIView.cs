@@ -37,8 +37,7 @@ namespace Saga
 			}
 			scroll.Initialize(count, 0);
 			UpdateKeyIcons(data);
-			// The list is still hidden here (the caller shows it next), so its rows are not waited
-			// for.
+			// The caller shows the list before this; its rows are not waited for.
 			yield return null;
 		}
 

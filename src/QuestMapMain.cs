@@ -1106,10 +1106,10 @@ public class QuestMapMain : Saga.SceneMainBase
 		var data = GameManager.Instance.questMapHolder.LockedQuestData;
 
 		data.SetQuestMapMain(this);
+		// shown first: the list's rows find their items only when active
+		ChangeDisplay(STATE.LOCKED_QUEST_DIFFICULTY);
 		// UIの設定のみ
 		yield return (StartCoroutine(lockedQuestDifficulty.Create()));
-
-		ChangeDisplay(STATE.LOCKED_QUEST_DIFFICULTY);
 
 		if (_loading)
 		{

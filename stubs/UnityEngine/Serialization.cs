@@ -259,6 +259,8 @@ namespace UnityEngine
 				Component c = Add(child, type);
 				// a control comes as the UI menu makes it, with an Image as its target graphic
 				if (c is UI.Selectable) ((UI.Selectable)c).targetGraphic = (UI.Graphic)Add(child, typeof(UI.Image));
+				// an Animation comes with its clip, blank as missing art is
+				if (c is Animation) ((Animation)c).clip = new AnimationClip() { name = fieldName };
 				return c;
 			}
 			Object asset;

@@ -1,0 +1,130 @@
+// Stand-in for the game's servers: the quest variants' requests: the character quests' list and maps, the locked quests' list, difficulties and detail, the scenario quests' maps, details and chapters, and the star chests of a map.
+using System.Collections.Generic;
+using PacketConst = Saga.PacketConst;
+using StateConst = Saga.StateConst;
+
+namespace StandIn.Server
+{
+	public partial class GameServer
+	{
+		[Packet(PacketConst.PK_CHARACTER_QUEST_INFO)]
+		private void CharacterQuestList(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			var list = new List<object>();
+			foreach (string characterId in State.Section("character_quests").Keys)
+			{
+				list.Add(new Dictionary<string, object>() { { "character_id", long.Parse(characterId) } });
+			}
+			_reply["character_quest_list"] = list;
+		}
+
+		[Packet(PacketConst.PK_CHARACTER_QUEST_MAP_INFO)]
+		private void CharacterQuestMap(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			object chapter = Wire.Get(_request, "chapter_id");
+			Dictionary<string, object> map = State.CharacterQuestMap(Wire.Int(Wire.Get(_request, "character_id")), chapter == null ? (int?)null : Wire.Int(chapter));
+			if (map == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_CHARACTER_QUEST_OUT_OF_SERVICE;
+				return;
+			}
+			_reply["map"] = map;
+		}
+
+		/// <summary>A chest of the quest map (607) or of a character's map (2503, additional_id the character); the player and items go back for the game's UpdateGameModels.</summary>
+		[Packet(PacketConst.PK_QUEST_GET_STAR_REWARD)]
+		[Packet(PacketConst.PK_CHARACTER_QUEST_GET_STAR_REWARD)]
+		private void StarReward(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			var itemIds = new List<int>();
+			_reply["state_code"] = (long)State.ReceiveStarReward(Wire.Int(Wire.Get(_request, "additional_id")), Wire.Int(Wire.Get(_request, "chapter_id")), Wire.Int(Wire.Get(_request, "star")), itemIds);
+			if (Wire.Long(_reply["state_code"]) == StateConst.STATE_OK)
+			{
+				_reply["player"] = Wire.ToJson(State.Section("player"));
+				_reply["items"] = Wire.ToJson(State.GetItems(itemIds));
+			}
+			servers.Log(socket.Name + ": star chest " + Wire.Get(_request, "star") + " of chapter " + Wire.Get(_request, "chapter_id") + " -> state " + _reply["state_code"] + "; the player holds gems " + Wire.Get(State.Section("player"), "gem_free") + ", mana " + Wire.Get(State.Section("player"), "mana") + ", items " + Wire.ToJson(State.GetItems(itemIds)));
+		}
+
+		[Packet(PacketConst.PK_LOCKED_QUEST_INFO)]
+		private void LockedQuestList(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			foreach (KeyValuePair<string, object> pair in State.LockedQuestList())
+			{
+				_reply[pair.Key] = pair.Value;
+			}
+		}
+
+		[Packet(PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL)]
+		private void LockedQuestDifficulties(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> quests = State.LockedQuests(Wire.Int(Wire.Get(_request, "character_id")));
+			if (quests == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_LOCKED_QUEST_OUT_OF_SERVICE;
+				return;
+			}
+			_reply["quests"] = quests["quests"];
+			_reply["keys"] = quests["keys"];
+		}
+
+		/// <summary>A difficulty's quest, with the character, the difficulty and the keys held.</summary>
+		[Packet(PacketConst.PK_LOCKED_QUEST_DETAIL_INFO)]
+		private void LockedQuestDetail(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> quests = State.LockedQuests(Wire.Int(Wire.Get(_request, "character_id")));
+			object quest = Wire.List(Wire.Get(quests, "quests")).Find(_q => Wire.Int(Wire.Get(Wire.Map(_q), "difficulty")) == Wire.Int(Wire.Get(_request, "difficulty")));
+			if (quest == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_NO_MASTER_LOCKED_QUEST_MASTER;
+				return;
+			}
+			_reply["quest"] = quest;
+			_reply["character_id"] = quests["character_id"];
+			_reply["difficulty"] = Wire.Get(Wire.Map(quest), "difficulty");
+			_reply["keys"] = quests["keys"];
+		}
+
+		[Packet(PacketConst.PK_SCENARIO_QUEST_MAP_INFO)]
+		private void ScenarioQuestMap(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			object chapter = Wire.Get(_request, "chapter_id");
+			Dictionary<string, object> map = State.ScenarioQuestMap(Wire.Int(Wire.Get(_request, "event_id")), Wire.Int(Wire.Get(_request, "difficulty")), chapter == null ? (int?)null : Wire.Int(chapter));
+			if (map == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_EVEMT_OUT_OF_SERVICE;
+				return;
+			}
+			_reply["map"] = map["map"];
+			_reply["difficulties"] = map["difficulties"];
+		}
+
+		[Packet(PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO)]
+		private void ScenarioQuestDetail(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> map = State.ScenarioQuestMap(Wire.Int(Wire.Get(_request, "event_id")), Wire.Int(Wire.Get(_request, "difficulty")), Wire.Int(Wire.Get(_request, "chapter_id")));
+			object quest = Wire.Get(Wire.Map(Wire.Get(Wire.Map(Wire.Get(map, "map")), "quest_infos")), Wire.Str(Wire.Get(_request, "quest_id")));
+			if (quest == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_EVEMT_OUT_OF_SERVICE;
+				return;
+			}
+			_reply["quest"] = quest;
+		}
+
+		[Packet(PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST)]
+		private void ScenarioQuestChapters(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> chapters = State.ScenarioQuestChapters(Wire.Int(Wire.Get(_request, "event_id")), Wire.Int(Wire.Get(_request, "difficulty")));
+			if (chapters == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_EVEMT_OUT_OF_SERVICE;
+				return;
+			}
+			foreach (KeyValuePair<string, object> pair in chapters)
+			{
+				_reply[pair.Key] = pair.Value;
+			}
+		}
+	}
+}

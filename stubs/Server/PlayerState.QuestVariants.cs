@@ -1,0 +1,209 @@
+// Stand-in for the game's servers: the quest variants' state: the character quests' and scenario quests' chapters, the locked quests with the keys the player holds, and the star chests received.
+using System.Collections.Generic;
+using StateConst = Saga.StateConst;
+
+namespace StandIn.Server
+{
+	public partial class PlayerState
+	{
+		/// <summary>The chapter of these maps, or the first when none is asked (the caller holds the gate); null when there is none.</summary>
+		private static Dictionary<string, object> Chapter(List<object> _maps, int? _chapterId)
+		{
+			foreach (object chapter in _maps)
+			{
+				if (!_chapterId.HasValue || Wire.Int(Wire.Get(Wire.Map(chapter), "chapter_id")) == _chapterId.Value)
+				{
+					return Wire.Map(chapter);
+				}
+			}
+			return null;
+		}
+
+		private static long StarTotal(Dictionary<string, object> _chapter)
+		{
+			long total = 0;
+			foreach (object quest in Wire.Map(Wire.Get(_chapter, "quest_infos")).Values)
+			{
+				total += Wire.Long(Wire.Get(Wire.Map(quest), "star"));
+			}
+			return total;
+		}
+
+		/// <summary>A character's quest chapter with the stars its quests hold (empty when there is none); null when the character has no quests.</summary>
+		public Dictionary<string, object> CharacterQuestMap(int _characterId, int? _chapterId)
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> quests = Wire.Map(Wire.Get(Live("character_quests"), _characterId.ToString()));
+				if (quests == null)
+				{
+					return null;
+				}
+				// a chapter the character does not have is an empty map, as the quest map's
+				Dictionary<string, object> chapter = Wire.Map(Wire.Copy(Chapter(Wire.List(Wire.Get(quests, "maps")), _chapterId)));
+				if (chapter == null)
+				{
+					return new Dictionary<string, object>();
+				}
+				chapter["star_total"] = StarTotal(chapter);
+				return chapter;
+			}
+		}
+
+		/// <summary>
+		/// Gives the chest of that star count of a chapter (a character's when _characterId is not 0, else the
+		/// quest map's): refused when it is received already or the chapter's quests hold fewer stars.
+		/// </summary>
+		public int ReceiveStarReward(int _characterId, int _chapterId, int _star, List<int> _itemIds)
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> chapter = Chapter(_characterId != 0 ? Wire.List(Wire.Get(Wire.Map(Wire.Get(Live("character_quests"), _characterId.ToString())), "maps")) : Wire.List(Wire.Get(data, "quest_maps")), _chapterId);
+				Dictionary<string, object> chest = null;
+				foreach (object reward in Wire.List(Wire.Get(chapter, "star_rewards")))
+				{
+					if (Wire.Int(Wire.Get(Wire.Map(reward), "star")) == _star)
+					{
+						chest = Wire.Map(reward);
+					}
+				}
+				if (chest == null)
+				{
+					return StateConst.STATE_NO_MASTER_QUEST_STAR_REWARD;
+				}
+				if (Wire.Get(chest, "is_received") as bool? == true)
+				{
+					return StateConst.STATE_QUEST_STAR_REWARD_ALREADY_RECEIVED;
+				}
+				if (StarTotal(chapter) < _star)
+				{
+					return StateConst.STATE_QUEST_STAR_REWARD_LESS_STAR;
+				}
+				foreach (object reward in Wire.List(Wire.Get(chest, "rewards")))
+				{
+					int id = Wire.Int(Wire.Get(Wire.Map(reward), "item_id"));
+					Grant(Wire.Int(Wire.Get(Wire.Map(reward), "content_type")), id, Wire.Long(Wire.Get(Wire.Map(reward), "amount")));
+					_itemIds.Add(id);
+				}
+				chest["is_received"] = true;
+				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>A key held as the locked quests show it: content_id and content_amount.</summary>
+		private Dictionary<string, object> HeldKey(int _keyId)
+		{
+			return new Dictionary<string, object>() { { "content_id", (long)_keyId }, { "content_amount", ItemAmount(_keyId) } };
+		}
+
+		/// <summary>The locked quests' characters, each with the amounts held of its keys, and the super key held.</summary>
+		public Dictionary<string, object> LockedQuestList()
+		{
+			Dictionary<string, object> locked = Section("locked_quests");
+			int superKeyId = Wire.Int(Wire.Get(locked, "super_key_id"));
+			var list = new List<object>();
+			foreach (object character in Wire.Map(Wire.Get(locked, "characters")).Values)
+			{
+				Dictionary<string, object> row = Wire.Map(character);
+				row.Remove("quests");
+				row["normal_key_amount"] = ItemAmount(Wire.Int(Wire.Get(row, "normal_key_content_id")));
+				row["special_key_amount"] = ItemAmount(Wire.Int(Wire.Get(row, "special_key_content_id")));
+				list.Add(row);
+			}
+			return new Dictionary<string, object>() { { "super_key_id", (long)superKeyId }, { "super_key_amount", ItemAmount(superKeyId) }, { "locked_quest_list", list } };
+		}
+
+		/// <summary>A character's locked quests (one a difficulty) and the keys they take as held; null when the character has none.</summary>
+		public Dictionary<string, object> LockedQuests(int _characterId)
+		{
+			Dictionary<string, object> locked = Section("locked_quests");
+			Dictionary<string, object> character = Wire.Map(Wire.Get(Wire.Map(Wire.Get(locked, "characters")), _characterId.ToString()));
+			if (character == null)
+			{
+				return null;
+			}
+			var keys = new List<object>()
+			{
+				HeldKey(Wire.Int(Wire.Get(character, "normal_key_content_id"))),
+				HeldKey(Wire.Int(Wire.Get(character, "special_key_content_id"))),
+				HeldKey(Wire.Int(Wire.Get(locked, "super_key_id"))),
+			};
+			return new Dictionary<string, object>() { { "character_id", (long)_characterId }, { "quests", Wire.List(Wire.Get(character, "quests")) }, { "keys", keys } };
+		}
+
+		/// <summary>
+		/// Takes the keys a locked quest run spends, its own key then super keys for the rest: refused when the
+		/// keys named do not cover the quest's cost or the player holds fewer.
+		/// </summary>
+		public int SpendLockedQuestKeys(int _characterId, int _difficulty, int _runs, Dictionary<string, object> _keys)
+		{
+			Dictionary<string, object> quests = LockedQuests(_characterId);
+			lock (gate)
+			{
+				foreach (object quest in Wire.List(Wire.Get(quests, "quests")))
+				{
+					Dictionary<string, object> entry = Wire.Map(quest);
+					if (Wire.Int(Wire.Get(entry, "difficulty")) != _difficulty)
+					{
+						continue;
+					}
+					int keyId = Wire.Int(Wire.Get(entry, "spend_key_id"));
+					int superKeyId = Wire.Int(Wire.Get(Live("locked_quests"), "super_key_id"));
+					long keyAmount = Wire.Long(Wire.Get(_keys, "key_amount"));
+					long superKeyAmount = Wire.Long(Wire.Get(_keys, "super_key_amount"));
+					if (keyAmount + superKeyAmount < Wire.Long(Wire.Get(entry, "spend_key_amount")) * _runs || ItemAmount(keyId) < keyAmount || ItemAmount(superKeyId) < superKeyAmount)
+					{
+						return StateConst.STATE_LOCKED_QUEST_LESS_KEY;
+					}
+					Grant(3, keyId, -keyAmount);
+					Grant(3, superKeyId, -superKeyAmount);
+					return StateConst.STATE_OK;
+				}
+			}
+			return StateConst.STATE_NO_MASTER_LOCKED_QUEST_MASTER;
+		}
+
+		/// <summary>A scenario event's chapter of a difficulty (its current one when none is asked), with the event's difficulties.</summary>
+		public Dictionary<string, object> ScenarioQuestMap(int _eventId, int _difficulty, int? _chapterId)
+		{
+			Dictionary<string, object> scenario = Wire.Map(Wire.Get(Section("scenario_quests"), _eventId.ToString()));
+			var maps = new List<object>();
+			foreach (object chapter in Wire.List(Wire.Get(scenario, "maps")))
+			{
+				if (Wire.Int(Wire.Get(Wire.Map(chapter), "difficulty")) == (_difficulty != 0 ? _difficulty : Wire.Int(Wire.Get(scenario, "difficulty"))))
+				{
+					maps.Add(chapter);
+				}
+			}
+			// with no chapter asked, the first not cleared (the last when all are)
+			Dictionary<string, object> map = _chapterId.HasValue ? Chapter(maps, _chapterId) : Wire.Map(maps.Find(_c => Wire.Get(Wire.Map(_c), "is_clear") as bool? != true) ?? (maps.Count > 0 ? maps[maps.Count - 1] : null));
+			return map == null ? null : new Dictionary<string, object>() { { "map", map }, { "difficulties", Wire.Get(scenario, "difficulties") } };
+		}
+
+		/// <summary>A scenario difficulty's chapters in order, the completed ones by chapter id and the last one reached.</summary>
+		public Dictionary<string, object> ScenarioQuestChapters(int _eventId, int _difficulty)
+		{
+			Dictionary<string, object> scenario = Wire.Map(Wire.Get(Section("scenario_quests"), _eventId.ToString()));
+			if (scenario == null)
+			{
+				return null;
+			}
+			var chapters = new List<object>();
+			var complete = new Dictionary<string, object>();
+			long last = 0;
+			foreach (object chapter in Wire.List(Wire.Get(scenario, "maps")))
+			{
+				Dictionary<string, object> map = Wire.Map(chapter);
+				if (Wire.Int(Wire.Get(map, "difficulty")) != _difficulty)
+				{
+					continue;
+				}
+				long id = Wire.Long(Wire.Get(map, "chapter_id"));
+				chapters.Add(new Dictionary<string, object>() { { "chapter_id", id } });
+				complete[id.ToString()] = Wire.Get(map, "is_clear") as bool? == true;
+				last = System.Math.Max(last, id);
+			}
+			return new Dictionary<string, object>() { { "difficulty", (long)_difficulty }, { "last_chapter_id", last }, { "complate", complete }, { "chapters", chapters } };
+		}
+	}
+}
