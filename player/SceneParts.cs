@@ -81,6 +81,8 @@ namespace SagaPlayer
 			{ "LockedQuestDifficultyList", "", "Saga.LockedQuestDifficultyUIView" },
 			{ "LockedQuestDifficultyList", "scroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
+			{ "ScenarioQuestMap", "", "Saga.ScenarioQuestMapUIView" },
+			{ "ScenarioQuestDetail", "", "Saga.ScenarioQuestDetailUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

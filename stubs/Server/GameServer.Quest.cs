@@ -21,6 +21,12 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_QUEST_DETAIL_INFO)]
 		private void QuestDetail(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
+			// a character quest's (additional_id the character) is of the character's map (GameServer.QuestVariants.cs)
+			if (Wire.Int(Wire.Get(_request, "additional_id")) != 0)
+			{
+				CharacterQuestDetail(_request, _reply);
+				return;
+			}
 			Dictionary<string, object> quest = State.QuestDetail(Wire.Int(Wire.Get(_request, "chapter_id")), Wire.Int(Wire.Get(_request, "quest_id")));
 			if (quest == null)
 			{

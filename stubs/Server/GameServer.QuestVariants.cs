@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: the quest variants' requests: the character quests' list and maps, the locked quests' list, difficulties and detail, the scenario quests' maps, details and chapters, and the star chests of a map.
+using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;
@@ -124,6 +125,71 @@ namespace StandIn.Server
 			foreach (KeyValuePair<string, object> pair in chapters)
 			{
 				_reply[pair.Key] = pair.Value;
+			}
+		}
+
+		/// <summary>A character quest's detail (602 with the character as additional_id), from the character's map.</summary>
+		private void CharacterQuestDetail(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> map = State.CharacterQuestMap(Wire.Int(Wire.Get(_request, "additional_id")), Wire.Int(Wire.Get(_request, "chapter_id")));
+			Dictionary<string, object> quest = State.VariantQuestDetail(Wire.Int(Wire.Get(_request, "quest_id")), Wire.Map(Wire.Get(Wire.Map(Wire.Get(map, "quest_infos")), Wire.Str(Wire.Get(_request, "quest_id")))));
+			if (quest == null)
+			{
+				_reply["state_code"] = (long)StateConst.STATE_QUEST_NOT_YET;
+				return;
+			}
+			_reply["quest"] = quest;
+		}
+
+		/// <summary>A variant quest's battle, as a quest's start answers it: RC4-encrypted under "enc", with the player after the stamina spent.</summary>
+		private void StartVariantQuest(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> battle;
+			_reply["state_code"] = (long)State.StartVariantQuest(Wire.Int(Wire.Get(_request, "quest_id")), out battle);
+			servers.Log(socket.Name + ": quest " + Wire.Get(_request, "quest_id") + " of kind " + Wire.Get(_request, "packet_type") + " started -> state " + _reply["state_code"] + ", stamina left " + Wire.Get(State.Section("player"), "stamina"));
+			if (battle != null)
+			{
+				_reply["enc"] = Convert.ToBase64String(QuestCipher().Encrypt(Wire.ToJson(battle)));
+				_reply["player"] = Wire.ToJson(State.Section("player"));
+			}
+		}
+
+		/// <summary>A character quest's start: a quest open on the character's map.</summary>
+		[Packet(PacketConst.PK_CHARACTER_QUEST_START)]
+		private void CharacterQuestStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			CharacterQuestDetail(_request, _reply);
+			if (Wire.Long(Wire.Get(_reply, "state_code")) == StateConst.STATE_OK)
+			{
+				_reply.Remove("quest");
+				StartVariantQuest(_request, _reply);
+			}
+		}
+
+		/// <summary>A locked quest's start (the game's 10004): the keys named are spent first; short of them it is refused with 10002.</summary>
+		[Packet(10004)]
+		private void LockedQuestStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> keys = Wire.Map(Wire.Get(_request, "keys"));
+			_reply["state_code"] = (long)State.SpendLockedQuestKeys(Wire.Int(Wire.Get(_request, "additional_id")), Wire.Int(Wire.Get(_request, "difficulty")), 1, keys);
+			servers.Log(socket.Name + ": locked quest " + Wire.Get(_request, "quest_id") + " keys " + Wire.ToJson(keys) + " -> state " + _reply["state_code"]);
+			if (Wire.Long(_reply["state_code"]) == StateConst.STATE_OK)
+			{
+				StartVariantQuest(_request, _reply);
+				_reply["items"] = Wire.ToJson(State.GetItems(new[] { Wire.Int(Wire.Get(keys, "key_id")), Wire.Int(Wire.Get(State.Section("locked_quests"), "super_key_id")) }));
+			}
+		}
+
+		/// <summary>A scenario quest's start (additional_id the event): a quest of the event's map.</summary>
+		[Packet(PacketConst.PK_SCENARIO_QUEST_START)]
+		private void ScenarioQuestStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			_request["event_id"] = Wire.Get(_request, "additional_id");
+			ScenarioQuestDetail(_request, _reply);
+			if (Wire.Long(Wire.Get(_reply, "state_code")) == StateConst.STATE_OK)
+			{
+				_reply.Remove("quest");
+				StartVariantQuest(_request, _reply);
 			}
 		}
 	}

@@ -205,5 +205,68 @@ namespace StandIn.Server
 			}
 			return new Dictionary<string, object>() { { "difficulty", (long)_difficulty }, { "last_chapter_id", last }, { "complate", complete }, { "chapters", chapters } };
 		}
+
+		/// <summary>A variant quest's detail: its battle's data with the waves' enemies in one list, and its entry of the map.</summary>
+		public Dictionary<string, object> VariantQuestDetail(int _questId, Dictionary<string, object> _info)
+		{
+			Dictionary<string, object> quest = Wire.Map(Wire.Get(Section("variant_quests"), _questId.ToString()));
+			if (quest == null || _info == null)
+			{
+				return null;
+			}
+			var enemies = new List<object>();
+			foreach (object wave in Wire.List(quest["waves"]))
+			{
+				enemies.AddRange(Wire.List(wave));
+			}
+			quest.Remove("waves");
+			quest["enemies"] = enemies;
+			foreach (KeyValuePair<string, object> pair in _info)
+			{
+				quest[pair.Key] = pair.Value;
+			}
+			return quest;
+		}
+
+		/// <summary>
+		/// Starts a variant quest as a quest starts: its stamina leaves the player and the battle goes back
+		/// ("items": each wave's enemies by id, "qk", "quest": the rewards and times). Refused when the
+		/// stamina is short.
+		/// </summary>
+		public int StartVariantQuest(int _questId, out Dictionary<string, object> _battle)
+		{
+			lock (gate)
+			{
+				_battle = null;
+				Dictionary<string, object> quest = Wire.Map(Wire.Get(Section("variant_quests"), _questId.ToString()));
+				if (quest == null)
+				{
+					return StateConst.STATE_QUEST_NOT_YET;
+				}
+				Dictionary<string, object> player = Live("player");
+				long stamina = Wire.Long(Wire.Get(player, "stamina")) - Wire.Long(quest["spend_stamina"]);
+				if (stamina < 0)
+				{
+					return StateConst.STATE_PLAYER_LESS_STAMINA;
+				}
+				player["stamina"] = stamina;
+				var waves = new Dictionary<string, object>();
+				List<object> list = Wire.List(quest["waves"]);
+				for (int i = 0; i < list.Count; i++)
+				{
+					var byId = new Dictionary<string, object>();
+					foreach (object enemy in Wire.List(list[i]))
+					{
+						string id = Wire.Str(Wire.Get(Wire.Map(enemy), "character_id"));
+						byId[id] = Wire.List(Wire.Get(byId, id));
+						((List<object>)byId[id]).Add(enemy);
+					}
+					waves[(i + 1).ToString()] = byId;
+				}
+				quest.Remove("waves");
+				_battle = new Dictionary<string, object>() { { "items", waves }, { "qk", System.Guid.NewGuid().ToString("N") }, { "quest", quest } };
+				return StateConst.STATE_OK;
+			}
+		}
 	}
 }

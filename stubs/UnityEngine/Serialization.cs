@@ -400,7 +400,9 @@ namespace UnityEngine
 							{
 								FieldInfo cf = m.Module.ResolveField(code[k - 1].Value, Generic(t), null);
 								Type kind = m.Module.ResolveType(code[k].Value, Generic(t), null);
-								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract) found.casts[cf] = kind;
+								// "as" a subclass of a game class that is whole itself only asks which the scene holds
+								bool asks = code[k].Key == OpCodes.Isinst && !cf.FieldType.IsAbstract && cf.FieldType.Assembly != engineAssembly;
+								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract && !asks) found.casts[cf] = kind;
 							}
 							if (code[k - 1].Key == OpCodes.Ldfld && Member(m, code[k]) == "Instantiate") found.instantiated.Add(m.Module.ResolveField(code[k - 1].Value, Generic(t), null));
 							// this.field.transform.parent

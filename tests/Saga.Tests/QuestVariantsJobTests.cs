@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using Program = SagaPlayer.Program;
+using StandIn.Server;
+using UnityEngine;
+using Xunit;
+using static Saga.Tests.StartPathTests;
+
+namespace Saga.Tests
+{
+	/// <summary>
+	/// The quest map's variants against the stand-in servers, as the player reaches them: the map's star
+	/// chest received into the items, the character quests and the locked quests with the keys held (the
+	/// server's data), a character's locked difficulties, and a difficulty whose key is not held refused
+	/// by the game with its offer of the character quests.
+	/// </summary>
+	public class QuestVariantsJobTests : IClassFixture<World>
+	{
+		[Fact]
+		public void TheMapsChestTheCharacterAndLockedQuestListsAndAMissingKey()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-questvariants-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				Program.Boot(servers);
+				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
+				Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
+				Program.Call("HomeMain", "PressQuestButton", new string[0]);
+				Until(() => ActiveScene() == "QuestMap" || Program.FindPath("Buttons/Button") != null, 30);
+				Program.Tap("Buttons/Button");
+				QuestMapMain main = null;
+				// (the map's character model, which the quests job loads, leaves the loading shown here)
+				Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<QuestMapMain>()) != null && Program.FindPath("starTreasure/textStarNum")?.GetComponent<UnityEngine.UI.Text>().text == "4/9", 60));
+
+				// the chest of 4 stars (the chapter's quests hold 3 + 1) gives two of item 1001
+				long held = GameManager.Instance.itemHolder.Get(1001).amount;
+				Program.Tap("starTreasure/treasures/button");
+				Assert.True(Until(() => GameManager.Instance.itemHolder.Get(1001).amount == held + 2, 10));
+				Assert.Equal(held + 2, servers.State.ItemAmount(1001));
+
+				Program.Call("QuestMapMain", "PressCharacterQuestButton", new string[0]);
+				Assert.True(Until(() => main.state == QuestMapMain.STATE.CHARACTER_QUEST_LIST, 30));
+				Assert.Equal(servers.State.Section("character_quests").Keys.Select(int.Parse).OrderBy(_id => _id), GameManager.Instance.questMapHolder.CharacterQuests.Select(_q => _q.characterId).OrderBy(_id => _id));
+
+				Program.Call("QuestMapMain", "PressLockedQuestButton", new string[0]);
+				Assert.True(Until(() => main.state == QuestMapMain.STATE.LOCKED_QUEST_LIST, 30));
+				var rows = GameManager.Instance.questMapHolder.CharacterQuests;
+				Assert.Equal(new[] { 101001, 103001 }, rows.Select(_q => _q.characterId).OrderBy(_id => _id));
+				Assert.All(rows, _q => Assert.Equal(2, _q.lockedQuestData.normalKeyAmount));
+
+				// 101001's second difficulty takes a gold key, which the player lacks (and no super key)
+				Program.Call("CharacterQuestListPanelUIView#2", "OnTap", new string[0]);
+				Assert.True(Until(() => main.state == QuestMapMain.STATE.LOCKED_QUEST_DIFFICULTY, 30));
+				Assert.Equal(new[] { 1, 2 }, GameManager.Instance.questMapHolder.LockedQuestData.questList.Select(_q => _q.Difficulty));
+				Program.Call("LockedQuestDifficultyPanel#1", "OnTap", new string[0]);
+				Assert.True(Until(() => main.state == QuestMapMain.STATE.LOCKED_QUEST_DETAIL, 30));
+				Program.Call("QuestMapMain/questMap/questDetail", "QuestStart", new string[0]);
+				Assert.True(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(_t => _t.text == "locked_quest_goto_character_quest"));
+				Assert.Equal(2, servers.State.ItemAmount(621001));
+				Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
+}
