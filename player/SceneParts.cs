@@ -75,6 +75,18 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
+			// the event screen's difficulties
+			{ "Event", "EventMain/difficultyScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
+			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "MissionEvent", "MissionEventMain/uiView/achievementScrollContent/m_itemBase", "Saga.ItemAchievement" },
+			// the equipment lists of the blacksmith and of the character screen's equipment view, and their icons
+			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "Blacksmith", "BlacksmithMain/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
+			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
+			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
 			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
 			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents/m_itemBase", "Saga.ItemCharacterQuest" },
