@@ -13,7 +13,7 @@ namespace Saga.Tests
 	/// The quest map's variants against the stand-in servers, as the player reaches them: the map's star
 	/// chest received into the items, the character quests and the locked quests with the keys held (the
 	/// server's data), a character's locked difficulties, and a difficulty whose key is not held refused
-	/// by the game with its offer of the character quests.
+	/// by the game with its offer of the character quests, and a held key spent by a locked quest's start.
 	/// </summary>
 	public class QuestVariantsJobTests : IClassFixture<World>
 	{
@@ -60,6 +60,14 @@ namespace Saga.Tests
 				Program.Call("QuestMapMain/questMap/questDetail", "QuestStart", new string[0]);
 				Assert.True(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(_t => _t.text == "locked_quest_goto_character_quest"));
 				Assert.Equal(2, servers.State.ItemAmount(621001));
+
+				// the first difficulty's silver key is held: its start through the party spends one (10004)
+				Program.Call("LockedQuestDifficultyPanel#0", "OnTap", new string[0]);
+				Assert.True(Until(() => Program.FindPath("questDetail/titleText")?.GetComponent<UnityEngine.UI.Text>().text == "name_101001 event_star", 30));
+				Program.Call("QuestMapMain/questMap/questDetail", "QuestStart", new string[0]);
+				Assert.True(Until(() => Program.FindPath("partyFormation/StartButton") != null, 30));
+				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "QuestBattle" && servers.State.ItemAmount(621001) == 1, 60));
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
