@@ -317,7 +317,7 @@ namespace SagaPlayer
 					try
 					{
 						Type p = parameters[i].ParameterType;
-						values[i] = p.IsEnum ? Enum.Parse(p, _args[i], true) : Convert.ChangeType(_args[i], p, System.Globalization.CultureInfo.InvariantCulture);
+						values[i] = p.IsEnum ? Enum.Parse(p, _args[i], true) : p == typeof(Dictionary<string, object>) ? Wire.FromJson(_args[i]) : Convert.ChangeType(_args[i], p, System.Globalization.CultureInfo.InvariantCulture);
 					}
 					catch (Exception)
 					{
