@@ -67,6 +67,7 @@ namespace SagaPlayer
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
 			{ "Gacha", "UIRoot", "Saga.GachaUIView" },
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
+			{ "TestMotion TestBattle", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
 		};

@@ -75,6 +75,8 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
+			// the debug and test scenes: the battle camera's view on the main camera
+			{ "TestMotion", "Main Camera", "Saga.CameraView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
