@@ -158,7 +158,8 @@ namespace UnityEngine
 
 	public abstract class Renderer : Component
 	{
-		Material[] mats = new Material[] { new Material() };
+		// a blank model's materials: its body's and, second, its face's (CharacterFace's faceMatNo)
+		Material[] mats = new Material[] { new Material(), new Material() };
 		Material[] sharedMats;
 
 		public bool enabled { get; set; } = true;
