@@ -28,6 +28,7 @@ namespace Saga
 			{ BattleConst.BATTLE_ID_SCENARIO_QUEST, new[] { typeof(ScenarioQuestBattleController), typeof(BattleCameraController) } },
 			{ BattleConst.BATTLE_ID_SCENARIO_QUEST_BOSS, new[] { typeof(ScenarioQuestBossBattleController), typeof(BossCameraController) } },
 			{ BattleConst.BATTLE_ID_LOCKED_QUEST, new[] { typeof(LockedQuestBattleController), typeof(BattleCameraController) } },
+			{ BattleConst.BATTLE_ID_DEBUG, new[] { typeof(BattleTestController), typeof(BattleCameraController) } },
 		};
 
 		private Dictionary<string, object> battleData;

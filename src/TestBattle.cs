@@ -51,9 +51,27 @@ namespace Saga
 		protected Dictionary<UnitType, Dictionary<string, object>[]> characterDatas = new Dictionary<UnitType, Dictionary<string, object>[]>();
 		protected Dictionary<UnitType, CustomCharacter[]> characters = new Dictionary<UnitType, CustomCharacter[]>();
 
+		[SerializeField]
+		TestBattleConfigPopup configPopup;
+
 		protected virtual void Awake()
 		{
 			InitializeCharacterData();
+		}
+
+		/// <summary>
+		/// Plays the parties in the battle scene as the debug battle (BattleTestController): the player's
+		/// characters, the enemies as one wave, and the config popup's settings.
+		/// </summary>
+		public void OnBattleStart()
+		{
+			configPopup.LoadData();
+			SceneManager.Instance.LoadScene(SceneManager.SceneId.QUEST_BATTLE, new Dictionary<string, object>() {
+				{ "battleId", BattleConst.BATTLE_ID_DEBUG },
+				{ "characterIds", characters[UnitType.PLAYER].Where(x => x != null).Cast<Character>().ToList() },
+				{ "enemies", new List<List<Enemy>>() { characterDatas[UnitType.ENEMY].Where(x => x != null).Select(x => Enemy.Create(x)).ToList() } },
+				{ "config", configPopup.configDatas },
+			});
 		}
 
 		/// <summary>
@@ -84,11 +102,23 @@ namespace Saga
 				SetCharacterData(_unitType, i, new Dictionary<string, object>() {
 					{ "character_id", ids[index] },
 					{ "star", owned[ids[index]].star },
+					{ "type", (int)owned[ids[index]].type },
+					{ "base_parameters", BaseParameters(owned[ids[index]].baseParameter) },
 					{ "level", levelLimit },
 					{ "grade", gradeLimit },
 				});
 				ids.RemoveAt(index);
 			}
+		}
+
+		/// <summary>A character's base parameters in the form the server sends them.</summary>
+		static Dictionary<string, object> BaseParameters(CharacterParameter _p)
+		{
+			return new Dictionary<string, object>() {
+				{ "hp", (int)_p.hp }, { "heavy", (int)_p.heavy }, { "physical_attack", (int)_p.physicalAttack }, { "magic_attack", (int)_p.magicAttack },
+				{ "physical_defense", (int)_p.physicalDefense }, { "magic_defense", (int)_p.magicDefense }, { "agility", (int)_p.agility },
+				{ "hit", (int)_p.hit }, { "dodge", (int)_p.dodge }, { "critical", (int)_p.critical },
+			};
 		}
 
 		public void ChangeLevelLimit(int _levelLimit)
