@@ -8,7 +8,7 @@ namespace Saga.Tests
 	/// <summary>
 	/// The debug scenes started by name from home: SuperUser's debug requests add an equipment (an id the data lacks
 	/// refused) and send an item to the present box, which home receives into the items; TestLoading lists the
-	/// loading screens' characters; TestMotion's buttons play the character's motions.
+	/// loading screens' characters; TestMotion's buttons play the character's motions; TestBattle's random parties play a battle.
 	/// </summary>
 	public class DebugScenesJobTests : IClassFixture<World>
 	{
@@ -58,6 +58,14 @@ namespace Saga.Tests
 				Assert.Equal("ok: " + (int)CharacterConst.CharacterState.ATTACK, SagaPlayer.Program.Call("Animator#1", "GetInteger", new[] { "state" }));
 				Run("tap TestMotion/buttons/button(Clone)#7");
 				Assert.Equal("ok: " + (int)CharacterConst.CharacterState.WIN, SagaPlayer.Program.Call("Animator#1", "GetInteger", new[] { "state" }));
+				// the random parties, drawn from the three held characters, play the debug battle
+				Run("load TestBattle");
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "TestBattle", 10));
+				Run("call TestBattle RandomCharacterData PLAYER");
+				Run("call TestBattle RandomCharacterData ENEMY");
+				Run("call TestBattle OnBattleStart");
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectOfType<BattleTestController>()?.model?.currentWavePhase > BattleConst.QuestBattleWavePhase.NONE, 60), StartPathTests.Scene());
+				Assert.Equal(6, UnityEngine.Object.FindObjectOfType<BattleTestController>().model.BattleCharacters().Count);
 				Run("quit");
 			}
 		}
