@@ -89,6 +89,10 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
 			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
 			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
+			// the connect battle's view, on the scene's UIRoot
+			{ "ConnectBattle", "UIRoot", "Saga.ConnectBattleUIView" },
+			// the connect battle requester stays awake while the chat window is hidden
+			{ "UI/Chat/UIChatRoot", "", "Saga.ConnectBattleRequester" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
