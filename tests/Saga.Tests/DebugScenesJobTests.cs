@@ -33,9 +33,11 @@ namespace Saga.Tests
 				Run("call SuperUser OnSendPacket 100019 {\"id\":599999}");
 				Assert.True(Shows("更新失敗しました\\nState Code : 7", 10), StartPathTests.Scene());
 				Run("tap ModalDialog/Buttons/Button(Clone)");
+				int held510003 = GameManager.Instance.equipmentHolder.Gets().Values.Count(_e => _e.equipmentId == 510003);
 				Run("call SuperUser OnSendPacket 100019 {\"id\":510003}");
 				Assert.True(Shows("PacketType:PK_DEBUG_EQUIPMENT_ADD_EQUIPMENT", 10), StartPathTests.Scene());
-				Assert.Contains(GameManager.Instance.equipmentHolder.Gets().Values, _e => _e.equipmentId == 510003);
+				Assert.Equal(held510003 + 1, GameManager.Instance.equipmentHolder.Gets().Values.Count(_e => _e.equipmentId == 510003));
+				Assert.Equal(servers.State.Section("equipments").Count, GameManager.Instance.equipmentHolder.Gets().Count);
 				Run("call SuperUser OnSendPacket 100030 {\"content_type\":3,\"content_id\":11003,\"content_amount\":2}");
 				Assert.True(StartPathTests.Until(() => servers.State.ListSection("inbox").Count == 3, 10));
 
