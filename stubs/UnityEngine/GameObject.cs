@@ -1,4 +1,7 @@
 // Stand-in for Unity's UnityEngine.GameObject, Component and Behaviour (engine not on this machine).
+// An instance of a placeholder prefab adds the component GetComponent asks for, as if the prefab had carried it, except
+// one that a script on the object looks for on its own object and tests for null, and none uses untested (a model's
+// CharacterPattern, which CharacterBaseView reads only when present): the code tells that its prefab may lack it.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,7 +20,8 @@ namespace UnityEngine
 		string tagValue = "Untagged";
 		// true for prefabs and placeholders loaded as assets: they are not in a scene and get no lifecycle
 		internal bool isAsset;
-		// an instance of a placeholder prefab: GetComponent<T> adds the missing T (the prefab's content is not written)
+		// an instance of a placeholder prefab: GetComponent<T> adds the missing T (the prefab's content is not written),
+		// unless the object's scripts test their own lookup of T for null
 		internal bool fromPlaceholder;
 		internal bool keptOnLoad;
 		internal int sceneHandle;
@@ -124,7 +128,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in components)
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			if (fromPlaceholder && typeof(Component).IsAssignableFrom(type) && !destroyed)
+			if (fromPlaceholder && typeof(Component).IsAssignableFrom(type) && !destroyed && !AutoFill.Optional(this, type))
 			{
 				// the component is filled before its Awake, as if the prefab had carried it
 				bool wasActive = activeSelfValue;

@@ -293,9 +293,12 @@ namespace UnityEngine
 		// what a class's code tells of the objects its fields hold (null: its own object): those it opens with
 		// SetActive(true), those it shows again in a method that closes, cancels or goes back (so they were shown
 		// before), those it makes copies of, those it hides, those whose parent it reaches, whether it hides its own
-		// object when it wakes (so the scene holds it active), and the subclass it casts a field to
+		// object when it wakes (so the scene holds it active), the subclass it casts a field to, and the components it
+		// looks for on its own object and tests for null (so its prefab may lack them) or uses untested
 		class Code
 		{
+			internal readonly HashSet<Type> optional = new HashSet<Type>();
+			internal readonly HashSet<Type> needed = new HashSet<Type>();
 			internal readonly HashSet<FieldInfo> opened = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> reshown = new HashSet<FieldInfo>();
 			internal readonly HashSet<FieldInfo> instantiated = new HashSet<FieldInfo>();
@@ -395,6 +398,12 @@ namespace UnityEngine
 					{
 						try
 						{
+							// this.GetComponent<T>() tested for null, at once or through a local
+							MethodBase called = code[k - 1].Key == OpCodes.Ldarg_0 && Member(m, code[k]) == "GetComponent" ? m.Module.ResolveMethod(code[k].Value, Generic(t), null) : null;
+							int n = k + 1;
+							if (n + 1 < code.Count && code[n].Key.Name.StartsWith("stloc") && code[n + 1].Key.Name == code[n].Key.Name.Replace("st", "ld")) n += 2;
+							if (called != null && called.IsGenericMethod)
+								(n + 1 < code.Count && ((code[n].Key == OpCodes.Ldnull && Member(m, code[n + 1]) != null && Member(m, code[n + 1]).EndsWith("quality")) || Member(m, code[n]) == "op_Implicit") ? found.optional : found.needed).Add(called.GetGenericArguments()[0]);
 							// this.field as Kind, (Kind)this.field, Instantiate(this.field)
 							if (code[k - 1].Key == OpCodes.Ldfld && (code[k].Key == OpCodes.Isinst || code[k].Key == OpCodes.Castclass))
 							{
@@ -424,6 +433,20 @@ namespace UnityEngine
 					}
 				}
 			return found;
+		}
+
+		// a component the object's own scripts look for and test for null, and nowhere use untested: a placeholder
+		// does not make it up
+		internal static bool Optional(GameObject go, Type type)
+		{
+			bool optional = false;
+			foreach (Component c in go.components)
+				for (Type t = c.GetType(); t != null && t.Assembly != engineAssembly; t = t.BaseType)
+				{
+					if (CodeOf(t).needed.Contains(type)) return false;
+					optional |= CodeOf(t).optional.Contains(type);
+				}
+			return optional;
 		}
 
 		static Type[] Generic(Type t) { return t.IsGenericType ? t.GetGenericArguments() : null; }
