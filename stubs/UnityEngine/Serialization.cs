@@ -350,12 +350,6 @@ namespace UnityEngine
 			Code found;
 			if (codes.TryGetValue(type, out found)) return found;
 			codes[type] = found = new Code();
-			if (opCodes.Count == 0)
-				foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
-				{
-					OpCode op = (OpCode)o.GetValue(null);
-					opCodes[op.Value] = op;
-				}
 			List<Type> types = new List<Type> { type };
 			foreach (Type n in type.GetNestedTypes(BindingFlags.NonPublic)) if (n.Name.StartsWith("<")) types.Add(n);
 			foreach (Type t in types)
@@ -366,29 +360,7 @@ namespace UnityEngine
 					if (body == null) continue;
 					bool closes = name.Contains("Close") || name.Contains("Cancel") || name.Contains("Back") || name.Contains("Hide");
 					bool wakes = name == "Awake" || name == "OnEnable" || name == "Start" || name.StartsWith("<Start>");
-					// each instruction as its opcode and its 4-byte token, if any
-					byte[] il = body.GetILAsByteArray();
-					List<KeyValuePair<OpCode, int>> code = new List<KeyValuePair<OpCode, int>>();
-					for (int i = 0; i < il.Length; )
-					{
-						short v = il[i++];
-						if (v == 0xFE) v = (short)(0xFE00 | il[i++]);
-						OpCode op = opCodes[v];
-						int token = 0;
-						switch (op.OperandType)
-						{
-							case OperandType.InlineNone: break;
-							case OperandType.ShortInlineBrTarget:
-							case OperandType.ShortInlineI:
-							case OperandType.ShortInlineVar: i += 1; break;
-							case OperandType.InlineVar: i += 2; break;
-							case OperandType.InlineI8:
-							case OperandType.InlineR: i += 8; break;
-							case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
-							default: token = BitConverter.ToInt32(il, i); i += 4; break;
-						}
-						code.Add(new KeyValuePair<OpCode, int>(op, token));
-					}
+					List<KeyValuePair<OpCode, int>> code = Instructions(body);
 					for (int k = 1; k < code.Count; k++)
 					{
 						try
@@ -420,6 +392,67 @@ namespace UnityEngine
 					}
 				}
 			return found;
+		}
+
+		// each instruction as its opcode and its 4-byte token, if any
+		static List<KeyValuePair<OpCode, int>> Instructions(MethodBody body)
+		{
+			if (opCodes.Count == 0)
+				foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+				{
+					OpCode op = (OpCode)o.GetValue(null);
+					opCodes[op.Value] = op;
+				}
+			byte[] il = body.GetILAsByteArray();
+			List<KeyValuePair<OpCode, int>> code = new List<KeyValuePair<OpCode, int>>();
+			for (int i = 0; i < il.Length; )
+			{
+				short v = il[i++];
+				if (v == 0xFE) v = (short)(0xFE00 | il[i++]);
+				OpCode op = opCodes[v];
+				int token = 0;
+				switch (op.OperandType)
+				{
+				case OperandType.InlineNone: break;
+				case OperandType.ShortInlineBrTarget:
+				case OperandType.ShortInlineI:
+				case OperandType.ShortInlineVar: i += 1; break;
+				case OperandType.InlineVar: i += 2; break;
+				case OperandType.InlineI8:
+				case OperandType.InlineR: i += 8; break;
+				case OperandType.InlineSwitch: i += 4 + 4 * BitConverter.ToInt32(il, i); break;
+				default: token = BitConverter.ToInt32(il, i); i += 4; break;
+				}
+				code.Add(new KeyValuePair<OpCode, int>(op, token));
+			}
+			return code;
+		}
+
+		static HashSet<string> copyNames;
+
+		// the names the code gives the copies it makes of a prefab, after the prefab ("Additional/Tower/RecoverIcon"
+		// copied and named "RecoverIcon"): the scene holds no object of such a name, the code makes it
+		internal static bool NamesCopy(string name)
+		{
+			if (copyNames == null)
+			{
+				copyNames = new HashSet<string>();
+				HashSet<Assembly> game = new HashSet<Assembly>();
+				foreach (Type t in Engine.KindsOf(typeof(MonoBehaviour))) if (t.Assembly != engineAssembly) game.Add(t.Assembly);
+				foreach (Assembly a in game)
+					foreach (Type t in Engine.TypesOf(a))
+						foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						{
+							MethodBody body = m.GetMethodBody();
+							if (body == null) continue;
+							List<KeyValuePair<OpCode, int>> code = Instructions(body);
+							List<string> strings = new List<string>();
+							foreach (KeyValuePair<OpCode, int> c in code) if (c.Key == OpCodes.Ldstr) strings.Add(m.Module.ResolveString(c.Value));
+							for (int k = 1; k < code.Count; k++)
+								if (code[k - 1].Key == OpCodes.Ldstr && Member(m, code[k]) == "set_name" && strings.Exists(s => s.EndsWith("/" + m.Module.ResolveString(code[k - 1].Value)))) copyNames.Add(m.Module.ResolveString(code[k - 1].Value));
+						}
+			}
+			return copyNames.Contains(name);
 		}
 
 		static Type[] Generic(Type t) { return t.IsGenericType ? t.GetGenericArguments() : null; }

@@ -109,7 +109,7 @@ namespace UnityEngine
 				else
 					foreach (Transform c in cur.children)
 						if (c.go.name == part && !c.destroyed && !c.go.destroyed) { next = c; break; }
-				if (next == null && cur.go.fromPlaceholder) { GameObject child = AutoFill.Placeholder(part); child.transform.SetParent(cur, false); next = child.transform; }
+				if (next == null && cur.go.fromPlaceholder && !AutoFill.NamesCopy(part)) { GameObject child = AutoFill.Placeholder(part); child.transform.SetParent(cur, false); next = child.transform; }
 				if (next == null) return null;
 				cur = next;
 			}
