@@ -544,9 +544,97 @@ namespace UnityEngine
 		public bool IsTag(string tag) { return Animator.StringToHash(tag) == tagHashValue; }
 	}
 
-	// keeps its parameters and the state it was told to play; a played state runs for one second of game time
+	// keeps its parameters and the state it was told to play; a played state runs for one second of game time (length 1).
+	// The controller assets are not in the project, so the characters' controller is this table of the states the code
+	// names (src: the AnimationState values set on "state", Play("down"/"wait_switch"), "Base Layer.Run.run_loop", the
+	// CharacterBaseState* behaviours, the clip events CharacterBaseView receives). Rules, on layer 0, played each frame:
+	// - Play/CrossFade enter the named state; setting "state" to a value enters the table's state for it (unless already in it);
+	// - a state whose name has a "_loop" sibling moves to it at its end (a "state" value naming that sibling waits for the end);
+	//   any other non-loop state of the table goes back to the default "wait" at its end, except "down" (the defeat), which stays;
+	// - a state's behaviour gets OnStateEnter/Update/Exit; its clip's events are sent (SendMessage) at their normalized time.
 	public class Animator : Behaviour
 	{
+		// state, "state" values entering it, behaviour, event@normalized time
+		static readonly string[][] graph = {
+			new[] { "wait", "1", "CharacterBaseStateWait" }, new[] { "home_loop", "2", "CharacterBaseStateHomeLoop" },
+			new[] { "damage", "4", "CharacterBaseStateDamage", "OnDamageEnd@1" }, new[] { "Run.run", "5", "" },
+			new[] { "Run.run_loop", "6", "CharacterBaseStateRunLoop" }, new[] { "attack", "8", "", "OnAttackHit@0.5" },
+			new[] { "auto_01", "9", "" }, new[] { "auto_02", "10", "" }, new[] { "skill", "11", "CharacterBaseStateSkillStart" },
+			new[] { "skill_loop", "12", "CharacterBaseStateSkillLoop" }, new[] { "skill_end", "13", "" },
+			new[] { "damage_heavy", "14", "CharacterBaseStateDamage" }, new[] { "burst", "15", "CharacterBaseStateBurst" },
+			new[] { "down", "", "", "OnDownFade@1" }, new[] { "win", "17", "" }, new[] { "win_loop", "18", "CharacterBaseStateWinLoop" },
+			new[] { "wait_switch", "", "" },
+		};
+		static readonly List<Animator> playing = new List<Animator>();
+		readonly Dictionary<string, StateMachineBehaviour> behaviours = new Dictionary<string, StateMachineBehaviour>();
+		string[] current;
+		float played, lastEvent;
+
+		public Animator() { if (playing.Count == 0) Engine.pollers.Add(PlayAll); playing.Add(this); }
+
+		static string[] Row(string name)
+		{
+			foreach (string[] r in graph) if (r[0] == name || "Base Layer." + r[0] == name || r[0].EndsWith("." + name)) return r;
+			return null;
+		}
+
+		static void PlayAll()
+		{
+			playing.RemoveAll(a => a.destroyed);
+			foreach (Animator a in playing.ToArray()) if (a.current != null && a.enabled && a.gameObject.activeInHierarchy) a.Step();
+		}
+
+		void Step()
+		{
+			float before = played;
+			played += Time.deltaTime * speed;
+			string[] row = current;
+			for (int i = 3; i < row.Length; i++)
+			{
+				string[] ev = row[i].Split('@');
+				float t = float.Parse(ev[1], System.Globalization.CultureInfo.InvariantCulture);
+				if (before < t && played >= t && lastEvent < t) { lastEvent = t; SendMessage(ev[0], SendMessageOptions.DontRequireReceiver); }
+			}
+			if (row != current) return;
+			StateMachineBehaviour b = Behaviour(row);
+			if (b != null) { b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0); b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0, new Experimental.Director.AnimatorControllerPlayable()); }
+			if (row != current || played < 1f || row[0].EndsWith("_loop") || row[0] == "wait" || row[0] == "down") return;
+			Enter(Row(row[0] + "_loop") ?? Row("wait"));
+		}
+
+		StateMachineBehaviour Behaviour(string[] row)
+		{
+			if (row[2].Length == 0) return null;
+			StateMachineBehaviour b;
+			if (!behaviours.TryGetValue(row[2], out b))
+			{
+				Type t = null;
+				foreach (System.Reflection.Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+					foreach (Type x in Engine.TypesOf(asm)) if (x.Name == row[2] && typeof(StateMachineBehaviour).IsAssignableFrom(x)) t = x;
+				behaviours[row[2]] = b = t == null ? null : (StateMachineBehaviour)ScriptableObject.CreateInstance(t);
+			}
+			return b;
+		}
+
+		void Enter(string[] row)
+		{
+			string[] was = current;
+			if (was != null && Behaviour(was) != null) Behaviour(was).OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0, new Experimental.Director.AnimatorControllerPlayable());
+			current = row;
+			played = 0f;
+			lastEvent = -1f;
+			layerStates[0] = Key("Base Layer." + row[0]);
+			layerStarts[0] = Time.time;
+			StateMachineBehaviour b = Behaviour(row);
+			if (b != null) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0, new Experimental.Director.AnimatorControllerPlayable());
+		}
+
+		void Parameter(string name, int value)
+		{
+			if (name != "state") return;
+			foreach (string[] r in graph)
+				if (Array.IndexOf(r[1].Split(','), value.ToString()) >= 0 && r != current && (current == null || r[0] != current[0] + "_loop")) { Enter(r); return; }
+		}
 		readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		readonly Dictionary<int, int> layerStates = new Dictionary<int, int>();
 		readonly Dictionary<int, float> layerStarts = new Dictionary<int, float>();
@@ -622,7 +710,7 @@ namespace UnityEngine
 		public void SetFloat(int id, float value, float dampTime, float deltaTime) { parametersBacking[id] = value; }
 		public float GetFloat(string name) { return Get(Key(name), 0f); }
 		public float GetFloat(int id) { return Get(id, 0f); }
-		public void SetInteger(string name, int value) { parametersBacking[Key(name)] = value; }
+		public void SetInteger(string name, int value) { parametersBacking[Key(name)] = value; Parameter(name, value); }
 		public void SetInteger(int id, int value) { parametersBacking[id] = value; }
 		public int GetInteger(string name) { return Get(Key(name), 0); }
 		public int GetInteger(int id) { return Get(id, 0); }
@@ -641,6 +729,10 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			int l = layer < 0 ? 0 : layer;
+			string n;
+			string[] row = l == 0 && names.TryGetValue(stateNameHash, out n) ? Row(n) : null;
+			if (row != null) { Enter(row); return; }
+			if (l == 0) current = null;
 			layerStates[l] = stateNameHash;
 			layerStarts[l] = Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
 		}
@@ -673,10 +765,11 @@ namespace UnityEngine
 			if (layerStates.TryGetValue(layerIndex, out state))
 			{
 				info.fullPathHashValue = state;
-				info.shortNameHashValue = state;
+				info.shortNameHashValue = layerIndex == 0 && current != null ? StringToHash(Tail(current[0])) : state;
+				info.loopValue = current != null && (current[0].EndsWith("_loop") || current[0] == "wait");
 				info.lengthValue = 1f;
 				info.speedValue = speed;
-				info.normalizedTimeValue = (Time.time - layerStarts[layerIndex]) * speed;
+				info.normalizedTimeValue = layerIndex == 0 && current != null ? played : (Time.time - layerStarts[layerIndex]) * speed;
 			}
 			else
 			{
@@ -718,7 +811,7 @@ namespace UnityEngine
 		public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
 		public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : ""; }
 		public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
-		public void Rebind() { parametersBacking.Clear(); layerStates.Clear(); }
+		public void Rebind() { parametersBacking.Clear(); layerStates.Clear(); current = null; }
 		public void Update(float deltaTime) { }
 
 		// the playback clock of the controller: the time since the current state began
@@ -735,7 +828,11 @@ namespace UnityEngine
 		public void StopPlayback() { }
 		public void StartPlayback() { }
 		public void WriteDefaultValues() { }
-		public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
+		public T GetBehaviour<T>() where T : StateMachineBehaviour
+		{
+			foreach (string[] r in graph) if (r[2] == typeof(T).Name) return (T)Behaviour(r);
+			return null;
+		}
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
 	}
 
