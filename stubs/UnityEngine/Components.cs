@@ -226,7 +226,7 @@ namespace UnityEngine
 
 	public enum CollisionFlags { None = 0, Sides = 1, CollidedSides = 1, Above = 2, CollidedAbove = 2, Below = 4, CollidedBelow = 4 }
 
-	// moves its transform by what it is asked to move; there is nothing to collide with
+	// moves its transform by what it is asked to move; the only thing to collide with is the ground, the plane y = 0 (the field's placeholder)
 	public class CharacterController : Collider
 	{
 		public Vector3 center { get; set; }
@@ -244,9 +244,12 @@ namespace UnityEngine
 
 		public CollisionFlags Move(Vector3 motion)
 		{
-			if (motion.sqrMagnitude >= minMoveDistance * minMoveDistance) transform.position += motion;
-			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-			collisionFlags = CollisionFlags.None;
+			Vector3 from = transform.position, to = from + motion;
+			isGrounded = from.y >= 0f && to.y <= 0f;
+			if (isGrounded) to.y = 0f;
+			if (motion.sqrMagnitude >= minMoveDistance * minMoveDistance) transform.position = to;
+			velocity = Time.deltaTime > 0f ? (transform.position - from) / Time.deltaTime : Vector3.zero;
+			collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
 			return collisionFlags;
 		}
 
