@@ -292,10 +292,12 @@ namespace StandIn.Server
 
 		private void GetParty(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
-			foreach (KeyValuePair<string, object> pair in State.GetParty(Wire.Int(Wire.Get(_request, "party_id"))))
+			Dictionary<string, object> party = State.GetParty(Wire.Int(Wire.Get(_request, "party_id")));
+			foreach (KeyValuePair<string, object> pair in party)
 			{
 				_reply[pair.Key] = pair.Value;
 			}
+			servers.Log(socket.Name + ": party read " + Wire.ToJson(party));
 		}
 
 		private void GetParties(Dictionary<string, object> _request, Dictionary<string, object> _reply)
@@ -311,6 +313,7 @@ namespace StandIn.Server
 		private void SaveParty(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
 			State.SaveParty(_request);
+			servers.Log(socket.Name + ": party saved " + Wire.ToJson(State.GetParty(Wire.Int(Wire.Get(_request, "party_id")))));
 		}
 
 		private void SaveParties(Dictionary<string, object> _request, Dictionary<string, object> _reply)
