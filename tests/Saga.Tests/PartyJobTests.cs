@@ -10,8 +10,9 @@ using Xunit;
 namespace Saga.Tests
 {
 	/// <summary>
-	/// The quest party formation against the stand-in servers: it lists the held characters and the saved party,
-	/// a member taken out is saved (401) and read back from the server (402), and an empty party is refused.
+	/// The quest party formation against the stand-in servers, opened by the quest detail's start: it lists the held
+	/// characters and the saved party, a member taken out and the second slot are saved (401) and read back from the
+	/// server (402), and an empty party is refused.
 	/// </summary>
 	public class PartyJobTests : IClassFixture<World>
 	{
@@ -34,11 +35,14 @@ namespace Saga.Tests
 				Assert.Equal(new[] { 101001, 102001, 103001 }, formation.CharacterList.Select(c => c.characterId).OrderBy(i => i));
 				Assert.Equal(new[] { 101001, 102001, 103001 }, Members());
 
-				// the last member taken out, and the party saved
+				// the last member taken out, the second slot picked in the preset popup, and the party saved
 				SagaPlayer.Program.Tap("partyUnitArea/IconChara(Clone)");
+				SagaPlayer.Program.Call("PartyFormation2", "PressChangePresetButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Call("EquipmentPresetsPanelUIView#1", "OnClick", new string[0]) == "ok", 10));
 				Assert.Equal("ok", SagaPlayer.Program.Call("PartyFormation2", "PressStartButton", new string[0]));
 				Assert.True(StartPathTests.Until(() => !servers.State.GetParty(1).ContainsKey("character_id_3"), 10));
 				Assert.Equal(102001L, servers.State.GetParty(1)["character_id_2"]);
+				Assert.Equal(2L, servers.State.GetParty(1)["slot"]);
 
 				// the start goes on to the battle; back on the map, the formation reads the party from the server
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "QuestBattle", 20));
@@ -47,6 +51,7 @@ namespace Saga.Tests
 				formation = OpenedOnTheMap();
 				Assert.True(StartPathTests.Until(() => formation.gameObject.activeInHierarchy && Members().Count == 2, 20));
 				Assert.Equal(new[] { 101001, 102001 }, Members());
+				Assert.Contains("changePresetButtonText \"2\"", StartPathTests.Scene());
 
 				// an empty party is not saved
 				SagaPlayer.Program.Execute("tap partyUnitArea/IconChara(Clone)", TextWriter.Null);
@@ -61,16 +66,15 @@ namespace Saga.Tests
 			}
 		}
 
-		/// <summary>The quest map's formation, opened as the quest detail's start button opens it (the detail is the quests job's).</summary>
+		/// <summary>The quest map's formation, opened by the current quest's detail and its start button.</summary>
 		static PartyFormation2 OpenedOnTheMap()
 		{
-			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "QuestMap" && UnityEngine.Object.FindObjectOfType<QuestMapMain>() != null, 60));
-			PartyFormation2 formation = (PartyFormation2)typeof(QuestMapMain).GetField("partyFormation", BindingFlags.NonPublic | BindingFlags.Instance)
+			Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("baseMapIcon(10103)") != null, 60));
+			SagaPlayer.Program.Tap("baseMapIcon(10103)");
+			Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("titleText \"title_10103\""), 20));
+			Assert.Equal("ok", SagaPlayer.Program.Call("QuestMapMain/questMap/questDetail", "QuestStart", new string[0]));
+			return (PartyFormation2)typeof(QuestMapMain).GetField("partyFormation", BindingFlags.NonPublic | BindingFlags.Instance)
 				.GetValue(UnityEngine.Object.FindObjectOfType<QuestMapMain>());
-			Assert.True(StartPathTests.Until(() => formation.IsInitialized, 20));
-			SceneManager.Instance.StoreSceneData(SceneManager.SceneId.PARTY, new Dictionary<string, object> { { "type", (int)PartyFormation2.Type.QUEST } });
-			formation.Open(null, "title", false, 0);
-			return formation;
 		}
 
 		/// <summary>The party strip's members, in order.</summary>
