@@ -87,6 +87,18 @@ namespace SagaPlayer
 			{ "CharacterList", "CharactersMain/viewStateForRestore/equipUIView/listGenerator/infiniteScroll/m_itemBase", "Saga.EquipmentsListGeneratorRow" },
 			{ "UI/Blacksmith/EquipmentIcon", "", "Saga.EquipmentIcon" },
 			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
+			// the connect battle's view, on the scene's UIRoot
+			{ "ConnectBattle", "UIRoot", "Saga.ConnectBattleUIView" },
+			// the connect battle requester stays awake while the chat window is hidden
+			{ "UI/Chat/UIChatRoot", "", "Saga.ConnectBattleRequester" },
+			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
+			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents/m_itemBase", "Saga.ItemCharacterQuest" },
+			{ "LockedQuestDifficultyList", "", "Saga.LockedQuestDifficultyUIView" },
+			{ "LockedQuestDifficultyList", "scroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
+			{ "ScenarioQuestMap", "", "Saga.ScenarioQuestMapUIView" },
+			{ "ScenarioQuestDetail", "", "Saga.ScenarioQuestDetailUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
