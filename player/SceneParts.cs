@@ -39,6 +39,8 @@ namespace SagaPlayer
 			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
 			{ "Achievement", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
 			{ "UI/Popup/ItemReceived", "", "Saga.ItemReceivedPopupUIView" },
+			{ "UI/Popup/ConnectBattleHistory", "ScrollView/ScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/ConnectBattleHistory", "ScrollView/ScrollContent/m_itemBase", "Saga.ItemConnectBattleHistory" },
 			{ "UI/Popup/ItemReceived", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/ItemReceived", "infiniteScroll/m_itemBase", "Saga.ItemItemReceived" },
 			// the character list under the screen's views, which the main tells it is ready (the equipment view shows and hides its own)

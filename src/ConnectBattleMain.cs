@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,11 +21,41 @@ namespace Saga
 		protected override void Start()
 		{
 			base.Start();
-			int roomId = (SceneManager.Instance.LoadSceneData(SceneManager.SceneId.CONNECT_BATTLE) as Dictionary<string, object>)["room_id"].ToInt();
+			Dictionary<string, object> data = SceneManager.Instance.LoadSceneData(SceneManager.SceneId.CONNECT_BATTLE) as Dictionary<string, object>;
 			model = new ConnectBattleModel();
 			localMode.Initialize(this);
-			controller.Initialize(this, model, localMode, roomId, 0);
-			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM, new Dictionary<string, object>() { { "room_id", roomId } }, 30));
+			if (!data.ContainsKey("room_id"))
+			{
+				// A new entry from the event's party: the game server creates its room on a connect battle server.
+				Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_CREATE_ROOM, new Dictionary<string, object>() { { "event_id", data["event_id"] }, { "connectbattle_id", data["battle_id"] }, { "difficulty", data["difficulty"] }, { "play_mode", data["play_mode"] } }, 30));
+				return;
+			}
+			StartCoroutine(JoinRoom(data["room_id"].ToInt()));
+		}
+
+		/// <summary>The room created for a new entry, on the server the answer names: joined as any other.</summary>
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_CREATE_ROOM)]
+		public PacketResult ReceiveCreateRoom(IMessage _msg)
+		{
+			Dictionary<string, object> room = (Dictionary<string, object>)_msg.MessageData["room"];
+			Network.Instance.ConnectBattleServer.serverAddr = room["server_addr"].ToString();
+			Network.Instance.ConnectBattleServer.serverPort = room["server_port"].ToInt();
+			StartCoroutine(JoinRoom(room["room_id"].ToInt()));
+			return PacketResult.SUCCESS;
+		}
+
+		private IEnumerator JoinRoom(int _roomId)
+		{
+			controller.Initialize(this, model, localMode, _roomId, 0);
+			if (!Network.Instance.ConnectBattleServer.IsConnected())
+			{
+				Network.Instance.ConnectBattleServer.Connect();
+			}
+			while (!Network.Instance.ConnectBattleServer.IsConnected())
+			{
+				yield return null;
+			}
+			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM, new Dictionary<string, object>() { { "room_id", _roomId } }, 30));
 		}
 
 		/// <summary>The room's members take their seats (the player's own is local); then the scene shows.</summary>

@@ -40,5 +40,18 @@ namespace StandIn.Server
 		{
 			_reply["count"] = (long)State.OpenRooms().Count;
 		}
+
+		/// <summary>A new entry's room, created with the player alone, and its server's address.</summary>
+		[Packet(PacketConst.PK_CONNECT_BATTLE_CREATE_ROOM)]
+		private void CreateRoom(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			_reply["room"] = RoomAddress(State.CreateConnectBattleRoom(_request));
+		}
+
+		[Packet(PacketConst.PK_CONNECT_BATTLE_UI_HISTORY)]
+		private void History(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			_reply["history"] = State.ConnectBattleHistory();
+		}
 	}
 }

@@ -132,5 +132,74 @@ namespace StandIn.Server
 				return true;
 			}
 		}
+
+		/// <summary>
+		/// A new room for the event's connect battle with the player alone in it, seat fixed (its id the next after the
+		/// rooms', its capacity data's "connect_battle_capacity", one seat in solo play); a copy.
+		/// </summary>
+		public Dictionary<string, object> CreateConnectBattleRoom(Dictionary<string, object> _request)
+		{
+			lock (gate)
+			{
+				int roomId = 0;
+				foreach (string key in Live("connect_battle_rooms").Keys)
+				{
+					roomId = System.Math.Max(roomId, Wire.Int(key));
+				}
+				Dictionary<string, object> player = Section("player");
+				var room = new Dictionary<string, object>()
+				{
+					{ "room_id", (long)(roomId + 1) }, { "event_id", Wire.Get(_request, "event_id") }, { "connectbattle_id", Wire.Get(_request, "connectbattle_id") },
+					{ "difficulty", Wire.Get(_request, "difficulty") }, { "play_mode", Wire.Get(_request, "play_mode") }, { "created_at", System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") },
+					{ "capacity", Wire.Int(Wire.Get(_request, "play_mode")) == 1 ? 1L : Wire.Get(Section("connect_battle"), "capacity") },
+					{ "members", new List<object>() { new Dictionary<string, object>() { { "player_id", (long)PlayerId }, { "name", Wire.Get(player, "name") }, { "level", Wire.Get(player, "level") }, { "icon_id", Wire.Get(player, "icon_id") }, { "icon_frame_id", Wire.Get(player, "icon_frame_id") }, { "fixed", true } } } },
+				};
+				Live("connect_battle_rooms")[(roomId + 1).ToString()] = room;
+				Live("connect_battle_joining_room")["room_id"] = (long)(roomId + 1);
+				return Wire.Copy(room) as Dictionary<string, object>;
+			}
+		}
+
+		/// <summary>
+		/// The history: each room the player's seat is fixed in, newest first, with its event's boss (the difficulty's boss
+		/// enemy), its creator (first member) and its party's state ("state_party", 0 while the battle goes on).
+		/// </summary>
+		public List<object> ConnectBattleHistory()
+		{
+			lock (gate)
+			{
+				var history = new List<object>();
+				foreach (object value in Live("connect_battle_rooms").Values)
+				{
+					var room = Wire.Map(value);
+					if (!IsMember(room) || !Wire.List(room["members"]).Exists(m => Wire.Int(Wire.Get(Wire.Map(m), "player_id")) == PlayerId && Wire.Get(Wire.Map(m), "fixed") as bool? == true))
+					{
+						continue;
+					}
+					var quest = Wire.Map(Wire.Get(Live("event_quests"), Wire.Str(room["event_id"])));
+					var boss = new Dictionary<string, object>();
+					foreach (object entry in Wire.List(Wire.Get(quest, "entries")))
+					{
+						foreach (object enemy in Wire.List(Wire.Get(Wire.Map(entry), "enemies")))
+						{
+							if (Wire.Int(Wire.Get(Wire.Map(entry), "difficulty")) == Wire.Int(room["difficulty"]) && Wire.Int(Wire.Get(Wire.Map(enemy), "boss")) == 1)
+							{
+								boss = Wire.Map(enemy);
+							}
+						}
+					}
+					var creator = Wire.Map(Wire.List(room["members"])[0]);
+					history.Insert(0, new Dictionary<string, object>()
+					{
+						{ "server_id", 1L }, { "room_id", room["room_id"] }, { "room_created_at", Wire.Str(Wire.Get(room, "created_at")) }, { "difficulty", room["difficulty"] },
+						{ "resources_id", Wire.Get(quest, "resources_id") }, { "boss_character_id", Wire.Get(quest, "boss_character_id") }, { "boss_grade", Wire.Get(quest, "boss_grade") },
+						{ "boss_star", Wire.Get(boss, "star") }, { "boss_level", Wire.Get(boss, "level") },
+						{ "creator_name", creator["name"] }, { "creator_level", creator["level"] }, { "creator_icon_id", Wire.Get(creator, "icon_id") }, { "creator_icon_frame_id", Wire.Get(creator, "icon_frame_id") },
+						{ "state_party", Wire.Long(Wire.Get(room, "state_party")) },
+					});
+				}
+				return history;
+			}
+		}
 	}
 }
