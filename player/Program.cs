@@ -68,6 +68,7 @@ namespace SagaPlayer
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
 			{ "Gacha", "UIRoot", "Saga.GachaUIView" },
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
+			{ "TestMotion TestBattle", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },
 			{ "CharacterList", "EF_Evolution", "" },
 			{ "Arena GrandArena", "PartyFormation", "Saga.PartyFormation2" },
@@ -325,7 +326,7 @@ namespace SagaPlayer
 					try
 					{
 						Type p = parameters[i].ParameterType;
-						values[i] = p.IsEnum ? Enum.Parse(p, _args[i], true) : Convert.ChangeType(_args[i], p, System.Globalization.CultureInfo.InvariantCulture);
+						values[i] = p.IsEnum ? Enum.Parse(p, _args[i], true) : p == typeof(Dictionary<string, object>) ? Wire.FromJson(_args[i]) : Convert.ChangeType(_args[i], p, System.Globalization.CultureInfo.InvariantCulture);
 					}
 					catch (Exception)
 					{
