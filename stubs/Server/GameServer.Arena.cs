@@ -108,6 +108,36 @@ namespace StandIn.Server
 			servers.Log(socket.Name + ": " + ArenaOf(_request) + " battle end judge " + Wire.Get(end, "judge") + " -> rank " + Wire.Get(result, "ranking"));
 		}
 
+		/// <summary>The grand arena's battle (one of three) begins: its key, both sides' characters, the judges so far and a seed, RC4-encrypted under "enc".</summary>
+		[Packet(PacketConst.PK_GRAND_ARENA_BATTLE_START)]
+		private void GrandArenaBattleStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> battle;
+			int state = State.StartGrandArenaBattle(Wire.Int(Wire.Get(_request, "rival_ranking")), Wire.Int(Wire.Get(_request, "rival_player_id")), out battle);
+			_reply["state_code"] = (long)state;
+			if (state == StateConst.STATE_OK)
+			{
+				_reply["enc"] = Convert.ToBase64String(QuestCipher().Encrypt(Wire.ToJson(battle)));
+				servers.Log(socket.Name + ": grand_arena battle " + battle["battle_count"] + " of " + battle["max_battle_count"] + " against " + Wire.Get(_request, "rival_player_id"));
+			}
+		}
+
+		/// <summary>A grand arena battle's end (key, judge, party; encrypted): the next battle's pause, or after the last the judges, the parties and the rank after them.</summary>
+		[Packet(PacketConst.PK_GRAND_ARENA_BATTLE_END)]
+		private void GrandArenaBattleEnd(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			var end = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
+			Dictionary<string, object> result;
+			int state = State.EndGrandArenaBattle(Wire.Str(Wire.Get(end, "gk")), Wire.Int(Wire.Get(end, "judge")), Wire.List(Wire.Get(end, "character_ids")), out result);
+			_reply["state_code"] = (long)state;
+			foreach (KeyValuePair<string, object> pair in result)
+			{
+				_reply[pair.Key] = pair.Value;
+			}
+			_reply["player"] = Wire.ToJson(State.Section("player"));
+			servers.Log(socket.Name + ": grand_arena battle end judge " + Wire.Get(end, "judge") + (result.ContainsKey("ranking") ? " -> total " + result["total_judge"] + ", rank " + result["ranking"] : ", next"));
+		}
+
 		/// <summary>The grand arena's packets are numbered from 2900, the arena's from 1800.</summary>
 		private static string ArenaOf(Dictionary<string, object> _request)
 		{
