@@ -216,9 +216,9 @@ namespace StandIn.Server
 				{
 					return StateConst.STATE_WRONG_PARAMETERS;
 				}
-				List<object> judges = Wire.List(Wire.Get(battle, "judges"));
+				var judges = (List<object>)battle["judges"];
 				judges.Add((long)_judge);
-				Wire.List(Wire.Get(battle, "player_characters")).Add(_characterIds);
+				((List<object>)battle["player_characters"]).Add(_characterIds);
 				if (judges.Count < CommonConst.GRAND_ARENA_BATTLE_COUNT)
 				{
 					_result["is_next"] = true;
