@@ -39,6 +39,8 @@ namespace SagaPlayer
 			{ "Home", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
 			{ "Achievement", "MainMenu/MissionButton", "Saga.NotifyNumberIconMission" },
 			{ "UI/Popup/ItemReceived", "", "Saga.ItemReceivedPopupUIView" },
+			{ "UI/Popup/ConnectBattleHistory", "ScrollView/ScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "UI/Popup/ConnectBattleHistory", "ScrollView/ScrollContent/m_itemBase", "Saga.ItemConnectBattleHistory" },
 			{ "UI/Popup/ItemReceived", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Popup/ItemReceived", "infiniteScroll/m_itemBase", "Saga.ItemItemReceived" },
 			// the character list under the screen's views, which the main tells it is ready (the equipment view shows and hides its own)
@@ -75,6 +77,8 @@ namespace SagaPlayer
 			{ "UI/Shop/ShopMedal", "", "Saga.ShopMedalUIView" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "UI/Shop/ShopMedal", "infiniteScroll/m_itemBase", "Saga.ShopMedalListGeneratorRow" },
+			// the debug and test scenes: the battle camera's view on the main camera
+			{ "TestMotion", "Main Camera", "Saga.CameraView" },
 			// the event screen's difficulties
 			{ "Event", "EventMain/difficultyScrollContent", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "Event", "EventMain/difficultyScrollContent/m_itemBase", "Saga.ItemEventDifficulty" },
@@ -91,6 +95,14 @@ namespace SagaPlayer
 			{ "ConnectBattle", "UIRoot", "Saga.ConnectBattleUIView" },
 			// the connect battle requester stays awake while the chat window is hidden
 			{ "UI/Chat/UIChatRoot", "", "Saga.ConnectBattleRequester" },
+			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
+			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents/m_itemBase", "Saga.ItemCharacterQuest" },
+			{ "LockedQuestDifficultyList", "", "Saga.LockedQuestDifficultyUIView" },
+			{ "LockedQuestDifficultyList", "scroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
+			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
+			{ "ScenarioQuestMap", "", "Saga.ScenarioQuestMapUIView" },
+			{ "ScenarioQuestDetail", "", "Saga.ScenarioQuestDetailUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
