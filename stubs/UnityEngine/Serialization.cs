@@ -86,7 +86,7 @@ namespace UnityEngine
 					Type element = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType() : SerializedFields.IsList(ft) ? ft.GetGenericArguments()[0] : null;
 					if (typeof(Object).IsAssignableFrom(ft))
 					{
-						if ((Object)value == null) f.SetValue(target, Reference(ft, f, owner));
+						if ((Object)value == null && !FoundWhenNull(target.GetType(), f)) f.SetValue(target, Reference(ft, f, owner));
 					}
 					// Unity's serializer gives a string the scene leaves unset its empty text, never null
 					else if (ft == typeof(string))
@@ -303,6 +303,7 @@ namespace UnityEngine
 			internal readonly HashSet<FieldInfo> parented = new HashSet<FieldInfo>();
 			internal bool hidesOnWake;
 			internal readonly Dictionary<FieldInfo, Type> casts = new Dictionary<FieldInfo, Type>();
+			internal readonly HashSet<FieldInfo> foundWhenNull = new HashSet<FieldInfo>();
 		}
 
 		static readonly Dictionary<Type, Code> codes = new Dictionary<Type, Code>();
@@ -336,6 +337,13 @@ namespace UnityEngine
 		{
 			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
 				if (CodeOf(t).parented.Contains(field)) return true;
+			return false;
+		}
+
+		static bool FoundWhenNull(Type type, FieldInfo field)
+		{
+			for (Type t = type; t != null && t.Assembly != engineAssembly; t = t.BaseType)
+				if (CodeOf(t).foundWhenNull.Contains(field)) return true;
 			return false;
 		}
 
@@ -391,6 +399,11 @@ namespace UnityEngine
 						}
 						code.Add(new KeyValuePair<OpCode, int>(op, token));
 					}
+					// if (this.field == null) this.field = ...: the code finds it itself, the scene leaves it unset
+					for (int k = 2; k < code.Count; k++)
+						if (code[k - 2].Key == OpCodes.Ldfld && code[k - 1].Key == OpCodes.Ldnull && Member(m, code[k]) == "op_Equality"
+							&& code.Exists(_c => _c.Key == OpCodes.Stfld && _c.Value == code[k - 2].Value))
+							try { found.foundWhenNull.Add(m.Module.ResolveField(code[k - 2].Value, Generic(t), null)); } catch (Exception) { }
 					for (int k = 1; k < code.Count; k++)
 					{
 						try

@@ -12,7 +12,8 @@ public class CameraPathPoint
 
 public class CameraPathPointList : MonoBehaviour
 {
-	public List<CameraPathPoint> points = new List<CameraPathPoint>();
+	// a path the scene's art lacks is blank: one point, at the path object's position
+	public List<CameraPathPoint> points = new List<CameraPathPoint>() { new CameraPathPoint() };
 
 	public CameraPathPoint this[int _index]
 	{
