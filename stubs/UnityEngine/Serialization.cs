@@ -399,10 +399,10 @@ namespace UnityEngine
 						}
 						code.Add(new KeyValuePair<OpCode, int>(op, token));
 					}
-					// if (this.field == null) this.field = ...: the code finds it itself, the scene leaves it unset
+					// if (this.field == null) this.field = ...Find(path)...: the code finds it itself, the scene leaves it unset
 					for (int k = 2; k < code.Count; k++)
 						if (code[k - 2].Key == OpCodes.Ldfld && code[k - 1].Key == OpCodes.Ldnull && Member(m, code[k]) == "op_Equality"
-							&& code.Exists(_c => _c.Key == OpCodes.Stfld && _c.Value == code[k - 2].Value))
+							&& code.Exists(_c => _c.Key == OpCodes.Stfld && _c.Value == code[k - 2].Value) && code.Exists(_c => Member(m, _c) == "Find"))
 							try { found.foundWhenNull.Add(m.Module.ResolveField(code[k - 2].Value, Generic(t), null)); } catch (Exception) { }
 					for (int k = 1; k < code.Count; k++)
 					{

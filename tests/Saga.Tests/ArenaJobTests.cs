@@ -46,6 +46,10 @@ namespace Saga.Tests
 				Assert.False(LoadingShown());
 				Program.Call("ArenaUIView", "PressBattleStart", new[] { "1" });
 				Assert.True(Until(() => PartyOpen(5), 30));
+				// the battle plays to its end (1804): a win takes the rival's rank, and the cool down starts
+				int rivalRank = Wire.Int(Wire.Map(Wire.List(servers.State.ArenaInfo("arena")["rivals"])[1])["ranking"]);
+				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				Assert.True(Until(() => Wire.Int(servers.State.ArenaInfo("arena")["ranking"]) == rivalRank && Wire.Long(servers.State.ArenaInfo("arena")["cool_down_time"]) > 0, 120));
 
 				Program.Execute("load GrandArena", TextWriter.Null);
 				Assert.True(Until(() => ActiveScene() == "GrandArena" && UnityEngine.Object.FindObjectOfType<GrandArenaUIView>().IsInitialized && !LoadingShown(), 30));
