@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: the guild battle job's requests (the battle's state, the rival's map, the support skills, a cell's battle detail, the entry into a cell's battle) and the notifications pushed after them, from data/guildbattle.json and the guilds of data/guild.json.
+// Stand-in for the game's servers: the guild battle job's requests (the battle's state, the rival's map, the support skills, a cell's battle detail, the entry into a cell's battle and its end, numbered 8016 and 8017 as the battle's controller sends them) and the notifications pushed after them, from data/guildbattle.json and the guilds of data/guild.json.
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GuildConst = Saga.GuildConst;
@@ -122,6 +123,44 @@ namespace StandIn.Server
 			_reply["rival_characters"] = Wire.Get(Wire.Map(battle["rival_characters"]), Wire.Str(cell["object_id"])) ?? new List<object>();
 			_reply["spend_action_point"] = battle["spend_action_point"];
 			_reply["used_character_ids"] = battle["used_character_ids"];
+		}
+		/// <summary>The entry into a rival player's cell with the party: the battle (key, the rival's characters, stage, time, seed) RC4-encrypted under "enc"; the map's change pushed (6344).</summary>
+		[Packet(8016)]
+		private void GuildBattleBattleStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> update;
+			int cellId = Wire.Int(Wire.Get(_request, "target_cell_id"));
+			List<int> characterIds = Wire.List(Wire.Get(Wire.Map(Wire.Get(_request, "party")), "own")).ConvertAll(_id => Wire.Int(_id));
+			int state = State.EnterGuildBattleCell(cellId, characterIds, out update);
+			_reply["state_code"] = (long)state;
+			servers.Log(socket.Name + ": guild battle entry into cell " + cellId + " -> state " + state);
+			if (state != StateConst.STATE_OK)
+			{
+				return;
+			}
+			Dictionary<string, object> battle = State.GuildBattle();
+			Dictionary<string, object> cell = Wire.Map(Wire.List(update["cells"])[0]);
+			_reply["enc"] = Convert.ToBase64String(QuestCipher().Encrypt(Wire.ToJson(new Dictionary<string, object>()
+			{
+				{ "gbk", Wire.Map(battle["entry"])["gbk"] }, { "rival_characters", Wire.Get(Wire.Map(battle["rival_characters"]), Wire.Str(cell["object_id"])) },
+				{ "guild_battle_stage_id", battle["guild_battle_stage_id"] }, { "battle_timeout_sec", battle["battle_timeout_sec"] }, { "seed", (long)new Random().Next(1, int.MaxValue) },
+			})));
+			Push(PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_SITUATION_CHANGE_NOTIFICATION, new Dictionary<string, object>() { { "map_update_info", update } });
+		}
+
+		/// <summary>The battle's end (key and judge, encrypted) read back; the map's change pushed (6344).</summary>
+		[Packet(8017)]
+		private void GuildBattleBattleEnd(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			Dictionary<string, object> end = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
+			Dictionary<string, object> update;
+			int state = State.EndGuildBattleCell(Wire.Str(Wire.Get(end, "gbk")), Wire.Int(Wire.Get(end, "judge")), out update);
+			_reply["state_code"] = (long)state;
+			servers.Log(socket.Name + ": guild battle end on cell " + Wire.Get(end, "target_cell_id") + ", judge " + Wire.Get(end, "judge") + " -> state " + state);
+			if (state == StateConst.STATE_OK)
+			{
+				Push(PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_SITUATION_CHANGE_NOTIFICATION, new Dictionary<string, object>() { { "map_update_info", update } });
+			}
 		}
 	}
 }

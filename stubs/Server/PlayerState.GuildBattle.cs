@@ -55,7 +55,7 @@ namespace StandIn.Server
 		/// no battle is open (8003), the cell holds no player one may attack (8020), another battle
 		/// is on it (8021), the action points are short (8027) or a character was used (8032);
 		/// else the cell is in battle, locked by the player, the points spent and the characters
-		/// used. Returns the state code and, when entered, the map's update.
+		/// used, the key of its end kept. Returns the state code and, when entered, the map's update.
 		/// </summary>
 		public int EnterGuildBattleCell(int _cellId, List<int> _characterIds, out Dictionary<string, object> _update)
 		{
@@ -94,11 +94,53 @@ namespace StandIn.Server
 				battle["used_character_ids"] = used;
 				cell["state"] = (long)Saga.GuildBattleConst.CellState.InBattle;
 				cell["lock_player_info"] = GuildPlayer(PlayerId);
-				map["update_id"] = Wire.Long(map["update_id"]) + 1;
-				_update = new Dictionary<string, object>()
+				battle["entry"] = new Dictionary<string, object>() { { "gbk", Guid.NewGuid().ToString("N") }, { "cell_id", (long)_cellId } };
+				_update = MapUpdate(map, cell);
+				return StateConst.STATE_OK;
+			}
+		}
+
+		private static Dictionary<string, object> MapUpdate(Dictionary<string, object> _map, Dictionary<string, object> _cell)
+		{
+			_map["update_id"] = Wire.Long(_map["update_id"]) + 1;
+			Dictionary<string, object> update = new Dictionary<string, object>()
+			{
+				{ "update_id", _map["update_id"] }, { "complete_rate", _map["complete_rate"] }, { "cells", new List<object>() { Wire.Copy(_cell) } },
+			};
+			object standing = Wire.List(_map["objects"]).Find(_object => Wire.Int(Wire.Map(_object)["cell_id"]) == Wire.Int(_cell["cell_id"]));
+			update["objects"] = new List<object>() { Wire.Copy(standing) };
+			return update;
+		}
+
+		/// <summary>
+		/// The battle the player entered ends (its key, the judge): refused for a key of no entry
+		/// (8021). A win defeats the rival on the cell (its hp 0) and the map's completion grows by
+		/// "complete_rate_per_player"; else the cell can be attacked again. Returns the state code
+		/// and, when ended, the map's update.
+		/// </summary>
+		public int EndGuildBattleCell(string _key, int _judge, out Dictionary<string, object> _update)
+		{
+			_update = null;
+			lock (gate)
+			{
+				Dictionary<string, object> battle = Live("guild_battle");
+				Dictionary<string, object> entry = Wire.Map(Wire.Get(battle, "entry"));
+				if (entry == null || Wire.Str(entry["gbk"]) != _key)
 				{
-					{ "update_id", map["update_id"] }, { "complete_rate", map["complete_rate"] }, { "cells", new List<object>() { Wire.Copy(cell) } },
-				};
+					return StateConst.STATE_GUILD_BATTLE_TARGET_LOCK_FAILED;
+				}
+				battle.Remove("entry");
+				Dictionary<string, object> map = Wire.Map(battle["map"]);
+				Dictionary<string, object> cell = Wire.List(map["cells"]).ConvertAll(Wire.Map).Find(_cell => Wire.Int(_cell["cell_id"]) == Wire.Int(entry["cell_id"]));
+				cell.Remove("lock_player_info");
+				bool win = _judge == (int)Saga.BattleConst.Judge.WIN;
+				cell["state"] = (long)(win ? Saga.GuildBattleConst.CellState.Defeat : Saga.GuildBattleConst.CellState.EnableBattle);
+				if (win)
+				{
+					Wire.List(map["objects"]).ConvertAll(Wire.Map).Find(_object => Wire.Int(_object["cell_id"]) == Wire.Int(cell["cell_id"]))["hp_total"] = 0L;
+					map["complete_rate"] = Math.Min(100L, Wire.Long(map["complete_rate"]) + Wire.Long(Wire.Get(battle, "complete_rate_per_player")));
+				}
+				_update = MapUpdate(map, cell);
 				return StateConst.STATE_OK;
 			}
 		}
