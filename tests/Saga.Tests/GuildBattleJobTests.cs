@@ -10,7 +10,7 @@ namespace Saga.Tests
 	/// <summary>
 	/// The guild battle reached from the home screen by a player of a guild against the stand-in
 	/// servers: the home banner and the screen show the open battle and its time left, the rival's
-	/// map and its players, and a rival's cell opens the battle's party.
+	/// map and its players, a rival's cell opens the battle's party, and its entry locks the cell.
 	/// </summary>
 	public class GuildBattleJobTests : IClassFixture<World>
 	{
@@ -43,6 +43,19 @@ namespace Saga.Tests
 				Assert.True(StartPathTests.Until(() => GuildJobTests.Text("battleDetailView/rivalNameText") == "Corvin" && !StartPathTests.LoadingShown(), 10));
 				Program.Call("GuildBattleBattleDetailView", "OnClickBattleStart", new string[0]);
 				Assert.True(StartPathTests.Until(() => Program.FindPath("view/partyFormation") != null, 10));
+
+				// the entry (8016) with one character spends the points the data names and locks the cell, which the map reads back in battle
+				Program.Tap("unlockedGrid/IconChara(Clone)");
+				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Map(servers.State.GuildBattle()["attack_player_info"])["active_block_count"]) == 3 - 1
+					&& UnityEngine.Object.FindObjectOfType<GuildBattleBattleController>() is GuildBattleBattleController battle && !battle.waiting, 30));
+				Program.Execute("load Home", TextWriter.Null);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 60));
+				Program.Call("HomeMain", "PressGuildBattleButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectOfType<GuildBattleMain>()?.mapData != null, 30));
+				GuildBattleMapCellData cell = UnityEngine.Object.FindObjectOfType<GuildBattleMain>().mapData.GetCellData(2);
+				Assert.Equal(GuildBattleConst.CellState.InBattle, cell.state.state);
+				Assert.Equal(servers.State.PlayerId, cell.state.lockPlayer.playerId);
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
