@@ -78,6 +78,7 @@ namespace SagaPlayer
 			{ "QuestBattle", "UltimateBurst", "" },
 			{ "QuestBattle", "BurstCameraTarget", "" },
 			{ "QuestBattle", "BurstCamera", "UnityEngine.Camera" },
+			{ "QuestBattle", "BattleWorld", "Saga.BattleWorldView" },
 		};
 
 		/// <summary>Hosts the game names by a fixed address, all served by the stand-ins' HTTP server.</summary>

@@ -103,6 +103,8 @@ namespace SagaPlayer
 			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
 			{ "ScenarioQuestMap", "", "Saga.ScenarioQuestMapUIView" },
 			{ "ScenarioQuestDetail", "", "Saga.ScenarioQuestDetailUIView" },
+			// the battle's chest (an enemy's drop) opens in its child
+			{ "QuestBattle/TresureBox", "holybox", "Saga.TresureChildView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

@@ -64,7 +64,7 @@ namespace Saga
 		/// <summary>
 		/// The battle's start: its model and camera, the controller's start with the scene data,
 		/// then, once the controller is ready (its battle's parameters set), the characters' models
-		/// and the ailment and ultimate icons loaded and their actors made, the skills loaded, the UI and the controller's first wave.
+		/// and the ailment and ultimate icons loaded and their actors made (a chest for each enemy's drop), the skills loaded, the UI and the controller's first wave.
 		/// </summary>
 		private IEnumerator StartBattle()
 		{
@@ -97,6 +97,11 @@ namespace Saga
 				}
 			}
 			model.CreateParties();
+			GameObject treasureBox = Resources.Load<GameObject>("QuestBattle/TresureBox");
+			foreach (Character character in model.BattleCharacters())
+			{
+				for (int i = character is Enemy ? ((Enemy)character).dropItems.Count : 0; i > 0; i--) model.CreateTresureBox(treasureBox);
+			}
 			yield return StartCoroutine(controller.WaitForLoadSkillData());
 			yield return StartCoroutine(controller.uiView.Init());
 			controller.initialize();

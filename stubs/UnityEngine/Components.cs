@@ -553,8 +553,10 @@ namespace UnityEngine
 	// CharacterBaseState* behaviours, the clip events CharacterBaseView receives). Rules, on layer 0, played each frame:
 	// - Play/CrossFade enter the named state; setting "state" to a value enters the table's state for it (unless already in it);
 	// - a state whose name has a "_loop" sibling moves to it at its end (a "state" value naming that sibling waits for the end);
-	//   any other non-loop state of the table goes back to the default "wait" at its end, except "down" (the defeat), which stays;
+	//   any other non-loop state of the table goes back to the default "wait" at its end, except "down" (the defeat) and "Open", which stay;
 	// - a state's behaviour gets OnStateEnter/Update/Exit; its clip's events are sent (SendMessage) at their normalized time.
+	// The chest's (beside a TresureChildView) starts in Appear once active; ">X" moves a state to X at its end, or at once on
+	// the trigger X's row names (OnOpen); the Open clip's events end the chest.
 	public class Animator : Behaviour
 	{
 		// state, "state" values entering it, behaviour, event@normalized time
@@ -567,6 +569,7 @@ namespace UnityEngine
 			new[] { "damage_heavy", "14", "CharacterBaseStateDamage" }, new[] { "burst", "15", "CharacterBaseStateBurst" },
 			new[] { "down", "", "", "OnDownFade@1" }, new[] { "win", "17", "" }, new[] { "win_loop", "18", "CharacterBaseStateWinLoop" },
 			new[] { "wait_switch", "", "" },
+			new[] { "Appear", "", "", ">Wait" }, new[] { "Wait", "", "", ">Open" }, new[] { "Open", "OnOpen", "", "OnFadeStart@1", "OnFadeEnd@1" },
 		};
 		static readonly List<Animator> playing = new List<Animator>();
 		readonly Dictionary<string, StateMachineBehaviour> behaviours = new Dictionary<string, StateMachineBehaviour>();
@@ -584,7 +587,11 @@ namespace UnityEngine
 		static void PlayAll()
 		{
 			playing.RemoveAll(a => a.destroyed);
-			foreach (Animator a in playing.ToArray()) if (a.current != null && a.enabled && a.gameObject.activeInHierarchy) a.Step();
+			foreach (Animator a in playing.ToArray())
+			{
+				if (a.current == null && !a.layerStates.ContainsKey(0) && a.gameObject.activeInHierarchy && a.GetComponent("TresureChildView") != null) a.Enter(Row("Appear"));
+				if (a.current != null && a.enabled && a.gameObject.activeInHierarchy) a.Step();
+			}
 		}
 
 		void Step()
@@ -592,17 +599,17 @@ namespace UnityEngine
 			float before = played;
 			played += Time.deltaTime * speed;
 			string[] row = current;
-			for (int i = 3; i < row.Length; i++)
+			for (int i = 3; i < row.Length && row[i][0] != '>'; i++)
 			{
 				string[] ev = row[i].Split('@');
 				float t = float.Parse(ev[1], System.Globalization.CultureInfo.InvariantCulture);
-				if (before < t && played >= t && lastEvent < t) { lastEvent = t; SendMessage(ev[0], SendMessageOptions.DontRequireReceiver); }
+				if (before < t && played >= t && lastEvent <= t) { lastEvent = t; SendMessage(ev[0], SendMessageOptions.DontRequireReceiver); }
 			}
 			if (row != current) return;
 			StateMachineBehaviour b = Behaviour(row);
 			if (b != null) { b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0); b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0, new Experimental.Director.AnimatorControllerPlayable()); }
-			if (row != current || played < 1f || row[0].EndsWith("_loop") || row[0] == "wait" || row[0] == "down") return;
-			Enter(Row(row[0] + "_loop") ?? Row("wait"));
+			if (row != current || played < 1f || row[0].EndsWith("_loop") || row[0] == "wait" || row[0] == "down" || row[0] == "Open") return;
+			Enter(row.Length > 3 && row[3][0] == '>' ? Row(row[3].Substring(1)) : Row(row[0] + "_loop") ?? Row("wait"));
 		}
 
 		StateMachineBehaviour Behaviour(string[] row)
@@ -717,7 +724,7 @@ namespace UnityEngine
 		public void SetInteger(int id, int value) { parametersBacking[id] = value; }
 		public int GetInteger(string name) { return Get(Key(name), 0); }
 		public int GetInteger(int id) { return Get(id, 0); }
-		public void SetTrigger(string name) { parametersBacking[Key(name)] = true; }
+		public void SetTrigger(string name) { parametersBacking[Key(name)] = true; foreach (string[] r in graph) if (r[1] == name && current != null && current.Length > 3 && current[3] == ">" + r[0]) { Enter(r); return; } }
 		public void SetTrigger(int id) { parametersBacking[id] = true; }
 		public void ResetTrigger(string name) { parametersBacking[Key(name)] = false; }
 		public void ResetTrigger(int id) { parametersBacking[id] = false; }
