@@ -101,6 +101,7 @@ namespace SagaPlayer
 			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
 			{ "ScenarioQuestMap", "", "Saga.ScenarioQuestMapUIView" },
 			{ "ScenarioQuestDetail", "", "Saga.ScenarioQuestDetailUIView" },
+			{ "ScenarioChapterListPopup", "", "Saga.ScenarioChapterListUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>

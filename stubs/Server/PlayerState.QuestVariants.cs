@@ -177,7 +177,8 @@ namespace StandIn.Server
 			}
 			// with no chapter asked, the first not cleared (the last when all are)
 			Dictionary<string, object> map = _chapterId.HasValue ? Chapter(maps, _chapterId) : Wire.Map(maps.Find(_c => Wire.Get(Wire.Map(_c), "is_clear") as bool? != true) ?? (maps.Count > 0 ? maps[maps.Count - 1] : null));
-			return map == null ? null : new Dictionary<string, object>() { { "map", map }, { "difficulties", Wire.Get(scenario, "difficulties") } };
+			// a chapter the event lacks is an empty map, as the quest map's chapters are
+			return scenario == null ? null : new Dictionary<string, object>() { { "map", map ?? new Dictionary<string, object>() }, { "difficulties", Wire.Get(scenario, "difficulties") } };
 		}
 
 		/// <summary>A scenario difficulty's chapters in order, the completed ones by chapter id and the last one reached.</summary>

@@ -84,6 +84,13 @@ namespace UnityEngine.SceneManagement
 			else table.Add(new Entry { name = sceneName, roots = roots ?? Type.EmptyTypes, names = names });
 		}
 
+		// a class some scene holds as its main (a root object's component)
+		internal static bool IsSceneMain(Type type)
+		{
+			foreach (Entry e in table) if (Array.IndexOf(e.roots, type) >= 0 && type != typeof(Transform)) return true;
+			return false;
+		}
+
 		internal static int IndexOf(string sceneName)
 		{
 			if (sceneName == null) return -1;

@@ -143,7 +143,8 @@ namespace UnityEngine
 		{
 			Component held = Held(type, owner);
 			if (held != null) return held;
-			if (remaining <= 0) return null;
+			// a prefab holds no scene's object: a scene's main it refers to is left for the code to hand on
+			if (remaining <= 0 || (owner != null && owner.transform.root.gameObject.isAsset && SceneManagement.SceneManager.IsSceneMain(type))) return null;
 			remaining--;
 			Type ownerType = owner == null ? f.DeclaringType : owner.GetType();
 			Type kind = CastOf(ownerType, f) ?? Kind(type, ownerType);

@@ -71,5 +71,31 @@ namespace Saga.Tests
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
+
+		[Fact]
+		public void TheScenarioEventsMapAndItsChapterList()
+		{
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-scenario-" + Guid.NewGuid().ToString("N"));
+			PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				Program.Boot(servers);
+				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
+				Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
+				Program.Call("HomeMain", "PressConnectBattleButton", new string[0]);
+				Assert.True(Until(() => Program.FindPath("eventScrollContent/3") != null, 60));
+				Program.Tap("eventScrollContent/3");
+				// event 301's map opens on its first chapter not cleared, with its quest
+				Assert.True(Until(() => Program.FindPath("ScenarioQuestMap/chapterName")?.GetComponent<UnityEngine.UI.Text>().text == "chapter_3011_1_2" && Program.FindPath("ScenarioQuestMap/map/baseMapIcon(4301021)") != null, 60));
+				Program.Call("ScenarioQuestMapUIView", "OnChapterList", new string[0]);
+				Assert.True(Until(() => Program.FindPath("ScenarioChapterListPopup(Clone)/content/elementTemplate(Clone)") != null, 30));
+				Transform content = Program.FindPath("ScenarioChapterListPopup(Clone)/content").transform;
+				var rows = Enumerable.Range(0, content.childCount).Select(_i => content.GetChild(_i)).Where(_r => _r.gameObject.activeSelf).ToList();
+				Assert.Equal(new[] { "chapter_3011_1_1", "chapter_3011_1_2" }, rows.Select(_r => _r.Find("Text").GetComponent<UnityEngine.UI.Text>().text));
+				Assert.Equal(new[] { true, false }, rows.Select(_r => _r.Find("Complete").gameObject.activeSelf));
+				Program.Execute("quit", TextWriter.Null);
+			}
+		}
 	}
 }
