@@ -71,7 +71,11 @@ namespace Saga.Tests
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
+	}
 
+	/// <summary>A scenario event's map from its banner, and its chapter list in order with the completed ones marked.</summary>
+	public class ScenarioQuestJobTests : IClassFixture<World>
+	{
 		[Fact]
 		public void TheScenarioEventsMapAndItsChapterList()
 		{
