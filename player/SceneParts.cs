@@ -105,6 +105,7 @@ namespace SagaPlayer
 			{ "ScenarioQuestDetail", "", "Saga.ScenarioQuestDetailUIView" },
 			// the battle's chest (an enemy's drop) opens in its child
 			{ "QuestBattle/TresureBox", "holybox", "Saga.TresureChildView" },
+			{ "ScenarioChapterListPopup", "", "Saga.ScenarioChapterListUIView" },
 		};
 
 		/// <summary>Gives each scene, once loaded, the parts of the table, and the prefabs theirs.</summary>
