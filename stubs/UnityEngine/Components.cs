@@ -556,7 +556,8 @@ namespace UnityEngine
 	//   any other non-loop state of the table goes back to the default "wait" at its end, except "down" (the defeat) and "Open", which stay;
 	// - a state's behaviour gets OnStateEnter/Update/Exit; its clip's events are sent (SendMessage) at their normalized time.
 	// The chest's (beside a TresureChildView) starts in Appear once active; ">X" moves a state to X at its end, or at once on
-	// the trigger X's row names (OnOpen); the Open clip's events end the chest.
+	// the trigger X's row names (OnOpen); the Open clip's events end the chest. The result view's triggers "star" and "win" ("*")
+	// enter its row from any state, and it stays; "Name=N" sends N with the event (CheckStarNumFromAnimation for each star lit).
 	public class Animator : Behaviour
 	{
 		// state, "state" values entering it, behaviour, event@normalized time
@@ -570,6 +571,7 @@ namespace UnityEngine
 			new[] { "down", "", "", "OnDownFade@1" }, new[] { "win", "17", "" }, new[] { "win_loop", "18", "CharacterBaseStateWinLoop" },
 			new[] { "wait_switch", "", "" },
 			new[] { "Appear", "", "", ">Wait" }, new[] { "Wait", "", "", ">Open" }, new[] { "Open", "OnOpen", "", "OnFadeStart@1", "OnFadeEnd@1" },
+			new[] { "Result", "*star,*win", "", "PlayStarSE@0.2", "CheckStarNumFromAnimation=1@0.2", "PlayStarSE@0.5", "CheckStarNumFromAnimation=2@0.5", "PlayStarSE@0.8", "CheckStarNumFromAnimation=3@0.8" },
 		};
 		static readonly List<Animator> playing = new List<Animator>();
 		readonly Dictionary<string, StateMachineBehaviour> behaviours = new Dictionary<string, StateMachineBehaviour>();
@@ -601,14 +603,14 @@ namespace UnityEngine
 			string[] row = current;
 			for (int i = 3; i < row.Length && row[i][0] != '>'; i++)
 			{
-				string[] ev = row[i].Split('@');
+				string[] ev = row[i].Split('@'), arg = ev[0].Split('=');
 				float t = float.Parse(ev[1], System.Globalization.CultureInfo.InvariantCulture);
-				if (before < t && played >= t && lastEvent <= t) { lastEvent = t; SendMessage(ev[0], SendMessageOptions.DontRequireReceiver); }
+				if (before < t && played >= t && lastEvent <= t) { lastEvent = t; SendMessage(arg[0], arg.Length > 1 ? (object)int.Parse(arg[1]) : null, SendMessageOptions.DontRequireReceiver); }
 			}
 			if (row != current) return;
 			StateMachineBehaviour b = Behaviour(row);
 			if (b != null) { b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0); b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0, new Experimental.Director.AnimatorControllerPlayable()); }
-			if (row != current || played < 1f || row[0].EndsWith("_loop") || row[0] == "wait" || row[0] == "down" || row[0] == "Open") return;
+			if (row != current || played < 1f || row[0].EndsWith("_loop") || row[0] == "wait" || row[0] == "down" || row[0] == "Open" || row[1].StartsWith("*")) return;
 			Enter(row.Length > 3 && row[3][0] == '>' ? Row(row[3].Substring(1)) : Row(row[0] + "_loop") ?? Row("wait"));
 		}
 
@@ -724,7 +726,7 @@ namespace UnityEngine
 		public void SetInteger(int id, int value) { parametersBacking[id] = value; }
 		public int GetInteger(string name) { return Get(Key(name), 0); }
 		public int GetInteger(int id) { return Get(id, 0); }
-		public void SetTrigger(string name) { parametersBacking[Key(name)] = true; foreach (string[] r in graph) if (r[1] == name && current != null && current.Length > 3 && current[3] == ">" + r[0]) { Enter(r); return; } }
+		public void SetTrigger(string name) { parametersBacking[Key(name)] = true; foreach (string[] r in graph) if (Array.IndexOf(r[1].Split(','), "*" + name) >= 0 || r[1] == name && (current != null && current.Length > 3 && current[3] == ">" + r[0])) { Enter(r); return; } }
 		public void SetTrigger(int id) { parametersBacking[id] = true; }
 		public void ResetTrigger(string name) { parametersBacking[Key(name)] = false; }
 		public void ResetTrigger(int id) { parametersBacking[id] = false; }
