@@ -175,13 +175,25 @@ namespace StandIn.Server
 			Log("version control " + VersionControlUrl + ", auth " + AuthUrl + ", game " + GameUrl + ", connect battle " + ConnectBattleUrl + ", resources " + ResourceUrl);
 		}
 
+		private static readonly Random ports = new Random();
+
+		// a free port below the range the system hands to outgoing connections, so that no client
+		// socket takes it between this check and the servers' start
 		private static int FreePort()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
+			while (true)
+			{
+				int port;
+				lock (ports) port = ports.Next(20000, 32000);
+				try
+				{
+					var listener = new TcpListener(IPAddress.Loopback, port);
+					listener.Start();
+					listener.Stop();
+					return port;
+				}
+				catch (SocketException) { }
+			}
 		}
 
 		/// <summary>Closes every connection and stops listening.</summary>
