@@ -66,19 +66,25 @@ namespace StandIn.Server
 				{
 					return null;
 				}
-				var enemies = new List<object>();
-				foreach (object wave in Wire.List(quest["waves"]))
-				{
-					enemies.AddRange(Wire.List(wave));
-				}
-				quest.Remove("waves");
-				quest["enemies"] = enemies;
-				foreach (KeyValuePair<string, object> pair in info)
-				{
-					quest[pair.Key] = pair.Value;
-				}
-				return quest;
+				return Detail(quest, info);
 			}
+		}
+
+		/// <summary>A quest's data with its waves' enemies in one list, and its entry of the map.</summary>
+		private static Dictionary<string, object> Detail(Dictionary<string, object> _quest, Dictionary<string, object> _info)
+		{
+			var enemies = new List<object>();
+			foreach (object wave in Wire.List(_quest["waves"]))
+			{
+				enemies.AddRange(Wire.List(wave));
+			}
+			_quest.Remove("waves");
+			_quest["enemies"] = enemies;
+			foreach (KeyValuePair<string, object> pair in _info)
+			{
+				_quest[pair.Key] = pair.Value;
+			}
+			return _quest;
 		}
 
 		/// <summary>

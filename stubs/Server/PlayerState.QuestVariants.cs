@@ -215,18 +215,7 @@ namespace StandIn.Server
 			{
 				return null;
 			}
-			var enemies = new List<object>();
-			foreach (object wave in Wire.List(quest["waves"]))
-			{
-				enemies.AddRange(Wire.List(wave));
-			}
-			quest.Remove("waves");
-			quest["enemies"] = enemies;
-			foreach (KeyValuePair<string, object> pair in _info)
-			{
-				quest[pair.Key] = pair.Value;
-			}
-			return quest;
+			return Detail(quest, _info);
 		}
 
 		/// <summary>
