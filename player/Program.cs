@@ -75,9 +75,9 @@ namespace SagaPlayer
 			{ "ConnectBattle QuestBattle", "ResultCameraTarget", "" },
 			{ "ConnectBattle QuestBattle", "ResultCamera01", "" },
 			{ "ConnectBattle QuestBattle", "ResultCamera02", "" },
-			{ "QuestBattle", "UltimateBurst", "" },
-			{ "QuestBattle", "BurstCameraTarget", "" },
-			{ "QuestBattle", "BurstCamera", "UnityEngine.Camera" },
+			{ "ConnectBattle QuestBattle", "UltimateBurst", "" },
+			{ "ConnectBattle QuestBattle", "BurstCameraTarget", "" },
+			{ "ConnectBattle QuestBattle", "BurstCamera", "UnityEngine.Camera" },
 			{ "QuestBattle", "BattleWorld", "Saga.BattleWorldView" },
 		};
 

@@ -13,6 +13,9 @@ namespace Saga
 		public ConnectBattleController controller;
 		public ConnectBattleModel model;
 		public ConnectBattleLocalMode localMode;
+		private Dictionary<string, object> data;
+		private int roomId;
+		private bool battling;
 
 		/// <summary>
 		/// Starts the battle of the room the party formation fixed: the controller on a new model, then the room
@@ -21,7 +24,7 @@ namespace Saga
 		protected override void Start()
 		{
 			base.Start();
-			Dictionary<string, object> data = SceneManager.Instance.LoadSceneData(SceneManager.SceneId.CONNECT_BATTLE) as Dictionary<string, object>;
+			data = SceneManager.Instance.LoadSceneData(SceneManager.SceneId.CONNECT_BATTLE) as Dictionary<string, object>;
 			model = new ConnectBattleModel();
 			localMode.Initialize(this);
 			if (!data.ContainsKey("room_id"))
@@ -55,23 +58,119 @@ namespace Saga
 			{
 				yield return null;
 			}
-			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM, new Dictionary<string, object>() { { "room_id", _roomId } }, 30));
+			roomId = _roomId;
+			List<int> characterIds = (data["characters"] as List<Character>).ConvertAll(_character => _character.characterId);
+			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM, new Dictionary<string, object>() { { "room_id", _roomId }, { "characters", characterIds } }, 30));
 		}
 
-		/// <summary>The room's members take their seats (the player's own is local); then the scene shows.</summary>
+		/// <summary>
+		/// The room's members take their seats (the player's own is local) with their characters, the enemies
+		/// and the boss take the field; then the scene shows and the battle is started on the server.
+		/// </summary>
 		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM)]
 		public PacketResult ReceiveJoinRoom(IMessage _msg)
 		{
-			List<object> members = _msg.MessageData["members"] as List<object>;
+			StartCoroutine(TakeTheField(_msg.MessageData));
+			return PacketResult.SUCCESS;
+		}
+
+		private IEnumerator TakeTheField(Dictionary<string, object> _room)
+		{
+			List<object> members = _room["members"] as List<object>;
+			List<object> enemies = _room["enemies"] as List<object>;
+			List<string> paths = new List<string>() { BattleConst.AILMENT_ICON_PATH, BattleConst.ULTIMATE_ICON_PATH };
+			foreach (object member in members)
+			{
+				paths.AddRange(((member as Dictionary<string, object>)["characters"] as List<object>).ConvertAll(_character => Character.GetModelPrefabPath(Character.Create((Dictionary<string, object>)_character))));
+			}
+			paths.AddRange(enemies.ConvertAll(_character => Character.GetModelPrefabPath(Character.Create((Dictionary<string, object>)_character))));
+			ResourceManager resources = Singleton<ResourceManager>.Instance;
+			foreach (string path in paths)
+			{
+				resources.GetAssetBundle(path, AssetType.COMMON);
+				while (resources.GetLoadingState(path) == Frog.AssetBundles.AssetBundleManager.LoadingState.IN_QUEUE || resources.GetLoadingState(path) == Frog.AssetBundles.AssetBundleManager.LoadingState.LOADING)
+				{
+					yield return null;
+				}
+			}
 			for (int i = 0; i < members.Count; i++)
 			{
 				Dictionary<string, object> member = (Dictionary<string, object>)members[i];
 				int playerId = member["player_id"].ToInt();
 				bool isLocal = playerId == GameManager.GetPlayer().playerId;
-				model.AddNewPlayer(playerId, new ConnectBattlePlayer(isLocal, playerId, member["name"].ToString(), member["level"].ToInt(), i, 0, 0, true));
+				List<Character> characters = (member["characters"] as List<object>).ConvertAll(_character => Character.Create((Dictionary<string, object>)_character));
+				ConnectBattlePlayer player = new ConnectBattlePlayer(isLocal, playerId, member["name"].ToString(), member["level"].ToInt(), i, 0, 0, true, characters[0].connectParameters.isNpc);
+				model.AddNewPlayer(playerId, player);
+				if (isLocal)
+				{
+					model.localPlayer = player;
+				}
 				model.CreatePlayerInfo(playerId, member["name"].ToString(), member["level"].ToInt(), 0, 0, isLocal, i);
+				for (int j = 0; j < characters.Count; j++)
+				{
+					player.AddNewCharacter(characters[j]);
+					player.AddNewActor(characters[j].connectParameters.actorId, model.CreatePlayerCharacter(i, j, characters[j], isLocal, data["event_id"].ToInt(), player.IsNpc));
+				}
 			}
+			model.SetMasterClient(_room["master_player_id"].ToInt());
+			foreach (object enemy in enemies)
+			{
+				Actor actor = model.CreateEnemyCharacter(Character.Create((Dictionary<string, object>)enemy));
+				CharacterBaseModel enemyModel = (CharacterBaseModel)actor.model;
+				if (enemyModel.IsBoss())
+				{
+					model.CreateBossIcon(enemyModel, enemyModel.info.hp, 0, 0);
+				}
+			}
+			controller.InitUltimateburstController();
+			string effectPath = "Additional/Battle/Battle_UIEffects";
+			bool effectLoaded = !resources.IsExist(effectPath);
+			if (!effectLoaded)
+			{
+				resources.GetAssetBundle(effectPath, AssetType.COMMON, true, (UnityEngine.Object _effect) =>
+				{
+					controller.SetBattleEffect((Instantiate(_effect) as GameObject).GetComponent<Animator>());
+					effectLoaded = true;
+				});
+			}
+			while (!effectLoaded)
+			{
+				yield return null;
+			}
+			model.BattleTime = _room["battle_time"].ToInt();
 			LoadingManager.Instance.FadeIn();
+			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_START, new Dictionary<string, object>() { { "room_id", roomId } }, 30));
+		}
+
+		/// <summary>The battle starts: the members ready, the timer runs and the controller plays each frame.</summary>
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_START)]
+		public PacketResult ReceiveStart(IMessage _msg)
+		{
+			for (int i = 0; i < model.PlayerCount; i++)
+			{
+				model.Players[i].ChangeState(BattleConst.ConnectBattlePlayerState.READY);
+			}
+			controller.StartTimer();
+			controller.ExecuteBattleEffect("battle_start");
+			battling = true;
+			return PacketResult.SUCCESS;
+		}
+
+		protected override void Update()
+		{
+			base.Update();
+			if (battling)
+			{
+				controller.Run(false);
+			}
+		}
+
+		/// <summary>The server ends the battle (the boss defeated, the party defeated or the time up): its result is shown.</summary>
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_FINISH_NOTIFICATION)]
+		public PacketResult ReceiveFinish(IMessage _msg)
+		{
+			battling = false;
+			controller.ShowResultView((BattleConst.Judge)_msg.MessageData["judge"].ToInt(), this, _msg.MessageData["rewards"] as Dictionary<string, object>);
 			return PacketResult.SUCCESS;
 		}
 
