@@ -10,7 +10,8 @@ namespace Saga.Tests
 	/// <summary>
 	/// The connect battle rooms against the stand-in servers: the badge's first match has an unusable address
 	/// ("invalid_connectbattle", then home); the next reserves a seat in the open room, the party's start
-	/// fixes it and the battle scene seats the room's members from data/connectbattle.json; a new entry from the
+	/// fixes it and the battle scene seats the room's members from data/connectbattle.json, makes their characters and the
+	/// event's enemies and plays to the server's end of the battle; a new entry from the
 	/// event's party gets a room of its own, and the history lists the rooms.
 	/// </summary>
 	public class ConnectBattleJobTests : IClassFixture<World>
@@ -41,6 +42,11 @@ namespace Saga.Tests
 				Assert.Equal(Wire.List(room["members"]).Select(m => Wire.Str(Wire.Map(m)["name"])).OrderBy(n => n), seated.OrderBy(n => n));
 				Assert.Equal(true, Wire.Map(Wire.List(room["members"]).Last())["fixed"]);
 				Assert.Equal(7002, Wire.Int(servers.State.Section("connect_battle_joining_room")["room_id"]));
+				// The fighters made from the join answer play to the server's end of it (the boss or the party defeated), which the result view shows.
+				Assert.Equal(5, UnityEngine.Object.FindObjectOfType<ConnectBattleMain>().model.Players.Sum(p => p.ActorCount));
+				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"])["state_party"]) != 0, 120));
+				int end = Wire.Int(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"])["state_party"]);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath(end == PlayerState.CONNECT_BATTLE_WON ? "resultView/Win/Victory" : "resultView/Failed/Failed") != null, 30));
 
 				// A new entry from the event's party: the game server makes its room (the player alone) and the scene joins it; the history lists both rooms.
 				SagaPlayer.Program.Execute("load Event", TextWriter.Null);
@@ -62,6 +68,7 @@ namespace Saga.Tests
 				var creators = servers.State.ConnectBattleHistory().Select(h => Wire.Str(Wire.Map(h)["creator_name"])).ToList();
 				Assert.Equal(new[] { "Stand-in Player", "Aldo" }, creators);
 				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectsOfType<ConnectBattleHistoryUIView>().Select(v => v.transform.Find("textPlayerName").GetComponent<UnityEngine.UI.Text>().text).Where(t => t != "").OrderBy(t => t).SequenceEqual(creators.OrderBy(t => t)), 10));
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<ConnectBattleHistoryUIView>(), v => v.transform.Find("textPlayerName").GetComponent<UnityEngine.UI.Text>().text == "Aldo" && v.transform.Find(end == PlayerState.CONNECT_BATTLE_WON ? "victoryIcon" : "defeatIcon").gameObject.activeSelf);
 				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
 		}
