@@ -92,6 +92,11 @@ namespace Saga
 			StartCoroutine(Initialize());
 		}
 
+		private void Update()
+		{
+			UpdateCoolDownTimer();
+		}
+
 		public virtual IEnumerator Initialize(bool _initScene = true)
 		{
 			arena = new Arena(this);

@@ -149,6 +149,8 @@ namespace UnityEngine
 			Type ownerType = owner == null ? f.DeclaringType : owner.GetType();
 			Type kind = CastOf(ownerType, f) ?? Kind(type, ownerType);
 			if (Instantiates(ownerType, f)) owner = null;
+			// a plain Object the scene sets is a prefab, outside the scene: a blank one, as Resources.Load gives it
+			if (kind == typeof(Object)) { kind = typeof(GameObject); owner = null; }
 			// an object whose parent the code reaches (to hide a title bar, a frame) sits in an object of its own
 			if (owner != null && Parented(ownerType, f))
 			{
