@@ -50,6 +50,14 @@ namespace Saga.Tests
 				int rivalRank = Wire.Int(Wire.Map(Wire.List(servers.State.ArenaInfo("arena")["rivals"])[1])["ranking"]);
 				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
 				Assert.True(Until(() => Wire.Int(servers.State.ArenaInfo("arena")["ranking"]) == rivalRank && Wire.Long(servers.State.ArenaInfo("arena")["cool_down_time"]) > 0, 120));
+				// back on the arena, the rival shows the rank read back (the player's old one); a start in the cool down is refused
+				int ownRank = Wire.Int(Wire.Map(Wire.List(servers.State.ArenaInfo("arena")["rivals"])[1])["ranking"]);
+				Assert.True(Until(() => GameManager.GetPlayer().arenaHighestRanking == rivalRank, 30));
+				Program.Call("BattleUIView", "OnNextButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Arena" && UnityEngine.Object.FindObjectOfType<ArenaUIView>().IsInitialized && !LoadingShown() && Shows(ownRank.ToString()), 60));
+				Program.Call("ArenaUIView", "PressBattleStart", new[] { "1" });
+				Assert.True(Until(() => Shows("error_connection"), 10));
+				Program.Tap("Buttons/Button");
 
 				Program.Execute("load GrandArena", TextWriter.Null);
 				Assert.True(Until(() => ActiveScene() == "GrandArena" && UnityEngine.Object.FindObjectOfType<GrandArenaUIView>().IsInitialized && !LoadingShown(), 30));
