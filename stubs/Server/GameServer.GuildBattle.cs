@@ -148,15 +148,17 @@ namespace StandIn.Server
 			Push(PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_SITUATION_CHANGE_NOTIFICATION, new Dictionary<string, object>() { { "map_update_info", update } });
 		}
 
-		/// <summary>The battle's end (key and judge, encrypted) read back; the map's change pushed (6344).</summary>
+		/// <summary>The battle's end (key and judge, encrypted) read back, a win's rewards answered ("results"); the map's change pushed (6344).</summary>
 		[Packet(8017)]
 		private void GuildBattleBattleEnd(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
 			Dictionary<string, object> end = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
 			Dictionary<string, object> update;
-			int state = State.EndGuildBattleCell(Wire.Str(Wire.Get(end, "gbk")), Wire.Int(Wire.Get(end, "judge")), out update);
+			var results = new List<object>();
+			int state = State.EndGuildBattleCell(Wire.Str(Wire.Get(end, "gbk")), Wire.Int(Wire.Get(end, "judge")), results, out update);
 			_reply["state_code"] = (long)state;
-			servers.Log(socket.Name + ": guild battle end on cell " + Wire.Get(end, "target_cell_id") + ", judge " + Wire.Get(end, "judge") + " -> state " + state);
+			_reply["results"] = results;
+			servers.Log(socket.Name + ": guild battle end on cell " + Wire.Get(end, "target_cell_id") + ", judge " + Wire.Get(end, "judge") + " -> state " + state + ", results " + Wire.ToJson(results));
 			if (state == StateConst.STATE_OK)
 			{
 				Push(PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_SITUATION_CHANGE_NOTIFICATION, new Dictionary<string, object>() { { "map_update_info", update } });

@@ -115,10 +115,10 @@ namespace StandIn.Server
 		/// <summary>
 		/// The battle the player entered ends (its key, the judge): refused for a key of no entry
 		/// (8021). A win defeats the rival on the cell (its hp 0) and the map's completion grows by
-		/// "complete_rate_per_player"; else the cell can be attacked again. Returns the state code
-		/// and, when ended, the map's update.
+		/// "complete_rate_per_player" and "win_rewards" are given (listed in _results); else the cell
+		/// can be attacked again. Returns the state code and, when ended, the map's update.
 		/// </summary>
-		public int EndGuildBattleCell(string _key, int _judge, out Dictionary<string, object> _update)
+		public int EndGuildBattleCell(string _key, int _judge, List<object> _results, out Dictionary<string, object> _update)
 		{
 			_update = null;
 			lock (gate)
@@ -139,6 +139,11 @@ namespace StandIn.Server
 				{
 					Wire.List(map["objects"]).ConvertAll(Wire.Map).Find(_object => Wire.Int(_object["cell_id"]) == Wire.Int(cell["cell_id"]))["hp_total"] = 0L;
 					map["complete_rate"] = Math.Min(100L, Wire.Long(map["complete_rate"]) + Wire.Long(Wire.Get(battle, "complete_rate_per_player")));
+					foreach (Dictionary<string, object> reward in Wire.List(Wire.Get(battle, "win_rewards")).ConvertAll(Wire.Map))
+					{
+						AddReward(Wire.Int(reward["type"]), Wire.Int(reward["id"]), Wire.Long(reward["amount"]));
+						_results.Add(Wire.Copy(reward));
+					}
 				}
 				_update = MapUpdate(map, cell);
 				return StateConst.STATE_OK;

@@ -10,12 +10,13 @@ namespace Saga.Tests
 	/// <summary>
 	/// The guild battle reached from the home screen by a player of a guild against the stand-in
 	/// servers: the home banner and the screen show the open battle and its time left, the rival's
-	/// map and its players, a rival's cell opens the battle's party, and its entry locks the cell.
+	/// map and its players, a rival's cell opens the battle's party; its entry spends the points,
+	/// the battle is won and the map reads the cell back defeated; with no points left an attack is refused.
 	/// </summary>
 	public class GuildBattleJobTests : IClassFixture<World>
 	{
 		[Fact]
-		public void OpenBattleShowsItsTimeTheRivalsMapAndARivalsCellOpensTheParty()
+		public void OpenBattleShowsItsTimeTheRivalsMapAndAWonBattleDefeatsTheCell()
 		{
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-guildbattle-" + Guid.NewGuid().ToString("N"));
 			PlayerLoop.FixedFrameTime = 1f / 30f;
@@ -44,18 +45,26 @@ namespace Saga.Tests
 				Program.Call("GuildBattleBattleDetailView", "OnClickBattleStart", new string[0]);
 				Assert.True(StartPathTests.Until(() => Program.FindPath("view/partyFormation") != null, 10));
 
-				// the entry (8016) with one character spends the points the data names and locks the cell, which the map reads back in battle
-				Program.Tap("unlockedGrid/IconChara(Clone)");
+				Func<long> held = () => Wire.Long(Wire.Get(Wire.Map(Wire.Get(servers.State.Section("items"), "1001")), "amount"));
+				long before = held();
+				// the entry (8016) with three characters spends the points the data names and locks the cell; the battle, on auto, is won (8017)
+				foreach (string n in new[] { "0", "1", "2" }) Program.Tap("unlockedGrid/IconChara(Clone)#" + n);
 				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Map(servers.State.GuildBattle()["attack_player_info"])["active_block_count"]) == 3 - 1
-					&& UnityEngine.Object.FindObjectOfType<GuildBattleBattleController>() is GuildBattleBattleController battle && !battle.waiting, 30));
-				Program.Execute("load Home", TextWriter.Null);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 60));
-				Program.Call("HomeMain", "PressGuildBattleButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectOfType<GuildBattleMain>()?.mapData != null, 30));
-				GuildBattleMapCellData cell = UnityEngine.Object.FindObjectOfType<GuildBattleMain>().mapData.GetCellData(2);
-				Assert.Equal(GuildBattleConst.CellState.InBattle, cell.state.state);
-				Assert.Equal(servers.State.PlayerId, cell.state.lockPlayer.playerId);
+				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Map(servers.State.GuildBattle()["attack_player_info"])["active_block_count"]) == 1 - 1
+					&& UnityEngine.Object.FindObjectOfType<GuildBattleBattleController>() is GuildBattleBattleController battle && !battle.waiting && battle.uiView.notify != null, 30));
+				Assert.Equal("ok", Program.Call("QuestBattleScene/controller/uiView", "OnAutoButton", new string[0]));
+				Assert.True(StartPathTests.Until(() => Program.FindPath("ResultView/Win/ButtnNext") != null, 300));
+				Program.Call("QuestBattleScene/controller/uiView", "OnNextButton", new string[0]);
+				// back on the map the cell reads back defeated, the completion grown, the points spent, the reward held
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "GuildBattle" && GuildJobTests.Text("progressView/completeRateText") == "40%" && !StartPathTests.LoadingShown(), 60));
+				Assert.Equal(GuildBattleConst.CellState.Defeat, UnityEngine.Object.FindObjectOfType<GuildBattleMain>().mapData.GetCellData(2).state.state);
+				Assert.Equal("0/5", GuildJobTests.Text("userInfoView/actionPointText"));
+				Assert.Equal(before + 2, held());
+				// with no points left the next rival's attack is refused on the map
+				Program.Call("GuildMapCellView#3", "OnCellClick", new string[0]);
+				Assert.True(StartPathTests.Until(() => GuildJobTests.Text("battleDetailView/rivalNameText") == "Dalia" && !StartPathTests.LoadingShown(), 10));
+				Program.Call("GuildBattleBattleDetailView", "OnClickBattleStart", new string[0]);
+				Assert.Equal("message_not_enough_action_point", GuildJobTests.Text("GuildBattleHowToGet(Clone)/Message"));
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
