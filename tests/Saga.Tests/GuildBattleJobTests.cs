@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using StandIn.Server;
 using UnityEngine;
@@ -15,23 +16,38 @@ namespace Saga.Tests
 	/// </summary>
 	public class GuildBattleJobTests : IClassFixture<World>
 	{
-		[Fact]
-		public void OpenBattleShowsItsTimeTheRivalsMapAndAWonBattleDefeatsTheCell()
+		/// <summary>A player of the guild that takes anyone boots against the servers and opens the guild battle's map.</summary>
+		internal static void ToMap(StandInServers servers)
 		{
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-guildbattle-" + Guid.NewGuid().ToString("N"));
 			PlayerLoop.FixedFrameTime = 1f / 30f;
+			// the player is in the guild that takes anyone
+			Assert.Equal(StateConst.STATE_OK, servers.State.EnrollGuild(30001, false));
+			Program.Boot(servers);
+			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
+			Program.Call("StartMain", "OnStartButton", new string[0]);
+			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
+			Assert.NotNull(Program.FindPath("guildBattleBanner/bannerStateOpen"));
+
+			Assert.Equal("ok", Program.Call("HomeMain", "PressGuildBattleButton", new string[0]));
+			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "GuildBattle" && GuildJobTests.Text("view/guildFlag/guildNameText") != null && !StartPathTests.LoadingShown(), 30));
+		}
+
+		/// <summary>The rival player's cell 2: its detail, then its attack's party.</summary>
+		internal static void ToParty()
+		{
+			Program.Call("GuildMapCellView#1", "OnCellClick", new string[0]);
+			Assert.True(StartPathTests.Until(() => GuildJobTests.Text("battleDetailView/rivalNameText") == "Corvin" && !StartPathTests.LoadingShown(), 10));
+			Program.Call("GuildBattleBattleDetailView", "OnClickBattleStart", new string[0]);
+			Assert.True(StartPathTests.Until(() => Program.FindPath("view/partyFormation") != null, 10));
+		}
+
+		[Fact]
+		public void OpenBattleShowsItsTimeTheRivalsMapAndAWonBattleDefeatsTheCell()
+		{
 			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
 			{
-				// the player is in the guild that takes anyone
-				Assert.Equal(StateConst.STATE_OK, servers.State.EnrollGuild(30001, false));
-				Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
-				Assert.NotNull(Program.FindPath("guildBattleBanner/bannerStateOpen"));
-
-				Assert.Equal("ok", Program.Call("HomeMain", "PressGuildBattleButton", new string[0]));
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "GuildBattle" && GuildJobTests.Text("view/guildFlag/guildNameText") != null && !StartPathTests.LoadingShown(), 30));
+				ToMap(servers);
 				GuildBattleMain main = UnityEngine.Object.FindObjectOfType<GuildBattleMain>();
 				Assert.Equal(GuildBattleConst.BattleState.Open, main.battleState);
 				Assert.InRange((main.battleEndTime - TimeUtil.UtcNow).TotalSeconds, 10800 - 120, 10800);
@@ -40,10 +56,7 @@ namespace Saga.Tests
 				Assert.Equal("20%", GuildJobTests.Text("progressView/completeRateText"));
 				Assert.Equal(20003, main.mapData.GetObjectDataFromCellId(2).player.playerId);
 
-				Program.Call("GuildMapCellView#1", "OnCellClick", new string[0]);
-				Assert.True(StartPathTests.Until(() => GuildJobTests.Text("battleDetailView/rivalNameText") == "Corvin" && !StartPathTests.LoadingShown(), 10));
-				Program.Call("GuildBattleBattleDetailView", "OnClickBattleStart", new string[0]);
-				Assert.True(StartPathTests.Until(() => Program.FindPath("view/partyFormation") != null, 10));
+				ToParty();
 
 				Func<long> held = () => Wire.Long(Wire.Get(Wire.Map(Wire.Get(servers.State.Section("items"), "1001")), "amount"));
 				long before = held();
@@ -65,6 +78,30 @@ namespace Saga.Tests
 				Assert.True(StartPathTests.Until(() => GuildJobTests.Text("battleDetailView/rivalNameText") == "Dalia" && !StartPathTests.LoadingShown(), 10));
 				Program.Call("GuildBattleBattleDetailView", "OnClickBattleStart", new string[0]);
 				Assert.Equal("message_not_enough_action_point", GuildJobTests.Text("GuildBattleHowToGet(Clone)/Message"));
+				Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
+
+	public class GuildBattleRefusalTests : IClassFixture<World>
+	{
+		/// <summary>The server refuses an entry when the points were spent meanwhile (8027); the client says so and goes back to the map.</summary>
+		[Fact]
+		public void EntryWithThePointsSpentIsRefused()
+		{
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			{
+				GuildBattleJobTests.ToMap(servers);
+				GuildBattleJobTests.ToParty();
+				Dictionary<string, object> update;
+				// the player's last point is spent on cell 4 elsewhere while the party is open
+				Assert.Equal(StateConst.STATE_OK, servers.State.EnterGuildBattleCell(4, new List<int>(), out update));
+				Program.Tap("unlockedGrid/IconChara(Clone)");
+				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("\"error_connection\""), 30));
+				Program.Tap("Buttons/Button");
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "GuildBattle" && GuildJobTests.Text("userInfoView/actionPointText") == "0/5" && !StartPathTests.LoadingShown(), 60));
+				Assert.Equal(GuildBattleConst.CellState.EnableBattle, UnityEngine.Object.FindObjectOfType<GuildBattleMain>().mapData.GetCellData(2).state.state);
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
