@@ -313,7 +313,8 @@ namespace Saga
 				if (_targetPlayerId != 0) {
 					_commandData.Add("target_player_id", _targetPlayerId);
 				}
-				Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(5012, _commandData, 30));
+				// a copy: the manager refills its packet each frame, and a bridge waiting for the last one's answer is packed when it goes
+				Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(5012, new Dictionary<string, object>(_commandData), 30));
 			}
 		}
 

@@ -44,8 +44,8 @@ namespace Saga.Tests
 				Assert.Equal(7002, Wire.Int(servers.State.Section("connect_battle_joining_room")["room_id"]));
 				// The fighters made from the join answer play to the server's end of it (the boss or the party defeated), which the result view shows.
 				Assert.Equal(5, UnityEngine.Object.FindObjectOfType<ConnectBattleMain>().model.Players.Sum(p => p.ActorCount));
-				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"])["state_party"]) != 0, 120));
-				int end = Wire.Int(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"])["state_party"]);
+				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Get(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"]), "state_party")) != 0, 120));
+				int end = Wire.Int(Wire.Get(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"]), "state_party"));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath(end == PlayerState.CONNECT_BATTLE_WON ? "resultView/Win/Victory" : "resultView/Failed/Failed") != null, 30));
 
 				// A new entry from the event's party: the game server makes its room (the player alone) and the scene joins it; the history lists both rooms.
