@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using StandIn.Server;
 using UnityEngine;
 using Xunit;
 using PartyType = Saga.CharacterConst.PartyType;
@@ -241,6 +243,64 @@ namespace Saga.Tests
 			finally
 			{
 				UnityEngine.Object.Destroy(controller.gameObject);
+			}
+		}
+	}
+	/// <summary>
+	/// The boss quest (issue 30) in the run that cleared the quest before it (the second battle of one scene's
+	/// kind, whose first controller went with its scene): the boss's wave and gauge, the ultimate the player fires
+	/// when its gauge is full, and auto to the win, which gives the server's rewards of the quest.
+	/// </summary>
+	public class BossQuestJobTests : IClassFixture<World>
+	{
+		static BattleController Battle(int _questId)
+		{
+			SagaPlayer.Program.Tap("baseMapIcon(" + _questId + ")");
+			Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Call("QuestMapMain/questMap/questDetail", "QuestStart", new string[0]) == "ok", 20));
+			Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Call("PartyFormation2", "PressStartButton", new string[0]) == "ok", 20));
+			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "QuestBattle", 20));
+			BattleController battle = UnityEngine.Object.FindObjectOfType<QuestBattleScene>().controller;
+			Assert.True(StartPathTests.Until(() => battle.model != null && battle.model.currentWavePhase == BattleConst.QuestBattleWavePhase.BATTLE_WAVE_MAIN, 60));
+			return battle;
+		}
+
+		[Fact]
+		public void BossWaveTakesTheUltimateAndFallsToAuto()
+		{
+			using (StandInServers servers = StartPathTests.Home("bossquest"))
+			{
+				var boss = (Dictionary<string, object>)Wire.List(Wire.List(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["waves"])[0])[0];
+				SagaPlayer.Program.Call("HomeMain", "PressQuestButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Tap("Buttons/Button").StartsWith("tapped"), 20));
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("baseMapIcon(10103)") != null, 60));
+				BattleController battle = Battle(10103);
+				SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("ResultView/Win/ButtnNext") != null, 120));
+				SagaPlayer.Program.Call("BattleUIView", "OnNextButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("baseMapIcon(10104)/imageArrow") != null, 60));
+				long mana = Wire.Long(servers.State.Section("player")["mana"]);
+
+				battle = Battle(10104);
+				Assert.IsType<QuestBossBattleController>(battle);
+				CharacterBaseModel bossModel = (CharacterBaseModel)battle.model.GetBossActor().model;
+				Assert.Equal(Wire.Int(Wire.Get(Wire.Map(boss["base_parameters"]), "hp")), bossModel.info.hp);
+				UnityEngine.UI.Slider gauge = battle.uiView.bossHpGuage.GetComponent<UnityEngine.UI.Slider>();
+				Assert.True(StartPathTests.Until(() => gauge.value < 0.9f, 60), "the boss's gauge does not fall");
+				Assert.InRange(gauge.value, bossModel.currentHp / (float)bossModel.info.hp - 0.01f, 1f);
+
+				// the gauge full, its button turns the party's icons to their ultimates; a member's icon fires it
+				Assert.True(StartPathTests.Until(() => (int)battle.model.ultimatePoint == 100, 120), "the ultimate gauge does not fill");
+				SagaPlayer.Program.Call("BattleUIView", "OnCharacterModeChange", new string[0]);
+				CharacterUIView member = UnityEngine.Object.FindObjectsOfType<CharacterUIView>().First(v => ((CharacterBaseModel)battle.model.FindActor(v.ActorId).model).IsEnableSkill());
+				member.OnPointerUp();
+				Assert.Equal(BattleConst.QuestBattlePhase.ULTIMATE_BURST, battle.model.currentPhase);
+				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WAVE, 60), "the ultimate does not end");
+
+				SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WIN, 120), "the boss does not fall");
+				Assert.True(StartPathTests.Until(() => Wire.Long(servers.State.Section("player")["mana"]) != mana, 30));
+				Assert.Equal(mana + Wire.Long(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["reward_mana"]), Wire.Long(servers.State.Section("player")["mana"]));
+				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
 		}
 	}
