@@ -65,9 +65,9 @@ namespace Saga.Tests
 				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Map(servers.State.GuildBattle()["attack_player_info"])["active_block_count"]) == 1 - 1
 					&& UnityEngine.Object.FindObjectOfType<GuildBattleBattleController>() is GuildBattleBattleController battle && !battle.waiting && battle.uiView.notify != null, 30));
-				Assert.Equal("ok", Program.Call("QuestBattleScene/controller/uiView", "OnAutoButton", new string[0]));
+				Assert.Equal("ok", Program.Call("BattleUIView", "OnAutoButton", new string[0]));
 				Assert.True(StartPathTests.Until(() => Program.FindPath("ResultView/Win/ButtnNext") != null, 300));
-				Program.Call("QuestBattleScene/controller/uiView", "OnNextButton", new string[0]);
+				Program.Call("BattleUIView", "OnNextButton", new string[0]);
 				// back on the map the cell reads back defeated, the completion grown, the points spent, the reward held
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "GuildBattle" && GuildJobTests.Text("progressView/completeRateText") == "40%" && !StartPathTests.LoadingShown(), 60));
 				Assert.Equal(GuildBattleConst.CellState.Defeat, UnityEngine.Object.FindObjectOfType<GuildBattleMain>().mapData.GetCellData(2).state.state);
