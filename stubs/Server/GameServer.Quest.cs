@@ -59,7 +59,7 @@ namespace StandIn.Server
 			var result = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
 			int judge = Wire.Int(Wire.Get(result, "cleared_quest"));
 			int star = Wire.Int(Wire.Get(result, "star"));
-			int state = State.EndQuest(Wire.Str(Wire.Get(result, "qk")), judge, star, Wire.List(Wire.Get(Wire.Map(Wire.Get(result, "party")), "own")));
+			int state = State.EndVariantQuest(Wire.Str(Wire.Get(result, "qk")), judge, star, Wire.List(Wire.Get(Wire.Map(Wire.Get(result, "party")), "own"))) ?? State.EndQuest(Wire.Str(Wire.Get(result, "qk")), judge, star, Wire.List(Wire.Get(Wire.Map(Wire.Get(result, "party")), "own")));
 			_reply["state_code"] = (long)state;
 			servers.Log(socket.Name + ": quest end judge " + judge + ", star " + star + " -> state " + state);
 			if (state == StateConst.STATE_OK)

@@ -145,12 +145,31 @@ namespace StandIn.Server
 		private void StartVariantQuest(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
 			Dictionary<string, object> battle;
-			_reply["state_code"] = (long)State.StartVariantQuest(Wire.Int(Wire.Get(_request, "quest_id")), out battle);
+			_reply["state_code"] = (long)State.StartVariantQuest(Wire.Int(Wire.Get(_request, "quest_id")), _request, out battle);
 			servers.Log(socket.Name + ": quest " + Wire.Get(_request, "quest_id") + " of kind " + Wire.Get(_request, "packet_type") + " started -> state " + _reply["state_code"] + ", stamina left " + Wire.Get(State.Section("player"), "stamina"));
 			if (battle != null)
 			{
 				_reply["enc"] = Convert.ToBase64String(QuestCipher().Encrypt(Wire.ToJson(battle)));
 				_reply["player"] = Wire.ToJson(State.Section("player"));
+			}
+		}
+
+		/// <summary>A scenario quest's end (6104) or a locked quest's (10005): the encrypted result read back as a quest's end is; the player, items and characters after the rewards.</summary>
+		[Packet(PacketConst.PK_SCENARIO_QUEST_END)]
+		[Packet(10005)]
+		private void VariantQuestEnd(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			var result = Wire.Map(Wire.FromJson(QuestCipher().Decrypt(Convert.FromBase64String(Wire.Str(Wire.Get(_request, "enc"))))));
+			int judge = Wire.Int(Wire.Get(result, "cleared_quest"));
+			int star = Wire.Int(Wire.Get(result, "star"));
+			int state = State.EndVariantQuest(Wire.Str(Wire.Get(result, "qk")), judge, star, Wire.List(Wire.Get(Wire.Map(Wire.Get(result, "party")), "own"))) ?? StateConst.STATE_WRONG_PARAMETERS;
+			_reply["state_code"] = (long)state;
+			servers.Log(socket.Name + ": variant quest end judge " + judge + ", star " + star + " -> state " + state);
+			if (state == StateConst.STATE_OK)
+			{
+				_reply["player"] = Wire.ToJson(State.Section("player"));
+				_reply["items"] = Wire.ToJson(State.Section("items"));
+				_reply["characters"] = Wire.ToJson(State.Section("characters"));
 			}
 		}
 

@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: the quest variants' state: the character quests' and scenario quests' chapters, the locked quests with the keys the player holds, and the star chests received.
 using System.Collections.Generic;
+using System.Linq;
+using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;
 
 namespace StandIn.Server
@@ -223,7 +225,7 @@ namespace StandIn.Server
 		/// ("items": each wave's enemies by id, "qk", "quest": the rewards and times). Refused when the
 		/// stamina is short.
 		/// </summary>
-		public int StartVariantQuest(int _questId, out Dictionary<string, object> _battle)
+		public int StartVariantQuest(int _questId, Dictionary<string, object> _place, out Dictionary<string, object> _battle)
 		{
 			lock (gate)
 			{
@@ -255,6 +257,48 @@ namespace StandIn.Server
 				}
 				quest.Remove("waves");
 				_battle = new Dictionary<string, object>() { { "items", waves }, { "qk", System.Guid.NewGuid().ToString("N") }, { "quest", quest } };
+				data["variant_play"] = new Dictionary<string, object>() { { "qk", _battle["qk"] }, { "packet_type", Wire.Get(_place, "packet_type") }, { "additional_id", Wire.Get(_place, "additional_id") }, { "chapter_id", Wire.Get(_place, "chapter_id") }, { "difficulty", Wire.Get(_place, "difficulty") }, { "quest_id", (long)_questId } };
+				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>
+		/// The end of the variant quest started with this key (null when the key is not a variant quest's): on a win
+		/// its entry reads back cleared with its best stars (a scenario's or character's chapter too, once all its
+		/// quests are), and it gives what a quest's clear gives.
+		/// </summary>
+		public int? EndVariantQuest(string _key, int _judge, int _star, List<object> _party)
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> play = Wire.Map(Wire.Get(data, "variant_play"));
+				if (play == null || Wire.Str(play["qk"]) != _key)
+				{
+					return null;
+				}
+				data.Remove("variant_play");
+				if (_judge != JUDGE_WIN)
+				{
+					return StateConst.STATE_OK;
+				}
+				string questId = Wire.Str(play["quest_id"]);
+				int packet = Wire.Int(play["packet_type"]);
+				Dictionary<string, object> entry = null;
+				if (packet == 10004)
+				{
+					entry = Wire.Map(Wire.List(Wire.Get(Wire.Map(Wire.Get(Wire.Map(Wire.Get(Live("locked_quests"), "characters")), Wire.Str(play["additional_id"]))), "quests")).Find(_q => Wire.Int(Wire.Get(Wire.Map(_q), "difficulty")) == Wire.Int(play["difficulty"])));
+				}
+				else
+				{
+					Dictionary<string, object> owner = Wire.Map(Wire.Get(Live(packet == PacketConst.PK_SCENARIO_QUEST_START ? "scenario_quests" : "character_quests"), Wire.Str(play["additional_id"])));
+					Dictionary<string, object> chapter = Wire.Map(Wire.List(Wire.Get(owner, "maps")).Find(_c => Wire.Int(Wire.Get(Wire.Map(_c), "chapter_id")) == Wire.Int(play["chapter_id"]) && Wire.Get(Wire.Map(Wire.Get(Wire.Map(_c), "quest_infos")), questId) != null));
+					entry = Wire.Map(Wire.Get(Wire.Map(Wire.Get(chapter, "quest_infos")), questId));
+					entry["is_clear"] = true;
+					entry["is_current"] = false;
+					chapter["is_clear"] = Wire.Map(chapter["quest_infos"]).Values.All(_q => Wire.Get(Wire.Map(_q), "is_clear") as bool? == true);
+				}
+				entry["star"] = (long)System.Math.Max(Wire.Int(Wire.Get(entry, "star")), _star);
+				GiveQuestRewards(Wire.Map(Wire.Get(Live("variant_quests"), questId)), _party);
 				return StateConst.STATE_OK;
 			}
 		}

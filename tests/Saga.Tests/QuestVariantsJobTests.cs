@@ -91,12 +91,12 @@ namespace Saga.Tests
 				Assert.True(Until(() => Program.FindPath("eventScrollContent/3") != null, 60));
 				Program.Tap("eventScrollContent/3");
 				// event 301's map opens on its first chapter not cleared, with its quest
-				Assert.True(Until(() => Program.FindPath("ScenarioQuestMap/chapterName")?.GetComponent<UnityEngine.UI.Text>().text == "chapter_3011_1_2" && Program.FindPath("ScenarioQuestMap/map/baseMapIcon(4301021)") != null, 60));
+				Assert.True(Until(() => Program.FindPath("ScenarioQuestMap/chapterName")?.GetComponent<UnityEngine.UI.Text>().text == "chapter_60011_1_2" && Program.FindPath("ScenarioQuestMap/map/baseMapIcon(4301021)") != null, 60));
 				Program.Call("ScenarioQuestMapUIView", "OnChapterList", new string[0]);
 				Assert.True(Until(() => Program.FindPath("ScenarioChapterListPopup(Clone)/content/elementTemplate(Clone)") != null, 30));
 				Transform content = Program.FindPath("ScenarioChapterListPopup(Clone)/content").transform;
 				var rows = Enumerable.Range(0, content.childCount).Select(_i => content.GetChild(_i)).Where(_r => _r.gameObject.activeSelf).ToList();
-				Assert.Equal(new[] { "chapter_3011_1_1", "chapter_3011_1_2" }, rows.Select(_r => _r.Find("Text").GetComponent<UnityEngine.UI.Text>().text));
+				Assert.Equal(new[] { "chapter_60011_1_1", "chapter_60011_1_2" }, rows.Select(_r => _r.Find("Text").GetComponent<UnityEngine.UI.Text>().text));
 				Assert.Equal(new[] { true, false }, rows.Select(_r => _r.Find("Complete").gameObject.activeSelf));
 				Program.Execute("quit", TextWriter.Null);
 			}
