@@ -73,11 +73,14 @@ namespace Saga.Tests
 		}
 	}
 
-	/// <summary>A scenario event's map from its banner, and its chapter list in order with the completed ones marked.</summary>
+	/// <summary>
+	/// A scenario event's map from its banner, its current quest played through the party to its end (6103, 6104),
+	/// and its chapter list in order with the completed ones marked, the quest's chapter now among them.
+	/// </summary>
 	public class ScenarioQuestJobTests : IClassFixture<World>
 	{
 		[Fact]
-		public void TheScenarioEventsMapAndItsChapterList()
+		public void TheScenarioEventsQuestToItsEndAndItsChapterList()
 		{
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-scenario-" + Guid.NewGuid().ToString("N"));
 			PlayerLoop.FixedFrameTime = 1f / 30f;
@@ -92,12 +95,23 @@ namespace Saga.Tests
 				Program.Tap("eventScrollContent/3");
 				// event 301's map opens on its first chapter not cleared, with its quest
 				Assert.True(Until(() => Program.FindPath("ScenarioQuestMap/chapterName")?.GetComponent<UnityEngine.UI.Text>().text == "chapter_60011_1_2" && Program.FindPath("ScenarioQuestMap/map/baseMapIcon(4301021)") != null, 60));
+				Program.Tap("baseMapIcon(4301021)");
+				Assert.True(Until(() => Program.FindPath("QuestMapMain/ScenarioQuestDetail") != null, 30));
+				Program.Call("QuestMapMain/ScenarioQuestDetail", "QuestStart", new string[0]);
+				Assert.True(Until(() => Program.FindPath("unlockedGrid/IconChara(Clone)") != null, 30));
+				Enumerable.Range(0, 3).ToList().ForEach(_i => Program.Tap("unlockedGrid/IconChara(Clone)#" + _i));
+				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				Assert.True(Until(() => Program.Call("BattleUIView", "OnAutoButton", new string[0]) == "ok", 60));
+				Assert.True(Until(() => Program.FindPath("ResultView/Win/ButtnNext") != null, 240));
+				Assert.Equal(true, Wire.Get(Wire.Map(Wire.List(Wire.Get(Wire.Map(servers.State.Section("scenario_quests")["301"]), "maps"))[1]), "is_clear"));
+				Program.Call("BattleUIView", "OnNextButton", new string[0]);
+				Assert.True(Until(() => Program.FindPath("ScenarioQuestMap/map/baseMapIcon(4301021)/imageStars") != null, 120));
 				Program.Call("ScenarioQuestMapUIView", "OnChapterList", new string[0]);
 				Assert.True(Until(() => Program.FindPath("ScenarioChapterListPopup(Clone)/content/elementTemplate(Clone)") != null, 30));
 				Transform content = Program.FindPath("ScenarioChapterListPopup(Clone)/content").transform;
 				var rows = Enumerable.Range(0, content.childCount).Select(_i => content.GetChild(_i)).Where(_r => _r.gameObject.activeSelf).ToList();
 				Assert.Equal(new[] { "chapter_60011_1_1", "chapter_60011_1_2" }, rows.Select(_r => _r.Find("Text").GetComponent<UnityEngine.UI.Text>().text));
-				Assert.Equal(new[] { true, false }, rows.Select(_r => _r.Find("Complete").gameObject.activeSelf));
+				Assert.Equal(new[] { true, true }, rows.Select(_r => _r.Find("Complete").gameObject.activeSelf));
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
