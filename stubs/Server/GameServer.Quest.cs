@@ -74,6 +74,7 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_QUEST_RAID)]
 		private void QuestRaid(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
+			if (VariantQuestRaid(_request, _reply)) return;
 			var runs = new List<object>();
 			int state = State.RaidQuest(Wire.Int(Wire.Get(_request, "chapter_id")), Wire.Int(Wire.Get(_request, "quest_id")), Wire.Int(Wire.Get(_request, "amount")), runs);
 			_reply["state_code"] = (long)state;

@@ -173,6 +173,28 @@ namespace StandIn.Server
 			}
 		}
 
+		/// <summary>A character's or locked quest's raid (605 with the character as additional_id, which QuestRaid hands here; false for another quest's): each run under "quest" (JSON text), the raid's bonus, and the player and items after them.</summary>
+		private bool VariantQuestRaid(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			var runs = new List<object>();
+			long bonus;
+			int? state = State.RaidVariantQuest(_request, runs, out bonus);
+			if (state == null)
+			{
+				return false;
+			}
+			_reply["state_code"] = (long)state.Value;
+			servers.Log(socket.Name + ": raid of quest " + Wire.Get(_request, "quest_id") + " x" + Wire.Get(_request, "amount") + " -> state " + state + "; speed tickets left " + State.ItemAmount(19001) + ", stamina " + Wire.Get(State.Section("player"), "stamina") + ", mana " + Wire.Get(State.Section("player"), "mana"));
+			if (state == StateConst.STATE_OK)
+			{
+				_reply["quest"] = Wire.ToJson(runs);
+				_reply["bonus"] = bonus;
+				_reply["player"] = Wire.ToJson(State.Section("player"));
+				_reply["items"] = Wire.ToJson(State.Section("items"));
+			}
+			return true;
+		}
+
 		/// <summary>A character quest's start: a quest open on the character's map.</summary>
 		[Packet(PacketConst.PK_CHARACTER_QUEST_START)]
 		private void CharacterQuestStart(Dictionary<string, object> _request, Dictionary<string, object> _reply)

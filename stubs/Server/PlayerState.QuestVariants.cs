@@ -302,5 +302,66 @@ namespace StandIn.Server
 				return StateConst.STATE_OK;
 			}
 		}
+
+		/// <summary>
+		/// Raids a character's or locked quest cleared with three stars (additional_id the character; null when it is
+		/// 0, not a variant quest) "amount" times, a speed ticket (19001) a run, as its start spends: a locked quest's
+		/// keys named, a character quest's stamina; each run gives what a clear gives (listed in _runs), and the raid its bonus mana. Refused below
+		/// three stars or short of tickets, stamina or keys.
+		/// </summary>
+		public int? RaidVariantQuest(Dictionary<string, object> _request, List<object> _runs, out long _bonus)
+		{
+			_bonus = 0;
+			int characterId = Wire.Int(Wire.Get(_request, "additional_id"));
+			if (characterId == 0)
+			{
+				return null;
+			}
+			string questId = Wire.Str(Wire.Get(_request, "quest_id"));
+			int amount = Wire.Int(Wire.Get(_request, "amount"));
+			Dictionary<string, object> keys = Wire.Map(Wire.Get(_request, "keys"));
+			lock (gate)
+			{
+				Dictionary<string, object> quest = Wire.Map(Wire.Get(Live("variant_quests"), questId));
+				Dictionary<string, object> entry = keys != null
+					? Wire.Map(Wire.List(Wire.Get(Wire.Map(Wire.Get(Wire.Map(Wire.Get(Live("locked_quests"), "characters")), characterId.ToString())), "quests")).Find(_q => Wire.Str(Wire.Get(Wire.Map(_q), "quest_id")) == questId))
+					: Wire.Map(Wire.Get(Wire.Map(Wire.Get(Chapter(Wire.List(Wire.Get(Wire.Map(Wire.Get(Live("character_quests"), characterId.ToString())), "maps")), Wire.Int(Wire.Get(_request, "chapter_id"))), "quest_infos")), questId));
+				if (quest == null || entry == null || amount <= 0)
+				{
+					return StateConst.STATE_WRONG_PARAMETERS;
+				}
+				Dictionary<string, object> player = Live("player");
+				long cost = Wire.Long(quest["spend_stamina"]) * amount;
+				int state = Wire.Int(Wire.Get(entry, "star")) < 3 ? StateConst.STATE_QUEST_RAID_LESS_STAR : ItemAmount(19001) < amount ? StateConst.STATE_ITEM_LESS_ITEM
+					: Wire.Long(Wire.Get(player, "stamina")) < cost ? StateConst.STATE_PLAYER_LESS_STAMINA
+					: keys != null ? SpendLockedQuestKeys(characterId, Wire.Int(Wire.Get(entry, "difficulty")), amount, keys) : StateConst.STATE_OK;
+				if (state != StateConst.STATE_OK)
+				{
+					return state;
+				}
+				player["stamina"] = Wire.Long(Wire.Get(player, "stamina")) - cost;
+				Grant(3, 19001, -amount);
+				for (int i = 0; i < amount; i++)
+				{
+					var items = new Dictionary<string, object>();
+					foreach (object wave in Wire.List(quest["waves"]))
+					{
+						foreach (object enemy in Wire.List(wave))
+						{
+							foreach (object item in Wire.List(Wire.Get(Wire.Map(enemy), "items")))
+							{
+								items[Wire.Str(item)] = Wire.Long(Wire.Get(items, Wire.Str(item))) + 1;
+							}
+						}
+					}
+					GiveQuestRewards(quest, new List<object>());
+					_runs.Add(new Dictionary<string, object>() { { "exp", quest["exp_player"] }, { "mana", quest["reward_mana"] }, { "items", items } });
+				}
+				_bonus = Wire.Long(Wire.Get(quest, "raid_bonus_mana"));
+				Grant(1, 0, _bonus);
+				entry["play_count"] = Wire.Long(Wire.Get(entry, "play_count")) + amount;
+				return StateConst.STATE_OK;
+			}
+		}
 	}
 }
