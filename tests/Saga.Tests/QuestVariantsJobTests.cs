@@ -102,8 +102,8 @@ namespace Saga.Tests
 				Enumerable.Range(0, 3).ToList().ForEach(_i => Program.Tap("unlockedGrid/IconChara(Clone)#" + _i));
 				Program.Call("PartyFormation2", "PressStartButton", new string[0]);
 				Assert.True(Until(() => Program.Call("BattleUIView", "OnAutoButton", new string[0]) == "ok", 60));
-				Assert.True(Until(() => Program.FindPath("ResultView/Win/ButtnNext") != null, 240));
-				Assert.Equal(true, Wire.Get(Wire.Map(Wire.List(Wire.Get(Wire.Map(servers.State.Section("scenario_quests")["301"]), "maps"))[1]), "is_clear"));
+				// its end (6104) reads the chapter back cleared
+				Assert.True(Until(() => Program.FindPath("ResultView/Win/ButtnNext") != null && Wire.Get(Wire.Map(Wire.List(Wire.Get(Wire.Map(servers.State.Section("scenario_quests")["301"]), "maps"))[1]), "is_clear") is true, 120));
 				Program.Call("BattleUIView", "OnNextButton", new string[0]);
 				Assert.True(Until(() => Program.FindPath("ScenarioQuestMap/map/baseMapIcon(4301021)/imageStars") != null, 120));
 				Program.Call("ScenarioQuestMapUIView", "OnChapterList", new string[0]);
