@@ -1,5 +1,7 @@
 // Stand-in for the game's servers: the quest variants' state: the character quests' and scenario quests' chapters, the locked quests with the keys the player holds, and the star chests received.
 using System.Collections.Generic;
+using System.Linq;
+using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;
 
 namespace StandIn.Server
@@ -223,7 +225,7 @@ namespace StandIn.Server
 		/// ("items": each wave's enemies by id, "qk", "quest": the rewards and times). Refused when the
 		/// stamina is short.
 		/// </summary>
-		public int StartVariantQuest(int _questId, out Dictionary<string, object> _battle)
+		public int StartVariantQuest(int _questId, Dictionary<string, object> _place, out Dictionary<string, object> _battle)
 		{
 			lock (gate)
 			{
@@ -255,6 +257,109 @@ namespace StandIn.Server
 				}
 				quest.Remove("waves");
 				_battle = new Dictionary<string, object>() { { "items", waves }, { "qk", System.Guid.NewGuid().ToString("N") }, { "quest", quest } };
+				data["variant_play"] = new Dictionary<string, object>() { { "qk", _battle["qk"] }, { "packet_type", Wire.Get(_place, "packet_type") }, { "additional_id", Wire.Get(_place, "additional_id") }, { "chapter_id", Wire.Get(_place, "chapter_id") }, { "difficulty", Wire.Get(_place, "difficulty") }, { "quest_id", (long)_questId } };
+				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>
+		/// The end of the variant quest started with this key (null when the key is not a variant quest's): on a win
+		/// its entry reads back cleared with its best stars (a scenario's or character's chapter too, once all its
+		/// quests are), and it gives what a quest's clear gives.
+		/// </summary>
+		public int? EndVariantQuest(string _key, int _judge, int _star, List<object> _party)
+		{
+			lock (gate)
+			{
+				Dictionary<string, object> play = Wire.Map(Wire.Get(data, "variant_play"));
+				if (play == null || Wire.Str(play["qk"]) != _key)
+				{
+					return null;
+				}
+				data.Remove("variant_play");
+				if (_judge != JUDGE_WIN)
+				{
+					return StateConst.STATE_OK;
+				}
+				string questId = Wire.Str(play["quest_id"]);
+				int packet = Wire.Int(play["packet_type"]);
+				Dictionary<string, object> entry = null;
+				if (packet == 10004)
+				{
+					entry = Wire.Map(Wire.List(Wire.Get(Wire.Map(Wire.Get(Wire.Map(Wire.Get(Live("locked_quests"), "characters")), Wire.Str(play["additional_id"]))), "quests")).Find(_q => Wire.Int(Wire.Get(Wire.Map(_q), "difficulty")) == Wire.Int(play["difficulty"])));
+				}
+				else
+				{
+					Dictionary<string, object> owner = Wire.Map(Wire.Get(Live(packet == PacketConst.PK_SCENARIO_QUEST_START ? "scenario_quests" : "character_quests"), Wire.Str(play["additional_id"])));
+					Dictionary<string, object> chapter = Wire.Map(Wire.List(Wire.Get(owner, "maps")).Find(_c => Wire.Int(Wire.Get(Wire.Map(_c), "chapter_id")) == Wire.Int(play["chapter_id"]) && Wire.Get(Wire.Map(Wire.Get(Wire.Map(_c), "quest_infos")), questId) != null));
+					entry = Wire.Map(Wire.Get(Wire.Map(Wire.Get(chapter, "quest_infos")), questId));
+					entry["is_clear"] = true;
+					entry["is_current"] = false;
+					chapter["is_clear"] = Wire.Map(chapter["quest_infos"]).Values.All(_q => Wire.Get(Wire.Map(_q), "is_clear") as bool? == true);
+				}
+				entry["star"] = (long)System.Math.Max(Wire.Int(Wire.Get(entry, "star")), _star);
+				GiveQuestRewards(Wire.Map(Wire.Get(Live("variant_quests"), questId)), _party);
+				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>
+		/// Raids a character's or locked quest cleared with three stars (additional_id the character; null when it is
+		/// 0, not a variant quest) "amount" times, a speed ticket (19001) a run, as its start spends: a locked quest's
+		/// keys named, a character quest's stamina; each run gives what a clear gives (listed in _runs), and the raid its bonus mana. Refused below
+		/// three stars or short of tickets, stamina or keys.
+		/// </summary>
+		public int? RaidVariantQuest(Dictionary<string, object> _request, List<object> _runs, out long _bonus)
+		{
+			_bonus = 0;
+			int characterId = Wire.Int(Wire.Get(_request, "additional_id"));
+			if (characterId == 0)
+			{
+				return null;
+			}
+			string questId = Wire.Str(Wire.Get(_request, "quest_id"));
+			int amount = Wire.Int(Wire.Get(_request, "amount"));
+			Dictionary<string, object> keys = Wire.Map(Wire.Get(_request, "keys"));
+			lock (gate)
+			{
+				Dictionary<string, object> quest = Wire.Map(Wire.Get(Live("variant_quests"), questId));
+				Dictionary<string, object> entry = keys != null
+					? Wire.Map(Wire.List(Wire.Get(Wire.Map(Wire.Get(Wire.Map(Wire.Get(Live("locked_quests"), "characters")), characterId.ToString())), "quests")).Find(_q => Wire.Str(Wire.Get(Wire.Map(_q), "quest_id")) == questId))
+					: Wire.Map(Wire.Get(Wire.Map(Wire.Get(Chapter(Wire.List(Wire.Get(Wire.Map(Wire.Get(Live("character_quests"), characterId.ToString())), "maps")), Wire.Int(Wire.Get(_request, "chapter_id"))), "quest_infos")), questId));
+				if (quest == null || entry == null || amount <= 0)
+				{
+					return StateConst.STATE_WRONG_PARAMETERS;
+				}
+				Dictionary<string, object> player = Live("player");
+				long cost = Wire.Long(quest["spend_stamina"]) * amount;
+				int state = Wire.Int(Wire.Get(entry, "star")) < 3 ? StateConst.STATE_QUEST_RAID_LESS_STAR : ItemAmount(19001) < amount ? StateConst.STATE_ITEM_LESS_ITEM
+					: Wire.Long(Wire.Get(player, "stamina")) < cost ? StateConst.STATE_PLAYER_LESS_STAMINA
+					: keys != null ? SpendLockedQuestKeys(characterId, Wire.Int(Wire.Get(entry, "difficulty")), amount, keys) : StateConst.STATE_OK;
+				if (state != StateConst.STATE_OK)
+				{
+					return state;
+				}
+				player["stamina"] = Wire.Long(Wire.Get(player, "stamina")) - cost;
+				Grant(3, 19001, -amount);
+				for (int i = 0; i < amount; i++)
+				{
+					var items = new Dictionary<string, object>();
+					foreach (object wave in Wire.List(quest["waves"]))
+					{
+						foreach (object enemy in Wire.List(wave))
+						{
+							foreach (object item in Wire.List(Wire.Get(Wire.Map(enemy), "items")))
+							{
+								items[Wire.Str(item)] = Wire.Long(Wire.Get(items, Wire.Str(item))) + 1;
+							}
+						}
+					}
+					GiveQuestRewards(quest, new List<object>());
+					_runs.Add(new Dictionary<string, object>() { { "exp", quest["exp_player"] }, { "mana", quest["reward_mana"] }, { "items", items } });
+				}
+				_bonus = Wire.Long(Wire.Get(quest, "raid_bonus_mana"));
+				Grant(1, 0, _bonus);
+				entry["play_count"] = Wire.Long(Wire.Get(entry, "play_count")) + amount;
 				return StateConst.STATE_OK;
 			}
 		}
