@@ -274,7 +274,7 @@ namespace Saga.Tests
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Tap("Buttons/Button").StartsWith("tapped"), 20));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("baseMapIcon(10103)") != null, 60));
 				BattleController battle = Battle(10103);
-				SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => battle.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("ResultView/Win/ButtnNext") != null, 120));
 				SagaPlayer.Program.Call("BattleUIView", "OnNextButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("baseMapIcon(10104)/imageArrow") != null, 60));
@@ -296,7 +296,7 @@ namespace Saga.Tests
 				Assert.Equal(BattleConst.QuestBattlePhase.ULTIMATE_BURST, battle.model.currentPhase);
 				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WAVE, 60), "the ultimate does not end");
 
-				SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => battle.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
 				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WIN, 120), "the boss does not fall");
 				Assert.True(StartPathTests.Until(() => Wire.Long(servers.State.Section("player")["mana"]) != mana, 30));
 				Assert.Equal(mana + Wire.Long(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["reward_mana"]), Wire.Long(servers.State.Section("player")["mana"]));
