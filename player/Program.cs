@@ -63,10 +63,11 @@ namespace SagaPlayer
 		public static readonly string[,] SceneObjects =
 		{
 			{ "*", "EventSystem", "UnityEngine.EventSystems.EventSystem" },
-			{ "Home QuestMap QuestBattle Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop SelectTicket CharacterList Blacksmith Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
+			{ "Home QuestMap Party Event EventSummary MissionEvent CampaignLanding ConnectBattle Arena GrandArena Tower Guild GuildBattle Ranking Shop SelectTicket CharacterList Blacksmith Inventory FriendList Achievement Option TestMotion SuperUser TestLoading", "UIRoot", "" },
 			{ "Home QuestMap CharacterList Blacksmith Inventory Gacha Shop FriendList Achievement Option", "MainMenu", "Saga.HomeMainMenu" },
 			{ "QuestMap", "Character Render Camera", "UnityEngine.Camera" },
 			{ "Gacha", "UIRoot", "Saga.GachaUIView" },
+			{ "QuestBattle", "UIRoot", "Saga.BattleUIView" },
 			{ "Gacha CharacterList", "Main Camera", "UnityEngine.Camera" },
 			{ "TestMotion TestBattle", "Main Camera", "UnityEngine.Camera" },
 			{ "CharacterList", "CharacterEffectionInCharacter", "Saga.Characters.CharacterEffection" },

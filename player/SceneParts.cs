@@ -11,7 +11,7 @@ namespace SagaPlayer
 		/// The scene, the path of the object in it (the names the scene's fields give) and the class of
 		/// the component it holds: a list (InfiniteScroll) holds its controller, its row prototype
 		/// (m_itemBase, inactive) the row, which each copied row carries; a scene that shows the player's mana, its header.
-		/// A value the scene sets on the component in the editor follows its class as "field=value".
+		/// A value the scene sets on the component in the editor follows its class as "field=value" (an object: its path under the row's).
 		/// A prefab the code loads from Resources is named by its path there (one from an asset bundle by its name), its
 		/// objects by their paths under its root (its view first, whose fields make them).
 		/// </summary>
@@ -93,6 +93,8 @@ namespace SagaPlayer
 			{ "UI/Popup/MessagePopup", "", "Saga.MessagePopupUIView" },
 			// the connect battle's view, on the scene's UIRoot
 			{ "ConnectBattle", "UIRoot", "Saga.ConnectBattleUIView" },
+			// the battle's view is the scene's UIRoot (Program.SceneObjects), its wave count in the header
+			{ "QuestBattle", "UIRoot", "Saga.BattleUIView waveCount=HeaderArea/WaveCount" },
 			// the connect battle requester stays awake while the chat window is hidden
 			{ "UI/Chat/UIChatRoot", "", "Saga.ConnectBattleRequester" },
 			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
@@ -134,7 +136,7 @@ namespace SagaPlayer
 					{
 						FieldInfo field = type.GetField(part[f].Split('=')[0]);
 						string value = part[f].Split('=')[1];
-						field.SetValue(go.GetComponent(type), field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
+						field.SetValue(go.GetComponent(type), field.FieldType == typeof(GameObject) ? go.transform.Find(value).gameObject : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 					}
 				}
 			};

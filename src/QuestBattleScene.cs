@@ -61,6 +61,13 @@ namespace Saga
 			StartCoroutine(StartBattle());
 		}
 
+		/// <summary>The battle goes with the scene: its controller's observers, actors and views.</summary>
+		public override void Dispose()
+		{
+			base.Dispose();
+			if (controller != null) controller.Dispose();
+		}
+
 		/// <summary>
 		/// The battle's start: its model and camera, the controller's start with the scene data,
 		/// then, once the controller is ready (its battle's parameters set), the characters' models

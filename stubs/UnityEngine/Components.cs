@@ -558,6 +558,7 @@ namespace UnityEngine
 	// The chest's (beside a TresureChildView) starts in Appear once active; ">X" moves a state to X at its end, or at once on
 	// the trigger X's row names (OnOpen); the Open clip's events end the chest. The result view's triggers "star" and "win" ("*")
 	// enter its row from any state, and it stays; "Name=N" sends N with the event (CheckStarNumFromAnimation for each star lit).
+	// The grand arena's battle result plays In, then its Loop over and over.
 	public class Animator : Behaviour
 	{
 		// state, "state" values entering it, behaviour, event@normalized time
@@ -571,6 +572,8 @@ namespace UnityEngine
 			new[] { "down", "", "", "OnDownFade@1" }, new[] { "win", "17", "" }, new[] { "win_loop", "18", "CharacterBaseStateWinLoop" },
 			new[] { "wait_switch", "", "" },
 			new[] { "Appear", "", "", ">Wait" }, new[] { "Wait", "", "", ">Open" }, new[] { "Open", "OnOpen", "", "OnFadeStart@1", "OnFadeEnd@1" },
+			new[] { "result_win@In", "", "", ">result_win@Loop" }, new[] { "result_win@Loop", "", "", ">result_win@Loop" },
+			new[] { "result_lose@In", "", "", ">result_lose@Loop" }, new[] { "result_lose@Loop", "", "", ">result_lose@Loop" },
 			new[] { "Result", "*star,*win", "", "PlayStarSE@0.2", "CheckStarNumFromAnimation=1@0.2", "PlayStarSE@0.5", "CheckStarNumFromAnimation=2@0.5", "PlayStarSE@0.8", "CheckStarNumFromAnimation=3@0.8" },
 		};
 		static readonly List<Animator> playing = new List<Animator>();

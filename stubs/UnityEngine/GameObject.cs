@@ -317,6 +317,7 @@ namespace UnityEngine
 
 		// --- finding ---
 
+		// a path's first object is an active root; the objects under it are found shown or hidden (Transform.Find)
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
@@ -331,7 +332,7 @@ namespace UnityEngine
 					if (go.tr.parent != null || go.name != first || !go.activeInHierarchy) continue;
 					if (slash < 0) return go;
 					Transform t = go.tr.Find(path.Substring(slash + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+					if (t != null) return t.gameObject;
 				}
 				if (rooted) return null;
 				foreach (GameObject go in Engine.LiveObjects())
