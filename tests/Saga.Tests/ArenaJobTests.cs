@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Program = SagaPlayer.Program;
@@ -70,6 +71,26 @@ namespace Saga.Tests
 				Assert.True(Until(() => GameManager.GetPlayer().gem == gems - Wire.Int(servers.State.ArenaInfo("grand_arena")["cool_down_reset_price"]), 10));
 				Program.Call("GrandArenaUIView", "PressBattleStart", new[] { "0" });
 				Assert.True(Until(() => PartyOpen(11), 30));
+				// the series: a party for each of its three battles (11-13), each result shown; after the last, more wins swap ranks with the rival, read back on the grand arena
+				Dictionary<string, object> before = Wire.Map(Wire.List(servers.State.ArenaInfo("grand_arena")["rivals"])[0]);
+				int own = Wire.Int(servers.State.ArenaInfo("grand_arena")["ranking"]);
+				for (int n = 0; n < 3; n++)
+				{
+					Assert.True(Until(() => PartyOpen(11 + n), 30));
+					Program.Tap("unlockedGrid/IconChara(Clone)#" + n);
+					Program.Call("PartyFormation2", "PressStartButton", new string[0]);
+				}
+				Assert.True(Until(() => Wire.Long(servers.State.ArenaInfo("grand_arena")["cool_down_time"]) > 0 && UnityEngine.Object.FindObjectOfType<GrandArenaResultUIView>() != null && UnityEngine.Object.FindObjectOfType<GrandArenaResultUIView>().tapScreen.activeSelf, 600));
+				Program.Tap("GrandArenaResult(Clone)");
+				Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<GrandArenaResultUIView>() == null, 10));
+				Program.Call("BattleUIView", "OnNextButton", new string[0]);
+				Assert.True(Until(() => ActiveScene() == "Arena" && !LoadingShown(), 60));
+				Program.Execute("load GrandArena", TextWriter.Null);
+				Assert.True(Until(() => ActiveScene() == "GrandArena" && UnityEngine.Object.FindObjectOfType<GrandArenaUIView>().IsInitialized && !LoadingShown(), 30));
+				int rivalAfter = Wire.Int(Wire.Map(Wire.List(servers.State.ArenaInfo("grand_arena")["rivals"]).Find(_r => Wire.Int(Wire.Map(_r)["player_id"]) == Wire.Int(before["player_id"])))["ranking"]);
+				int ownAfter = Wire.Int(servers.State.ArenaInfo("grand_arena")["ranking"]);
+				Assert.True(ownAfter == own && rivalAfter == Wire.Int(before["ranking"]) || ownAfter == Wire.Int(before["ranking"]) && rivalAfter == own);
+				Assert.True(Shows(rivalAfter.ToString()));
 				Program.Execute("quit", TextWriter.Null);
 			}
 		}
