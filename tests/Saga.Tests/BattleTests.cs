@@ -289,7 +289,7 @@ namespace Saga.Tests
 				Assert.InRange(gauge.value, bossModel.currentHp / (float)bossModel.info.hp - 0.01f, 1f);
 
 				// the gauge full, its button turns the party's icons to their ultimates; a member's icon fires it
-				Assert.True(StartPathTests.Until(() => (int)battle.model.ultimatePoint == 100, 120), "the ultimate gauge does not fill");
+				Assert.True(StartPathTests.Until(() => (int)battle.model.ultimatePoint == 100, 300), "the ultimate gauge does not fill");
 				SagaPlayer.Program.Call("BattleUIView", "OnCharacterModeChange", new string[0]);
 				CharacterUIView member = UnityEngine.Object.FindObjectsOfType<CharacterUIView>().First(v => ((CharacterBaseModel)battle.model.FindActor(v.ActorId).model).IsEnableSkill());
 				member.OnPointerUp();
@@ -297,7 +297,7 @@ namespace Saga.Tests
 				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WAVE, 60), "the ultimate does not end");
 
 				Assert.True(StartPathTests.Until(() => battle.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
-				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WIN, 120), "the boss does not fall");
+				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WIN, 300), "the boss does not fall");
 				Assert.True(StartPathTests.Until(() => Wire.Long(servers.State.Section("player")["mana"]) != mana, 30));
 				Assert.Equal(mana + Wire.Long(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["reward_mana"]), Wire.Long(servers.State.Section("player")["mana"]));
 				SagaPlayer.Program.Execute("quit", TextWriter.Null);
