@@ -289,7 +289,7 @@ namespace Saga.Tests
 				Assert.InRange(gauge.value, bossModel.currentHp / (float)bossModel.info.hp - 0.01f, 1f);
 
 				// the gauge full, its button turns the party's icons to their ultimates; a member's icon fires it
-				Assert.True(StartPathTests.Until(() => (int)battle.model.ultimatePoint == 100, 300), "the ultimate gauge does not fill");
+				Assert.True(StartPathTests.Until(() => (int)battle.model.ultimatePoint == 100, 300), "the ultimate gauge does not fill: " + battle.model.currentPhase + " " + battle.model.ultimatePoint);
 				SagaPlayer.Program.Call("BattleUIView", "OnCharacterModeChange", new string[0]);
 				CharacterUIView member = UnityEngine.Object.FindObjectsOfType<CharacterUIView>().First(v => ((CharacterBaseModel)battle.model.FindActor(v.ActorId).model).IsEnableSkill());
 				member.OnPointerUp();
