@@ -31,14 +31,8 @@ namespace Saga.Tests
 		[Fact]
 		public void ArenaShowsTheServersRivalsAndOpensThePartyTheGrandArenaRefusesAStartInItsCoolDown()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-arena-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("arena"))
 			{
-				Program.Boot(servers);
-				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
-				Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
 
 				Program.Call("HomeMain", "PressArenaButton", new string[0]);
 				Assert.True(Until(() => ActiveScene() == "Arena" && UnityEngine.Object.FindObjectOfType<ArenaUIView>().IsInitialized && !LoadingShown(), 30));

@@ -25,14 +25,8 @@ namespace Saga.Tests
 		[Fact]
 		public void NameCommentAndAvatarAreKeptByTheServerAndShownInTheHeader()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-playerinfo-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("playerinfo"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
 				Player player = GameManager.GetPlayer();
 				Text header = SagaPlayer.Program.FindPath("playerInfo/playerName").GetComponent<Text>();
 				SagaPlayer.Program.Call("HomePlayerInfo", "ShowPopupPlayerInformation", new string[0]);

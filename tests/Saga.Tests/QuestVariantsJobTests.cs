@@ -20,14 +20,8 @@ namespace Saga.Tests
 		[Fact]
 		public void TheMapsChestTheCharacterAndLockedQuestListsAndAMissingKey()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-questvariants-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("questvariants"))
 			{
-				Program.Boot(servers);
-				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
-				Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
 				Program.Call("HomeMain", "PressQuestButton", new string[0]);
 				Until(() => ActiveScene() == "QuestMap" || Program.FindPath("Buttons/Button") != null, 30);
 				Program.Tap("Buttons/Button");
@@ -82,14 +76,8 @@ namespace Saga.Tests
 		[Fact]
 		public void TheScenarioEventsQuestToItsEndAndItsChapterList()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-scenario-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("scenario"))
 			{
-				Program.Boot(servers);
-				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
-				Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
 				Program.Call("HomeMain", "PressConnectBattleButton", new string[0]);
 				Assert.True(Until(() => Program.FindPath("eventScrollContent/3") != null, 60));
 				Program.Tap("eventScrollContent/3");

@@ -15,14 +15,8 @@ namespace Saga.Tests
 		[Fact]
 		public void TabsShowTheServersRowsAndOwnRankAndAFailedTabOffersAReload()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-ranking-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("ranking"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
 				Run("call HomeMain PressRankingButton");
 
 				// the total power tab: the rows by score, the player's own row 4th with its score

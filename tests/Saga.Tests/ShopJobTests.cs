@@ -25,14 +25,8 @@ namespace Saga.Tests
 		[Fact]
 		public void ShopSellsFromTheServersShelfTheGemShopStaysUnpaidAndATicketIsSpentOnce()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-shop-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("shop"))
 			{
-				Program.Boot(servers);
-				Assert.True(Until(() => ActiveScene() == "Start" && PagesFrom(servers.HttpUrl) && !LoadingShown(), 60));
-				Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(Until(() => ActiveScene() == "Home" && !LoadingShown(), 120));
 				Player player = GameManager.GetPlayer();
 				int gems = player.gem;
 
