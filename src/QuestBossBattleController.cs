@@ -42,6 +42,8 @@ namespace Saga
 		/// </summary>
 		public override void InitBattleWaveStart()
 		{
+			if(model.waveCount != 1) model.ResetEnemyWaveCount();
+
 			// 敵パーティ情報初期化
 			BattlePartyManager partyManager = model.partyManager;
 			partyManager.ResetParty(CharacterConst.PartyType.ENEMY);
