@@ -6,9 +6,9 @@ namespace Saga
 {
 	/// <summary>
 	/// The connect battle scene's main. It receives the battle's notifications, from the server or
-	/// made by the local mode (boss break and boss transformation), and hands them on.
+	/// made by the local mode (boss break and boss transformation), and hands them on, and the UI view's buttons.
 	/// </summary>
-	public class ConnectBattleMain : SceneMainBase
+	public class ConnectBattleMain : SceneMainBase, ConnectBattleUIView.IUIViewListener
 	{
 		public ConnectBattleController controller;
 		public ConnectBattleModel model;
@@ -65,7 +65,7 @@ namespace Saga
 
 		/// <summary>
 		/// The room's members take their seats (the player's own is local) with their characters, the enemies
-		/// and the boss take the field; then the scene shows and the battle is started on the server.
+		/// and the boss take the field; then the scene shows its standby, whose start button starts the battle on the server.
 		/// </summary>
 		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_JOIN_ROOM)]
 		public PacketResult ReceiveJoinRoom(IMessage _msg)
@@ -139,8 +139,45 @@ namespace Saga
 			}
 			model.BattleTime = _room["battle_time"].ToInt();
 			LoadingManager.Instance.FadeIn();
+		}
+
+		public void NotifyBattleStart()
+		{
 			Network.Instance.ConnectBattleServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_START, new Dictionary<string, object>() { { "room_id", roomId } }, 30));
 		}
+
+		public void NotifyAutoBattle()
+		{
+			model.autoPlay = !model.autoPlay;
+		}
+
+		/// <summary>The result's home, or the retire popup's OK.</summary>
+		public void NotifyResultHome()
+		{
+			SceneManager.Instance.LoadScene(SceneManager.SceneId.HOME);
+		}
+
+		public void NotifyBackHome()
+		{
+			NotifyResultHome();
+		}
+
+		/// <summary>The result's retry: a new room for the same battle and party.</summary>
+		public void NotifyResultRetry()
+		{
+			data.Remove("room_id");
+			SceneManager.Instance.LoadScene(SceneManager.SceneId.CONNECT_BATTLE, data);
+		}
+
+		public void NotifyPlayerLevelup()
+		{
+			CheckAndShowPlayerLevelup();
+		}
+
+		// Nothing the code offers: no emoticon is sent anywhere in the client (5015 has no sender); the mock buttons notify nothing.
+		public void NotifySendEmoticon(string _message) { }
+		public void NotifyForceWin() { }
+		public void NotifySwitchCameraPlacement() { }
 
 		/// <summary>The battle starts: the members ready, the timer runs and the controller plays each frame.</summary>
 		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_START)]
