@@ -11,7 +11,7 @@ namespace Saga.Tests
 	/// The connect battle rooms against the stand-in servers: the badge's first match has an unusable address
 	/// ("invalid_connectbattle", then home); the next reserves a seat in the open room, the party's start
 	/// fixes it and the battle scene seats the room's members from data/connectbattle.json, makes their characters and the
-	/// event's enemies and plays to the server's end of the battle; a new entry from the
+	/// event's enemies and, started from the standby, plays to the server's end of the battle, whose result's home goes home; a new entry from the
 	/// event's party gets a room of its own, and the history lists the rooms.
 	/// </summary>
 	public class ConnectBattleJobTests : IClassFixture<World>
@@ -44,12 +44,16 @@ namespace Saga.Tests
 				Assert.Equal(7002, Wire.Int(servers.State.Section("connect_battle_joining_room")["room_id"]));
 				// The fighters made from the join answer play to the server's end of it (the boss or the party defeated), which the result view shows.
 				Assert.Equal(5, UnityEngine.Object.FindObjectOfType<ConnectBattleMain>().model.Players.Sum(p => p.ActorCount));
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectOfType<ConnectBattleMain>().model.BattleTime > 0, 30));
+				SagaPlayer.Program.Call("ConnectBattleUIView", "OnBattleStartButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => Wire.Int(Wire.Get(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"]), "state_party")) != 0, 120));
 				int end = Wire.Int(Wire.Get(Wire.Map(servers.State.Section("connect_battle_rooms")["7002"]), "state_party"));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath(end == PlayerState.CONNECT_BATTLE_WON ? "resultView/Win/Victory" : "resultView/Failed/Failed") != null, 30));
 
-				// A new entry from the event's party: the game server makes its room (the player alone) and the scene joins it; the history lists both rooms.
-				SagaPlayer.Program.Execute("load Event", TextWriter.Null);
+				// The result's home goes home; a new entry from the event's party: the game server makes its room (the player alone) and the scene joins it; the history lists both rooms.
+				SagaPlayer.Program.Call("ConnectBattleUIView", "OnHomeButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 60));
+				SagaPlayer.Program.Call("HomeMain", "PressConnectBattleButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => GameObject.Find("eventScrollContent")?.transform.childCount > 1 && !StartPathTests.LoadingShown(), 30));
 				SagaPlayer.Program.Execute("tap eventScrollContent/1", TextWriter.Null);
 				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectsOfType<EventDifficultyUIView>().Length > 0, 10));
