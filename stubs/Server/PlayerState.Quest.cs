@@ -229,24 +229,30 @@ namespace StandIn.Server
 					return StateConst.STATE_PLAYER_LESS_STAMINA;
 				}
 				player["stamina"] = Wire.Long(Wire.Get(player, "stamina")) - cost;
-				for (int i = 0; i < _amount; i++)
-				{
-					var items = new Dictionary<string, object>();
-					foreach (object wave in Wire.List(quest["waves"]))
-					{
-						foreach (object enemy in Wire.List(wave))
-						{
-							foreach (object item in Wire.List(Wire.Get(Wire.Map(enemy), "items")))
-							{
-								items[Wire.Str(item)] = Wire.Long(Wire.Get(items, Wire.Str(item))) + 1;
-							}
-						}
-					}
-					GiveQuestRewards(quest, new List<object>());
-					_runs.Add(new Dictionary<string, object>() { { "exp", quest["exp_player"] }, { "mana", quest["reward_mana"] }, { "items", items } });
-				}
+				RaidRuns(quest, _amount, _runs);
 				info["play_count"] = Wire.Long(Wire.Get(info, "play_count")) + _amount;
 				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>_amount runs of a raided quest: each gives what a clear gives (its exp, mana and drops, listed in _runs).</summary>
+		private void RaidRuns(Dictionary<string, object> _quest, int _amount, List<object> _runs)
+		{
+			for (int i = 0; i < _amount; i++)
+			{
+				var items = new Dictionary<string, object>();
+				foreach (object wave in Wire.List(_quest["waves"]))
+				{
+					foreach (object enemy in Wire.List(wave))
+					{
+						foreach (object item in Wire.List(Wire.Get(Wire.Map(enemy), "items")))
+						{
+							items[Wire.Str(item)] = Wire.Long(Wire.Get(items, Wire.Str(item))) + 1;
+						}
+					}
+				}
+				GiveQuestRewards(_quest, new List<object>());
+				_runs.Add(new Dictionary<string, object>() { { "exp", _quest["exp_player"] }, { "mana", _quest["reward_mana"] }, { "items", items } });
 			}
 		}
 	}

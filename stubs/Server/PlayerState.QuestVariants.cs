@@ -341,22 +341,7 @@ namespace StandIn.Server
 				}
 				player["stamina"] = Wire.Long(Wire.Get(player, "stamina")) - cost;
 				Grant(3, 19001, -amount);
-				for (int i = 0; i < amount; i++)
-				{
-					var items = new Dictionary<string, object>();
-					foreach (object wave in Wire.List(quest["waves"]))
-					{
-						foreach (object enemy in Wire.List(wave))
-						{
-							foreach (object item in Wire.List(Wire.Get(Wire.Map(enemy), "items")))
-							{
-								items[Wire.Str(item)] = Wire.Long(Wire.Get(items, Wire.Str(item))) + 1;
-							}
-						}
-					}
-					GiveQuestRewards(quest, new List<object>());
-					_runs.Add(new Dictionary<string, object>() { { "exp", quest["exp_player"] }, { "mana", quest["reward_mana"] }, { "items", items } });
-				}
+				RaidRuns(quest, amount, _runs);
 				_bonus = Wire.Long(Wire.Get(quest, "raid_bonus_mana"));
 				Grant(1, 0, _bonus);
 				entry["play_count"] = Wire.Long(Wire.Get(entry, "play_count")) + amount;
