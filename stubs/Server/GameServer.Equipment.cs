@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: the equipment job's packets (issue 34): equip and unequip on the character
-// screen (with the preset slots), and the blacksmith's enhance, evolve and sell.
+// screen (in the preset slot the request names), and the blacksmith's enhance, evolve and sell.
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;
@@ -49,6 +49,7 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_CHARACTER_EQUIPMENT_REPLACE)]
 		private void EquipmentReplace(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
+			State.WearPresetSlot(Wire.Int(Wire.Get(_request, "slot")));
 			Wear(_reply, Wire.Int(Wire.Get(_request, "character_id")), Wire.Long(Wire.Get(_request, "sequence_id")), EquipmentType(Wire.Get(_request, "sequence_id")), Wire.Int(Wire.Get(_request, "sort")), Wire.Int(Wire.Get(_request, "slot")));
 		}
 
@@ -56,6 +57,7 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_CHARACTER_UNEQUIP)]
 		private void EquipmentUnset(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
+			State.WearPresetSlot(Wire.Int(Wire.Get(_request, "slot")));
 			int id = Wire.Int(Wire.Get(_request, "character_id"));
 			long sequenceId = Wire.Long(Wire.Get(_request, "sequence_id"));
 			int type = EquipmentType(sequenceId);
@@ -67,6 +69,7 @@ namespace StandIn.Server
 		[Packet(PacketConst.PK_CHARACTER_EQUIPMENT_UNSET_ALL)]
 		private void EquipmentUnsetAll(Dictionary<string, object> _request, Dictionary<string, object> _reply)
 		{
+			State.WearPresetSlot(Wire.Int(Wire.Get(_request, "slot")));
 			int id = Wire.Int(Wire.Get(_request, "character_id"));
 			var characters = new List<int>();
 			var equipments = new List<long>();

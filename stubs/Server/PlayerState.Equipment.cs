@@ -1,6 +1,7 @@
-// Stand-in for the game's servers: the equipment job's state (issue 34): equipment worn by the characters and the
-// preset slots, enhanced with materials and mana (the levels and bonus rates of data/equipment.json's
-// "equipment_growth", the same levels as the game's equipment_master.json), evolved, and sold for crystals.
+// Stand-in for the game's servers: the equipment job's state (issues 34, 56): equipment worn by the characters and
+// the preset slots (a set per slot per character), enhanced with materials and mana (the levels and bonus rates of
+// data/equipment.json's "equipment_growth", the same levels as the game's equipment_master.json), evolved, and sold
+// for crystals.
 using System;
 using System.Collections.Generic;
 using StateConst = Saga.StateConst;
@@ -38,7 +39,8 @@ namespace StandIn.Server
 		/// <summary>
 		/// Puts the held equipment on the character at that place (sort, from 1), taking it off whoever wore it and
 		/// the place's old one off; a sequence id 0 only empties the place. The changed characters and equipment go
-		/// in the lists; a slot above 0 saves the character's set in that preset slot.
+		/// in the lists; a slot above 0 saves the changed characters' sets in that preset slot (worn as WearPresetSlot
+		/// put them).
 		/// </summary>
 		public int WearEquipment(int _characterId, long _sequenceId, int _type, int _sort, int _slot, List<int> _characters, List<long> _equipments)
 		{
@@ -81,9 +83,42 @@ namespace StandIn.Server
 				_characters.Add(_characterId);
 				if (_slot > 0)
 				{
-					SavePreset(_slot, chara);
+					_characters.ForEach(id => SavePreset(_slot, HeldCharacter(id)));
 				}
 				return StateConst.STATE_OK;
+			}
+		}
+
+		/// <summary>
+		/// The characters and equipment put in the preset slot's sets, as the client's ChangePreset shows the slot (a
+		/// character with no record in it wears nothing), so that a request naming the slot changes that slot's set.
+		/// </summary>
+		public void WearPresetSlot(int _slot)
+		{
+			lock (gate)
+			{
+				if (_slot < 1)
+				{
+					return;
+				}
+				List<Dictionary<string, object>> records = Wire.List(Wire.Get(Live("equipment_presets"), "characters")).ConvertAll(Wire.Map).FindAll(r => Wire.Int(Wire.Get(r, "slot")) == _slot);
+				foreach (object equipment in Live("equipments").Values)
+				{
+					if (Wire.Long(Wire.Get(Wire.Map(equipment), "equipped_character_id")) != 0)
+					{
+						Wire.Map(equipment)["equipped_character_id"] = 0L;
+					}
+				}
+				foreach (KeyValuePair<string, object> chara in Live("characters"))
+				{
+					Dictionary<string, object> record = records.Find(r => Wire.Str(Wire.Get(r, "character_id")) == chara.Key);
+					var set = (Dictionary<string, object>)Wire.Copy(Wire.Get(record, "equipped_sequence_ids")) ?? new Dictionary<string, object>() { { "1", new List<object>() }, { "2", new List<object>() } };
+					Wire.Map(chara.Value)["equipped_sequence_ids"] = set;
+					foreach (object ids in set.Values)
+					{
+						Wire.List(ids).ConvertAll(id => HeldEquipment(Wire.Long(id))).FindAll(e => e != null).ForEach(e => e["equipped_character_id"] = Wire.Long(chara.Key));
+					}
+				}
 			}
 		}
 

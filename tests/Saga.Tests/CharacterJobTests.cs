@@ -56,7 +56,7 @@ namespace Saga.Tests
 				Assert.Equal(orbs - 1, orb.amount);
 
 				// the equipment view: the free accessory (9) into the empty accessory place of preset slot 1 (309), then in
-				// slot 2 the gear 3; slot 1 applied again wears gear 1 and accessory 9, slot 2 gear 3
+				// slot 2 the gear 3; slot 1 applied again wears gear 1 and accessory 9, slot 2 gear 3 alone
 				SagaPlayer.Program.Call("CharactersViewState", "OnPressEquip", new string[0]);
 				SagaPlayer.Program.Execute("frames 30", TextWriter.Null);
 				SagaPlayer.Program.Execute("tap scrollContentPrefab(Clone)/iconObject#1", TextWriter.Null);
@@ -75,6 +75,7 @@ namespace Saga.Tests
 				Assert.Equal(new long[] { 1, 9 }, new long[] { chara.GetGear(0).id, chara.GetAccessory(0).id });
 				SagaPlayer.Program.Call("EquipmentsUIView", "ChangePresets", new[] { "2" });
 				Assert.Equal(3, chara.GetGear(0).id);
+				Assert.Null(chara.GetAccessory(0));
 
 				// a skin of the character's (315), confirmed in its preview
 				SagaPlayer.Program.Execute("tap skinContent/iconObject", TextWriter.Null);
