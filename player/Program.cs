@@ -359,6 +359,8 @@ namespace SagaPlayer
 		{
 			GameObject go = FindPath(_path);
 			if (go == null) return "no active " + _path;
+			// the finger's release, which the code polls for in the coming frame
+			Input.MouseUp[0] = true;
 			PointerEventData data = new PointerEventData(EventSystem.current) { eligibleForClick = true, clickCount = 1, rawPointerPress = go };
 			data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
 			bool up = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler) != null;

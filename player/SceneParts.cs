@@ -138,6 +138,13 @@ namespace SagaPlayer
 						string value = part[f].Split('=')[1];
 						field.SetValue(go.GetComponent(type), field.FieldType == typeof(GameObject) ? go.transform.Find(value).gameObject : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 					}
+					// and the listeners the scene joins in the editor: a slider it holds calls its On<field>ValueChange
+					foreach (FieldInfo field in type == null ? new FieldInfo[0] : type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					{
+						Component component = go.GetComponent(type);
+						MethodInfo listener = type.GetMethod("On" + field.Name + "ValueChange", Type.EmptyTypes);
+						if (listener != null && field.GetValue(component) is UnityEngine.UI.Slider) ((UnityEngine.UI.Slider)field.GetValue(component)).onValueChanged.AddListener((float _value) => listener.Invoke(component, null));
+					}
 				}
 			};
 		}

@@ -91,7 +91,8 @@ namespace StandIn.Server
 					{
 						if (!assets.ContainsKey(path))
 						{
-							assets[path] = new KeyValuePair<string, byte[]>(type + "/" + path.Substring(path.LastIndexOf('/') + 1), text);
+							// named by its path, which the game loads it by as well as by its file name
+							assets[path] = new KeyValuePair<string, byte[]>(type + "/" + path, text);
 						}
 					}
 				}

@@ -260,8 +260,6 @@ namespace UnityEngine
 				if (type == typeof(GameObject)) return child;
 				if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
 				Component c = Add(child, type);
-				// a control comes as the UI menu makes it, with an Image as its target graphic
-				if (c is UI.Selectable) ((UI.Selectable)c).targetGraphic = (UI.Graphic)Add(child, typeof(UI.Image));
 				// an Animation comes with its clip, blank as missing art is
 				if (c is Animation) ((Animation)c).clip = new AnimationClip() { name = fieldName };
 				return c;
@@ -280,6 +278,8 @@ namespace UnityEngine
 			int count = go.components.Count;
 			Component c = go.AddComponent(type);
 			foreach (Component added in go.components.GetRange(count, go.components.Count - count)) Fill(added);
+			// a control comes as the UI menu makes it, with an Image as its target graphic
+			if (c is UI.Selectable && ((UI.Selectable)c).targetGraphic == null) ((UI.Selectable)c).targetGraphic = (UI.Graphic)(go.FindComponent(typeof(UI.Image)) ?? Add(go, typeof(UI.Image)));
 			return c;
 		}
 
@@ -402,6 +402,9 @@ namespace UnityEngine
 								if (cf.FieldType.IsAssignableFrom(kind) && !kind.IsAbstract && !asks) found.casts[cf] = kind;
 							}
 							if (code[k - 1].Key == OpCodes.Ldfld && Member(m, code[k]) == "Instantiate") found.instantiated.Add(m.Module.ResolveField(code[k - 1].Value, Generic(t), null));
+							// this.field = Instantiate(...) on a field hidden from the inspector: the code makes it, the scene leaves it unset
+							FieldInfo made = Member(m, code[k - 1]) == "Instantiate" && code[k].Key == OpCodes.Stfld ? m.Module.ResolveField(code[k].Value, Generic(t), null) : null;
+							if (made != null && made.IsDefined(typeof(HideInInspector), true)) found.foundWhenNull.Add(made);
 							// this.field.transform.parent
 							if (k >= 2 && code[k - 2].Key == OpCodes.Ldfld && Member(m, code[k - 1]) == "get_transform" && Member(m, code[k]) == "get_parent") found.parented.Add(m.Module.ResolveField(code[k - 2].Value, Generic(t), null));
 							// this.field[.gameObject].SetActive(true or false), this.gameObject.SetActive(true or false)

@@ -93,6 +93,8 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			// a placeholder holds the children the code counts on, as Find makes up those it names
+			while (index >= children.Count && go.fromPlaceholder) AutoFill.Placeholder(children.Count.ToString()).transform.SetParent(this, false);
 			if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
 			return children[index];
 		}

@@ -7,7 +7,7 @@ namespace Saga.Tests
 {
 	/// <summary>
 	/// The character list reached from the footer menu against the stand-in servers: the held
-	/// characters, a level up paid in mana, an evolution paid in soul stones, and the next one
+	/// characters, a level up paid in mana, an evolution paid in soul stones and its effect, and the next one
 	/// refused for want of them; an orb set, equipment worn in two preset slots and applied, and a skin.
 	/// </summary>
 	public class CharacterJobTests : IClassFixture<World>
@@ -39,6 +39,9 @@ namespace Saga.Tests
 				SagaPlayer.Program.Call("ConfirmUseResourceUIView", "OnOk", new string[0]);
 				Assert.True(StartPathTests.Until(() => chara.star == 4, 10));
 				Assert.Equal(new[] { 2, 9900 }, new[] { souls.amount, GameManager.GetPlayer().mana });
+				// its effect plays to its end, held there until a tap's release; then its popup
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Tap("CharacterEvolutionFrontUI(Clone)") != null && SagaPlayer.Program.FindPath("GradeUp(Clone)/Message") != null, 30));
+				Assert.Contains("GradeUp(Clone)/Message \"complete_evolution\"", StartPathTests.Scene());
 
 				// 2 of the 20 soul stones the next star needs: sent anyway, the server refuses it (its error dialog)
 				Assert.False(chara.IsEvolutionable());

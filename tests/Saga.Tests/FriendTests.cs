@@ -7,7 +7,7 @@ namespace Saga.Tests
 {
 	/// <summary>
 	/// The friend list reached from the home screen against the stand-in servers: the server's
-	/// players in the follow list, a search, and a follow that the counts follow.
+	/// players in the follow list, a search, a follow that the counts follow, and the rental slots' reward.
 	/// </summary>
 	public class FriendTests : IClassFixture<World>
 	{
@@ -37,6 +37,13 @@ namespace Saga.Tests
 				Assert.True(found.state.follow);
 				Assert.Equal(3, player.followNum);
 				Assert.Equal(3, friends.countFollow);
+
+				// the rental tab: the player's slot and the locked one; the slot's reward taken (1306) leaves it 0
+				SagaPlayer.Program.Execute("tap toggleRental", TextWriter.Null);
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("RentalLockNode_2/QuestButton") != null, 10), StartPathTests.Scene());
+				SagaPlayer.Program.Execute("tap RentalCharaNode_1/RewardButton", TextWriter.Null);
+				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("RentalCharaNode_1/Amount/Num \"0\""), 10), StartPathTests.Scene());
+				Assert.Contains("RewardRentalNum \"20\"", StartPathTests.Scene());
 				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
 		}

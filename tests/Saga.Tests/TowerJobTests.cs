@@ -11,7 +11,7 @@ namespace Saga.Tests
 	/// <summary>
 	/// The tower of home.json's tower event, reached by its scene link against the stand-in servers: its floors in the
 	/// server's order with their treasures, a floor not yet open refused, the open floor's enemy, its battle won
-	/// and the floor read back cleared.
+	/// and the map back from it moved to the floor read back cleared.
 	/// </summary>
 	public class TowerJobTests : IClassFixture<World>
 	{
@@ -44,11 +44,11 @@ namespace Saga.Tests
 				string name = Wire.Str(Wire.Map(Wire.Map(floors[open])["rival"])["name"]);
 				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("floorDetail/enemyNameText \"" + name + "\""), 10), StartPathTests.Scene());
 
-				// its battle, won by three members, clears it: the tower read back (6001) shows one more door cleared
+				// its battle, won by three members, clears it: back on the map, the tower read back (6001) moves its icons, one more door cleared
 				foreach (string line in new[] { "call FloorDetailUIView OnClickQuestStart", "frames 400", "tap unlockedGrid/IconChara(Clone)#0", "tap unlockedGrid/IconChara(Clone)#1", "tap unlockedGrid/IconChara(Clone)#2", "call PartyFormation2 PressStartButton" })
 					SagaPlayer.Program.Execute(line, TextWriter.Null);
-				Assert.True(StartPathTests.Until(() => PlayerState.OpenFloorIndex(servers.State.GetTower(101)) == open + 1, 120));
-				SagaPlayer.Program.Call("SceneManager", "LoadSceneByScheme", new[] { "scene/?to=tower&event_id=101&tower_id=15001" });
+				Assert.True(StartPathTests.Until(() => PlayerState.OpenFloorIndex(servers.State.GetTower(101)) == open + 1 && SagaPlayer.Program.FindPath("ResultView/Win/ButtnNext") != null, 120));
+				SagaPlayer.Program.Call("BattleUIView", "OnNextButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Tower" && StartPathTests.Scene().Split('\n').Count(l => l.Trim().EndsWith("floorIconPrefab(Clone)/clearIcon")) == open + 1, 60), StartPathTests.Scene());
 				SagaPlayer.Program.Execute("quit", TextWriter.Null);
 			}
