@@ -261,10 +261,13 @@ namespace Saga
 			return GetTarget(ownerActor.ActorId, targetType, targetCount, targetSort);
 		}
 
+		/// <summary>
+		/// A target whose battle has ended (its actor disposed, with no model) is not standing either.
+		/// </summary>
 		private static bool IsDefeat(Actor _actor)
 		{
 			CharacterBaseModel model = _actor.model as CharacterBaseModel;
-			return model != null && model.IsDefeat();
+			return model == null || model.IsDefeat();
 		}
 	}
 }

@@ -70,6 +70,19 @@ namespace StandIn.Server
 			}
 		}
 
+		/// <summary>
+		/// The battle's log of a wave and of its end (60001, whose answer the handler reads for its state only): logged, nothing kept:
+		/// the skills and ultimates fired, the largest ultimate hit, each fighter's largest hit and its damage to each target
+		/// (attacker, target, damage, by character id).
+		/// </summary>
+		[Packet(60001)]
+		private void QuestBattleLog(Dictionary<string, object> _request, Dictionary<string, object> _reply)
+		{
+			servers.Log(socket.Name + ": battle log: action skills " + Wire.Get(_request, "action_skill_count") + ", auto skills " + Wire.Get(_request, "auto_skill_count")
+				+ ", ultimates " + Wire.Get(_request, "limit_burst_count") + " (largest hit " + Wire.Get(_request, "max_limit_burst_damage") + "), largest hits "
+				+ Wire.ToJson(Wire.Get(_request, "max_damage")) + ", damage " + Wire.ToJson(Wire.Get(_request, "damage")));
+		}
+
 		/// <summary>The raid: each run's exp, mana and drops under "quest" (JSON text), no bonus, and the player and items after them.</summary>
 		[Packet(PacketConst.PK_QUEST_RAID)]
 		private void QuestRaid(Dictionary<string, object> _request, Dictionary<string, object> _reply)

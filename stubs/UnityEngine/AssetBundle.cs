@@ -138,12 +138,13 @@ namespace UnityEngine
 			return o;
 		}
 
-		// as Unity's serializer fills serialized fields: numbers, strings, enums as numbers, lists, and [Serializable] classes made without their constructors
+		// as Unity's serializer fills serialized fields: numbers, booleans, strings, enums as numbers, lists, and [Serializable] classes made without their constructors
 		static object FromJson(JsonElement j, Type t, object target)
 		{
 			if (j.ValueKind == JsonValueKind.Null) return null;
 			if (t == typeof(string)) return j.GetString();
 			if (t.IsEnum) return Enum.ToObject(t, j.GetInt64());
+			if (t == typeof(bool)) return j.GetBoolean();
 			if (t.IsPrimitive) return Convert.ChangeType(j.GetDouble(), t);
 			if (SerializedFields.IsList(t))
 			{

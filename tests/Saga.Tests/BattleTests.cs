@@ -249,7 +249,7 @@ namespace Saga.Tests
 	/// <summary>
 	/// The boss quest (issue 30) in the run that cleared the quest before it (the second battle of one scene's
 	/// kind, whose first controller went with its scene): its first wave, then the boss's wave and gauge, the
-	/// ultimate the player fires when its gauge is full, and auto to the win, which gives the server's rewards of the quest.
+	/// ultimate the player fires when its gauge is full, whose damage step the boss loses, and auto to the win, which gives the server's rewards of the quest.
 	/// </summary>
 	public class BossQuestJobTests : IClassFixture<World>
 	{
@@ -294,12 +294,29 @@ namespace Saga.Tests
 				// the gauge full, its button turns the party's icons to their ultimates; a member's icon fires it
 				Assert.True(StartPathTests.Until(() => (int)battle.model.ultimatePoint == 100, 300), "the ultimate gauge does not fill: " + battle.model.currentPhase + " " + battle.model.ultimatePoint);
 				SagaPlayer.Program.Call("BattleUIView", "OnCharacterModeChange", new string[0]);
-				CharacterUIView member = UnityEngine.Object.FindObjectsOfType<CharacterUIView>().First(v => ((CharacterBaseModel)battle.model.FindActor(v.ActorId).model).IsEnableSkill());
+				CharacterUIView member = UnityEngine.Object.FindObjectsOfType<CharacterUIView>().First(v => v.battleModel == battle.model && ((CharacterBaseModel)battle.model.FindActor(v.ActorId).model).IsEnableSkill());
+				CharacterBaseModel memberModel = (CharacterBaseModel)battle.model.FindActor(member.ActorId).model;
+				// the boss, the first enemy, loses the ultimate's damage step, which its first step (paralysis) keeps it from
+				// dodging: the step's rate on the boss, within the damage's spread (0.9 to 1.1 of it, 1.3 on a critical), or
+				// all it had left
+				int hp = (int)bossModel.currentHp;
 				member.OnPointerUp();
 				Assert.Equal(BattleConst.QuestBattlePhase.ULTIMATE_BURST, battle.model.currentPhase);
 				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WAVE, 60), "the ultimate does not end");
+				Skill ultimate = new Skill();
+				ultimate.SkillUpdate(memberModel.info.ultimeteSkillId, 1, SkillConst.Type.TYPE_ULTIMATE);
+				Assert.True(StartPathTests.Until(() => ultimate.isReady, 10));
+				SkillSeqActivate step = ultimate.param.seqActivate.First(s => s.effecttype == SkillConst.EffectType.DAMAGE);
+				var info = new AttackInformation() { atkRate = step.GetPower() / 100f, element = step.element, attributeRate = battle.model.attributeRate };
+				info.SetAttackType(step.attackType);
+				List<int> damages = Enumerable.Range(0, 400).Select(i => {
+					info.IsCritical = i % 2 == 1;
+					BattleConst.Bonus bonus = BattleConst.Bonus.NORMAL;
+					return CalculateCharacterBase.GetDamage(memberModel, bossModel, info, ref bonus);
+				}).ToList();
+				Assert.InRange(hp - Math.Max(0, (int)bossModel.currentHp), Math.Min(damages.Min(), hp), Math.Min(damages.Max(), hp));
 
-				Assert.True(StartPathTests.Until(() => battle.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
+				Assert.True(StartPathTests.Until(() => bossModel.IsDefeat() || battle.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
 				Assert.True(StartPathTests.Until(() => battle.model.currentPhase == BattleConst.QuestBattlePhase.BATTLE_WIN, 300), "the boss does not fall");
 				Assert.True(StartPathTests.Until(() => Wire.Long(servers.State.Section("player")["mana"]) != mana, 30));
 				Assert.Equal(mana + Wire.Long(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["reward_mana"]), Wire.Long(servers.State.Section("player")["mana"]));
