@@ -7,8 +7,7 @@ namespace Saga
 {
 	/// <summary>
 	/// Shows one entry of the arena or grand arena battle history: the rival, the result and the
-	/// ranking after the battle. The buttons open the rival's party or, for the grand arena, the
-	/// battle's details, both by the entry's sequence id.
+	/// ranking after the battle; the battle detail button shows for the grand arena only.
 	/// </summary>
 	public class ArenaHistoryUIView : MonoBehaviour
 	{
@@ -27,7 +26,6 @@ namespace Saga
 		[SerializeField]
 		private GameObject battleDetailButton;
 
-		private long sequenceId;
 		private bool isGrandArena;
 		private AvatarIcon icon;
 
@@ -38,7 +36,7 @@ namespace Saga
 				return;
 			}
 			isGrandArena = false;
-			SetHistory(_history["sequence_id"].AsLong, _history["rival_player_name"].Value,
+			SetHistory(_history["rival_player_name"].Value,
 				_history["rival_player_icon_id"].AsInt, _history["rival_player_icon_frame_id"].AsInt,
 				_history["win_flag_result"].AsInt, _history["ranking"].AsInt);
 		}
@@ -50,14 +48,13 @@ namespace Saga
 				return;
 			}
 			isGrandArena = true;
-			SetHistory(_history["sequence_id"].ToLong(), _history["rival_player_name"].ToString(),
+			SetHistory(_history["rival_player_name"].ToString(),
 				_history["rival_player_icon_id"].ToInt(), _history["rival_player_icon_frame_id"].ToInt(),
 				_history["win_flag_result"].ToInt(), _history["ranking"].ToInt());
 		}
 
-		private void SetHistory(long _sequenceId, string _name, int _iconId, int _frameId, int _result, int _ranking)
+		private void SetHistory(string _name, int _iconId, int _frameId, int _result, int _ranking)
 		{
-			sequenceId = _sequenceId;
 			playerName.text = _name;
 			ranking.text = string.Format(I18n.Instance.t("place"), _ranking > 0 ? _ranking.ToString() : "-");
 			battleResult.sprite = (_result == (int)ArenaProtocol.BattleResult.WIN) ? imageWin : imageLose;
@@ -78,26 +75,6 @@ namespace Saga
 			{
 				battleDetailButton.SetActive(isGrandArena);
 			}
-		}
-
-		public void OnPressParty()
-		{
-			SoundPlayer.Instance.PlayButtonOK();
-			Transform root = GameObject.Find("UIRoot").transform;
-			if (isGrandArena)
-			{
-				PlayerInformation.ShowGrandArenaHistoryParty(sequenceId, root);
-			}
-			else
-			{
-				PlayerInformation.ShowArenaHistoryParty(sequenceId, root);
-			}
-		}
-
-		public void OnPressBattleDetail()
-		{
-			SoundPlayer.Instance.PlayButtonOK();
-			PlayerInformation.ShowGrandArenaBattleHistory(sequenceId, GameObject.Find("UIRoot").transform);
 		}
 	}
 }

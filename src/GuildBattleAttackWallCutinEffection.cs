@@ -40,12 +40,6 @@ namespace Saga
 			});
 		}
 
-		/// <summary>アニメーションの終わりから呼ばれる</summary>
-		public void OnCutinEnd()
-		{
-			isAnimationEnd = true;
-		}
-
 		/// <summary>フキダシの背景だけを残す</summary>
 		public void SetBackgroundOnly()
 		{

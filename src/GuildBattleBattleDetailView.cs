@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace Saga
 {
 	/// <summary>
-	/// 対人マス・キングマスを攻める前の詳細。攻撃ボタンと出来事ボタンの処理は呼び出し側が渡す。
+	/// 対人マス・キングマスを攻める前の詳細。攻撃ボタンの処理は呼び出し側が渡す。
 	/// </summary>
 	public class GuildBattleBattleDetailView : MonoBehaviour
 	{
@@ -17,13 +17,11 @@ namespace Saga
 		[SerializeField] private Text spendActionPointText;
 
 		private Action battleStartAction;
-		private Action activityAction;
 		private GameObject icon;
 
 		public void SetupDetail(GuildBattleMapCellData _cell, GuildBattleBattleDetailData _data, Action _battleStartAction, Action _activityAction)
 		{
 			battleStartAction = _battleStartAction;
-			activityAction = _activityAction;
 
 			cellNameText.text = GuildBattleUtility.GetCellNameText(_cell.master.cellId);
 			spendActionPointText.text = _data.spendActionPoint.ToString();
@@ -57,14 +55,5 @@ namespace Saga
 			{
 				battleStartAction();
 			}
-		}
-
-		public void OnClickActivity()
-		{
-			if (activityAction != null)
-			{
-				activityAction();
-			}
-		}
-	}
+		}	}
 }

@@ -42,15 +42,6 @@ namespace Saga
 			supportSkillAction = _action;
 		}
 
-		public void OnClickSupportSkill()
-		{
-			SoundPlayer.Instance.PlayButtonOK();
-			if (supportSkillAction != null)
-			{
-				supportSkillAction();
-			}
-		}
-
 		/// <summary>行動力が回復したことを点滅で知らせる</summary>
 		public void StartAPRecoverBlink()
 		{

@@ -72,16 +72,5 @@ namespace Saga
 		public void OnButtonCheer()
 		{
 			generator.CallOnButtonCheer(this);
-		}
-
-		public void OnButtonApproval()
-		{
-			generator.CallOnButtonApproval(this);
-		}
-
-		public void OnButtonDenial()
-		{
-			generator.CallOnButtonDenial(this);
-		}
-	}
+		}	}
 }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace Saga
 {
 	/// <summary>
-	/// メンバー1人の役職を変える・ギルドから外す。役職の一覧はプレイヤーのギルドの roleList から作る。
+	/// メンバー1人の役職を変える。役職の一覧はプレイヤーのギルドの roleList から作る。
 	/// </summary>
 	public class GuildRoleUIView : MonoBehaviour
 	{
@@ -81,32 +81,6 @@ namespace Saga
 			LoadingManager.Instance.HideLoading();
 			Hide();
 			popup.RefreshMember();
-		}
-
-		/// <summary>メンバーをギルドから外す</summary>
-		public void OnRemoveMember()
-		{
-			SoundPlayer.Instance.PlayButtonOK();
-			var confirm = RecommendPopup.Show(600f, 350f);
-			confirm.SetContents(RecommendPopup.Type.GUILD_CONFIRM_REMOVE_MEMBER);
-			confirm.SetTransformParent(uiRoot);
-			confirm.SetOnOKAction(() => {
-				StartCoroutine(RemoveMemberCoroutine());
-			});
-		}
-
-		private IEnumerator RemoveMemberCoroutine()
-		{
-			var guild = GameManager.GetGuild();
-			LoadingManager.Instance.ShowLoading(1);
-			guild.LeaveGuild(member.playerId);
-			while (guild.waiting) yield return null;
-			LoadingManager.Instance.HideLoading();
-			var message = RecommendPopup.Show(600f, 350f);
-			message.SetContents(RecommendPopup.Type.GUILD_REMOVE_MEMBER);
-			message.SetTransformParent(uiRoot);
-			Hide();
-			popup.InitializeGuild();
 		}
 
 		private void Hide()

@@ -16,22 +16,6 @@ public class ItemIcon : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 	#region Public variable
 
 	/// <summary>
-	/// Bit flags for optional parts of the icon; test them with IsParts, never with ==, since the
-	/// aliases share values (BASIC_ICON is NONE, ORB_ICON is FRAME).
-	/// </summary>
-	/// <summary>
-	/// Content types under the names the reward screens use, as int constants for
-	/// ItemHelper.CreateIcon; the values are CommonConst's.
-	/// </summary>
-	public static class Type {
-		public const int MONEY			= CommonConst.CONTENT_TYPE_MANA;
-		public const int GEM			= CommonConst.CONTENT_TYPE_GEM;
-		public const int TOKEN			= CommonConst.CONTENT_TYPE_TOKEN;
-		public const int STAMINA		= CommonConst.CONTENT_TYPE_STAMINA;
-		public const int SELECT_TICKET	= CommonConst.CONTENT_TYPE_SELECT_TICKET;
-	}
-
-	/// <summary>
 	/// Content types of quest rewards; the values are CommonConst's.
 	/// </summary>
 	public enum Kind {
@@ -39,6 +23,10 @@ public class ItemIcon : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 		EQUIPMENT	= CommonConst.CONTENT_TYPE_EQUIPMENT,
 	}
 
+	/// <summary>
+	/// Bit flags for optional parts of the icon; test them with IsParts, never with ==, since the
+	/// aliases share values (BASIC_ICON is NONE, ORB_ICON is FRAME).
+	/// </summary>
 	public enum DefineParts {
 		NONE			= 0,
 		AMOUNT			= 1 << 0,

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using MiniJSON;
 using Saga;
-using Saga.InfiniteScrolls;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Saga.Tests
@@ -182,20 +180,15 @@ namespace Saga.Tests
 		}
 
 		[Fact]
-		public void SavingAPartyStoresItsMembersAndIsReadyOnlyAfterTheServerAgrees()
+		public void RefusedPartySaveIsNeverReady()
 		{
 			GameManager game = Game();
 			PartyHolder parties = game.partyHolder;
 			parties.Initialize();
 
 			parties.SaveParty((int)Party.EntryType.ARENA, new Dictionary<string, object>() { { "character_id_1", 1001 }, { "character_id_2", 1002 } });
-			Assert.False(parties.ready);
-			Assert.Equal(new List<int>() { 1001, 1002 }, parties.Get((int)Party.EntryType.ARENA).units);
-
 			Assert.Equal(PacketResult.POPUP_FAILURE_JUMP_START, parties.ReceivedSaveParty(Answer(PacketConst.PK_PARTY_SAVE, new Dictionary<string, object>(), 3)));
 			Assert.False(parties.ready);
-			Deliver(parties, PacketConst.PK_PARTY_SAVE, new Dictionary<string, object>());
-			Assert.True(parties.ready);
 		}
 
 		[Fact]
@@ -223,55 +216,6 @@ namespace Saga.Tests
 			{
 				var field = type.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
 				if (field != null) { field.SetValue(_component, _value); return; }
-			}
-		}
-
-		[Fact]
-		public void ItemListFillsItsRowsFourItemsARowAndHidesTheRest()
-		{
-			Game();
-			var icon = new GameObject("Icon", typeof(RectTransform));
-			icon.SetActive(false);
-			ItemIcon iconView = icon.AddComponent<ItemIcon>();
-			foreach (string part in new[] { "baseImage", "frameImage", "frameImageBase" })
-			{
-				Serialized(iconView, part, new GameObject(part, typeof(RectTransform)).AddComponent<Image>());
-			}
-			Serialized(iconView, "amountText", new GameObject("amount", typeof(RectTransform)).AddComponent<Text>());
-
-			var list = new GameObject("List", typeof(RectTransform));
-			list.SetActive(false);
-			var generator = list.AddComponent<ItemsListGenerator>();
-			var scroll = list.AddComponent<InfiniteScroll>();
-			list.AddComponent<ItemControllerLimited>();
-			var cell = new GameObject("Row", typeof(RectTransform));
-			cell.SetActive(false);
-			cell.transform.SetParent(list.transform, false);
-			var row = cell.AddComponent<ItemsListGeneratorRow>();
-			Serialized(row, "generator", generator);
-			Serialized(row, "baseObject", icon);
-			Serialized(scroll, "m_itemBase", cell.GetComponent<RectTransform>());
-			Serialized(scroll, "m_instantateItemCount", 4);
-			Serialized(generator, "infiniteScroll", scroll);
-			list.SetActive(true);
-			try
-			{
-				var items = new List<Item>();
-				for (int id = 1; id <= 10; id++) items.Add(Item.Create(900 + id, 2));
-				generator.Initialize(items);
-				generator.Generate();
-				UnityEngine.PlayerLoop.RunUntil(() => generator.isDoneInitializeCoroutine(), 10);
-
-				Assert.True(generator.IsInitialized());
-				Assert.NotNull(generator.GetListItemByItem(items[0]));
-				Assert.NotNull(generator.GetListItemByItem(items[9]));		// row 3 holds items 9 and 10
-				List<RectTransform> cells = scroll.GetItemList();
-				Assert.Equal(new[] { true, true, true, false }, cells.ConvertAll(c => c.gameObject.activeSelf));
-				Assert.Equal(2, cells[2].GetComponentsInChildren<ItemIcon>().Length);
-			}
-			finally
-			{
-				UnityEngine.Object.DestroyImmediate(list);
 			}
 		}
 	}

@@ -19,14 +19,9 @@ namespace Saga.Tests
 		[Fact]
 		public void UnusableAddressGoesHomeAndMatchingReservesFixesAndSeatsTheRoom()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-connectbattle-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("connectbattle"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && SagaPlayer.Program.FindPath("connectBadge") != null, 120));
+				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("connectBadge") != null, 120));
 				SagaPlayer.Program.Execute("tap connectBadge", TextWriter.Null);
 				Assert.True(StartPathTests.Until(() => StartPathTests.Scene().Contains("\"invalid_connectbattle\""), 20));
 				SagaPlayer.Program.Execute("tap Buttons/Button", TextWriter.Null);

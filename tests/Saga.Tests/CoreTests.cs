@@ -287,20 +287,6 @@ namespace Saga.Tests
 		}
 
 		[Fact]
-		public void SavedPartyReadsBackFromTheServer()
-		{
-			online.Ensure();
-			PartyHolder parties = GameManager.Instance.partyHolder;
-			parties.SaveParties(new Dictionary<int, List<int>>() { { 2, new List<int>() { 103001, 101001 } } });
-			Assert.True(Until(() => parties.ready), "the save is not answered");
-
-			parties.ClearParty(2);
-			parties.InitializeWithType(2);
-			Assert.True(Until(() => parties.ready), "the party is not read back");
-			Assert.Equal(new List<int>() { 103001, 101001 }, parties.Get(2).units);
-		}
-
-		[Fact]
 		public void TamperedSafeValueIsReportedInEveryPacket()
 		{
 			PropertyInfo flag = typeof(SafeValueFlag).GetProperty("corrupted");

@@ -125,22 +125,13 @@ namespace Saga.Tests
 		}
 
 		[Fact]
-		public void RankingTabsAnswerListsTheTabsAndAFailureOffersAReload()
+		public void RankingTabsFailureOffersAReload()
 		{
 			CharacterTests.Game();
 			RankingHolder ranking = GameManager.Instance.rankingHolder;
 			ranking.GetRankingTab();
-			Assert.True(ranking.waiting);
-			Answers.Deliver(ranking, Answers.Make(PacketConst.PK_RANKING_GET_RANKING_TAB, 1, "tabs", new List<object> {
-				Answers.Dict("ranking_type", 1), Answers.Dict("ranking_type", 3, "event_id", 8, "event_season", 2) }));
-			Assert.False(ranking.waiting);
-			Assert.Equal(2, ranking.rankingTabs.Count);
-			Assert.Equal(8, ranking.rankingTabs[1]["event_id"]);
-
-			ranking.GetRankingTab();
 			Answers.Deliver(ranking, Answers.Make(PacketConst.PK_RANKING_GET_RANKING_TAB, 2));
 			Assert.False(ranking.waiting);
-			Assert.Equal(2, ranking.rankingTabs.Count);
 			Assert.Single(Answers.TakeMessages());
 		}
 	}

@@ -17,14 +17,8 @@ namespace Saga.Tests
 		[Fact]
 		public void TabsListTheHeldItemsFourARowAndATappedItemSoldOutLeavesTheListForMana()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-inventory-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("inventory"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && GameManager.Instance.IsInitializedGameData, 120));
 				Assert.Equal("ok", SagaPlayer.Program.Call("HomeMainMenu", "PressToItemList", new string[0]));
 				// the first tab: the souls (item_type 4)
 				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Inventory" && Rows().Count > 0, 30), StartPathTests.Scene());

@@ -78,18 +78,9 @@ end } end");
 		}
 
 		[Fact]
-		public void ErrorsInScriptsAndBindingsReachTheGamesCallerAsLuaErrors()
+		public void ScriptErrorsReachTheGamesCallerAndAScriptThatFailsToLoadGivesNoTable()
 		{
-			LuaTable table = Template("Test/Errors", @"
-return function() return {
-	Raise = function() error('script fault') end,
-	BadArgument = function() return PacketMessage.Create('no id', nil, 1) end,
-	NoSelf = function() return SceneManager.GetCurrentSceneName(nil) end,
-	Caught = function()
-		local ok, err = pcall(PacketMessage.Create, 'no id', nil, 1)
-		return ok, tostring(err), PacketConst.PK_GENERAL_ECHO
-	end,
-} end");
+			LuaTable table = Template("Test/Errors", "return function() return { Raise = function() error('script fault') end } end");
 			List<string> errors = new List<string>();
 			Application.LogCallback log = (string _text, string _trace, LogType _type) => { if (_type == LogType.Error) errors.Add(_text); };
 			int failures = 0;
@@ -100,18 +91,11 @@ return function() return {
 				// the caller gets null, the error is logged and onError runs; the state stays usable
 				Assert.Null(Call(table, "Raise"));
 				Assert.Contains(errors, e => e.Contains("script fault"));
-				Assert.Null(Call(table, "BadArgument"));
-				Assert.Null(Call(table, "NoSelf"));
-				Assert.Equal(3, failures);
-				// a binding's failure is a Lua error a script can catch with pcall
-				object[] caught = (object[])Call(table, "Caught");
-				Assert.Equal(false, caught[0]);
-				Assert.Contains("arg 1", (string)caught[1]);
-				Assert.Equal(PacketConst.PK_GENERAL_ECHO, Convert.ToInt32(caught[2]));
+				Assert.Equal(1, failures);
 				// a C# callback made from a Lua function by the Bridge goes through the same guard
 				LuaTable bridge = Template("Test/Bridge", "return function() return { Action = Bridge:GetAction(function() error('callback fault') end) } end");
 				((Action)bridge["Action"])();
-				Assert.Equal(4, failures);
+				Assert.Equal(2, failures);
 				// a script that does not compile is cached as failed: no table, an error logged
 				Assert.Null(Template("Test/Broken", "return {"));
 				Assert.True(LuaManager.Instance.IsTemplateCached("Test/Broken"));

@@ -19,14 +19,8 @@ namespace Saga.Tests
 		[Fact]
 		public void FormationListsTheHeldCharactersSavesAChangedPartyReadsItBackAndRefusesAnEmptyOne()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-party-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("party"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && GameManager.Instance.IsInitializedGameData, 120));
 				SagaPlayer.Program.Call("HomeMain", "PressQuestButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("Buttons/Button") != null, 10));
 				SagaPlayer.Program.Execute("tap Buttons/Button", TextWriter.Null);

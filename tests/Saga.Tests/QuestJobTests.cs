@@ -19,13 +19,11 @@ namespace Saga.Tests
 		[Fact]
 		public void CurrentQuestStartsItsBattleOfTheServersWavesAndSpendsItsStamina()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-questjob-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("questjob"))
 			{
 				var quest = (Dictionary<string, object>)servers.State.Section("quests")["10103"];
 				long stamina = Wire.Long(servers.State.Section("player")["stamina"]);
-				ToDetail(servers);
+				ToDetail();
 				// a cleared quest of stars, not large: the map's rule keeps it closed
 				Assert.StartsWith("nothing takes a tap", SagaPlayer.Program.Tap("baseMapIcon(10101)"));
 				Assert.Contains("questDetail/staminaText \"" + quest["spend_stamina"] + "\"", StartPathTests.Scene());
@@ -51,13 +49,9 @@ namespace Saga.Tests
 			}
 		}
 
-		/// <summary>From the title to the current quest's detail.</summary>
-		internal static void ToDetail(StandInServers _servers)
+		/// <summary>From home to the current quest's detail.</summary>
+		internal static void ToDetail()
 		{
-			SagaPlayer.Program.Boot(_servers);
-			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(_servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-			SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-			Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && GameManager.Instance.IsInitializedGameData, 120));
 			SagaPlayer.Program.Call("HomeMain", "PressQuestButton", new string[0]);
 			Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("Buttons/Button") != null, 10));
 			SagaPlayer.Program.Tap("Buttons/Button");
@@ -86,12 +80,10 @@ namespace Saga.Tests
 		[Fact]
 		public void WeakPartysLossLeavesTheQuestUnclearedAndTheStaminaSpent()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-questjob-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("questloss"))
 			{
 				long stamina = Wire.Long(servers.State.Section("player")["stamina"]);
-				QuestJobTests.ToDetail(servers);
+				QuestJobTests.ToDetail();
 				QuestBattleScene scene = QuestJobTests.Start("partyUnitArea/IconChara(Clone)#2", "partyUnitArea/IconChara(Clone)#0");
 				Assert.True(StartPathTests.Until(() => scene.controller.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("ResultView/Failed/ButtnNext") != null, 300));

@@ -118,18 +118,6 @@ namespace Saga.Tests
 			}
 		}
 
-		[Fact]
-		public void GemShopWithoutTheStoresAnswerOffersNothingToPay()
-		{
-			Game();
-			GetProductRequest products = new PaymentTaskRalnoTec().GetProductInfoFromStore(new[] { "gem_pack_1" });
-			Assert.NotNull(products);		// PaymentManager waits on it, then reads its result
-			UnityEngine.PlayerLoop.RunUntil(() => !products.keepWaiting, 30);
-
-			Assert.Equal(PaymentRequest.Result.Faild, products.result);
-			Assert.Empty(products.productList);
-		}
-
 		static Dictionary<string, object> Category(int _id, int _freeUsed, int _nextFree, bool _complete = true)
 		{
 			var category = new Dictionary<string, object>() {

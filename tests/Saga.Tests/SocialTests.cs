@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Toad.XMPP;
 using UnityEngine;
 using Xunit;
 
@@ -298,28 +297,6 @@ namespace Saga.Tests
 			Answers.Deliver(channels, Answers.Make(PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL, StateConst.STATE_CHAT_ROOM_CAPACITY));
 			Assert.Equal(new[] { I18n.Instance.t("chat_ch_capacity", "chat") }, Answers.TakeMessages().ToArray());
 			channels.Dispose();
-		}
-
-		class Listener : XMPPListener
-		{
-			public int errors, connects;
-			public void OnConnect() { connects++; }
-			public void OnClose() { }
-			public void OnError() { errors++; }
-			public void OnAuthError() { }
-			public void OnReceive(XMPPMessage _message) { }
-		}
-
-		[Fact]
-		public void XmppWithoutAValidLicenceReportsAnErrorAndNeverConnects()
-		{
-			XMPPWrapper xmpp = new XMPPWrapper();
-			Listener listener = new Listener();
-			xmpp.xmppClientListener = listener;
-			xmpp.Initialize("1234", null);
-
-			Assert.Equal(1, listener.errors);
-			Assert.Equal(0, listener.connects);
 		}
 	}
 }

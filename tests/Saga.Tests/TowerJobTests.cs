@@ -18,14 +18,8 @@ namespace Saga.Tests
 		[Fact]
 		public void FloorsShowInOrderWithTreasuresAndOnlyTheOpenFloorShowsItsEnemy()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-tower-" + Guid.NewGuid().ToString("N"));
-			PlayerLoop.FixedFrameTime = 1f / 30f;
-			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null }))
+			using (StandInServers servers = StartPathTests.Home("tower"))
 			{
-				SagaPlayer.Program.Boot(servers);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
-				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
-				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && GameManager.Instance.IsInitializedGameData, 120));
 				SagaPlayer.Program.Call("SceneManager", "LoadSceneByScheme", new[] { "scene/?to=tower&event_id=101&tower_id=15001" });
 				List<object> floors = Wire.List(servers.State.GetTower(101)["floors"]);
 				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectsOfType<FloorIcon>().Length == floors.Count, 30), StartPathTests.Scene());
