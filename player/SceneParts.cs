@@ -100,6 +100,8 @@ namespace SagaPlayer
 			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
 			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents/m_itemBase", "Saga.ItemCharacterQuest" },
+			// the quest's detail that the map opens is the map's detail view
+			{ "QuestMap", "QuestMapMain", "Saga.QuestMapMain goQuestDetail=questMap/questDetail" },
 			{ "LockedQuestDifficultyList", "", "Saga.LockedQuestDifficultyUIView" },
 			{ "LockedQuestDifficultyList", "scroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
@@ -131,12 +133,15 @@ namespace SagaPlayer
 					{
 						go.AddComponent(type);
 					}
-					// then the values the scene sets on it in the editor ("field=value" after the class)
+					// then the values the scene sets on it in the editor ("field=value" after the class); an object takes the
+					// place of the blank the scene rules made for the field, in its state (hidden when the code opens it)
 					for (int f = 1; type != null && f < part.Length; f++)
 					{
-						FieldInfo field = type.GetField(part[f].Split('=')[0]);
+						FieldInfo field = type.GetField(part[f].Split('=')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 						string value = part[f].Split('=')[1];
+						GameObject blank = field.GetValue(go.GetComponent(type)) as GameObject;
 						field.SetValue(go.GetComponent(type), field.FieldType == typeof(GameObject) ? go.transform.Find(value).gameObject : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
+						if (blank != null) go.transform.Find(value).gameObject.SetActive(blank.activeSelf);
 					}
 					// and the listeners the scene joins in the editor: a slider it holds calls its On<field>ValueChange
 					foreach (FieldInfo field in type == null ? new FieldInfo[0] : type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))

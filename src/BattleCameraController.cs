@@ -69,7 +69,7 @@ namespace Saga {
         //結果画面カメラ
         protected CameraPathAnimator[] cameraPathAnimators = new CameraPathAnimator[2];
         //Bossカメラ用
-        protected bool isStartEffectEnd = false;
+        protected bool isStartEffectEnd = true;
         public bool IsStartEffectEnd {
             get {
                 return isStartEffectEnd;

@@ -238,7 +238,6 @@ namespace Saga
 		/// </summary>
 		public void PressRedeemCodeButton()
 		{
-			PressChangeLocaleButton();
 		}
 		/// <summary>
 		/// アイテム一覧ボタンを押下したとき

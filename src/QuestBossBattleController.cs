@@ -42,8 +42,6 @@ namespace Saga
 		/// </summary>
 		public override void InitBattleWaveStart()
 		{
-			if(model.waveCount != 1) model.ResetEnemyWaveCount();
-
 			// 敵パーティ情報初期化
 			BattlePartyManager partyManager = model.partyManager;
 			partyManager.ResetParty(CharacterConst.PartyType.ENEMY);

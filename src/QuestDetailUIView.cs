@@ -162,11 +162,11 @@ namespace Saga{
 		}
 		
 		/// <summary>
-		/// Stamina changes alter the raid cap only for stamina quests, once one is shown. Locked quests
-		/// are limited by keys, so they skip this.
+		/// Stamina changes alter the raid cap only for stamina quests. Locked quests are limited by
+		/// keys, so they skip this.
 		/// </summary>
 		public virtual void ChangeStamina(int _param) {
-			if( !isLockedQuest && questInformation != null ){
+			if( !isLockedQuest ){
 				UpdateRaidAndChanceNum();
 			}
 		}

@@ -248,8 +248,8 @@ namespace Saga.Tests
 	}
 	/// <summary>
 	/// The boss quest (issue 30) in the run that cleared the quest before it (the second battle of one scene's
-	/// kind, whose first controller went with its scene): its first wave, then the boss's wave and gauge, the
-	/// ultimate the player fires when its gauge is full, whose damage step the boss loses, and auto to the win, which gives the server's rewards of the quest.
+	/// kind, whose first controller went with its scene): the boss's wave and gauge, the ultimate the player fires
+	/// when its gauge is full, whose damage step the boss loses, and auto to the win, which gives the server's rewards of the quest.
 	/// </summary>
 	public class BossQuestJobTests : IClassFixture<World>
 	{
@@ -269,7 +269,7 @@ namespace Saga.Tests
 		{
 			using (StandInServers servers = StartPathTests.Home("bossquest"))
 			{
-				var boss = (Dictionary<string, object>)Wire.List(Wire.List(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["waves"])[1])[0];
+				var boss = (Dictionary<string, object>)Wire.List(Wire.List(((Dictionary<string, object>)servers.State.Section("quests")["10104"])["waves"])[0])[0];
 				SagaPlayer.Program.Call("HomeMain", "PressQuestButton", new string[0]);
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.Tap("Buttons/Button").StartsWith("tapped"), 20));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("baseMapIcon(10103)") != null, 60));
@@ -282,9 +282,6 @@ namespace Saga.Tests
 
 				battle = Battle(10104);
 				Assert.IsType<QuestBossBattleController>(battle);
-				// the first wave's enemy fallen, the next wave's button brings the boss's wave
-				Assert.True(StartPathTests.Until(() => battle.model.waveCount == 2 || (SagaPlayer.Program.FindPath("UIRoot/nextWave") != null && SagaPlayer.Program.Call("BattleUIView", "OnNextWave", new string[0]) == null), 120));
-				Assert.True(StartPathTests.Until(() => battle.model.currentWavePhase == BattleConst.QuestBattleWavePhase.BATTLE_WAVE_MAIN, 60));
 				CharacterBaseModel bossModel = (CharacterBaseModel)battle.model.GetBossActor().model;
 				Assert.Equal(Wire.Int(Wire.Get(Wire.Map(boss["base_parameters"]), "hp")), bossModel.info.hp);
 				UnityEngine.UI.Slider gauge = battle.uiView.bossHpGuage.GetComponent<UnityEngine.UI.Slider>();

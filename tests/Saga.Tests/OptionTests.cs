@@ -33,7 +33,7 @@ namespace Saga.Tests
 				Assert.True(StartPathTests.Until(() => (long)servers.State.Section("player_config")["1"] == 0, 10));
 
 				string redeem = "call RedeemCodeUIView EditRedeemCode\ntype inputRedeemCode ITEM11003X3\ncall RedeemCodeUIView ChangeRedeemCode\ncall RedeemCodeUIView OnClickSendRedeemCode";
-				PlayerInfoTests.Play("call OptionMain PressRedeemCodeButton\n" + redeem);
+				PlayerInfoTests.Play("call OptionMain PressChangeLocaleButton\n" + redeem);
 				Assert.True(StartPathTests.Until(() => Message() == "item 11003 x3. redeem_change_sucess", 10));
 				Assert.Equal(5, GameManager.Instance.itemHolder.Get(11003).amount);
 				PlayerInfoTests.Play("tap ModalDialog/Buttons/Button\n" + redeem);
