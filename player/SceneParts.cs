@@ -100,8 +100,9 @@ namespace SagaPlayer
 			// the quest map's character and locked quest lists (two characters a row), the locked quests' difficulties
 			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "QuestMap", "QuestMapMain/characterQuestList/trnContents/m_itemBase", "Saga.ItemCharacterQuest" },
-			// the quest's detail that the map opens is the map's detail view
-			{ "QuestMap", "QuestMapMain", "Saga.QuestMapMain goQuestDetail=questMap/questDetail" },
+			// the quest's detail that the map opens is the map's detail view; the party formation it shares with the
+			// scenario quests' detail is the main's own panel, not inside the detail (which hides itself as it opens it)
+			{ "QuestMap", "QuestMapMain", "Saga.QuestMapMain goQuestDetail=questMap/questDetail partyFormation=partyFormation" },
 			{ "LockedQuestDifficultyList", "", "Saga.LockedQuestDifficultyUIView" },
 			{ "LockedQuestDifficultyList", "scroll", "Saga.InfiniteScrolls.ItemControllerLimited" },
 			{ "LockedQuestDifficultyList", "scroll/m_itemBase", "Saga.ItemLockedQuestDifficulty" },
@@ -134,12 +135,15 @@ namespace SagaPlayer
 						go.AddComponent(type);
 					}
 					// then the values the scene sets on it in the editor ("field=value" after the class); an object takes the
-					// place of the blank the scene rules made for the field, in its state (hidden when the code opens it)
+					// place of the blank the scene rules made for the field, in its state (hidden when the code opens it); a
+					// component the scene's objects share sits as the row's object's child of that name
 					for (int f = 1; type != null && f < part.Length; f++)
 					{
 						FieldInfo field = type.GetField(part[f].Split('=')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 						string value = part[f].Split('=')[1];
 						GameObject blank = field.GetValue(go.GetComponent(type)) as GameObject;
+						Component shared = field.GetValue(go.GetComponent(type)) as Component;
+						if (shared != null) { shared.transform.SetParent(go.transform, false); shared.name = value; continue; }
 						field.SetValue(go.GetComponent(type), field.FieldType == typeof(GameObject) ? go.transform.Find(value).gameObject : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 						if (blank != null) go.transform.Find(value).gameObject.SetActive(blank.activeSelf);
 					}
