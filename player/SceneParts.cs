@@ -141,8 +141,9 @@ namespace SagaPlayer
 					{
 						FieldInfo field = type.GetField(part[f].Split('=')[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 						string value = part[f].Split('=')[1];
-						GameObject blank = field.GetValue(go.GetComponent(type)) as GameObject;
-						Component shared = field.GetValue(go.GetComponent(type)) as Component;
+						object held = field.GetValue(go.GetComponent(type));
+						GameObject blank = held as GameObject;
+						Component shared = held as Component;
 						if (shared != null) { shared.transform.SetParent(go.transform, false); shared.name = value; continue; }
 						field.SetValue(go.GetComponent(type), field.FieldType == typeof(GameObject) ? go.transform.Find(value).gameObject : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
 						if (blank != null) go.transform.Find(value).gameObject.SetActive(blank.activeSelf);

@@ -55,5 +55,6 @@ namespace Saga
 			{
 				battleStartAction();
 			}
-		}	}
+		}
+	}
 }

@@ -72,5 +72,6 @@ namespace Saga
 		public void OnButtonCheer()
 		{
 			generator.CallOnButtonCheer(this);
-		}	}
+		}
+	}
 }
