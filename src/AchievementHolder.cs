@@ -341,6 +341,7 @@ namespace Saga
                     // a null list.
                     var category = (AchievementConst.AchievementCategory)((Dictionary<string, object>)_findData)["achievement_type"].ToInt();
                     List<AchievementData> _holder = this.GetAchievementDataList(category);
+                    if (_holder == null) { continue; }
 
                     this.AddAchievementDataInstance(_holder, _findData);
                 }
