@@ -39,7 +39,7 @@ namespace Saga
 			// The party counts as unchanged only with the same length and the same ids in the same
 			// order.
 			bool partyIsChanged = true;
-			if (this.characters.Count == this.defenceCharacterIds.Count)
+			if (this.defenceCharacterIds != null && this.characters.Count == this.defenceCharacterIds.Count)
 			{
 				partyIsChanged = false;
 
