@@ -15,6 +15,7 @@ namespace Saga
 		public void SetUp(Character _character, int _polygonal = 5)
 		{
 			polygonalNumber = _polygonal;
+			rates.Clear();
 
 			// Maps a revision of -100..100 onto a radius of 0..100, e.g. 20 gives 120 / 200 * 100
 			// = 60. The add order (fire, water, earth, light, dark) fixes each attribute's vertex.
@@ -34,6 +35,7 @@ namespace Saga
 			rates.Add(rateDark);
 
 			isReady = true;
+			SetVerticesDirty();
 		}
 
 		protected override void OnPopulateMesh (VertexHelper vh)
