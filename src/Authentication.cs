@@ -22,6 +22,7 @@ namespace Saga
         public static bool IsDeveloperMode = false;
 
         private IMessage versionCheckResultMsg;
+        private const float VersionCheckTimeoutSeconds = 30f;
         public static Authentication Instance
         {
             get
@@ -118,13 +119,14 @@ namespace Saga
                 Network.Instance.AuthServer.Disconnect();
             }
 
+            float deadline = Time.realtimeSinceStartup + VersionCheckTimeoutSeconds;
             Network.Instance.AuthServer.Connect();
-            while (!(Network.Instance.AuthServer.IsConnected()))
+            while (!(Network.Instance.AuthServer.IsConnected()) && Time.realtimeSinceStartup < deadline)
             {
                 yield return null;
             }
 
-            while (versionCheckResultMsg == null)
+            while (versionCheckResultMsg == null && Time.realtimeSinceStartup < deadline)
             {
                 yield return null;
             }
@@ -132,7 +134,7 @@ namespace Saga
             versionCheckResultMsg = null;
 
             // レスポンスを受け取ったならばそれを解析する
-            if (msg.IsStateOK)
+            if (msg != null && msg.IsStateOK)
             {
                 
 				// resource
