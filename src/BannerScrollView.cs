@@ -404,6 +404,13 @@ namespace Saga
       }
       bannerContents.Clear();
 
+      for (int i = ContentContainer.transform.childCount - 1; i >= 0; --i)
+      {
+        var pending = ContentContainer.transform.GetChild(i).gameObject;
+        pending.transform.SetParent(null);
+        Destroy(pending);
+      }
+
       for (int i = toggleContents.Count - 1; i >= 0; --i)
       {
         toggleContents[i].transform.SetParent(null);
@@ -419,6 +426,11 @@ namespace Saga
       {
         campaignPrefab.transform.SetParent(null);
         Destroy(campaignPrefab);
+      }
+      if(SingleBanner != null)
+      {
+        SingleBanner.transform.SetParent(null);
+        Destroy(SingleBanner);
       }
 
       /// キャンペーンデータのみ別に取り出す
@@ -604,7 +616,7 @@ namespace Saga
           });
         }
         banner.transform.SetParent(gameObject.transform, false);
-        this.SingleBanner = SingleBanner;
+        this.SingleBanner = banner;
 
         gameObject.SetActive(true);
       }, false);
