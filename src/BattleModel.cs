@@ -954,6 +954,7 @@ namespace Saga
             for (int i = 0; i < this.partyManager.playerParty.Count; i++)
             {
                 Actor actor = this.partyManager.playerParty[i];
+                targetId = actor.ActorId;
 
                 CharacterBaseController controller = actor.controller as CharacterBaseController;
                 if (controller == null)
@@ -1322,9 +1323,8 @@ namespace Saga
         [GlobalNotification]
         public void GlobalNotifyTresureRemove(String _actorId)
         {
-            // This uses a substring match, so it can also remove boxes whose IDs contain _actorId.
-            // Only the exact ID is queued for actor removal.
-            this.partyManager.tresureBoxs.RemoveAll(x => x.ActorId.Contains(_actorId));
+            // Only the box with the exact ID is removed and queued for actor removal.
+            this.partyManager.tresureBoxs.RemoveAll(x => x.ActorId == _actorId);
             
             this.RemoveActorWithId(_actorId);
         }
@@ -1495,8 +1495,8 @@ namespace Saga
         // リストからスキルアクターを削除する
         public virtual void RemoveSkill(String _actorId)
         {
-            // This uses a substring match, the same as the treasure box removal.
-            this.partyManager.skillActors.RemoveAll(x => x.ActorId.Contains(_actorId));
+            // Only the exact ID is removed, the same as the treasure box removal.
+            this.partyManager.skillActors.RemoveAll(x => x.ActorId == _actorId);
 
             this.RemoveActorWithId(_actorId);
         }
@@ -2101,9 +2101,9 @@ namespace Saga
                 defeatCount++;
             }
 
-            // This adds the final wave's elapsed time, measured against wave3Time whatever the
-            // wave count is. The earlier waves were added in WaveInit.
-            scenarioResult.playTime += (int)this.battleParam["wave3Time"] - this.waveTimer;
+            // This adds the final wave's elapsed time, measured against the current wave's
+            // limit. The earlier waves were added in WaveInit.
+            scenarioResult.playTime += (int)this.battleParam["wave" + this.waveCount + "Time"] - this.waveTimer;
 
             param.Add("defeat_count", defeatCount);
             param.Add("finish_type", scenarioResult.finishType);
