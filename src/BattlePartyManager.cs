@@ -700,7 +700,7 @@ public class BattlePartyManager : IDisposable
 			}
 		}
 
-		return true;
+		return maxActor != null;
 	}
 
 	/// <summary>
@@ -867,9 +867,9 @@ public class BattlePartyManager : IDisposable
 		int cnt = 0;
 		if (_targetCount == BattleConst.TargetCount.RANDOM)
 		{
-			// The upper bound of Random.Range with ints is exclusive, so the +1 makes MAX_5
-			// reachable.
-			cnt = UnityEngine.Random.Range(BattleConst.TargetCount.MAX_1.ToInt(), BattleConst.TargetCount.MAX_5.ToInt() + 1);
+			// The upper bound of Random.Range with ints is exclusive. Both bounds take the same
+			// plus-one offset as below, so MAX_1 to MAX_5 are all reachable.
+			cnt = UnityEngine.Random.Range(BattleConst.TargetCount.MAX_1.ToInt() + 1, BattleConst.TargetCount.MAX_5.ToInt() + 2);
 		}
 		else
 		{
