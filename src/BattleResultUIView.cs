@@ -160,7 +160,6 @@ namespace Saga
 				}
 				else if (rate >= 1f)
 				{
-					toRate = toRate - 1;
 					rate = rate % 1f;
 					icon.dummyLevel = ++currentLevel;
 
