@@ -69,13 +69,14 @@ namespace Saga
 			{
 				List<StoryParam> storyList = new List<StoryParam>();
 				SimpleJSON.JSONNode node = masterData[key];
-				// A node with "characterId" is the old single-scene format, but CreateStoryParam
-				// reads "character_id", so the stored id and the id collected for preloading come
-				// from different fields.
+				// A node with "characterId" is the old single-scene format; CreateStoryParam
+				// reads "character_id", so the stored id is taken from "characterId" here.
 				if(node.ContainsKey("characterId")){
 					// 旧仕様
-					storyList.Add(CreateStoryParam(node));
+					StoryParam oldParam = CreateStoryParam(node);
 					int characterId = node["characterId"].AsInt;
+					oldParam.characterId = characterId;
+					storyList.Add(oldParam);
 					if(!characterIds.Contains(characterId)){
 						characterIds.Add(characterId);
 					}
