@@ -87,11 +87,17 @@ namespace Saga
                 { "rewardExpPlayer", 0 },
                 { "rewardExpCharacter", 0 },
 				{ "rewardItems", null },
-                { "wave1Time", configDatas[TestBattleConfigPopup.ConfigType.WAVE_TIME_1.ToString()].ToInt() },
-                { "wave2Time", configDatas[TestBattleConfigPopup.ConfigType.WAVE_TIME_2.ToString()].ToInt() },
-                { "wave3Time", configDatas[TestBattleConfigPopup.ConfigType.WAVE_TIME_3.ToString()].ToInt() },
 				
 			};
+
+			TestBattleConfigPopup.ConfigType[] waveTimeTypes = { TestBattleConfigPopup.ConfigType.WAVE_TIME_1, TestBattleConfigPopup.ConfigType.WAVE_TIME_2, TestBattleConfigPopup.ConfigType.WAVE_TIME_3 };
+			for (int i = 0; i < waveTimeTypes.Length; i++)
+			{
+				if (configDatas.ContainsKey(waveTimeTypes[i].ToString()))
+				{
+					battleData.Add("wave" + (i + 1) + "Time", configDatas[waveTimeTypes[i].ToString()].ToInt());
+				}
+			}
 
 			this.model.InitBattle(battleData);
 
@@ -119,7 +125,10 @@ namespace Saga
                     data.Add("wave" + waveNumber, waveEnemyList);
                     waveNumber++;
                 }
-			    data.Add("stageId", this.configDatas[TestBattleConfigPopup.ConfigType.STAGE.ToString()].ToInt());
+			    if (this.configDatas.ContainsKey(TestBattleConfigPopup.ConfigType.STAGE.ToString()))
+			    {
+			        data.Add("stageId", this.configDatas[TestBattleConfigPopup.ConfigType.STAGE.ToString()].ToInt());
+			    }
 
                 data.Add("battleMode", BattleConst.BATTLE_ID_DEBUG);
 			return data;
