@@ -123,9 +123,10 @@ namespace Saga
 				this.blink.gameObject.SetActive( false );
 
 				// The first positive update after a break plays the break-out animation once, and
-				// isBreakOut stays false until it finishes.
+				// isBreakOut stays true until it finishes.
 				if( this.breakEffect.activeSelf == true && this.isBreakOut == false )
 				{
+					this.isBreakOut = true;
 					this.StartCoroutine( "BreakOut" );
 				}
 			}
