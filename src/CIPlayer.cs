@@ -100,7 +100,11 @@ public class CIPlayer : MonoBehaviour
 
 			// isSkip is never cleared, so time is reset on every frame after a skip and the load
 			// branch stays due.
-			GetComponent<AudioSource>().Stop();
+			AudioSource source = GetComponent<AudioSource>();
+			if (source != null)
+			{
+				source.Stop();
+			}
 			didFadeIn = true;
 			didAudioSourcePlay = true;
 			didFadeOut = true;
@@ -142,7 +146,11 @@ public class CIPlayer : MonoBehaviour
 			// fadeInRequiredTime. The defaults give 0.02, so the sound starts at 0.52 s.
 			if (delayTime - fadeInAnimatorSpeed * fadeInRequiredTime + audioSourcePlayTime <= time)
 			{
-				GetComponent<AudioSource>().Play();
+				AudioSource source = GetComponent<AudioSource>();
+				if (source != null)
+				{
+					source.Play();
+				}
 
 				didAudioSourcePlay = true;
 			}
