@@ -68,6 +68,7 @@ namespace Saga
 		CameraEventDelegate onMoveEndDelegate;
 		CameraEventDelegate onZoomEndDelegate;
 		CameraEventDelegate onRotationEndDelegate;
+		CameraEventDelegate onRotationZEndDelegate;
 
 		//シェイクしているか
 		public bool isShake;
@@ -306,6 +307,7 @@ namespace Saga
 			if (isMove)
 			{
 				iTween.StopByName("move");
+				isMove = false;
 
 				if(onMoveEndDelegate != null)
 				{
@@ -439,10 +441,10 @@ namespace Saga
 				iTween.StopByName("rotationZ");
 				isRotationZ = false;
 
-				if(onRotationEndDelegate != null)
+				if(onRotationZEndDelegate != null)
 				{
-					onRotationEndDelegate();
-					onRotationEndDelegate = null;
+					onRotationZEndDelegate();
+					onRotationZEndDelegate = null;
 				}
 			}
 
@@ -457,6 +459,8 @@ namespace Saga
 
 				return;
 			}
+
+			this.onRotationZEndDelegate = _onEndDelegate;
 
 			isRotationZ = true;
 			iTween.ValueTo( this.gameObject, iTween.Hash(
@@ -473,10 +477,10 @@ namespace Saga
 					//通知false;
 					isRotationZ = false;
 
-					if(_onEndDelegate != null)
+					if(onRotationZEndDelegate != null)
 					{
-						_onEndDelegate();
-						_onEndDelegate = null;
+						onRotationZEndDelegate();
+						onRotationZEndDelegate = null;
 					}
 				})
 			));	
