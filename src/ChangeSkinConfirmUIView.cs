@@ -87,7 +87,7 @@ public class ChangeSkinConfirmUIView : MonoBehaviour, IDisposable {
 		c.Initialize(
 			new Dictionary<string, object>() {
 				{"character_id", _character.characterId},
-				{"star", c.star},
+				{"star", _character.star},
 				{"init_star", _character.initStar},
 				{"aviation", _character.aviation},
 				{"skin_equipped_sequence_id", sequenceId},
