@@ -27,5 +27,10 @@ namespace Saga
 			transform.rotation = mainCamera.transform.rotation;
 			charaCamera.fieldOfView = mainCamera.fieldOfView;
 		}
+
+		private void LateUpdate()
+		{
+			FixedUpdate();
+		}
 	}
 }
