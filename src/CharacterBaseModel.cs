@@ -534,6 +534,8 @@ namespace Saga
                 return;
             }
 
+            effectParams.Remove(data);
+
             if (data.id == CharacterConst.Parameter.AGILITY) {
                 SafeValue.SafeFloat bk = actionDeltaTime;
                 float attackInterval = CalculateCharacterBase.AttackChageTime(this);
@@ -556,8 +558,6 @@ namespace Saga
                 listener.NotifyRemoveStatusEffect(data.id, data.value, data.type);
             });
 
-            effectParams.Remove(data);
-
             // Losing an HP boost lowers the maximum, so current HP is cut down to the new maximum.
             // A lost HP penalty does not raise current HP.
             if (CharacterConst.Parameter.HP == data.id && currentHp > AffectHP()) {
@@ -574,6 +574,8 @@ namespace Saga
                 return;
             }
 
+            effectParams.Remove(data);
+
             if (data.id == CharacterConst.Parameter.AGILITY) {
                 SafeValue.SafeFloat bk = actionDeltaTime;
                 float attackInterval = CalculateCharacterBase.AttackChageTime(this);
@@ -587,8 +589,6 @@ namespace Saga
             notify.Notify<IChangeParamListener>((listener) => {
                 listener.NotifyRemoveStatusEffect(data.id, data.value, data.type);
             });
-
-            effectParams.Remove(data);
 
             if (CharacterConst.Parameter.HP == data.id && currentHp > AffectHP()) {
                 currentHp = AffectHP();
@@ -1002,6 +1002,7 @@ namespace Saga
 
             for (i = 0; i < _ailments.Count; i++)
             {
+                Ailment current = _ailments[i];
                 List<Ailment> checkAils = _ailments.FindAll((Ailment x) => x.id == _ailments[i].id);
                 if (checkAils.Count == 1)
                 {
@@ -1042,6 +1043,10 @@ namespace Saga
                             RemoveAilment(_ailments[i].uniqueId);
                         }
                     }
+                }
+                if (!_ailments.Contains(current))
+                {
+                    i--;
                 }
             }
 
@@ -1167,6 +1172,11 @@ namespace Saga
                 ailmentIgnore |= data.ignore;
             }
 
+            if (null == data)
+            {
+                return;
+            }
+
             if (0 != (data.ignore & SkillConst.Ignore.SKILL))
             {
                 // A new skill block cancels a skill already in progress.
@@ -1274,6 +1284,11 @@ namespace Saga
             {
                 data.value = _value;
                 data.actionCount = _actionCount;
+            }
+
+            if (null == data)
+            {
+                return;
             }
 
             if (0 != (data.ignore & SkillConst.Ignore.SKILL))
@@ -1521,6 +1536,11 @@ namespace Saga
                 }
 
                 ailments.RemoveAt(i);
+            }
+
+            for (int i = (ailments.Count - 1); 0 <= i; i--)
+            {
+                ailmentIgnore |= ailments[i].ignore;
             }
         }
 
