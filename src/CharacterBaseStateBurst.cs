@@ -10,8 +10,7 @@ namespace Saga
     public class CharacterBaseStateBurst : StateMachineBehaviour
     {
         /// <summary>
-        /// Never reset to false in the shown code, so after the first set it stays true for this
-        /// instance.
+        /// Reset on each state entry: true for a burst clip, false otherwise.
         /// </summary>
         private bool isSetTrigger;
 
@@ -22,6 +21,10 @@ namespace Saga
             if (animationName.Contains("burst"))
             {
                 this.isSetTrigger = true;
+            }
+            else
+            {
+                this.isSetTrigger = false;
             }
         }
 
