@@ -1431,7 +1431,9 @@ public class CharacterBaseView : ActorView, CharacterBaseModel.IChangeParamListe
             case CharacterConst.EffectType.BODY_HIPS:
                 parent = hips;
                 if (defineData.bodyEmitter != null) {
-                    _pos = _pos + defineData.bodyEmitter.transform.localPosition;
+                    _pos = _pos + defineData.bodyEmitter.transform.position;
+                } else {
+                    _pos = _pos + Emitter.transform.position;
                 }
                 effect.transform.position = _pos;
                 effect.transform.SetParent(parent, true);
