@@ -414,15 +414,16 @@ namespace Saga
 
 		void Faded(){
 			fadeParams.enable = false;
-			// The callback is cleared after it runs, so it runs only once.
-			if (fadeParams.callBack != null){
-				fadeParams.callBack();
-				fadeParams.callBack = null;
-			}
+			// The callback is cleared before it runs, so it runs only once.
+			System.Action callBack = fadeParams.callBack;
+			fadeParams.callBack = null;
 			fadeParams.main = null;
 
 			// Dropping the flag puts the multiply colour back to the highest active status colour.
 			DisableMulColorStatus(MULCOLOR_FADE);
+			if (callBack != null){
+				callBack();
+			}
 		}
 
 		// =====================================
@@ -470,6 +471,7 @@ namespace Saga
 		/// </summary>
 		public void OnFadeWhiteEnd(){
 			fadeParams.enable = false;
+			DisableMulColorStatus(MULCOLOR_FADE);
 			if (fadeParams.callBack != null){
 				fadeParams.callBack();
 				fadeParams.callBack = null;
