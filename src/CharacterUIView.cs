@@ -511,9 +511,10 @@ namespace Saga {
 			}
 			Image ultimateButtonImage = ultimateButton.GetComponent<Image>();
 			UnityEngine.Object[] dat = Singleton<ResourceManager>.Instance.FetchWithSubAssets<Sprite>("Additional/Images/Ultimate/icon_burst", "icon_burst");
-			// Requests the bundle again each pass with no yield, so this loop runs within one
-			// frame until the fetch succeeds.
+			// Requests the bundle again each pass and waits a frame between passes until the
+			// fetch succeeds.
 			while(dat == null) {
+				yield return null;
 				Singleton<ResourceManager>.Instance.GetAssetBundle("Additional/Images/Ultimate/icon_burst", AssetType.SPRITESHEET, false, null, false);
 				dat = Singleton<ResourceManager>.Instance.FetchWithSubAssets<Sprite>("Additional/Images/Ultimate/icon_burst", "icon_burst");
 			}
@@ -539,13 +540,13 @@ namespace Saga {
 		public void NotifyHeal(HealInformation _heal) { }
 
 		public void NotifyEnableSkill(bool isEnable, bool isSkillGuageMax) {
-			// The guard compares with isEnable, but the stored flag and mode follow
+			// The guard and the stored flag use isEnable, while the mode follows
 			// isSkillGuageMax.
 			if (isSkillEnable == isEnable) {
 				return;
 			}
 
-			isSkillEnable = isSkillGuageMax;
+			isSkillEnable = isEnable;
 			SetSkillGuageMode(isSkillGuageMax);
 		}
 
