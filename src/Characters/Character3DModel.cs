@@ -119,7 +119,7 @@ namespace Saga.Characters {
                         // the time it finishes. A stale result is dropped instead of shown, and
                         // the callback does not run, so the loading indicator stays as it is.
                         if (characterId != (int)_character.characterId) {
-                            CharacterDispose();
+                            UnloadCharacteResources(paths);
                             return;
                         }
                         if (characterActor != null) {
@@ -333,10 +333,9 @@ namespace Saga.Characters {
                 CharacterAnimation(CharacterConst.CharacterState.AUTO_01);
                 break;
             case CharactersUIViewModel.RefreshOption.EVOLUTION:
-                // On evolution the actor is disposed directly instead of through CharacterDispose,
-                // so its disposeAct entry is not run at this point. The entry stays in place until
-                // a later CharacterDispose.
-                characterActor.Dispose();
+                // On evolution the actor is disposed through CharacterDispose, so its disposeAct
+                // entry runs before the new model is loaded.
+                CharacterDispose();
                 CreateCharacter(GameManager.Instance.charactersHolder.Get(_characterId), () => {
                         SoundPlayer.Instance.PlayCharacterVoice(_characterId, CharacterConst.VoiceType.EVOLUSION);
                 });
