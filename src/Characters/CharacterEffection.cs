@@ -430,5 +430,13 @@ namespace Saga.Characters {
             froutUiInstance = UnityEngine.Object.Instantiate(frontUiPrefab);
             froutUiInstance.transform.SetParent(_effection.frontCanvas.transform, false);
         }
+
+        public override void PostEffect(CharacterEffection _effection, GameObject uiInstance) {
+            base.PostEffect(_effection, uiInstance);
+            if (froutUiInstance != null) {
+                UnityEngine.Object.Destroy(froutUiInstance);
+                froutUiInstance = null;
+            }
+        }
     }
 }
