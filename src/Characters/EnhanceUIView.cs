@@ -267,9 +267,9 @@ namespace Saga.Characters
                     var obj = (GameObject)Singleton<ResourceManager>.Instance.Fetch(effectPath);
                     if (null == obj)
                     {
-                        // Marked initialized even when fetch fails, but later code still uses
-                        // enhanceAnimGo and enhanceCircle, which stay null.
-                        this.isEffectInit = true;
+                        // Left uninitialized when fetch fails, since enhanceAnimGo and
+                        // enhanceCircle stay null and presses must be ignored.
+                        this.isEffectInit = false;
                         return;
                     }
 
