@@ -114,8 +114,7 @@ namespace Saga.Characters
                 // disabled.
                 if (_isOtherPlayer)
                 {
-                    // Setting state again does not re-enable the button, so once disabled it stays
-                    // off after a later SetUp for the same cell.
+                    // HideAllObject re-enables the button on the next SetUp for the same cell.
                     this.currentViewState = ViewState.NOR_EQUIP_OTHER;
                 }
                 this.ShowNotEquip();
@@ -143,6 +142,7 @@ namespace Saga.Characters
         private void HideAllObject()
         {
             this.imageChanger.Change(0, true);
+            this.iconObject.GetComponent<Button>().enabled = true;
             this.GetComponent<Image>().color = Color.white;
             this.iconLock.SetActive(false);
             this.equippedObject.SetActive(false);
