@@ -46,7 +46,7 @@ namespace Saga.Characters
         }
 
         /// <summary>
-        /// Nothing is reset here, so showing enabled markers or extra icons from an earlier SetUp
+        /// Markers are not reset here, so showing enabled markers from an earlier SetUp
         /// relies on a fresh Initialize in between.
         /// </summary>
         public void SetUp(Equipment _equipment, Character _character)
@@ -88,6 +88,11 @@ namespace Saga.Characters
                                                                                      this.onLongPress(_equipIcon, _equip);
                                                                                  }
                                                                              };
+
+            foreach (Transform child in this.iconEquip.transform)
+            {
+                Destroy(child.gameObject);
+            }
 
             var icon = EquipmentHelper.CreateIcon(_equipment, EquipmentIcon.DefineParts.STANDING_BOLT);
             icon.gameObject.transform.SetParent(this.iconEquip.transform, false);
