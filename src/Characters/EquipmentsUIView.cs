@@ -168,6 +168,7 @@ public class EquipmentsUIView : MonoBehaviour, System.IDisposable {
                 SetLoadedImages(presetIconImagePath, presetIconImageFile, "icon_equipment_b", presetSlotIconImage);
                 SetLoadedImages(presetUIPath, presetUIFile, "title", presetHeaderImage);
                 SetLoadedImages(presetUIPath, presetUIFile, "btn_change", changePresetButtonImage);
+                isPresetImageLoaded = true;
             });
         }
         else
@@ -308,6 +309,9 @@ public class EquipmentsUIView : MonoBehaviour, System.IDisposable {
         // shows the ones for unlocked slots.
         if (isInitialized) {
             foreach (EquipmentCell cell in equipmentCells) {
+                cell.gameObject.SetActive(false);
+            }
+            foreach (EquipmentCell cell in accessoryCells) {
                 cell.gameObject.SetActive(false);
             }
         }
@@ -1519,6 +1523,10 @@ public class EquipmentsUIView : MonoBehaviour, System.IDisposable {
 
     [PacketDispatch(318)]
     public PacketResult ReceiveAutoEquipEquipment(IMessage _msg) {
+        if (!_msg.IsStateOK) {
+            LoadingManager.Instance.HideLoading();
+            return PacketResult.POPUP_FAILURE;
+        }
 
         //先に装備IDを保存しておく.
         var _tmpEquipmentSequenceId = new List<int>();
@@ -1624,6 +1632,11 @@ public class EquipmentsUIView : MonoBehaviour, System.IDisposable {
 
     [PacketDispatch(319)]
     public PacketResult ReceiveAllUnEquipEquipment(IMessage _msg) {
+        if (!_msg.IsStateOK) {
+            unEquipSequenceId.Clear();
+            LoadingManager.Instance.HideLoading();
+            return PacketResult.POPUP_FAILURE;
+        }
 
         //先に装備IDを保存しておく.
         var _tmpEquipmentSequenceId = new List<int>();
