@@ -175,8 +175,8 @@ namespace Saga.Characters
 		}
 
 		/// <summary>
-		/// Reply to the request sent with id 304; on failure only the loading overlay is hidden and
-		/// the back key stays disabled.
+		/// Reply to the request sent with id 304; on failure the loading overlay is hidden and the
+		/// back key is enabled again.
 		/// </summary>
 		[PacketDispatch(304)]
 		public PacketResult ReceiveEvolution(IMessage _msg)
@@ -184,6 +184,7 @@ namespace Saga.Characters
 			if (!_msg.IsStateOK)
 			{
 				LoadingManager.Instance.HideLoading();
+				SceneManager.Instance.EnableBackKeyEvent(true);
 				return PacketResult.POPUP_FAILURE;
 			}
 
@@ -300,6 +301,7 @@ namespace Saga.Characters
 			if (!_msg.IsStateOK)
 			{
 				LoadingManager.Instance.HideLoading();
+				SceneManager.Instance.EnableBackKeyEvent(true);
 				return PacketResult.POPUP_FAILURE;
 			}
 
