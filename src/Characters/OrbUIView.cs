@@ -170,7 +170,7 @@ namespace Saga.Characters
 			for (int i = 0; i < 6; i++) {
 				isComplete += SetOrbImage(chara, i);
 			}
-			while (isComplete() == false) {
+			while (!System.Array.TrueForAll(isComplete.GetInvocationList(), d => ((System.Func<bool>)d)())) {
 				yield return null;
 			}
 
@@ -461,7 +461,7 @@ namespace Saga.Characters
 			}
 
 			OrbDetail orbDetail = GameManager.Instance.itemHolder.GetOrbDetail( _chara.GetOrbId(_orbIndex) );
-			equippedEffect.gameObject.SetActive(true);
+			if (equippedEffect != null) equippedEffect.gameObject.SetActive(true);
 			foreach(KeyValuePair<string, int> kv in orbDetail.GetsParameterKeyValue()) {
 				// Stops the sequence if the player switched to another character meanwhile.
 				if(_chara.characterId != currentCharacterId) {
@@ -475,7 +475,7 @@ namespace Saga.Characters
 				ParameterUpText.PlayRize(0.5f, 0.8f, paramString, parameterUpTextParent.transform, new Vector3(0f, 120, 0f));
 				yield return new WaitForSeconds(0.4f);
 			}
-			equippedEffect.gameObject.SetActive(false);
+			if (equippedEffect != null) equippedEffect.gameObject.SetActive(false);
 		}
 
 		/// <summary>
@@ -528,6 +528,8 @@ namespace Saga.Characters
 			LoadingManager.Instance.HideLoading();
 
 			if (! _msg.IsStateOK) {
+				gradeupedAction = null;
+				SceneManager.Instance.EnableBackKeyEvent(true);
 				return PacketResult.POPUP_FAILURE;
 			}
 
@@ -564,7 +566,7 @@ namespace Saga.Characters
 			for (int i = 0; i < 6; i++) {
 				isComplete += SetOrbImage(chara, i);
 			}
-			while (isComplete() == false) {
+			while (!System.Array.TrueForAll(isComplete.GetInvocationList(), d => ((System.Func<bool>)d)())) {
 				yield return null;
 			}
 
@@ -596,6 +598,7 @@ namespace Saga.Characters
 
 			// オーブ表示、覚醒状態のオーブ情報を更新
 			Character chara = GameManager.Instance.charactersHolder.Get(currentCharacterId);
+			if (chara == null) return PacketResult.SUCCESS;
 			for (int i = 0; i < 6; i++) {
 				SetOrbImage(chara, i);
 			} 
