@@ -29,9 +29,9 @@ public class ChatJoinItem : MonoBehaviour, ILayoutElement
 
 	#region ILayoutElement
 
-	public virtual float flexibleHeight { get { return this.rayoutHeight; } }
+	public virtual float flexibleHeight { get { return 0f; } }
 
-	public virtual float flexibleWidth { get { return this.rayoutWidth; } }
+	public virtual float flexibleWidth { get { return 0f; } }
 
 	public virtual int layoutPriority { get { return 0; } }
 
