@@ -118,7 +118,7 @@ public class ChatWorldChannels : MonoBehaviour, System.IDisposable {
 	}
 
 	public string GetRoomState(string _channel) {
-		return currentState[_channel];
+		return currentState == null ? null : (string)currentState[_channel];
 	}
 
 	/// <summary>
