@@ -69,13 +69,13 @@ namespace Saga {
 				// This is the number of seconds until the next single recovery. It is the time
 				// left until full, modulo the interval. Example: interval 300 with 650 s left
 				// gives 50. The interval must be positive, or this divides by zero.
-				int currentRemainTime = (int)Math.Ceiling((GameManager.GetPlayer().staminaRecoverEndTime - TimeUtil.UtcNow).TotalSeconds) % GameManager.GetPlayer().staminaRecoverInterval;
-				// When the value jumps up, the countdown has wrapped and one recovery has passed.
+				int currentRemainTime = Math.Max(0, (int)Math.Ceiling((GameManager.GetPlayer().staminaRecoverEndTime - TimeUtil.UtcNow).TotalSeconds) % GameManager.GetPlayer().staminaRecoverInterval);
+				// When the value jumps up, or the end time has passed, one recovery has passed.
 				// Local stamina is then set from the time left: 650 s at interval 300 means
 				// ceil(650/300)=3 points missing, so stamina becomes max-3.
-				if (currentRemainTime > remainTime)
+				if (currentRemainTime > remainTime || (GameManager.GetPlayer().staminaRecoverEndTime - TimeUtil.UtcNow).TotalSeconds <= 0)
 				{
-					int remainRecoverCount = (int)Math.Ceiling((float)Math.Ceiling((GameManager.GetPlayer().staminaRecoverEndTime - TimeUtil.UtcNow).TotalSeconds) / GameManager.GetPlayer().staminaRecoverInterval);
+					int remainRecoverCount = Math.Max(0, (int)Math.Ceiling((float)Math.Ceiling((GameManager.GetPlayer().staminaRecoverEndTime - TimeUtil.UtcNow).TotalSeconds) / GameManager.GetPlayer().staminaRecoverInterval));
 					GameManager.GetPlayer().SetStamina(GameManager.GetPlayer().staminaMax - remainRecoverCount);
 				}
 				remainTime = currentRemainTime;
