@@ -861,6 +861,7 @@ namespace Saga
 			if (skillStartEndEffect != null)
 			{
 				StopCoroutine(skillStartEndEffect);
+				skillStartEndEffect = null;
 			}
 		}
 
@@ -1199,6 +1200,7 @@ namespace Saga
 			if (uiView.cutInActorId == _actorId)
 			{
 				uiView.EndCutinImage();
+				skillStartEndEffect = null;
 
 				if (CharacterConst.IsPartyTypePlayer(charaController.model.partyType))
 				{
