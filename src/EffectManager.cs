@@ -80,7 +80,7 @@ namespace Saga {
 							GameObject releaseTarget = this.GetNextReleaseInstance();
 							if (releaseTarget != null)
 							{
-								this.Release(releaseTarget);
+								Singleton<EffectManager>.Instance.Release(releaseTarget);
 								continue;
 							}
 						}
@@ -206,14 +206,14 @@ namespace Saga {
 
 		public void Run()
 		{
-			if( 0 == lateLoadPathes.Count ){ return; }
+			if( 0 == lateLoadPathes.Count && 0 == loadPathesQue.Count ){ return; }
 			foreach(var path in this.lateLoadPathes)
 			{
 				loadPathesQue.Enqueue(path);
 			}
-			var result = this.enumerator.MoveNext();
-			if (result == false){ return ; }
 			this.lateLoadPathes.Clear();
+			var result = this.enumerator.MoveNext();
+			if (result == true){ return ; }
 			this.enumerator = null;
 		}
 		public void AddEffect(string _path)
