@@ -84,6 +84,8 @@ namespace Saga
                 _icon.SetCheck(true);
                 //選択したアイテムを保持
                 selectedGuildIcon = _icon;
+                equipmentId = _icon.equipmentId ?? 0;
+                skillId = _icon.skillId ?? 0;
             };
 
             //アイテム生成後アクション
@@ -128,6 +130,8 @@ namespace Saga
                 _icon.SetCheck(true);
                 //選択したアイテムを保持
                 selectedGuildIcon = _icon;
+                equipmentId = _icon.equipmentId ?? 0;
+                skillId = _icon.skillId ?? 0;
             };
 
             //アイテム生成後アクション
@@ -206,6 +210,8 @@ namespace Saga
             if (selectedGuildIcon != null)
             {
                 // With nothing picked the emblem is left as it was and the popup simply closes.
+                // The icon may since have been reused for another row, so it takes the picked ids.
+                selectedGuildIcon.Initialize(equipmentId, skillId);
                 popup.SetEmblem(selectedGuildIcon);
             }
 
