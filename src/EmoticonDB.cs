@@ -117,6 +117,10 @@ namespace Saga
                 // キャッシュリストに存在する
                 cache.Add(_view);
             }
+            else
+            {
+                emoticonCache.Add(_view.name, new List<EmoticonUIView> { _view });
+            }
         }
     }
 }
