@@ -530,14 +530,14 @@ namespace Saga
         }
 
         /// <summary>
-        /// Does nothing unless a notify or long-press handler is set. In that case isPressed stays
+        /// Does nothing unless a click, notify or long-press handler is set. In that case isPressed stays
         /// false, so OnPointerUp clicks only through the tutorial path.
         /// </summary>
         void ChangePressedState(bool _isPressed)
         {
             if (_isPressed != isPressed)
             {
-                if (notifyClicked != null || longPressAction != null)
+                if (notifyClicked != null || longPressAction != null || clickAction != null)
                 {
                     if (_isPressed)
                     {
