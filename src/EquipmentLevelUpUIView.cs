@@ -197,6 +197,7 @@ namespace Saga
             {
                 textSkillName.text = afterEquipment.skill.skillName;
                 textSkillLevel.text = afterEquipment.skillLevel.ToString();
+                textSkillLevel.gameObject.SetActive(true);
                 textSkillLevel.SetColor(afterEquipment.skillLevel == afterEquipment.maxSkillLevel ? StyledText.COLORS.LIGHT_GOLD : StyledText.COLORS.ORANGE);
             }
             else
