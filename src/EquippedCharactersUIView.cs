@@ -108,6 +108,12 @@ namespace Saga
                 return;
             }
 
+            // Without a loaded prefab no icons can be created, so the list stays cleared.
+            if (equippedCharacterIconPrefab == null)
+            {
+                return;
+            }
+
 
             // Slots are 1-based, so a loop index of 0 checks key 1, and icons appear in slot order
             // whatever the dictionary order is. Keys above GetNumSlot are never shown.
