@@ -87,6 +87,7 @@ namespace Saga
 		private Sprite[] bgSprites = new Sprite[BG_IMAGE_MAX];
 
 		private GameObject rewardMultiPlayIcon = null;
+		private int createdItemIconCount = 0;
 
 		protected override void Awake()
 		{
@@ -1307,6 +1308,7 @@ namespace Saga
 			if(icon != null)
 			{
 				icon.transform.SetParent(items, false);
+				createdItemIconCount += 1;
 
 				if(GameManager.GetFeature().IsOpened("solo_connectbattle") &&
 					rewardMultiPlayIcon != null &&
@@ -1331,6 +1333,7 @@ namespace Saga
 		private IEnumerator CreateItemIcons(List<object> _items)
 		{
 			var prefabPath = "Additional/ConnectBattle/MultiPlayIcon";
+			createdItemIconCount = 0;
 			// The marker prefab is loaded only once, and only if the asset exists. Without it,
 			// rewards show no multi-play marker.
 			if(Singleton<ResourceManager>.Instance.IsExist(prefabPath) && rewardMultiPlayIcon == null){
@@ -1398,6 +1401,10 @@ namespace Saga
 						itemIcon.transform.SetParent(items, false);
 					}
 				}
+				if(itemIcon != null || equipmentIcon != null)
+				{
+					createdItemIconCount += 1;
+				}
 
 				if(GameManager.GetFeature().IsOpened("solo_connectbattle") &&
 					rewardMultiPlayIcon != null &&
@@ -1437,7 +1444,7 @@ namespace Saga
 				}
 			}
 			// Wait to create icon of the item to reward.
-			while(items.childCount < _items.Count)
+			while(items.childCount < createdItemIconCount)
 			{
 				yield return null;
 			}
