@@ -311,10 +311,11 @@ namespace Saga
             else
             {
                 Singleton<ResourceManager>.Instance.GetAssetBundle(backgroundSpritePath, AssetType.SPRITE, false, (_res) => {
-                    // The view may be destroyed before the callback runs. The flag also stays
-                    // false when _res is null, so a failed load keeps the final wait going.
+                    // The view may be destroyed before the callback runs. The flag is also set
+                    // when _res is null, so a failed load does not keep the final wait going.
                     if (this == null || backgroundImage == null || _res == null)
                     {
+                        isBackgroundLoaded = true;
                         return;
                     }
 
@@ -345,8 +346,9 @@ namespace Saga
             else
             {
                 Singleton<ResourceManager>.Instance.GetAssetBundle(effectPath, AssetType.COMMON, false, (_res) => {
-                    if (this == null || this.gameObject == null)
+                    if (this == null || this.gameObject == null || (_res as GameObject) == null)
                     {
+                        isEffectLoaded = true;
                         return;
                     }
 
