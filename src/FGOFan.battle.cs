@@ -82,6 +82,7 @@ namespace Saga
       this.actionSkill = 0;
       this.autoSkill = 0;
       this.attack = 0;
+      this.burst = 0;
     }
 
     /// <summary>
