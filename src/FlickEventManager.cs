@@ -31,19 +31,31 @@ namespace Saga
             // Can OnPointerDown.
             EventTrigger.Entry downEntry = new EventTrigger.Entry();
             downEntry.eventID = EventTriggerType.PointerDown;
+#if UNITY_EDITOR
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(downEntry.callback, OnPointerDown);
+#else
             downEntry.callback.AddListener(OnPointerDown);
+#endif
             eventTrigger.triggers.Add(downEntry);
 
             // Can OnPointerUp.
             EventTrigger.Entry upEntry = new EventTrigger.Entry();
             upEntry.eventID = EventTriggerType.PointerUp;
+#if UNITY_EDITOR
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(upEntry.callback, OnPointerUp);
+#else
             upEntry.callback.AddListener(OnPointerUp);
+#endif
             eventTrigger.triggers.Add(upEntry);
 
             // Can OnPointerExit.
             EventTrigger.Entry exitEntry = new EventTrigger.Entry();
             exitEntry.eventID = EventTriggerType.PointerExit;
+#if UNITY_EDITOR
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(exitEntry.callback, OnPointerExit);
+#else
             exitEntry.callback.AddListener(OnPointerExit);
+#endif
             eventTrigger.triggers.Add(exitEntry);
         }
 
