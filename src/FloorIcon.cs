@@ -135,13 +135,15 @@ namespace Saga
 			case SymbolId.NPC_BOSS_03:
 			case SymbolId.NPC_BOSS_04:
 			case SymbolId.NPC_BOSS_05:
-			case SymbolId.NPC_BOSS_07:
-			case SymbolId.NPC_BOSS_08:
-			case SymbolId.NPC_BOSS_09:
 				// This relies on NPC_BOSS_00 being 6, so a boss ID maps to its digit: NPC_BOSS_05
 				// (11) gives "…_05". IDs 10 and up would produce three-digit names like "_010".
 				// NPC_BOSS_06 falls through to the default.
 				ret = "icon_last_door_close_0" + ( ( _symbolId - 6 ).ToString() );
+				break;
+			case SymbolId.NPC_BOSS_07:
+			case SymbolId.NPC_BOSS_08:
+			case SymbolId.NPC_BOSS_09:
+				ret = "icon_last_door_close_05";
 				break;
 			}
 			return ret;
@@ -169,10 +171,12 @@ namespace Saga
 			case SymbolId.NPC_BOSS_03:
 			case SymbolId.NPC_BOSS_04:
 			case SymbolId.NPC_BOSS_05:
+				ret = "icon_last_door_open_0" + ( ( _symbolId - 6 ).ToString() );
+				break;
 			case SymbolId.NPC_BOSS_07:
 			case SymbolId.NPC_BOSS_08:
 			case SymbolId.NPC_BOSS_09:
-				ret = "icon_last_door_open_0" + ( ( _symbolId - 6 ).ToString() );
+				ret = "icon_last_door_open_05";
 				break;
 			}
 			return ret;
@@ -258,6 +262,7 @@ namespace Saga
 			case SymbolId.NPC_BOSS_07:
 			case SymbolId.NPC_BOSS_08:
 			case SymbolId.NPC_BOSS_09:
+			case SymbolId.NPC_BOSS_06:
 				index = (int)SymbolIdx.BATTLE_LARGE;
 				break;
 				
