@@ -104,7 +104,7 @@ namespace Saga
 			{
 				// Only ASCII and full-width digits pass, so "１２3" is accepted while "12a" or "-5"
 				// are rejected.
-				if (Regex.IsMatch(this.inputSearch.text, "[^0-9０－９]"))
+				if (Regex.IsMatch(this.inputSearch.text, "[^0-9０-９]"))
 				{
 					MessageBox.Show(I18n.Instance.t("error_enter_numeric", string.Empty), null, null, TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.OK, MessageBox.WindowSize.DEFAULT);
 					return;
