@@ -131,6 +131,13 @@ namespace Saga
 			}
 			return true;
 		}
+		void ClearRequesting(RequestType _type)
+		{
+			foreach (int pid in new List<int>(requesting.Keys))
+			{
+				RemoveRequesting(pid, _type);
+			}
+		}
 
 		//========================================================
 		// プレーヤー表示用のOtherPlayerBaseViewを生成する.
@@ -212,13 +219,16 @@ namespace Saga
 			else if (_msg.StateCode == PACKET_ERR_FAILED_FOLLOW)
 			{
 				LoadingManager.Instance.HideLoading();
-				// On this error the FOLLOW entry is not removed, so later follow taps for this
-				// player are ignored while this requester lives.
+				// On this error the pending FOLLOW entries are cleared so follow taps work again.
+				ClearRequesting(RequestType.FOLLOW);
+				waiting = false;
 				MessageBox.Show(I18n.Instance.t("confirm_cannot_follow_body", ""));
 			}
 			else
 			{
 				LoadingManager.Instance.HideLoading();
+				ClearRequesting(RequestType.FOLLOW);
+				waiting = false;
 				return PacketResult.POPUP_FAILURE_JUMP_START;
 			}
 			return PacketResult.SUCCESS;
@@ -323,9 +333,14 @@ namespace Saga
 			}
 			else if(_msg.StateCode == PACKET_ERR_FAILED_BLOCK)
 			{
-				// As with follow, a failed block leaves the BLOCK entry pending, so further block
-				// or unblock taps for this player are dropped.
+				// As with follow, a failed block clears the pending BLOCK entries so block or
+				// unblock taps work again.
+				ClearRequesting(RequestType.BLOCK);
 				MessageBox.Show(I18n.Instance.t("confirm_cannot_block_body", ""));
+			}
+			else
+			{
+				ClearRequesting(RequestType.BLOCK);
 			}
 			return PacketResult.SUCCESS;
 		}
