@@ -1120,7 +1120,7 @@ namespace Frog.AssetBundles
       var paths = new Dictionary<string, AssetType>();
       foreach (var b in versions.Values)
       {
-        if (_expressions != string.Empty && b.path.IndexOf(_expressions) == 0) continue;
+        if (_expressions != string.Empty && b.path.IndexOf(_expressions) != 0) continue;
         paths.Add(b.path, AssetType.COMMON);
       }
       BulkLoad(paths, _loadDependecies, _isUnload, _callback, _unloadFile);
@@ -1210,13 +1210,6 @@ namespace Frog.AssetBundles
           break;
 
         default:
-          if (state == LoadingState.IN_QUEUE)
-          {
-            // The operation is closed and removed below. The cancel entry later swallows the
-            // queued copy in Update, so LoadStart never sees a missing operation.
-            loadCancels.Add(_assetPath);
-          }
-
           AssetBundleOperationBase operation;
           if (operations.TryGetValue(_assetPath, out operation) == false) break;
 
@@ -1264,6 +1257,12 @@ namespace Frog.AssetBundles
             }
             else
             {
+              if (state == LoadingState.IN_QUEUE)
+              {
+                // The operation is closed and removed here. The cancel entry later swallows the
+                // queued copy in Update, so LoadStart never sees a missing operation.
+                loadCancels.Add(_assetPath);
+              }
               dependecies.Remove(_assetPath);
               operation.Close(_unloadAllLoadedObjects);
               operations.Remove(_assetPath);
