@@ -97,7 +97,7 @@ namespace Frog.AssetBundles
                             continue;
                         }
 
-                        string[] assetFiles = Directory.GetFiles(assetDirectory);
+                        string[] assetFiles = Directory.GetFiles(assetDirectory, "*", SearchOption.AllDirectories);
                         int assetFileCount = assetFiles.Length;
 
                         for (int a = 0; a < assetFileCount; a++)
@@ -115,7 +115,7 @@ namespace Frog.AssetBundles
                         }
 
                         // Delete Directory.
-                        Directory.Delete(assetDirectory);
+                        Directory.Delete(assetDirectory, true);
                         // Yields once per bundle folder so a large cache is spread across frames
                         // instead of stalling one.
                         yield return null;
