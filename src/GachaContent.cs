@@ -433,7 +433,7 @@ public class GachaContent : MonoBehaviour, IDisposable
 
 		SetCharacterExplain(character);
 
-		yield return StartCoroutine(Create3DCharacterAppeal(character, _actorCreatedCallback));
+		yield return Create3DCharacterAppeal(character, _actorCreatedCallback);
 
 		Character data = GameManager.Instance.charactersHolder.Get(charaMaster["character_id"].AsInt);
 
@@ -631,7 +631,7 @@ public class GachaContent : MonoBehaviour, IDisposable
 					{ "skin_equipped_id", equipmentsMaster["equipment_id"].AsInt }
 				});
 
-				yield return StartCoroutine(Create3DCharacterAppeal(character));
+				yield return Create3DCharacterAppeal(character);
 				if (characterActor != null) {
 					// The skin wearer is shifted up and right, from (4.4, -4, 7) to (5.4, -3, 7).
 					characterActor.view.gameObject.transform.localPosition = new Vector3(
