@@ -18,6 +18,7 @@ namespace Saga {
 		// publics
 		//-------------------------
 		public void UpdateItem(int count) {
+			StopAllCoroutines();
 			// 子要素をクリア
 			foreach(Transform child in transform) {
 				// Rows are recycled by the scroll, so old icons are destroyed before the new ones
@@ -71,9 +72,10 @@ namespace Saga {
 					}, null);
 					StartCoroutine(CreateEquipmentIconCroutine(equipment, dc, callBak));
 					break;
-				// Type 3 and unlisted types never invoke the callback, so the rest of the row is
-				// not built.
+				// Type 3 and unlisted types get no icon and move on to the next content.
 				case 3:
+				default:
+					callBak();
 					break;
 			}
 		}
