@@ -386,6 +386,7 @@ namespace Saga
 	}
         #region プレゼントボックス表示
         bool _isCheckPresentBox;
+        GamePresentboxChecker presentBoxChecker = null;
 
         public bool isCheckPresentBox
         {
@@ -412,12 +413,14 @@ namespace Saga
 			    isCheckPresentBox = true;
 			}
 			
-			GamePresentboxChecker checker = new GamePresentboxChecker();
+			presentBoxChecker = new GamePresentboxChecker();
+			GamePresentboxChecker checker = presentBoxChecker;
 			checker.CheckStart();
 			while (!checker.IsCompleted) {
 				yield return null;
 			}
 			checker.Dispose();
+			presentBoxChecker = null;
 
 			isCheckPresentBox = false;
 		}
@@ -427,6 +430,7 @@ namespace Saga
 		}
         #endregion プレゼントボックス表示
         bool isCheckAchievement = false;
+        GameMissionChecker missionChecker = null;
 		IEnumerator InitAchievementHolderNotify()
 		{
 			// Prevents overlapping mission checks. This guard flag is the field, not the local of
@@ -435,10 +439,12 @@ namespace Saga
 			isCheckAchievement = true;
 			
 			// ログイン通知確認
-			GameMissionChecker loginChecker = new GameMissionChecker();
+			missionChecker = new GameMissionChecker();
+			GameMissionChecker loginChecker = missionChecker;
 			loginChecker.CheckStart();
 			while (!loginChecker.IsCompleted) { yield return null; }
 			loginChecker.Dispose();
+			missionChecker = null;
 			
 			isCheckAchievement = false;
 		}
@@ -585,6 +591,16 @@ namespace Saga
 			// completed load does not cancel unrelated coroutines that are running.
 			if( !IsInitializedGameData ) {
 				StopAllCoroutines();
+				if( missionChecker != null ) {
+					missionChecker.Dispose();
+					missionChecker = null;
+				}
+				if( presentBoxChecker != null ) {
+					presentBoxChecker.Dispose();
+					presentBoxChecker = null;
+				}
+				isCheckAchievement = false;
+				isCheckPresentBox = false;
 			}
 			IsInitializedGameData = false;
 			if( player != null ) {
