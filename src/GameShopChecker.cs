@@ -112,7 +112,7 @@ namespace Saga
 		{
 			string closeTime = EncryptedPlayerPrefs.GetString("limit_shop_close_time_" + _shopId, string.Empty);
 			if (!string.IsNullOrEmpty(closeTime)) {
-				return DateTime.Parse(closeTime);
+				return DateTime.Parse(closeTime).ToUniversalTime();
 			}
 			return DateTime.MinValue;
 		}
