@@ -58,11 +58,11 @@ namespace Saga
 			if (fightEffect != null)
 				fightEffect.SetActive(false);
 			
-			GameObject pauseButton = GameObject.Find ("UIRoot/HeaderArea/ButtonPause").gameObject;
+			GameObject pauseButton = GameObject.Find ("UIRoot/HeaderArea/ButtonPause");
 			if (pauseButton != null)
 				pauseButton.SetActive(true);	
 			
-			GameObject teamIcons = GameObject.Find ("UIRoot/HeaderArea/GrandArenaBattleTeamIcons").gameObject;
+			GameObject teamIcons = GameObject.Find ("UIRoot/HeaderArea/GrandArenaBattleTeamIcons");
 			if (teamIcons != null)
 				teamIcons.SetActive(true);	
 			
@@ -166,11 +166,11 @@ namespace Saga
 			if (fightEffect != null)
 				fightEffect.SetActive(false);
 
-			GameObject pauseButton = GameObject.Find ("UIRoot/HeaderArea/ButtonPause").gameObject;
+			GameObject pauseButton = GameObject.Find ("UIRoot/HeaderArea/ButtonPause");
 			if (pauseButton != null)
 				pauseButton.SetActive(true);	
 			
-			GameObject teamIcons = GameObject.Find ("UIRoot/HeaderArea/GrandArenaBattleTeamIcons").gameObject;
+			GameObject teamIcons = GameObject.Find ("UIRoot/HeaderArea/GrandArenaBattleTeamIcons");
 			if (teamIcons != null)
 				teamIcons.SetActive(true);	
 
