@@ -253,7 +253,7 @@ namespace Saga
 			state = _msg.StateCode;
 
 			// NOTE:stateがNOT_JOINEDの場合は 所属ギルドなし なのでReceiveDataはNULLになる
-			playerGuild = ConvertGuildData(_msg, playerGuild);
+			playerGuild = _msg.StateCode == StateConst.STATE_GUILD_NOT_IN_GUILD ? null : ConvertGuildData(_msg, playerGuild);
 
 			if (playerGuild != null)
 			{
@@ -563,10 +563,13 @@ namespace Saga
 		}
 
 
+		private bool leaveSelf;
+
 		/// <summary>ギルドから脱退する</summary>
 		public void LeaveGuild(int? player_id = null)
 		{
 			waiting = true;
+			leaveSelf = player_id == null || player_id == GameManager.GetPlayer().playerId;
 
 			var param = new Dictionary<string, object>();
 			// Without an id the request has no target, which sends the player themself out; with
@@ -587,10 +590,12 @@ namespace Saga
 			// Local guild state is cleared only on 1; any other code leaves it untouched.
 			if (state == 1)
 			{
-				playerRole = GuildConst.ROLE.NONE;
-				playerGuild = null;
-				GameManager.GetPlayer().SetGuildId(0);
-
+				if (leaveSelf)
+				{
+					playerRole = GuildConst.ROLE.NONE;
+					playerGuild = null;
+					GameManager.GetPlayer().SetGuildId(0);
+				}
 
 				return PacketResult.SUCCESS;
 			}
