@@ -82,13 +82,16 @@ namespace Saga
 				Destroy(this.avatorIcon);
 			}
 
-            // This reads _activity.player directly, and the level text below does too.
-            this.avatorIcon = AvatarHelper.CreateIcon(_activity.player, null, null).gameObject;
+            // A row without a player gets no avatar, and its level is shown as "?".
+            if (_activity.player != null)
+            {
+                this.avatorIcon = AvatarHelper.CreateIcon(_activity.player, null, null).gameObject;
 
-            this.avatorIcon.transform.SetParent(this.iconTransform, false);
+                this.avatorIcon.transform.SetParent(this.iconTransform, false);
+            }
 
             this.role.Initialize((GuildConst.ROLE)_activity.guildRole);
-            this.levelText.text = I18n.Instance.t("lv_with_param", string.Empty).Replace("{0}", _activity.player.level.ToString());
+            this.levelText.text = I18n.Instance.t("lv_with_param", string.Empty).Replace("{0}", _activity.player == null ? "?" : _activity.player.level.ToString());
             this.activityText.text = this.GetActivityString(_activity);
             this.remainTimeText.text = TimeUtil.SecondsToFormatString(_activity.remainSecond);
         }
