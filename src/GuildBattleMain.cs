@@ -218,13 +218,16 @@ namespace Saga
 			pushReciever.EnableRecievePacket ();
 
 			// With no mode stored, the mode follows the battle state: Open goes to the rival map,
-			// while Ready or StartLimit go to the own map. Any other state leaves sceneMode null,
-			// and the next line reads it.
+			// while Ready or StartLimit go to the own map. Any other state also falls back to the
+			// own map view.
 			if (this.sceneMode == null) {
 				if (this.battleState == GuildBattleConst.BattleState.Open) {
 					this.sceneMode = GuildBattleSceneMode.RIVAL_MAP_VIEW;
 				}
 				else if (this.battleState == GuildBattleConst.BattleState.Ready || this.battleState == GuildBattleConst.BattleState.StartLimit) {
+					this.sceneMode = GuildBattleSceneMode.OWM_MAP_VIEW;
+				}
+				else {
 					this.sceneMode = GuildBattleSceneMode.OWM_MAP_VIEW;
 				}
 			}
@@ -716,8 +719,8 @@ namespace Saga
 			var req = new PKGuildBattleGetAttackPlayerInfo ();
 			req.Send ();
 			yield return req;
-			UpdateUserInfo (req.recivePacket);
 			this.userInfoReloadCoroutine = null;
+			UpdateUserInfo (req.recivePacket);
 		}
 
 		public void UpdateUserInfo(IMessage message)
