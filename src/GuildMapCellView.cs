@@ -382,9 +382,9 @@ namespace Saga
 				{
 					var player = objectData.player;
 
-					// The check reads the icon's id before the new face is set. While that id is
-					// 0, the face is tinted Color.clear and stays invisible.
-					if (this.avatarIcon.iconId != 0)
+					// The check reads the player's icon id. When that id is 0, the face is
+					// tinted Color.clear and stays invisible.
+					if (player.iconId != 0)
 					{
 						this.avatarIcon.SetFaceImage(player.iconId,Color.white);
 					}
