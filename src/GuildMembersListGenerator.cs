@@ -88,9 +88,8 @@ namespace Saga
         }
 
         /// <summary>
-        /// Initialize copies the master list into the working list; UpdateData only replaces the
-        /// master and resizes the scroll, so the working list keeps the old members until
-        /// InitializeList runs again.
+        /// Initialize copies the master list into the working list; UpdateData also rebuilds the
+        /// working list in the current sort order before resizing the scroll.
         /// </summary>
         public void Initialize(List<GuildMember> _members) {
             SetMaster(_members);
@@ -99,6 +98,8 @@ namespace Saga
 
         public void UpdateData(List<GuildMember> _members) {
             SetMaster(_members);
+            InitializeList();
+            Sort();
             infiniteScroll.UpdateItems(_members.Count);
         }
 
