@@ -347,12 +347,20 @@ namespace Saga
         {
             string[] fileNames = new string[cachedTexts.Count];
             cachedTexts.Keys.CopyTo(fileNames, 0);
+            var oldTexts = cachedTexts;
             // The cache is replaced before reloading, so the new locale's tables are fetched under
-            // the same file names.
+            // the same file names, each from where it was loaded before.
             cachedTexts = new Dictionary<string, LocalizedTextDictionary>();
             foreach (var fileName in fileNames)
             {
-                Load(fileName);
+                if (oldTexts[fileName].isFromResources)
+                {
+                    LoadFromResourcesFolder(fileName);
+                }
+                else
+                {
+                    Load(fileName);
+                }
             }
         }
 
@@ -408,7 +416,7 @@ namespace Saga
                 _fileName = DEFAULT_FILE;
             }
             // Always returns true, even when nothing was removed.
-            if (IsLoaded(_fileName))
+            if (cachedTexts.ContainsKey(_fileName))
             {
                 cachedTexts.Remove(_fileName);
             }
@@ -549,6 +557,7 @@ namespace Saga
             const char SEPARATOR = '\t';
 
             public bool isLoaded;
+            public bool isFromResources;
             Dictionary<string, string> data = new Dictionary<string, string>();
 
             public string fileName { get; private set; }
@@ -596,6 +605,7 @@ namespace Saga
             public void LoadFromResourcesFolder(string _fileName, string _LCID)
             {
                 fileName = _fileName;
+                isFromResources = true;
                 string filePath = LOCALIZED_TEXT_PATH.Replace("{LCID}", _LCID).Replace("{fileName}", _fileName);
                 TextAsset textAsset = Resources.Load(filePath) as TextAsset;
                 using (var reader = new StringReader(textAsset.text))
