@@ -10,6 +10,8 @@ namespace Saga
         public bool isLoaded;
         public Action loadedAction;
         public string filePath = string.Empty;
+        private bool loadFailed;
+        private Color colorBeforeFail;
 
         protected override void Awake()
         {
@@ -44,11 +46,21 @@ namespace Saga
                 if (loadedSprite != null)
                 {
                     sprite = loadedSprite;
+                    if (loadFailed)
+                    {
+                        color = colorBeforeFail;
+                        loadFailed = false;
+                    }
                 }
                 else
                 {
                     // If loading fails, the image is made fully transparent instead of showing the
                     // previous sprite. isLoaded is still set.
+                    if (!loadFailed)
+                    {
+                        colorBeforeFail = color;
+                        loadFailed = true;
+                    }
                     color = new Color(0f, 0f, 0f, 0f);
                 }
                 isLoaded = true;
