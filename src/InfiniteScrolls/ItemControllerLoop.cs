@@ -21,8 +21,8 @@ namespace Saga.InfiniteScrolls
         {
             Item item = obj.GetComponentInChildren<Item>();
             // With a total set, indexes wrap; for example, total 5 maps index 7 to 2. Negative
-            // indexes stay negative because of how % works in C#.
-            item.UpdateItem(itemTotal == null ? itemCount : itemCount % (int)itemTotal);
+            // indexes wrap to the end, since the result of % is shifted into range.
+            item.UpdateItem(itemTotal == null ? itemCount : ((itemCount % (int)itemTotal) + (int)itemTotal) % (int)itemTotal);
         }
 
         public void SetMax(int _max)
