@@ -58,13 +58,18 @@ namespace Saga
 		/// <summary>アイコンを生成する</summary>
 		public static ItemIcon CreateIcon(int _contentType, int _contentId = 0, int _amount = 0, ItemIcon.DefineParts _defParts = ItemIcon.DefineParts.NONE, bool _isPopup = false, ItemIcon.NotifyClickedIcon _clicked = null)
 		{
-			// Content type 3 goes through the Item path; that path ignores _clicked, so no click
-			// callback is set for it.
+			// Content type 3 goes through the Item path; the click callback is set on the icon it
+			// returns.
 			if(_contentType == 3)
 			{
 				//	アイテムの場合はHaveも作成してからそちらで全てを行う
 				var item = Item.Create(_contentId, _amount);
-				return CreateIcon(item, _defParts, _isPopup, false);
+				var itemIcon = CreateIcon(item, _defParts, _isPopup, false);
+				if (itemIcon != null)
+				{
+					itemIcon.notifyClickedIcon = _clicked;
+				}
+				return itemIcon;
 			}
 
 			// 元データを読み取る
