@@ -141,9 +141,9 @@ public class ItemWizard : MonoBehaviour, IDisposable {
 		}
 		if (0 < sendList.Count) {
 			GameManager.Instance.itemHolder.SendItemIds(sendList);
-			// Orb details are requested only when the subject itself lacks them, but the wait
-			// below still covers every id sent.
-			if (this.item.orbDetail == null) {
+			// Orb details are requested when any sent id lacks them, and the wait below covers
+			// every id sent.
+			if (sendList.Exists(id => GameManager.Instance.itemHolder.Get(id).orbDetail == null)) {
 				GameManager.Instance.itemHolder.SendOrbDetails(sendList);
 			}
 			for (int i = 0; i < sendList.Count; i++) {
@@ -214,8 +214,7 @@ public class ItemWizard : MonoBehaviour, IDisposable {
 	}
 
 	/// <summary>
-	/// Reads item.orbDetail and character.level without null checks, so it is only valid for
-	/// non-soul items with a character set.
+	/// Reads item.orbDetail without a null check, so it is only valid for non-soul items.
 	/// </summary>
 	private void CreateSubjectDetail() {
 		//オーブパラメータ----
@@ -233,7 +232,7 @@ public class ItemWizard : MonoBehaviour, IDisposable {
 		// 装備可能（レベル）の表示----------------------
 		StyledText equipNotice = leftFinder.Find<StyledText>("SubjectBody/SubjectDetail/EquipNotice");
 		equipNotice.text = string.Format(I18n.Instance.t("equip_notice"), item.orbDetail.necessityLevel);
-		equipNotice.SetColor(character.level < item.orbDetail.necessityLevel ? StyledText.COLORS.RED : StyledText.COLORS.TEAL);
+		equipNotice.SetColor(character != null && character.level < item.orbDetail.necessityLevel ? StyledText.COLORS.RED : StyledText.COLORS.TEAL);
 		//---------------------------------------------
 		// [装備する]の表示------------------
 		Text equipButton = leftFinder.Find<Text>("SubjectBody/SubjectDetail/SubjectControll/LeftButton/LeftButtonText");
