@@ -87,6 +87,8 @@ namespace Saga
 
 		private Dictionary<int, LifeCanvas.SerifParam> serifMaster;
 
+		private bool isBalloonOwner;
+
 		public void Dispose()
 		{
 			if (this.serifMaster != null)
@@ -126,6 +128,23 @@ namespace Saga
 		private void LateUpdate()
 		{
 			this.UpdateScale();
+		}
+
+		private void OnDisable()
+		{
+			if (this.isBalloonOwner)
+			{
+				this.isBalloonOwner = false;
+				LifeCanvas.isBalloonDisp = false;
+				if (this.self11 != null)
+				{
+					this.self11.SetActive(false);
+				}
+				if (this.self12 != null)
+				{
+					this.self12.SetActive(false);
+				}
+			}
 		}
 
 		public void SetHp(float _hp)
@@ -664,6 +683,7 @@ namespace Saga
 				yield break;
 			}
 			LifeCanvas.isBalloonDisp = true;
+			this.isBalloonOwner = true;
 			// Any type of 2 or above falls back to balloon 0.
 			if (_type >= 2)
 			{
@@ -737,6 +757,7 @@ namespace Saga
 			}));
 			yield return new WaitForSeconds(0.3f);
 			LifeCanvas.isBalloonDisp = false;
+			this.isBalloonOwner = false;
 			this.self11.SetActive(false);
 			this.self12.SetActive(false);
 			yield break;
