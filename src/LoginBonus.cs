@@ -198,8 +198,8 @@ namespace Saga
 			{
 				this.currentCount = _msg.MessageData["current_count"].ToInt();
 				// current_count is 1-based into the loop list, e.g. 3 selects loopObtainItems[2];
-				// a count of 0 or one beyond the list length throws.
-				this.currentObtainItem = loopObtainItems[currentCount - 1];
+				// a count of 0 or one beyond the list length leaves no current item.
+				this.currentObtainItem = (currentCount >= 1 && currentCount <= loopObtainItems.Count) ? loopObtainItems[currentCount - 1] : null;
 			}
 		}
 
