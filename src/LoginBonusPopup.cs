@@ -53,7 +53,7 @@ namespace Saga
             string itemName = string.Empty;
             Transform receiveditemTransform = null;
             // Type 9 has no case here, and any type without a case leaves receiveditemTransform
-            // null, so the SetParent below throws.
+            // null, so no icon is placed.
             switch (_obtainItem.ContentType)
             {
                 case 4:
@@ -119,7 +119,10 @@ namespace Saga
                 titleText.text = I18n.Instance.t("login_bonus_reward");
             }
             
-            receiveditemTransform.SetParent(iconEmitter.transform, false);
+            if (receiveditemTransform != null)
+            {
+                receiveditemTransform.SetParent(iconEmitter.transform, false);
+            }
             itemNameText.text = itemName;
             amountText.text = "x " + _obtainItem.ContentAmount;
         }
