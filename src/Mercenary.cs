@@ -40,6 +40,7 @@ namespace Saga
 			Character character = characters.Find(x => x.characterId == parameters["character_id"].ToInt());
 			if (character == null) {
 				character = Character.Create(parameters);
+				characters.Add(character);
 			}
 
 			character.UpdateByServerParameters(new Dictionary<string, object>
@@ -47,11 +48,10 @@ namespace Saga
 					{"user_name", ownerPlayer.name}
 				});
 
-			// A character found by the lookup is added again, and the dictionary Add calls throw
-			// on a duplicate character id.
-			characters.Add(character);
-			charactersSort.Add(character.characterId, _sort);
-			charactersReward.Add(character.characterId, _medal);
+			// A character found by the lookup keeps its place in the list, and its sort and reward
+			// are replaced by character id.
+			charactersSort[character.characterId] = _sort;
+			charactersReward[character.characterId] = _medal;
 		}
 
 		public int GetSort(int characterId)
