@@ -48,7 +48,7 @@ namespace Saga
 
 			// 背景画像
 			string assetPath = "Additional/Images/Backgrounds/bg_1011";
-			// Stays false until the sprite arrives; the final wait depends on the callback setting
+			// Stays false until the load finishes; the final wait depends on the callback setting
 			// it.
 			bool isBackgroundImageLoaded = false;
 
@@ -71,8 +71,9 @@ namespace Saga
 				{
 					if (this == null || backgroundImage == null || _res == null)
 					{
-						// Returning here leaves the flag false, so the wait at the end keeps
-						// looping when the load yields nothing or the view is gone.
+						// The flag is still set here, so the wait at the end finishes even when
+						// the load yields nothing or the view is gone.
+						isBackgroundImageLoaded = true;
 						return;
 					}
 
