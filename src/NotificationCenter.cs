@@ -94,9 +94,9 @@ namespace Saga
 				return;
 			}
 
-			// An observer that adds or removes observers during its callback changes the list
-			// mid-iteration, and the enumerator then throws.
-			foreach(NotificationObserver obs in observers) {
+			// A snapshot of the list is iterated, so an observer may add or remove observers
+			// during its callback.
+			foreach(NotificationObserver obs in observers.ToArray()) {
 				if(obs == null)
 					continue;
 
