@@ -421,6 +421,7 @@ namespace Saga {
             state.SetFollow(this, _follow);
             // Listeners receive the stored state value rather than the argument, so they always
             // see what State actually holds.
+            if (notify != null)
             notify.Notify<IChangeStateListener>(delegate(IChangeStateListener _listener) {
                 _listener.ChangeFollow(state.follow);
             });
@@ -431,6 +432,7 @@ namespace Saga {
         /// </summary>
         public void SetFollower(bool _follower) {
             state.SetFollower(this, _follower);
+            if (notify != null)
             notify.Notify<IChangeStateListener>(delegate(IChangeStateListener _listener) {
                 _listener.ChangeFollower(state.follower);
             });
@@ -441,6 +443,7 @@ namespace Saga {
         /// </summary>
         public void SetBlock(bool _block) {
             state.SetBlock(this, _block);
+            if (notify != null)
             notify.Notify<IChangeStateListener>(delegate(IChangeStateListener _listener) {
                 _listener.ChangeBlock(state.block);
             });
@@ -451,8 +454,8 @@ namespace Saga {
         /// </summary>
         public void AddNotifyListener(object _listener) {
             // After DisposeNotifyListener sets notify to null, a new handler is created here so
-            // listeners can be added again. SetFollow, SetFollower and SetBlock call notify
-            // directly and need it to be non-null.
+            // listeners can be added again. SetFollow, SetFollower and SetBlock skip notifying
+            // while notify is null.
             if (notify == null) {
                 notify = new NotifyHandler();
             }
