@@ -69,9 +69,13 @@ namespace Saga
 
 		public virtual void Initialize(FriendRequester _requester, OtherPlayer _other, bool _isDetail = true)
 		{
+			if (this.otherPlayer != null)
+			{
+				this.otherPlayer.DisposeNotifyListener();
+			}
 			this.otherPlayer = _other;
-			// The listener is released in OnDestroy, so every Initialize must be balanced by the
-			// view being destroyed.
+			// The earlier player's listener is released above; the current one is released in
+			// OnDestroy.
 			this.otherPlayer.AddNotifyListener(this);
 
 			var player = _other;
