@@ -1758,15 +1758,16 @@ namespace Saga
 
             // 自分のキャラでHPが残っていないものは編成できない
             int playerID = GameManager.GetPlayer().playerId;
-            // Battle hp applies only to the player's own characters. An entry of 0 or below makes
-            // the character unusable; a character with no entry is never blocked by hp.
+            // Battle hp applies only to the player's own characters. An entry of 0 makes the
+            // character unusable; a negative entry (hp not overridden) or no entry is never
+            // blocked by hp.
             if (_character.ownerPlayerId == playerID && characterParams != null)
             {
                 string id = _character.characterId.ToString();
                 if (characterParams.ContainsKey(id))
                 {
                     CharacterBattleData data = characterParams[id];
-                    if (data != null && (int)data.hp <= 0)
+                    if (data != null && (int)data.hp == 0)
                     { return true; }
                 }
             }
@@ -1810,7 +1811,7 @@ namespace Saga
             var ids = new List<int>();
             foreach (var icon in iconList.GetIcons())
             {
-                bool isRestrict = CheckRestrictions(icon.GetCharacterData());
+                bool isRestrict = !typeProcess.IsActiveIcon(icon) || CheckRestrictions(icon.GetCharacterData());
                 if (!isRestrict)
                 {
                     var formationType = icon.GetFormationType();
@@ -1834,7 +1835,7 @@ namespace Saga
             {
                 foreach (var icon in iconList.GetIcons())
                 {
-                    bool isRestrict = CheckRestrictions(icon.GetCharacterData());
+                    bool isRestrict = !typeProcess.IsActiveIcon(icon) || CheckRestrictions(icon.GetCharacterData());
                     if (!isRestrict)
                     {
                         var formationType = icon.GetFormationType();
