@@ -1090,15 +1090,15 @@ namespace Saga
 				ResourceLoadRequest load = new ResourceLoadRequest("Additional/CharacterRanking/CharacterRankingRankInMark", AssetType.COMMON);
 				yield return load;
 				
-				// Find returns null when no ranking matches the target, and the loop below reads
-				// from it.
+				// Find returns null when no ranking matches the target, and the loop below then
+				// reads nothing.
 				CharacterRankingData ranking = this.characterRankingDatas.Find((CharacterRankingData x) =>
 				{
                   	return CharacterRankingData.TargetData.Compare(x.targetData, this.characterRankingTarget);
 				});
 
 				var rankIn = new HashSet<int>();
-				for (int i = 0; i < ranking.rankDatas.Count; i++)
+				for (int i = 0; ranking != null && i < ranking.rankDatas.Count; i++)
 				{
 					// A rank at or below recommendRank earns a mark; lower rank numbers mean
 					// higher places.
@@ -1357,7 +1357,7 @@ namespace Saga
 			{
               	return CharacterRankingData.TargetData.Compare(x.targetData, this.characterRankingTarget);
 			});
-			for (int i = 0; i < ranking.rankDatas.Count; i++)
+			for (int i = 0; ranking != null && i < ranking.rankDatas.Count; i++)
 			{
 				// ランキングマークを表示するキャラクターを探す
 				if (ranking.rankDatas[i].rank <= ranking.recommendRank)
@@ -1719,15 +1719,15 @@ namespace Saga
 			}
 
 			int playerId = GameManager.GetPlayer().playerId;
-			// Only owned characters with stored params of hp 0 or less are blocked; rentals are
-			// not checked for hp.
+			// Only owned characters with stored params of hp 0 are blocked; a negative hp (hp not
+			// overridden) is not, and rentals are not checked for hp.
 			if (_character.ownerPlayerId == playerId && this.characterParams != null)
 			{
 				string charaId = _character.characterId.ToString();
 				if (this.characterParams.ContainsKey(charaId))
 				{
 					CharacterBattleData param = this.characterParams[charaId];
-					if (param != null && param.hp <= 0)
+					if (param != null && (int)param.hp == 0)
 					{
 						return true;
 					}
