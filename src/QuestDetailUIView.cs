@@ -755,8 +755,8 @@ namespace Saga{
 						return;
 					}
 				}else{
-					// Divides by spendStamina, so a zero stamina cost here throws.
-					if( raidNum > ( GameManager.GetPlayer().stamina / questInformation.spendStamina ) ){
+					// Divides by spendStamina, so a quest with zero stamina cost skips this step.
+					if( questInformation.spendStamina != 0 && raidNum > ( GameManager.GetPlayer().stamina / questInformation.spendStamina ) ){
 						SetRaidNum( GameManager.GetPlayer().stamina / questInformation.spendStamina );
 						SoundPlayer.Instance.PlayButtonCancel();
 						questDetailEvent.Stop();
