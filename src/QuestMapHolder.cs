@@ -108,7 +108,7 @@ namespace Saga
 
     public void Initialize ()
     {
-      if (I18n.Instance.IsLoaded ("quest_data")) {
+      if (!I18n.Instance.IsLoaded ("quest_data")) {
         I18n.Instance.Load ("quest_data");
       }
       // Clears every cache, so IsInitialized stays false until the normal map reply arrives.
@@ -122,7 +122,7 @@ namespace Saga
 
     public void InitializeScenarioQuest ()
     {
-      if (I18n.Instance.IsLoaded ("quest_data")) {
+      if (!I18n.Instance.IsLoaded ("quest_data")) {
         I18n.Instance.Load ("quest_data");
       }
       // Same reset as Initialize but sends no request; the caller loads scenario data itself.
@@ -572,12 +572,12 @@ namespace Saga
       this.scenarioQuestMapInfoCallback = (map, difficulties) => {
         //シナリオクエストのマップ情報を作成
         if (map != null && map.Count > 0) {
-          // With difficulty 0 this lookup misses, so a new entry is made under the difficulty the
-          // server returned.
+          // With difficulty 0 the lookup is redone under the difficulty the server returned.
           QuestMaps data = this.GetScenarioQuestMaps (_eventId, _difficulty);
 
           if (_difficulty == 0 && map.ContainsKey("difficulty")){
             this.scenarioCurrentDifficulty = map ["difficulty"].ToInt ();
+            data = this.GetScenarioQuestMaps (_eventId, this.scenarioCurrentDifficulty);
           }
 
           if (data == null) {
