@@ -927,8 +927,8 @@ namespace Saga
 
             if (questMaps.questInformationFromServer == null)
             {
-                this.StopAllCoroutines();
-                yield return null;
+                LoadingManager.Instance.HideLoading();
+                yield break;
             }
 
             if (this.main.state == QuestMapMain.STATE.CHARACTER_QUEST)
