@@ -116,6 +116,7 @@ namespace Saga
 			}
 			else
 			{
+				isBonusObject = false;
 				SetTitleBattleNum(_num);
 				SetExp(_raidResult.exp);
 				SetMana(_raidResult.mana);
