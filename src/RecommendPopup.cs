@@ -245,7 +245,7 @@ namespace Saga
 
         public void SetTextBodyByKey( string _key, string _fileName, object[] _params = null )
         {
-            uiRecommend.StartSetTextBodyByKey( _key, _fileName, null );
+            uiRecommend.StartSetTextBodyByKey( _key, _fileName, _params );
         }
     }
 }
