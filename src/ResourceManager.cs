@@ -581,8 +581,9 @@ namespace Saga {
 				return false;
 			}
 			
-			// assetPath already holds directory plus file, so an empty directory is passed.
-			LoadSpriteInAtlas(String.Empty, assetPath, resName, _callback);
+			// The directory is recovered by cutting the file name off the end of the path.
+			string assetFile = GetOtherItemAssetFileName(_contentType, _contentId);
+			LoadSpriteInAtlas(assetPath.Substring(0, assetPath.Length - assetFile.Length), assetFile, resName, _callback);
 			
 			return true;
 		}
