@@ -75,9 +75,8 @@ namespace Saga
 			// 200-wide bar it lands at x = 110.
 			gaugeFlash.localPosition = new Vector2(imageExp.rectTransform.rect.width * _rate + 10.0f, gaugeFlash.localPosition.y);
 
-			// fillAmount is a 0 to 1 fraction, so this branch only runs when the rate passed in is
-			// 100 or more.
-			if (_rate >= 100)
+			// fillAmount is a 0 to 1 fraction, so this branch runs when the bar is full.
+			if (_rate >= 1.0f)
 				DisplayExpMax();
 		}
 
