@@ -123,6 +123,9 @@ namespace Saga
 				TotalPlayTime = JumpCurve.AnimationTime;
 				ValueRate = 20f;
 			}
+			if (CurvePreset == AnimationCurvePreset.NONE && Curve != null && Curve.length > 0) {
+				TotalPlayTime = Curve[Curve.length - 1].time;
+			}
 
 			// Captured on every Run, so running mid-tween makes the current offset the new origin.
 			originPosition = t_RectTransform.anchoredPosition3D;
