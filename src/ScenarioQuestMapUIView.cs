@@ -105,7 +105,10 @@ namespace Saga
             btnDifficultyText.text = I18n.Instance.t("scenario_difficulty_" + difficultyNum, string.Empty);
             // The small difficulty sprite, such as "img_sq_result_s_02", has no fallback, so a
             // missing key throws.
-            btnDifficultyImage.sprite = scenarioQuestResourceSprites["img_sq_result_s_"+ difficultyNum];
+            if (scenarioQuestResourceSprites != null)
+            {
+                btnDifficultyImage.sprite = scenarioQuestResourceSprites["img_sq_result_s_"+ difficultyNum];
+            }
 
 
             // The base setup runs only after the sprites are ready.
@@ -150,14 +153,13 @@ namespace Saga
                 {
                     yield return null;
                 }
+                _questMaps = questMapHolder.GetScenarioQuestMaps(eventId, _difficulty);
                 //通信失敗
-                if (questMaps.state != 1)
+                if (_questMaps == null || _questMaps.state != 1)
                 {
                     LoadingManager.Instance.HideLoading();
                     yield break;
                 }
-
-                _questMaps = questMapHolder.GetScenarioQuestMaps(eventId, _difficulty);
 
                 // Enabled chapters are checked once, before any chapter is looked up.
                 if (!_questMaps.IsInitializedEnabledChapterId())
