@@ -51,8 +51,8 @@ namespace Saga
                 if (chilrenLength <= i && chilrenLength < children.Count)
                 {
                     Destroy(children[i].gameObject);
-                    // The destroyed slot is set to null but stays in the list, so children.Count
-                    // does not drop, and later loops over children still visit that slot.
+                    // The destroyed slot is set to null here and removed from the list once the
+                    // loop ends, so later loops over children do not visit that slot.
                     children[i] = null;
                     continue;
                 }
@@ -78,6 +78,8 @@ namespace Saga
                 newInstance.transform.SetParent(transform, false);
                 children.Add(contentView);
             }
+
+            children.RemoveAll(child => child == null);
         }
 
         /// <summary>
