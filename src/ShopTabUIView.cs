@@ -79,7 +79,7 @@ public class ShopTabUIView : MonoBehaviour,  InfiniteScrolls.Item
     {
         get
         {
-            return closeRemainTimeSeconds == 0;
+            return closeRemainTimeSeconds <= 0;
         }
     }
 
