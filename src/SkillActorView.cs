@@ -58,11 +58,14 @@ namespace Saga
 						eff.transform.SetParent (transform);
 						eff.transform.localPosition = _localPosition;
 
-						// A second effect on the same path is parented but not tracked, so
-						// RemoveEffect and Dispose do not reach it.
-						if (!effects.ContainsKey (_path)) {
-								effects.Add (_path, eff);
+						// A second effect on the same path replaces the tracked one, which is
+						// hidden and unparented so destroying this object does not destroy it.
+						GameObject old;
+						if (effects.TryGetValue (_path, out old) && old != null && old != eff) {
+								old.SetActive (false);
+								old.transform.SetParent (null);
 						}
+						effects [_path] = eff;
 				}
 
 				public void RemoveEffect (string _path)
@@ -70,6 +73,7 @@ namespace Saga
 						if (effects.ContainsKey (_path)) {
 								if (effects [_path] != null) {
 										effects [_path].SetActive (false);
+										effects [_path].transform.SetParent (null);
 								}
 								effects.Remove (_path);
 						}
