@@ -476,7 +476,7 @@ namespace Saga
                         }
                         else
                         {
-                            SendNextPoolMessage(null);
+                            SendNextPoolMessage(nextMessage);
                         }
                     }
                 }
