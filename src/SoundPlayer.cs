@@ -415,8 +415,8 @@ namespace Saga
       }
 
       // Every branch above bumps mustLoadCount exactly once per requested item, either right away
-      // or in its load callback. If a callback never runs, this loop never ends, because
-      // LoadAssetBundle skips the callback when the bundle result is null.
+      // or in its load callback. If a callback never runs, this loop never ends, so
+      // LoadAssetBundle runs the callback even when the bundle result is null.
       while (mustLoadCount < mustLoadMax)
       {
         yield return null;
@@ -552,11 +552,15 @@ namespace Saga
     {
       Singleton<ResourceManager>.Instance.GetAssetBundle(_path, AssetType.COMMON, _isUnload, (_res) =>
       {
-        // A null result never reaches _postLoadAction, so callers waiting on it are not told of
-        // the failure.
+        // A null result reaches _postLoadAction as a null clip, so callers waiting on it are told
+        // of the failure.
         if (_res != null)
         {
           _postLoadAction(_path, _res as AudioClip);
+        }
+        else
+        {
+          _postLoadAction(_path, null);
         }
       }, false);
     }
@@ -643,9 +647,9 @@ namespace Saga
       }
       else
       {
-        // Asking for the clip already on the active source returns early, so the same track does
-        // not fade out and back in over itself.
-        if (BackgroundMusicAudioSource[bgmIndex].clip == bgmClips[loadPath])
+        // Asking for the clip already playing on the active source returns early, so the same
+        // track does not fade out and back in over itself.
+        if (BackgroundMusicAudioSource[bgmIndex].clip == bgmClips[loadPath] && BackgroundMusicAudioSource[bgmIndex].isPlaying)
         {
           // 再生中のBGMを設定しようとした場合はそのまま再生を続ける(1秒間音量を下げながら同じ曲が鳴るのはおかしいので)
           return;
@@ -1064,8 +1068,13 @@ namespace Saga
       LoopSEPlayHandle handle = _handle as LoopSEPlayHandle;
 
       // Stopping before the clip finishes loading sets a flag that PlayLoopSEPostLoad checks after
-      // loading, so the loop never starts. The handle must come from PlayLoopSE, since a null or
-      // foreign handle makes the cast yield null.
+      // loading, so the loop never starts. A null or foreign handle makes the cast yield null
+      // and is ignored.
+      if (handle == null)
+      {
+        return;
+      }
+
       if (!handle.afterPlay)
       {
         handle.cancelPlay = true;
