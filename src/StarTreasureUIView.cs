@@ -53,8 +53,8 @@ namespace Saga
 			// between goals 10 and 20 in step 1 gives 170 + 0.5×(340−170) = 255.
 			for (int i = 0; i < gaugeWidthList.Count; i++)
 			{
-				// Steps without a star goal are skipped; if every goal is passed the width stays
-				// 0.
+				// Steps without a star goal are skipped; if every goal is passed the gauge is
+				// filled after the loop.
 				if (necessaryStars.Count - 1 < i)
 				{
 					continue;
@@ -83,6 +83,11 @@ namespace Saga
 				// A passed goal becomes the start of the next segment.
 				start = goal;
 			
+			}
+
+			if (necessaryStars.Count > 0 && total > necessaryStars[necessaryStars.Count - 1])
+			{
+				movementRange = gaugeMaxWidthList[gaugeMaxWidthList.Count - 1];
 			}
 
 			this.trnTreasureGauge.sizeDelta = new Vector2(movementRange, this.trnTreasureGauge.sizeDelta.y);
