@@ -28,7 +28,7 @@ namespace Saga
 		{
 			// The span is read as a clock time, so only the minutes and seconds under one hour
 			// show; 75 minutes prints as 15:00.
-			var dt = new DateTime(_ts.Ticks);
+			var dt = new DateTime(_ts.Duration().Ticks);
 			string sign = _ts < TimeSpan.Zero ? "-" : string.Empty;
 			return sign + dt.ToString(@"mm\:ss");
 		}
