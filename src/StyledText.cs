@@ -171,7 +171,9 @@ namespace Saga
             {
                 font = useFont;
             }
-            SetColor(colorType);
+            COLORS initColor = colorType;
+            colorType = COLORS.NONE;
+            SetColor(initColor);
         }
 
         /// <summary>
@@ -300,12 +302,12 @@ namespace Saga
 
             var clippingStr = "...";
             float width = rectTransform.sizeDelta.x;
-            string result = text;
+            string result = base.text;
             // At least five characters are kept; if even that is too wide, the full text is
             // returned unchanged.
-            for (int i = text.Length - 1; i > 4; i--)
+            for (int i = base.text.Length - 1; i > 4; i--)
             {
-                var clippingText = text.Substring(0, i) + clippingStr;
+                var clippingText = base.text.Substring(0, i) + clippingStr;
                 float clippingTextWidth = generator.GetPreferredWidth(clippingText, setting);
                 // The generator measures in scaled pixels, so dividing by the scale factor brings
                 // the width back to rect units.
