@@ -36,6 +36,7 @@ namespace Saga.Threading
 			private int count;
 
 			private Worker[] workers;
+			private bool isExiting;
 
 
 			//------------------------------------------------------------- 
@@ -72,6 +73,12 @@ namespace Saga.Threading
 				for (int i = 0; i < workers.Length; i++)
 				{
 					workers[i].Exit();
+				}
+
+				lock (requests)
+				{
+					isExiting = true;
+					Monitor.PulseAll(requests);
 				}
 			}
 
@@ -117,6 +124,7 @@ namespace Saga.Threading
 					// An interrupted wait leaves request null, and the worker loop skips it.
 					while (count <= 0)
 					{
+						if (isExiting) return null;
 						Monitor.Wait(requests);
 					}
 					
@@ -219,7 +227,7 @@ namespace Saga.Threading
 				while (true)
 				{
 					// The exit flag is checked only between requests. A worker waiting in
-					// TakeRequest stays blocked until the next request arrives.
+					// TakeRequest is woken when the channel exits.
 					if (isExit)
 					{
 						return;
@@ -273,7 +281,7 @@ namespace Saga.Threading
 		//============================================================= 
 		~WorkerThread()
 		{
-			// The finalizer only sets the exit flags. It does not wake blocked workers.
+			// The finalizer sets the exit flags and wakes waiting workers.
 			Exit();
 		}
 
@@ -325,7 +333,7 @@ namespace Saga.Threading
 			
 			// Clearing the instance makes the next access to Instance build a fresh queue and new
 			// workers.
-			instance = null;
+			if (instance == this) instance = null;
 		}
 
 
