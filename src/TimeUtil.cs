@@ -130,7 +130,7 @@ namespace Saga
         public static DateTime GetDateTime(long _unixtime)
         {
 
-            return UNIX_EPOCH.AddSeconds(_unixtime);
+            return DateTime.SpecifyKind(UNIX_EPOCH.AddSeconds(_unixtime), DateTimeKind.Utc);
         }
 
         //DateTime→UnixTimeに変換する
