@@ -11,6 +11,7 @@ namespace Saga
 
         private StyledText.COLORS defaultColor;
         private Sprite defaultSprite;
+        private Material defaultMaterial;
         private bool isInitialized;
 
         /// <summary>
@@ -30,6 +31,7 @@ namespace Saga
                 if (imageTarget != null)
                 {
                     defaultSprite = imageTarget.sprite;
+                    defaultMaterial = imageTarget.material;
                 }
 
                 isInitialized = true;
@@ -48,9 +50,9 @@ namespace Saga
                 }
                 else
                 {
-                    // Without an off sprite, the grayscale material is applied on every call,
-                    // whatever the flag, and a new instance is made each time.
-                    imageTarget.material = (Material)Instantiate(Resources.Load("QuestBattle/GrayScale"));
+                    // Without an off sprite, the grayscale material is applied for the disabled look,
+                    // and a new instance is made each time.
+                    imageTarget.material = (_bool == true ? defaultMaterial : (Material)Instantiate(Resources.Load("QuestBattle/GrayScale")));
                 }
             }
         }
