@@ -1138,7 +1138,7 @@ namespace Saga {
 				//味方の初期AC
 				if (_map.ContainsKey("own_battle_status"))
 				{
-					var own = (Dictionary<string, object>)_map["rival_battle_status"];
+					var own = (Dictionary<string, object>)_map["own_battle_status"];
 					this.initAc = Extensions.ToInt(own["init_ac"]);
 				}
 
