@@ -48,7 +48,10 @@ namespace Saga
 
 			partyFormation = _partyFormation;
 
-			towerMain.StartCoroutine(PrepareLayout());
+			if (towerMain != null)
+			{
+				towerMain.StartCoroutine(PrepareLayout());
+			}
 		}
 
 		private IEnumerator PrepareLayout()
