@@ -129,6 +129,7 @@ namespace Saga
 					false,
 					_res =>
 					{
+						isBackgroundLoaded = true;
 						// The callback can fire after the view is destroyed; Unity's overloaded ==
 						// makes "this == null" true for a destroyed MonoBehaviour.
 						if (this == null
@@ -138,7 +139,6 @@ namespace Saga
 							return;
 						}
 						backgroundImage.sprite = _res as Sprite;
-						isBackgroundLoaded = true;
 					});
 			}
 
@@ -158,6 +158,17 @@ namespace Saga
 			}
 			else if(ResourceManager.Instance.GetLoadingState(resourceAtlasPath) == Frog.AssetBundles.AssetBundleManager.LoadingState.LOADED)
 			{
+				towerResourceSprites = new Dictionary<string, Sprite>();
+				var loadedSprites = ResourceManager.Instance.FetchWithSubAssets<Sprite>(resourceAtlasPath, resourceAtlasName);
+				for(int i = 0; i < loadedSprites.Length; i ++)
+				{
+					var img = (Sprite)loadedSprites[i];
+					if (img == null)
+					{
+						continue;
+					}
+					towerResourceSprites.Add(img.name, img);
+				}
 				isResourceAtlasLoaded = true;
 			}
 			else
