@@ -67,8 +67,8 @@ namespace Saga
             if (clip != null && clip.Length > 0) {
                 // 入り
                 var clip_in = clip[0];
-                // AddEvent changes the clip asset shared by the controller, so each Initialize
-                // adds another end event to the same clip.
+                // AddEvent changes the clip asset shared by the controller, so an end event that
+                // is already on the clip is not added again.
                 SetAniEvent(clip_in, "OnCompateInEffect");
 
                 // 出
@@ -86,6 +86,9 @@ namespace Saga
             AnimIn.intParameter = 0;
             // The event is placed at the clip's full length, so it fires when the clip ends.
             AnimIn.time = _aniClip.length;
+            if (System.Array.Exists(_aniClip.events, (e) => e.functionName == _functionName)) {
+                return;
+            }
             _aniClip.AddEvent(AnimIn);
         }
 
