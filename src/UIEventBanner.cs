@@ -149,6 +149,7 @@ namespace Saga
 				return PacketResult.SUCCESS;
 			}
 			
+			var bannerByPath = new Dictionary<string, Dictionary<string, object>>();
 			for (int i = 0; i < bannerList.Count; i++)
 			{
 				var hashObj = bannerList[i] as Dictionary<string, object>;
@@ -157,7 +158,7 @@ namespace Saga
 					continue;
 				}
 
-				if (!hashObj.ContainsKey("event_id") || !hashObj.ContainsKey("resources_id"))
+				if (!hashObj.ContainsKey("event_id") || !hashObj.ContainsKey("resources_id") || !hashObj.ContainsKey("category"))
 				{
 					continue;
 				}
@@ -172,6 +173,8 @@ namespace Saga
 				// Paths already queued by an earlier reply are not added twice.
 				if (!loadList.ContainsKey(banner_path))
 					loadList.Add(banner_path, AssetType.SPRITE);
+				if (!bannerByPath.ContainsKey(banner_path))
+					bannerByPath.Add(banner_path, hashObj);
 			}
 
 			Singleton<ResourceManager>.Instance.GetAssetBundle(loadList, false, (_paths) =>
@@ -185,18 +188,22 @@ namespace Saga
 				for (int i = 0; i < _paths.Length; i++)
 				{
 					// リソースを取得する
+					Dictionary<string, object> bannerData;
+					if (!bannerByPath.TryGetValue(_paths[i], out bannerData))
+					{
+						continue;
+					}
 					var sprite = Singleton<ResourceManager>.Instance.Fetch<Sprite>(_paths[i]);
 					if (sprite != null)
 					{
-						// The sprite and the event entry are paired by the same index i into the
-						// loaded paths and the server list.
+						// The sprite and the event entry are paired by the loaded path.
 						spriteArray.Add(sprite);
 						// bannerData1 : event_id
 						// bannerData2 : category
 						eventStoreData.Add(new Dictionary<string, object>()
 						{
-							{ "event_id", (bannerList[i] as Dictionary<string, object>)["event_id"].ToInt() },
-							{ "category", (bannerList[i] as Dictionary<string, object>)["category"].ToInt() },
+							{ "event_id", bannerData["event_id"].ToInt() },
+							{ "category", bannerData["category"].ToInt() },
 						});
 					}
 				}
