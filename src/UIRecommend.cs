@@ -801,6 +801,7 @@ public class UIRecommend : MonoBehaviour
 		{
 			textBody.text					= I18n.Instance.t(_key, _fileName);
 		}
+		textBody.gameObject.SetActive(textBody.text != string.Empty);
 	}
 }
 }
