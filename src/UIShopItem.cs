@@ -71,8 +71,12 @@ namespace Saga
             main = _main;
 
             // Old item icons are cleared because the tile is reused. Token icons under
-            // transIconToken are not cleared.
+            // transIconToken are cleared as well.
             foreach (Transform child in transIconItem)
+            {
+                Destroy(child.gameObject);
+            }
+            foreach (Transform child in transIconToken)
             {
                 Destroy(child.gameObject);
             }
