@@ -575,7 +575,7 @@ namespace Saga
 
 			for (int i = 0 ; i < choices.Count ; i++) {
 				if(i > 3)
-					return;
+					break;
 				ChoiceTexts[i].text = choices[i].Replace(PLAYER_NAME_TAG, GameManager.GetPlayer().name);
 				ChoiceTexts[i].transform.parent.gameObject.SetActive(true);
 			}
