@@ -66,7 +66,7 @@ namespace Saga
 			burstName = GameObject.Find("UIRoot/BurstName/Name").GetComponent<UnityEngine.UI.Text>();
 			// lockDescription keeps Find's possible null; the other lookups here throw if their
 			// object is missing.
-			lockDescription = GameObject.Find("UIRoot/UIPopupRoot/LockedDescription").gameObject;
+			lockDescription = GameObject.Find("UIRoot/UIPopupRoot/LockedDescription");
 
 			if (burstNameBase != null) burstNameBase.SetActive(false);
 
@@ -409,8 +409,8 @@ namespace Saga
 		public void SetUltimateburstCharaIds(string _mainActorId)
 		{
 			mainActorId = _mainActorId;
-			// ultimateTotalParamater is never reset, so it accumulates across calls and excludes
-			// the main actor.
+			// ultimateTotalParamater is reset on each call and excludes the main actor.
+			ultimateTotalParamater = 0;
 			charaIds = new List<CharacterBaseController>();
 
 			var mainActor = model.FindActor(_mainActorId);
