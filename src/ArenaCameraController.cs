@@ -75,7 +75,7 @@ namespace Saga {
             if (fightEffect != null)
                 fightEffect.SetActive( false );
 
-            GameObject pauseButton = GameObject.Find( "UIRoot/HeaderArea/ButtonPause" ).gameObject;
+            GameObject pauseButton = GameObject.Find( "UIRoot/HeaderArea/ButtonPause" );
             if (pauseButton != null)
                 pauseButton.SetActive( true );
 
@@ -169,7 +169,7 @@ namespace Saga {
             isSkip = true;
             if (fightEffect != null)
                 fightEffect.SetActive( false );
-            GameObject pauseButton = GameObject.Find( "UIRoot/HeaderArea/ButtonPause" ).gameObject;
+            GameObject pauseButton = GameObject.Find( "UIRoot/HeaderArea/ButtonPause" );
             if (pauseButton != null)
                 pauseButton.SetActive( true );
             IsFinished = true;
