@@ -103,7 +103,7 @@ namespace Saga
 
 			isSkip = true;
 			
-			GameObject pauseButton = GameObject.Find ("UIRoot/HeaderArea/ButtonPause").gameObject;
+			GameObject pauseButton = GameObject.Find ("UIRoot/HeaderArea/ButtonPause");
 			if (pauseButton != null)
 				pauseButton.SetActive(true);	
 
