@@ -46,6 +46,10 @@ namespace Saga {
             // the same place as waiting.
             view.Angle = new UnityEngine.Vector2(5.0f, 0);
             view.SetLookTargetPosition(model.GetWavePosition(0) + new UnityEngine.Vector3(0, 1.0f, -5.0f));
+            GameObject pauseButton = GameObject.Find("UIRoot/HeaderArea/ButtonPause");
+            if (pauseButton != null) {
+                pauseButton.SetActive(true);
+            }
             IsFinished = true;
             return;
         }
