@@ -43,8 +43,11 @@ public class ChatChannelRow : UnityEngine.EventSystems.UIBehaviour, InfiniteScro
 			}
 
 			// The Animator's "State" is set from the room state, which must parse as an int or
-			// this throws.
-			child.GetComponentInChildren<Animator>().SetInteger( "State", int.Parse( this.channels.GetRoomState( channelNo ) ) );
+			// this throws; while a page loads there is no state and the Animator keeps its own.
+			var roomState = this.channels.GetRoomState( channelNo );
+			if ( roomState != null ) {
+				child.GetComponentInChildren<Animator>().SetInteger( "State", int.Parse( roomState ) );
+			}
 
 			var button = child.GetComponentInChildren<Button>();
 			// Rows are reused while scrolling, so old listeners are cleared first so that one
