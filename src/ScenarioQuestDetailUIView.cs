@@ -180,7 +180,7 @@ namespace Saga
                 // "img_sq_result_03".
                 string spriteName = string.Format("img_sq_result_{0:d2}", questMaps.scenarioQuestDifficulty);
                 //とりあえずこれでしか存在しない
-                if(!_scenarioQuestResourceSprites.ContainsKey(spriteName))
+                if(_scenarioQuestResourceSprites != null && !_scenarioQuestResourceSprites.ContainsKey(spriteName))
                 {
                     // A difficulty without its own clear sprite falls back to the difficulty 01
                     // sprite. The lookup below still throws if that sprite is missing too, for
@@ -188,7 +188,7 @@ namespace Saga
                     spriteName = "img_sq_result_01";
                 }
 
-                Sprite clearSprite = _scenarioQuestResourceSprites[spriteName];
+                Sprite clearSprite = _scenarioQuestResourceSprites != null ? _scenarioQuestResourceSprites[spriteName] : null;
                 //ミッションクリアアイコン
                 if (questInformation.subMissionInfos != null)
                 {
