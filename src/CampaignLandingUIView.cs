@@ -112,7 +112,7 @@ namespace Saga
             // 背景画像
             var backgroundSpritePath = $"Additional/CampaignLanding/background/bg_campaign_landing_{_campaignLanding.resourcesId}";
             // A missing background counts as loaded. In the asynchronous branch a null result
-            // never sets the flag, and the final loop then keeps waiting.
+            // also sets the flag, so the final loop does not keep waiting.
             if (!ResourceManager.Instance.IsExist(backgroundSpritePath))
             {
                 isBackgroundLoaded = true;
@@ -127,11 +127,11 @@ namespace Saga
             {
                 ResourceManager.Instance.GetAssetBundle(backgroundSpritePath, AssetType.SPRITE, false, (_res) =>
                 {
+                    isBackgroundLoaded = true;
                     if (this == null || backgroundImage == null || _res == null)
                         return;
                     backgroundImage.sprite = _res as Sprite;
                     backgroundImage.color = Color.white;
-                    isBackgroundLoaded = true;
                 });
             }
 
