@@ -51,6 +51,7 @@ namespace Saga
 
 		// 敵を再抽選実行
 		private Action ReloadEnemyAction;
+		private int createdItemIconCount = 0;
 
 		/// <summary>
 		/// リセット.
@@ -272,6 +273,7 @@ namespace Saga
 
 			if( icon != null ) {
 				icon.transform.SetParent( items, false );
+				createdItemIconCount += 1;
 			}
 		}
 
@@ -282,6 +284,7 @@ namespace Saga
 		/// <param name="_items">Items.</param>
 		private IEnumerator CreateItemIcons( List<object> _items )
 		{
+			createdItemIconCount = 0;
 			for( int i = 0; i < _items.Count; ++i ) {
 				Dictionary<string,object> _params = _items[i] as Dictionary<string,object>;
 				if( _params == null ) {
@@ -304,6 +307,7 @@ namespace Saga
 						
 						if( icon != null ) {
 							icon.transform.SetParent( items, false );
+							createdItemIconCount += 1;
 						}
 					}
 				}
@@ -325,6 +329,7 @@ namespace Saga
 					if( icon != null ) {
 						icon.notifyClicked = NotifyClickedEquipmentIcon;
 						icon.transform.SetParent( items, false );
+						createdItemIconCount += 1;
 					}
 				}
 				else
@@ -339,14 +344,14 @@ namespace Saga
 					
 					if( icon != null ) {
 						icon.transform.SetParent( items, false );
+						createdItemIconCount += 1;
 					}
 			}
 			}
 
-			// The coroutine waits until the icon count reaches the reward count. Rewards that are
-			// skipped or that yield a null icon keep this loop running, and old children still
-			// pending destruction make it end early.
-			while( items.childCount < _items.Count )
+			// The coroutine waits until the icon count reaches the number of icons made. Old
+			// children still pending destruction make it end early.
+			while( items.childCount < createdItemIconCount )
 			{
 				yield return null;
 			}
