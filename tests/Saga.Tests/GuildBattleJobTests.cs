@@ -55,6 +55,8 @@ namespace Saga.Tests
 				Assert.Equal("Knights of the Vale", GuildJobTests.Text("view/guildFlag/guildNameText"));
 				Assert.Equal("20%", GuildJobTests.Text("progressView/completeRateText"));
 				Assert.Equal(20003, main.mapData.GetObjectDataFromCellId(2).player.playerId);
+				// the rival player's face on cell 2 shows at the map's first display, not tinted clear
+				Assert.Equal(Color.white, UnityEngine.Object.FindObjectsOfType<GuildMapCellView>()[1].transform.Find("avatarRect/AvatarIcon(Clone)/faceImage").GetComponent<UnityEngine.UI.Image>().color);
 
 				ToParty();
 
