@@ -48,6 +48,8 @@ namespace Saga.Tests
 				SagaPlayer.Program.Call("EvolutionUIView", "Evolution", new[] { "101001" });
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("ModalDialog") != null, 10));
 				Assert.Equal(new[] { 4, 2, 9900 }, new[] { chara.star, souls.amount, GameManager.GetPlayer().mana });
+				// the refusal gives the back key back
+				Assert.True(SceneManager.Instance.IsEnabledBackKeyEvent(), "the back key stays disabled after the refused evolution");
 				// the first orb set into its slot (306), one orb spent
 				Item orb = GameManager.Instance.itemHolder.Get(chara.GetOrbId(0));
 				int orbs = orb.amount;
