@@ -38,6 +38,18 @@ namespace Saga.Tests
 				Program.Call("QuestMapMain", "PressCharacterQuestButton", new string[0]);
 				Assert.True(Until(() => main.state == QuestMapMain.STATE.CHARACTER_QUEST_LIST, 30));
 				Assert.Equal(servers.State.Section("character_quests").Keys.Select(int.Parse).OrderBy(_id => _id), GameManager.Instance.questMapHolder.CharacterQuests.Select(_q => _q.characterId).OrderBy(_id => _id));
+				// 101001's map (3 stars, its chests at 2 and 3): 2101012 won (2504, 604) passes the last goal, the star gauge not empty
+				Program.Call("CharacterQuestListPanelUIView#1", "OnTap", new string[0]);
+				Assert.True(Until(() => Program.FindPath("characterQuestMap/map/baseMapIcon(2101012)") != null && Program.FindPath("starTreasure/textStarNum")?.GetComponent<UnityEngine.UI.Text>().text == "3/6", 30));
+				Program.Tap("baseMapIcon(2101012)");
+				Assert.True(Until(() => Program.FindPath("questDetail/titleText")?.GetComponent<UnityEngine.UI.Text>().text == "title_2101012", 30));
+				Program.Call("QuestMapMain/questMap/questDetail", "QuestStart", new string[0]);
+				Assert.True(Until(() => Program.Call("PartyFormation2", "PressStartButton", new string[0]) == "ok", 30));
+				Assert.True(Until(() => ActiveScene() == "QuestBattle" && Program.Call("BattleUIView", "OnAutoButton", new string[0]) == "ok", 60));
+				Assert.True(Until(() => Program.FindPath("ResultView/Win/ButtnNext") != null, 120));
+				Program.Call("BattleUIView", "OnNextButton", new string[0]);
+				Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<QuestMapMain>()) != null && Program.FindPath("starTreasure/textStarNum")?.GetComponent<UnityEngine.UI.Text>().text == "6/6", 60));
+				Assert.True(Program.FindPath("starTreasure/trnTreasureGauge").GetComponent<RectTransform>().sizeDelta.x > 0f, "the star gauge shows empty with every goal passed (6/6)");
 
 				Program.Call("QuestMapMain", "PressLockedQuestButton", new string[0]);
 				Assert.True(Until(() => main.state == QuestMapMain.STATE.LOCKED_QUEST_LIST, 30));
