@@ -11,10 +11,10 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_GUILD_BATTLE_RIVAL_MAP_RELOAD_NOTIFICATION(IntPtr l) {
 		try {
-			// The cast makes Lua always receive a plain integer, whatever the declared type of the
-			// constant. Scripts compare this number with IDs read from server messages, so an enum
-			// object or a different numeric type here would make those comparisons fail.
-			pushValue(l,(int)Saga.PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_RELOAD_NOTIFICATION);
+			// The constant is an int, so Lua receives a plain integer. Scripts compare this number
+			// with IDs read from server messages, so an enum object or a different numeric type
+			// here would make those comparisons fail.
+			pushValue(l,Saga.PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_RELOAD_NOTIFICATION);
 			// The return value tells Lua how many values this function pushed. It must match the
 			// single pushValue above, or Lua would read the wrong stack slots as results.
 			return 1;
@@ -30,7 +30,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	}
 
 	/// <summary>
-	/// Every getter in this class follows the same shape: push one constant cast to int, return 1,
+	/// Every getter in this class follows the same shape: push one int constant, return 1,
 	/// and turn any exception into a Lua error.
 	/// </summary>
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
@@ -38,7 +38,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// This ID is read again on each access and is not cached on the Lua side, so a changed
 			// constant in Saga.PacketConst takes effect on the next read.
-			pushValue(l,(int)Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM);
+			pushValue(l,Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM);
 			return 1;
 		}
 		catch(Exception e) {
@@ -52,7 +52,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// Each getter returns a single ID, so scripts that need several related IDs read each
 			// one through its own getter.
-			pushValue(l,(int)Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_MEMBER_JOIN);
+			pushValue(l,Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_MEMBER_JOIN);
 			return 1;
 		}
 		catch(Exception e) {
@@ -64,7 +64,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_GUILD_BATTLE_SYSTEM_MEMBER_LEFT(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_MEMBER_LEFT);
+			pushValue(l,Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_MEMBER_LEFT);
 			return 1;
 		}
 		catch(Exception e) {
@@ -76,7 +76,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_GUILD_BATTLE_SYSTEM_GUILD_BREAK_UP(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_GUILD_BREAK_UP);
+			pushValue(l,Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_GUILD_BREAK_UP);
 			return 1;
 		}
 		catch(Exception e) {
@@ -88,7 +88,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_GUILD_BATTLE_SYSTEM_LOAD_CHECK(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_LOAD_CHECK);
+			pushValue(l,Saga.PacketConst.PK_GUILD_BATTLE_SYSTEM_LOAD_CHECK);
 			return 1;
 		}
 		catch(Exception e) {
@@ -102,7 +102,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// Locked quest IDs follow the same rule as the rest: one integer per call and nothing
 			// kept on the Lua side.
-			pushValue(l,(int)Saga.PacketConst.PK_LOCKED_QUEST);
+			pushValue(l,Saga.PacketConst.PK_LOCKED_QUEST);
 			return 1;
 		}
 		catch(Exception e) {
@@ -114,7 +114,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOCKED_QUEST_INFO(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOCKED_QUEST_INFO);
+			pushValue(l,Saga.PacketConst.PK_LOCKED_QUEST_INFO);
 			return 1;
 		}
 		catch(Exception e) {
@@ -126,7 +126,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOCKED_QUEST_DIFFICULTY_LEVEL(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL);
+			pushValue(l,Saga.PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL);
 			return 1;
 		}
 		catch(Exception e) {
@@ -138,7 +138,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOCKED_QUEST_DETAIL_INFO(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOCKED_QUEST_DETAIL_INFO);
+			pushValue(l,Saga.PacketConst.PK_LOCKED_QUEST_DETAIL_INFO);
 			return 1;
 		}
 		catch(Exception e) {
@@ -150,7 +150,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOCKED_QUEST_START(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOCKED_QUEST_START);
+			pushValue(l,Saga.PacketConst.PK_LOCKED_QUEST_START);
 			return 1;
 		}
 		catch(Exception e) {
@@ -162,7 +162,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOCKED_QUEST_END(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOCKED_QUEST_END);
+			pushValue(l,Saga.PacketConst.PK_LOCKED_QUEST_END);
 			return 1;
 		}
 		catch(Exception e) {
@@ -175,8 +175,8 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	static public int get_PK_SELECT_TICKET(IntPtr l) {
 		try {
 			// If scripts compare the selection ticket IDs with server replies, they rely on this
-			// being the same integer the C# side uses, which the int cast above keeps true.
-			pushValue(l,(int)Saga.PacketConst.PK_SELECT_TICKET);
+			// being the same integer the C# side uses, which pushing the int constant keeps true.
+			pushValue(l,Saga.PacketConst.PK_SELECT_TICKET);
 			return 1;
 		}
 		catch(Exception e) {
@@ -188,7 +188,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SELECT_TICKET_GET_LIST(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SELECT_TICKET_GET_LIST);
+			pushValue(l,Saga.PacketConst.PK_SELECT_TICKET_GET_LIST);
 			return 1;
 		}
 		catch(Exception e) {
@@ -200,7 +200,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SELECT_TICKET_GET_ITEM_DETAIL(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SELECT_TICKET_GET_ITEM_DETAIL);
+			pushValue(l,Saga.PacketConst.PK_SELECT_TICKET_GET_ITEM_DETAIL);
 			return 1;
 		}
 		catch(Exception e) {
@@ -212,7 +212,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SELECT_TICKET_CONSUME(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SELECT_TICKET_CONSUME);
+			pushValue(l,Saga.PacketConst.PK_SELECT_TICKET_CONSUME);
 			return 1;
 		}
 		catch(Exception e) {
@@ -227,7 +227,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 			// The mission event getters, including the debug ones further down, are exposed to Lua
 			// the same way as ordinary gameplay IDs. Exposing an ID alone does not send any
 			// message.
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT);
 			return 1;
 		}
 		catch(Exception e) {
@@ -239,7 +239,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_INFO(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_INFO);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_INFO);
 			return 1;
 		}
 		catch(Exception e) {
@@ -251,7 +251,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_TAB(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_TAB);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_TAB);
 			return 1;
 		}
 		catch(Exception e) {
@@ -263,7 +263,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_LIST(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_LIST);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_LIST);
 			return 1;
 		}
 		catch(Exception e) {
@@ -275,7 +275,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_REWARD_GET(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_REWARD_GET);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_REWARD_GET);
 			return 1;
 		}
 		catch(Exception e) {
@@ -287,7 +287,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_DEBUG_ALL_CLEAR(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_DEBUG_ALL_CLEAR);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_DEBUG_ALL_CLEAR);
 			return 1;
 		}
 		catch(Exception e) {
@@ -299,7 +299,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_DEBUG_RESET(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_DEBUG_RESET);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_DEBUG_RESET);
 			return 1;
 		}
 		catch(Exception e) {
@@ -311,7 +311,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_MISSION_EVENT_REWARD_GET_BY_MISSION_EVENT_ID(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_MISSION_EVENT_REWARD_GET_BY_MISSION_EVENT_ID);
+			pushValue(l,Saga.PacketConst.PK_MISSION_EVENT_REWARD_GET_BY_MISSION_EVENT_ID);
 			return 1;
 		}
 		catch(Exception e) {
@@ -325,7 +325,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// Log message IDs are given to Lua as plain integers like the others, so scripts can
 			// tag or filter the battle logs by number.
-			pushValue(l,(int)Saga.PacketConst.PK_LOG);
+			pushValue(l,Saga.PacketConst.PK_LOG);
 			return 1;
 		}
 		catch(Exception e) {
@@ -337,7 +337,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOG_QUEST_BATTLE(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOG_QUEST_BATTLE);
+			pushValue(l,Saga.PacketConst.PK_LOG_QUEST_BATTLE);
 			return 1;
 		}
 		catch(Exception e) {
@@ -349,7 +349,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOG_ARENA_BATTLE(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOG_ARENA_BATTLE);
+			pushValue(l,Saga.PacketConst.PK_LOG_ARENA_BATTLE);
 			return 1;
 		}
 		catch(Exception e) {
@@ -361,7 +361,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOG_TOWER_BATTLE(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOG_TOWER_BATTLE);
+			pushValue(l,Saga.PacketConst.PK_LOG_TOWER_BATTLE);
 			return 1;
 		}
 		catch(Exception e) {
@@ -373,7 +373,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_LOG_GRAND_ARENA_BATTLE(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_LOG_GRAND_ARENA_BATTLE);
+			pushValue(l,Saga.PacketConst.PK_LOG_GRAND_ARENA_BATTLE);
 			return 1;
 		}
 		catch(Exception e) {
@@ -388,7 +388,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 			// The administration IDs come in pairs, one with the PK_ADMIN prefix and one with
 			// PK_SYSTEM_ADMIN. Each pair gets its own getter, and scripts have to pick the one
 			// that matches the message they handle.
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN);
+			pushValue(l,Saga.PacketConst.PK_ADMIN);
 			return 1;
 		}
 		catch(Exception e) {
@@ -400,7 +400,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_GET_SERVER_STATUS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_GET_SERVER_STATUS);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_GET_SERVER_STATUS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -414,7 +414,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// This is the system counterpart of the admin server status ID above. It is read from
 			// its own constant, so the two values may differ.
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_GET_SERVER_STATUS);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_GET_SERVER_STATUS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -426,7 +426,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_RELOAD_ALL_MASTER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_RELOAD_ALL_MASTER);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_RELOAD_ALL_MASTER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -438,7 +438,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_RELOAD_ALL_MASTER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_RELOAD_ALL_MASTER);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_RELOAD_ALL_MASTER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -450,7 +450,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_RELOAD_MASTER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_RELOAD_MASTER);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_RELOAD_MASTER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -462,7 +462,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_RELOAD_MASTER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_RELOAD_MASTER);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_RELOAD_MASTER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -474,7 +474,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_CHECK_AND_INIT_REDIS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_CHECK_AND_INIT_REDIS);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_CHECK_AND_INIT_REDIS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -486,7 +486,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_GET_MASTER_RECORD(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_GET_MASTER_RECORD);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_GET_MASTER_RECORD);
 			return 1;
 		}
 		catch(Exception e) {
@@ -498,7 +498,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_GET_CONNECT_BATTLE_ROOM_INFOS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_GET_CONNECT_BATTLE_ROOM_INFOS);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_GET_CONNECT_BATTLE_ROOM_INFOS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -510,7 +510,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_GET_CONNECT_BATTLE_ROOM_INFOS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_GET_CONNECT_BATTLE_ROOM_INFOS);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_GET_CONNECT_BATTLE_ROOM_INFOS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -522,7 +522,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_GET_ON_MEMORY_MASTER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_GET_ON_MEMORY_MASTER);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_GET_ON_MEMORY_MASTER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -534,7 +534,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_GET_ON_MEMORY_MASTER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_GET_ON_MEMORY_MASTER);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_GET_ON_MEMORY_MASTER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -548,7 +548,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// The chat REST IDs sit among the admin ones but are exposed in exactly the same way,
 			// as one integer per getter.
-			pushValue(l,(int)Saga.PacketConst.PK_CHAT_REST_SEARCH_USER);
+			pushValue(l,Saga.PacketConst.PK_CHAT_REST_SEARCH_USER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -560,7 +560,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CHAT_REST_UPDATE_USER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CHAT_REST_UPDATE_USER);
+			pushValue(l,Saga.PacketConst.PK_CHAT_REST_UPDATE_USER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -572,7 +572,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CHAT_REST_RETRIEVE_ROOMS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CHAT_REST_RETRIEVE_ROOMS);
+			pushValue(l,Saga.PacketConst.PK_CHAT_REST_RETRIEVE_ROOMS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -584,7 +584,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CHAT_REST_CREATE_WORLD_ROOMS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CHAT_REST_CREATE_WORLD_ROOMS);
+			pushValue(l,Saga.PacketConst.PK_CHAT_REST_CREATE_WORLD_ROOMS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -596,7 +596,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CHAT_REST_CREATE_ROOM(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CHAT_REST_CREATE_ROOM);
+			pushValue(l,Saga.PacketConst.PK_CHAT_REST_CREATE_ROOM);
 			return 1;
 		}
 		catch(Exception e) {
@@ -608,7 +608,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CHAT_REST_DELETE_ROOM(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CHAT_REST_DELETE_ROOM);
+			pushValue(l,Saga.PacketConst.PK_CHAT_REST_DELETE_ROOM);
 			return 1;
 		}
 		catch(Exception e) {
@@ -620,7 +620,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_CHANGE_SERVER_STATES(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_CHANGE_SERVER_STATES);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_CHANGE_SERVER_STATES);
 			return 1;
 		}
 		catch(Exception e) {
@@ -632,7 +632,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_UPDATE_SERVER_STATUS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_UPDATE_SERVER_STATUS);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_UPDATE_SERVER_STATUS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -644,7 +644,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_GET_MAINTENANCE_INFO(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_GET_MAINTENANCE_INFO);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_GET_MAINTENANCE_INFO);
 			return 1;
 		}
 		catch(Exception e) {
@@ -656,7 +656,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_UPDATE_MAINTENANCE_INFO(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_UPDATE_MAINTENANCE_INFO);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_UPDATE_MAINTENANCE_INFO);
 			return 1;
 		}
 		catch(Exception e) {
@@ -668,7 +668,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_NOTICE_REDEPLOY(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_NOTICE_REDEPLOY);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_NOTICE_REDEPLOY);
 			return 1;
 		}
 		catch(Exception e) {
@@ -680,7 +680,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_REDEPLOY(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_REDEPLOY);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_REDEPLOY);
 			return 1;
 		}
 		catch(Exception e) {
@@ -692,7 +692,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_NOTICE_MAINTENANCE_DISCONNECT(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_NOTICE_MAINTENANCE_DISCONNECT);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_NOTICE_MAINTENANCE_DISCONNECT);
 			return 1;
 		}
 		catch(Exception e) {
@@ -704,7 +704,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_MAINTENANCE_DISCONNECT(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_MAINTENANCE_DISCONNECT);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_MAINTENANCE_DISCONNECT);
 			return 1;
 		}
 		catch(Exception e) {
@@ -716,7 +716,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_GET_CHARACTER_PARAMETERS(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_GET_CHARACTER_PARAMETERS);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_GET_CHARACTER_PARAMETERS);
 			return 1;
 		}
 		catch(Exception e) {
@@ -728,7 +728,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_ADMIN_NOTIFY_PRE_MAINTENANCE(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_ADMIN_NOTIFY_PRE_MAINTENANCE);
+			pushValue(l,Saga.PacketConst.PK_ADMIN_NOTIFY_PRE_MAINTENANCE);
 			return 1;
 		}
 		catch(Exception e) {
@@ -740,7 +740,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_SYSTEM_ADMIN_NOTIFY_PRE_MAINTENANCE(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_ADMIN_NOTIFY_PRE_MAINTENANCE);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_ADMIN_NOTIFY_PRE_MAINTENANCE);
 			return 1;
 		}
 		catch(Exception e) {
@@ -754,7 +754,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// The session expired ID is read like any other constant. Scripts that react to it
 			// compare the number they receive with this value.
-			pushValue(l,(int)Saga.PacketConst.PK_SYSTEM_NOTIFY_SESSION_EXPIRED);
+			pushValue(l,Saga.PacketConst.PK_SYSTEM_NOTIFY_SESSION_EXPIRED);
 			return 1;
 		}
 		catch(Exception e) {
@@ -768,7 +768,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// The batch IDs use the same push-one-return-one pattern. The getter name keeps the
 			// spelling of the constant it reads.
-			pushValue(l,(int)Saga.PacketConst.PK_BATCH);
+			pushValue(l,Saga.PacketConst.PK_BATCH);
 			return 1;
 		}
 		catch(Exception e) {
@@ -780,7 +780,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_BATCH_LIST(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_BATCH_LIST);
+			pushValue(l,Saga.PacketConst.PK_BATCH_LIST);
 			return 1;
 		}
 		catch(Exception e) {
@@ -794,7 +794,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// The getter name has to match the constant name exactly, so it keeps the same
 			// spelling.
-			pushValue(l,(int)Saga.PacketConst.PK_BATCH_CONTROLL);
+			pushValue(l,Saga.PacketConst.PK_BATCH_CONTROLL);
 			return 1;
 		}
 		catch(Exception e) {
@@ -806,7 +806,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_BATCH_ADD(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_BATCH_ADD);
+			pushValue(l,Saga.PacketConst.PK_BATCH_ADD);
 			return 1;
 		}
 		catch(Exception e) {
@@ -820,7 +820,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// Client connect and disconnect IDs are exposed as plain integers like the rest.
 			// Reading them has no effect on the connection.
-			pushValue(l,(int)Saga.PacketConst.PK_CLIENT);
+			pushValue(l,Saga.PacketConst.PK_CLIENT);
 			return 1;
 		}
 		catch(Exception e) {
@@ -832,7 +832,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CLIENT_CONNECT_SERVER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CLIENT_CONNECT_SERVER);
+			pushValue(l,Saga.PacketConst.PK_CLIENT_CONNECT_SERVER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -844,7 +844,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_CLIENT_DISCONNECT_SERVER(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_CLIENT_DISCONNECT_SERVER);
+			pushValue(l,Saga.PacketConst.PK_CLIENT_DISCONNECT_SERVER);
 			return 1;
 		}
 		catch(Exception e) {
@@ -858,7 +858,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 		try {
 			// The debug IDs are exposed through the same path as release IDs. This class does not
 			// gate them in any way.
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG);
+			pushValue(l,Saga.PacketConst.PK_DEBUG);
 			return 1;
 		}
 		catch(Exception e) {
@@ -870,7 +870,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_DEBUG_PLAYER_MODIFY_ICON(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_ICON);
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_ICON);
 			return 1;
 		}
 		catch(Exception e) {
@@ -882,7 +882,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_DEBUG_PLAYER_MODIFY_ICON_FRAME(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_ICON_FRAME);
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_ICON_FRAME);
 			return 1;
 		}
 		catch(Exception e) {
@@ -894,7 +894,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_DEBUG_PLAYER_MODIFY_LEVEL(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_LEVEL);
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_LEVEL);
 			return 1;
 		}
 		catch(Exception e) {
@@ -906,7 +906,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_DEBUG_PLAYER_MODIFY_EXP(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_EXP);
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_EXP);
 			return 1;
 		}
 		catch(Exception e) {
@@ -918,7 +918,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_DEBUG_PLAYER_RECOVER_STAMINA(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_RECOVER_STAMINA);
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_RECOVER_STAMINA);
 			return 1;
 		}
 		catch(Exception e) {
@@ -930,7 +930,7 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int get_PK_DEBUG_PLAYER_USE_UP_STAMINA(IntPtr l) {
 		try {
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_USE_UP_STAMINA);
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_USE_UP_STAMINA);
 			return 1;
 		}
 		catch(Exception e) {
@@ -943,8 +943,8 @@ public partial class Lua_Saga_PacketConst : LuaObject {
 	static public int get_PK_DEBUG_PLAYER_MODIFY_MANA(IntPtr l) {
 		try {
 			// This is the last getter in this part of the class. A new constant needs a getter
-			// built the same way, with the int cast and a return of 1.
-			pushValue(l,(int)Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_MANA);
+			// built the same way, pushing the int constant and returning 1.
+			pushValue(l,Saga.PacketConst.PK_DEBUG_PLAYER_MODIFY_MANA);
 			return 1;
 		}
 		catch(Exception e) {
