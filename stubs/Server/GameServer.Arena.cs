@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the arena's and the grand arena's packets (issue 45), from data/arena.json.
+// Stand-in for the game's servers: the arena's and the grand arena's packets, from data/arena.json.
 using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the game server's connect battle rooms (issue 47): the room the player is in, the room matched and the count of open rooms, each with the address of the connect battle server that holds it.
+// Stand-in for the game's servers: the game server's connect battle rooms: the room the player is in, the room matched and the count of open rooms, each with the address of the connect battle server that holds it.
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 

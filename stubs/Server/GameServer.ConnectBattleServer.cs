@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the connect battle server's rooms (issue 47): a seat reserved, cancelled and fixed, and the room joined with its members.
+// Stand-in for the game's servers: the connect battle server's rooms: a seat reserved, cancelled and fixed, and the room joined with its members.
 using System.Collections.Generic;
 using System.Linq;
 using PacketConst = Saga.PacketConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the debug requests of the debug and test scenes (issue 48).
+// Stand-in for the game's servers: the debug requests of the debug and test scenes.
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the equipment job's packets (issue 34): equip and unequip on the character
+// Stand-in for the game's servers: the equipment job's packets: equip and unequip on the character
 // screen (in the preset slot the request names), and the blacksmith's enhance, evolve and sell.
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;

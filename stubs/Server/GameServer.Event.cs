@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the events (issue 38): an open event's difficulties and detail, the event summary, the mission events and the campaign landing page, answered from data/event.json.
+// Stand-in for the game's servers: the events: an open event's difficulties and detail, the event summary, the mission events and the campaign landing page, answered from data/event.json.
 using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the home screen's notices (issue 25): the present box (list, receive), the login bonus and the events of the banner.
+// Stand-in for the game's servers: the home screen's notices: the present box (list, receive), the login bonus and the events of the banner.
 using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the inventory's packets (issue 35).
+// Stand-in for the game's servers: the inventory's packets.
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the options job's requests (issue 27): the game settings (215, 216), the redeem code (1504) and the account transfer (2102, 2103), from data/option.json.
+// Stand-in for the game's servers: the options job's requests: the game settings (215, 216), the redeem code (1504) and the account transfer (2102, 2103), from data/option.json.
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;
 using StateConst = Saga.StateConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the quests' packets (issues 29, 30): the map, a quest's detail, its start and end, and the raid.
+// Stand-in for the game's servers: the quests' packets: the map, a quest's detail, its start and end, and the raid.
 using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the tower job's requests (issue 46): the tower's floors, timers and rentals, a floor's enemy and treasure, a floor's battle (its start and end, RC4-sealed under the auth server's shared key) and a reward floor's treasure.
+// Stand-in for the game's servers: the tower job's requests: the tower's floors, timers and rentals, a floor's enemy and treasure, a floor's battle (its start and end, RC4-sealed under the auth server's shared key) and a reward floor's treasure.
 using System;
 using System.Collections.Generic;
 using PacketConst = Saga.PacketConst;

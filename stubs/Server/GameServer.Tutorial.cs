@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the tutorial's progress (issue 28), read (2301) and saved (2302) as PlayerState keeps it.
+// Stand-in for the game's servers: the tutorial's progress, read (2301) and saved (2302) as PlayerState keeps it.
 using System.Collections.Generic;
 using System.Text;
 using PacketConst = Saga.PacketConst;

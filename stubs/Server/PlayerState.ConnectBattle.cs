@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the player's state in the connect battle rooms (issue 47): the room joined at home, the room matched, a seat reserved, fixed or cancelled.
+// Stand-in for the game's servers: the player's state in the connect battle rooms: the room joined at home, the room matched, a seat reserved, fixed or cancelled.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the player's state as the debug scene SuperUser changes it (issue 48): an equipment added, a content sent to the present box.
+// Stand-in for the game's servers: the player's state as the debug scene SuperUser changes it: an equipment added, a content sent to the present box.
 using System.Collections.Generic;
 
 namespace StandIn.Server

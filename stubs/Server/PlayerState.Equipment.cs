@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the equipment job's state (issues 34, 56): equipment worn by the characters and
+// Stand-in for the game's servers: the equipment job's state: equipment worn by the characters and
 // the preset slots (a set per slot per character), enhanced with materials and mana (the levels and bonus rates of
 // data/equipment.json's "equipment_growth", the same levels as the game's equipment_master.json), evolved, and sold
 // for crystals.

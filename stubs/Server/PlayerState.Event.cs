@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the events' state (issue 38): an event's quests, the event summary's seasons, the mission events' missions and the campaign landing pages, from data/event.json; the open events are home.json's "events".
+// Stand-in for the game's servers: the events' state: an event's quests, the event summary's seasons, the mission events' missions and the campaign landing pages, from data/event.json; the open events are home.json's "events".
 using System;
 using System.Collections.Generic;
 using StateConst = Saga.StateConst;

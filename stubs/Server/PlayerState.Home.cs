@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the player's state as the home screen's notices change it (issue 25): the present box's entries received, today's login bonus.
+// Stand-in for the game's servers: the player's state as the home screen's notices change it: the present box's entries received, today's login bonus.
 using System;
 using System.Collections.Generic;
 

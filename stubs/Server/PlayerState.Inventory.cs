@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the player's state as the inventory changes it (issue 35): a soul sold for soul medals.
+// Stand-in for the game's servers: the player's state as the inventory changes it: a soul sold for soul medals.
 using System.Collections.Generic;
 
 namespace StandIn.Server

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the options job's state (issue 27): the game settings the server keeps, the redeem codes used and their rewards, the account transfer's registration.
+// Stand-in for the game's servers: the options job's state: the game settings the server keeps, the redeem codes used and their rewards, the account transfer's registration.
 using System.Collections.Generic;
 using StateConst = Saga.StateConst;
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the quests' state (issues 29, 30): the chapters' progress (player.json's "quest_maps"), each quest's
+// Stand-in for the game's servers: the quests' state: the chapters' progress (player.json's "quest_maps"), each quest's
 // data (data/quest.json's "quests"), the stamina a start spends, and what a clear gives and opens.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the tower job's state (issue 46): each tower event's floors (data/tower.json's "towers"), the floor a battle is fought on, its clear and rewards.
+// Stand-in for the game's servers: the tower job's state: each tower event's floors (data/tower.json's "towers"), the floor a battle is fought on, its clear and rewards.
 using System.Collections.Generic;
 using BattleConst = Saga.BattleConst;
 using CommonConst = Saga.CommonConst;
