@@ -247,7 +247,7 @@ namespace Saga.Tests
 		}
 	}
 	/// <summary>
-	/// The boss quest (issue 30) in the run that cleared the quest before it (the second battle of one scene's
+	/// The boss quest in the run that cleared the quest before it (the second battle of one scene's
 	/// kind, whose first controller went with its scene): the boss's wave and gauge, the ultimate the player fires
 	/// when its gauge is full, whose damage step the boss loses, and auto to the win, which gives the server's rewards of the quest.
 	/// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace Saga.Tests
 {
 	/// <summary>
-	/// The quests (issues 29, 30) reached from home against the stand-in servers: the map's closed quest
+	/// The quests reached from home against the stand-in servers: the map's closed quest
 	/// takes no tap, the current one's detail comes from the server's quest, and its start spends the
 	/// stamina and brings the battle of the quest's waves; auto plays it to the end (604), after which the
 	/// map reads back the quest cleared and the next one open. A weak party's loss leaves it uncleared.
