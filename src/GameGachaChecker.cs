@@ -55,13 +55,13 @@ namespace Saga
 			// no timer.
 			int intervalTime = -1;
 			for (int i = 0; i < _gachaModels.Count; i++) {
-				IEnumerable<gj<int>> times = _gachaModels[i].gachas.Where(
+				IEnumerable<RemainTime<int>> times = _gachaModels[i].gachas.Where(
 					gacha => {
 						return gacha.Value.IsWaitFree() && 0 < gacha.Value.counter.nextFreeRemainTime;
 					}
 				).Select(
 					gacha => {
-						return new gj<int>(gacha.Value.counter.nextFreeRemainTime);
+						return new RemainTime<int>(gacha.Value.counter.nextFreeRemainTime);
 					}
 				);
 				if (0 < times.Count()) {
@@ -81,10 +81,10 @@ namespace Saga
 		/// <summary>
 		/// A remaining wait in seconds, as the free-draw search collects them.
 		/// </summary>
-		private class gj<T> {
+		private class RemainTime<T> {
 			public readonly T time;
 
-			public gj(T _time) {
+			public RemainTime(T _time) {
 				time = _time;
 			}
 		}
