@@ -72,12 +72,12 @@ namespace Saga
     {
       if (_useCache && this.rankingCache != null)
         return this.rankingCache;
-      List<AttackValuesTotalize.AttackValueParams> list1 = new List<AttackValuesTotalize.AttackValueParams>((IEnumerable<AttackValuesTotalize.AttackValueParams>) this.charactersTotalList);
+      List<AttackValuesTotalize.AttackValueParams> ranking = new List<AttackValuesTotalize.AttackValueParams>((IEnumerable<AttackValuesTotalize.AttackValueParams>) this.charactersTotalList);
       if (_isAvoidSameMvp)
-        list1 = AttackValuesTotalize.AvoidSameMvp(list1);
-      list1.Sort((Comparison<AttackValuesTotalize.AttackValueParams>) ((a, b) => b.value - a.value));
-      this.rankingCache = list1;
-      return list1;
+        ranking = AttackValuesTotalize.AvoidSameMvp(ranking);
+      ranking.Sort((Comparison<AttackValuesTotalize.AttackValueParams>) ((a, b) => b.value - a.value));
+      this.rankingCache = ranking;
+      return ranking;
     }
 
     /// <summary>
@@ -89,13 +89,13 @@ namespace Saga
     private static List<AttackValuesTotalize.AttackValueParams> AvoidSameMvp(List<AttackValuesTotalize.AttackValueParams> _list)
     {
       _list = ListExtentions.Shuffle<AttackValuesTotalize.AttackValueParams>(_list);
-      int val1 = 0;
+      int maxValue = 0;
       for (int index = 0; index < _list.Count; ++index)
       {
         AttackValuesTotalize.AttackValueParams attackValueParams = _list[index];
-        if (val1 != 0 && val1 == attackValueParams.value)
+        if (maxValue != 0 && maxValue == attackValueParams.value)
           attackValueParams.value += BattleRandom.Next(1, 100);
-        val1 = Mathf.Max(val1, attackValueParams.value);
+        maxValue = Mathf.Max(maxValue, attackValueParams.value);
       }
       return _list;
     }

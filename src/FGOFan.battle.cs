@@ -32,31 +32,31 @@ namespace Saga
     public Dictionary<string, object> GetParameter(float _time, float _fps)
     {
       int maxBurstDamage = 0;
-      List<int> intList1 = new List<int>();
-      List<int> intList3 = new List<int>();
-      List<int> intList4 = new List<int>();
+      List<int> burstDamages = new List<int>();
+      List<int> damageTriples = new List<int>();
+      List<int> maxDamageTriples = new List<int>();
       foreach (KeyValuePair<string, BattleValuesTotalize.BattleValueParams> charactersTotal in this.charactersTotalList)
       {
         BattleValuesTotalize.BattleValueParams battleValueParams = charactersTotal.Value;
         if (battleValueParams.burstDamages.Values.Count > 0)
         {
-          intList1.AddRange((IEnumerable<int>) battleValueParams.burstDamages.Values);
+          burstDamages.AddRange((IEnumerable<int>) battleValueParams.burstDamages.Values);
           if (maxBurstDamage < battleValueParams.burstMaxDamage)
             maxBurstDamage = battleValueParams.burstMaxDamage;
         }
         foreach (KeyValuePair<string, int> damage in battleValueParams.damages)
         {
-          intList3.Add(battleValueParams.characterId);
+          damageTriples.Add(battleValueParams.characterId);
           string[] strArray = damage.Key.Split('_');
-          intList3.Add(strArray[0].ToInt());
-          intList3.Add(damage.Value);
+          damageTriples.Add(strArray[0].ToInt());
+          damageTriples.Add(damage.Value);
         }
         // A fighter whose only hits were bursts has no max-damage target and adds no triple.
         if (battleValueParams.maxDamageCharacterId != 0)
         {
-          intList4.Add(battleValueParams.characterId);
-          intList4.Add(battleValueParams.maxDamageCharacterId);
-          intList4.Add(battleValueParams.maxDamage);
+          maxDamageTriples.Add(battleValueParams.characterId);
+          maxDamageTriples.Add(battleValueParams.maxDamageCharacterId);
+          maxDamageTriples.Add(battleValueParams.maxDamage);
         }
       }
       return new Dictionary<string, object>()
@@ -68,9 +68,9 @@ namespace Saga
         ["auto_skill_count"] = (object) this.autoSkill,
         ["limit_burst_count"] = (object) this.burst,
         ["max_limit_burst_damage"] = (object) maxBurstDamage,
-        ["limit_burst_damage"] = (object) intList1.ToArray(),
-        ["max_damage"] = (object) intList4.ToArray(),
-        ["damage"] = (object) intList3.ToArray(),
+        ["limit_burst_damage"] = (object) burstDamages.ToArray(),
+        ["max_damage"] = (object) maxDamageTriples.ToArray(),
+        ["damage"] = (object) damageTriples.ToArray(),
         ["defeat"] = (object) this.defeatLogs
       };
     }

@@ -85,8 +85,8 @@ namespace Saga
               // Slots past the last ranked fighter have all their children hidden.
               if (forRanking.Count <= index)
               {
-                foreach (Transform transform1 in charaTrans)
-                  transform1.gameObject.SetActive(false);
+                foreach (Transform child in charaTrans)
+                  child.gameObject.SetActive(false);
               }
               else
               {
@@ -100,9 +100,9 @@ namespace Saga
                 // The best-fighter mark shows only on a win.
                 if (!_isWin)
                 {
-                  Transform transform1 = charaTrans.FindChild("IcoMvp");
-                  if ((Object) transform1 != (Object) null)
-                    transform1.gameObject.SetActive(false);
+                  Transform mvpIcon = charaTrans.FindChild("IcoMvp");
+                  if ((Object) mvpIcon != (Object) null)
+                    mvpIcon.gameObject.SetActive(false);
                 }
                 this.tickList.Add(characterRanking);
               }
@@ -113,8 +113,8 @@ namespace Saga
             // A party with no data has all five slots hidden.
             for (int index = 0; index < 5; ++index)
             {
-              foreach (Transform transform1 in transform.Find("Rankings/Character_" + (index + 1).ToString()))
-                transform1.gameObject.SetActive(false);
+              foreach (Transform child in transform.Find("Rankings/Character_" + (index + 1).ToString()))
+                child.gameObject.SetActive(false);
             }
           }
         }
