@@ -56,7 +56,7 @@ namespace Saga
 			// on in the same tick.
 			this.UpdateSkillCharge(list, time);
 			this.UpdateActionCharge(list, time);
-			List<Actor> list2 = null;
+			List<Actor> targets = null;
 			switch (this.model.currentState)
 			{
 			case CharacterConst.CharacterState.IDLE:
@@ -79,8 +79,8 @@ namespace Saga
 				// The target player must be refreshed before GetTargets, which reads
 				// targetPlayerId.
 				this.GetTargetPlayerId();
-				list2 = this.GetTargets();
-				this.SelectAction(list2, list);
+				targets = this.GetTargets();
+				this.SelectAction(targets, list);
 				break;
 			case CharacterConst.CharacterState.NONE:
 			case CharacterConst.CharacterState.MOVE:
@@ -171,8 +171,8 @@ namespace Saga
 			// Under confusion the guardian targets itself.
 			if (this.model.IsConfusion())
 			{
-				Actor item = this.battleModel.FindActor(this.actorId);
-				return new List<Actor> { item };
+				Actor self = this.battleModel.FindActor(this.actorId);
+				return new List<Actor> { self };
 			}
 			if (this.model.IsCharm())
 			{
@@ -181,8 +181,8 @@ namespace Saga
 				// someone else remains.
 				if (targets.Count >= 2)
 				{
-					Actor item2 = this.battleModel.FindActor(this.actorId);
-					targets.Remove(item2);
+					Actor self = this.battleModel.FindActor(this.actorId);
+					targets.Remove(self);
 				}
 				return targets;
 			}

@@ -209,18 +209,18 @@ namespace Saga
 		protected void HideHeaderArea()
 		{
 			var ur = GameObject.Find("UIRoot");
-			var obj1 = ur.transform.Find("HeaderArea/WaveTime").gameObject;
-			if (obj1 != null)
-				obj1.SetActive(false);
-			var obj2 = ur.transform.Find("HeaderArea/WaveCount").gameObject;
-			if (obj2 != null)
-				obj2.SetActive(false);
-			var obj3 = ur.transform.Find("HeaderArea/Tresure").gameObject;
-			if (obj3 != null)
-				obj3.SetActive(false);
-			var obj4 = ur.transform.Find("HeaderArea/Mana").gameObject;
-			if (obj4 != null)
-				obj4.SetActive(false);
+			var waveTime = ur.transform.Find("HeaderArea/WaveTime").gameObject;
+			if (waveTime != null)
+				waveTime.SetActive(false);
+			var waveCount = ur.transform.Find("HeaderArea/WaveCount").gameObject;
+			if (waveCount != null)
+				waveCount.SetActive(false);
+			var treasure = ur.transform.Find("HeaderArea/Tresure").gameObject;
+			if (treasure != null)
+				treasure.SetActive(false);
+			var mana = ur.transform.Find("HeaderArea/Mana").gameObject;
+			if (mana != null)
+				mana.SetActive(false);
 		}
 
 		#endregion

@@ -44,13 +44,13 @@ namespace Saga
 				// The enemy party is cleared so that it holds only the new dummy.
 				this.partyManager.enemyParty.Clear();
 			}
-			int num = _star;
+			int star = _star;
 			// A star value of 2 is stored as 5, and every other value is kept as it is.
-			if (num == 2)
+			if (star == 2)
 			{
-				num = 5;
+				star = 5;
 			}
-			long num2 = 1L;
+			long skinSequenceId = 1L;
 			Character character = new Character();
 			// The huge HP and defense with an attack of 1 keep the dummy alive and nearly
 			// harmless.
@@ -62,7 +62,7 @@ namespace Saga
 				},
 				{
 					"star",
-					num
+					star
 				},
 				{
 					"base_parameters",
@@ -110,7 +110,7 @@ namespace Saga
 				},
 				{
 					"skin_equipped_sequence_id",
-					(_skinEquipmentId != 0) ? num2 : 0L
+					(_skinEquipmentId != 0) ? skinSequenceId : 0L
 				},
 				{
 					"skin_equipped_id",
