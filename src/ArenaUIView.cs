@@ -337,8 +337,8 @@ namespace Saga
 
 		protected void SetDefenceParty(ArenaModel _model, int _partyId)
 		{
-			int num = 0;
-			int num2 = 0;
+			int iconCount = 0;
+			int totalPower = 0;
 			// Every child except the one named "Bg" is a character icon left from an earlier call,
 			// so redrawing does not stack icons. Destroy takes effect at the end of the frame.
 			foreach (Transform transform in defensePartyPanel)
@@ -365,11 +365,11 @@ namespace Saga
 			// Empty slots are stored as 0. They are removed by walking backwards so that RemoveAt
 			// does not shift indexes still to be visited. This changes party.units itself, not a
 			// copy.
-			for (int num3 = units.Count - 1; num3 >= 0; num3--)
+			for (int index = units.Count - 1; index >= 0; index--)
 			{
-				if (units[num3] == 0)
+				if (units[index] == 0)
 				{
-					units.RemoveAt(num3);
+					units.RemoveAt(index);
 				}
 			}
 			for (int i = 0; i < units.Count; i++)
@@ -387,13 +387,13 @@ namespace Saga
 					// Icons are placed right to left, 110 units apart, starting at x = 330. The
 					// first icon sits at 330, the second at 220, and the fifth at -110. Characters
 					// without an icon take no slot and add no power.
-					characterRawIcon.gameObject.transform.localPosition = new Vector3(330 - 110 * num, 0f, 0f);
+					characterRawIcon.gameObject.transform.localPosition = new Vector3(330 - 110 * iconCount, 0f, 0f);
 					_model.defensePartyCharacterIds.Add(units[i]);
-					num2 += character.totalPower;
-					num++;
+					totalPower += character.totalPower;
+					iconCount++;
 				}
 			}
-			defensePartyPower.text = num2.ToString();
+			defensePartyPower.text = totalPower.ToString();
 		}
 
 		public void SetRivalPlayers(ArenaModel _model, PlayerInformation.InformationType _type = PlayerInformation.InformationType.ARENA)

@@ -125,10 +125,10 @@ namespace Saga
 			textTotalPower.text = _otherPlayer.grandArenaTotalPower.ToString();
 			for (int i = 0; i < 3; i++)
 			{
-				RectTransform component2 = partyPanels[i].emitter.GetComponent<RectTransform>();
+				RectTransform rowRect = partyPanels[i].emitter.GetComponent<RectTransform>();
 				// Stacks the three rows 105px apart, at y = 85, -20 and -125, each 100px tall.
-				component2.anchoredPosition = new Vector2(0f, 85 - 105 * i);
-				component2.sizeDelta = new Vector2(800f, 100f);
+				rowRect.anchoredPosition = new Vector2(0f, 85 - 105 * i);
+				rowRect.sizeDelta = new Vector2(800f, 100f);
 				if (!_otherPlayer.parties.ContainsKey(16 + i))
 				{
 					continue;
@@ -189,54 +189,54 @@ namespace Saga
 				// partyPanels if the array holds only three.
 				for (int i = 0; i < list.Count; i++)
 				{
-					RectTransform component2 = partyPanels[i].emitter.GetComponent<RectTransform>();
-					component2.anchoredPosition = new Vector2(0f, 85 - 105 * i);
-					component2.sizeDelta = new Vector2(800f, 100f);
+					RectTransform rowRect = partyPanels[i].emitter.GetComponent<RectTransform>();
+					rowRect.anchoredPosition = new Vector2(0f, 85 - 105 * i);
+					rowRect.sizeDelta = new Vector2(800f, 100f);
 					partyPanels[i].emptyPanel.SetActive(true);
-					component2 = partyPanels[i].emptyPanel.GetComponent<RectTransform>();
-					component2.sizeDelta = new Vector2(800f, 100f);
+					rowRect = partyPanels[i].emptyPanel.GetComponent<RectTransform>();
+					rowRect.sizeDelta = new Vector2(800f, 100f);
 					for (int j = 0; j < 5; j++)
 					{
-						RectTransform component3 = partyPanels[i].emptyIcons[j].GetComponent<RectTransform>();
-						component3.sizeDelta = new Vector2(100f, 100f);
-						component3.transform.localPosition = new Vector3(290 - 105 * j, 0f, 0f);
+						RectTransform emptyIconRect = partyPanels[i].emptyIcons[j].GetComponent<RectTransform>();
+						emptyIconRect.sizeDelta = new Vector2(100f, 100f);
+						emptyIconRect.transform.localPosition = new Vector3(290 - 105 * j, 0f, 0f);
 					}
-					List<object> list2 = list[i] as List<object>;
-					List<Dictionary<string, object>> list3 = new List<Dictionary<string, object>>();
+					List<object> partyEntries = list[i] as List<object>;
+					List<Dictionary<string, object>> characters = new List<Dictionary<string, object>>();
 					// Entries that are not dictionaries become null and throw on the "sort" lookup
 					// below.
-					for (int k = 0; k < list2.Count; k++)
+					for (int k = 0; k < partyEntries.Count; k++)
 					{
-						list3.Add(list2[k] as Dictionary<string, object>);
+						characters.Add(partyEntries[k] as Dictionary<string, object>);
 					}
-					if (list3 != null)
+					if (characters != null)
 					{
-						list3.Sort((Dictionary<string, object> a, Dictionary<string, object> b) => a["sort"].ToInt() - b["sort"].ToInt());
+						characters.Sort((Dictionary<string, object> a, Dictionary<string, object> b) => a["sort"].ToInt() - b["sort"].ToInt());
 						int num = 0;
-						for (int l = 0; l < list3.Count; l++)
+						for (int l = 0; l < characters.Count; l++)
 						{
-							Dictionary<string, object> dictionary2 = list3[l];
+							Dictionary<string, object> characterEntry = characters[l];
 							Dictionary<string, object> data = new Dictionary<string, object>
 							{
 								{
 									"character_id",
-									dictionary2["character_id"].ToInt()
+									characterEntry["character_id"].ToInt()
 								},
 								{
 									"star",
-									dictionary2["star"].ToInt()
+									characterEntry["star"].ToInt()
 								},
 								{
 									"level",
-									dictionary2["level"].ToInt()
+									characterEntry["level"].ToInt()
 								},
 								{
 									"grade",
-									dictionary2["grade"].ToInt()
+									characterEntry["grade"].ToInt()
 								},
 								{
 									"type",
-									dictionary2["type"].ToInt()
+									characterEntry["type"].ToInt()
 								}
 							};
 							Character character = Character.Create(data);
@@ -298,11 +298,11 @@ namespace Saga
 		/// </summary>
 		private void SetRanking(Transform _transform, int _ranking, bool _isCenter)
 		{
-			int num = _ranking;
-			int num2 = 1;
+			int remaining = _ranking;
+			int digitCount = 1;
 			// Zero means unranked. The image is hidden and textNoRank is shown instead of drawing
 			// a digit.
-			if (num == 0)
+			if (remaining == 0)
 			{
 				rankingImage.gameObject.SetActive(false);
 				textNoRank.gameObject.SetActive(true);
@@ -313,30 +313,30 @@ namespace Saga
 			// Digit count from log10, e.g. 1234 gives (int)3.09 + 1 = 4. The rank image holds
 			// children named "1" to "5", so ranks above 99999 look up a child "6" that Find cannot
 			// return.
-			num2 = (int)Mathf.Log10(num) + 1;
-			int num3 = 5;
+			digitCount = (int)Mathf.Log10(remaining) + 1;
+			int place = 5;
 			// Hides the unused high positions, e.g. rank 42 hides "5", "4" and "3", so a longer
 			// rank drawn earlier does not leave stale digits.
-			for (int num4 = num3; num4 > num2; num4--)
+			for (int unusedPlace = place; unusedPlace > digitCount; unusedPlace--)
 			{
-				Image image = _transform.Find(num4.ToString()).GetComponent<Image>();
+				Image image = _transform.Find(unusedPlace.ToString()).GetComponent<Image>();
 				image.sprite = numberSprites[0];
 				image.gameObject.SetActive(false);
 			}
-			num3 = 1;
+			place = 1;
 			// Writes the least significant digit first into child "1", so child "1" must sit at
 			// the rightmost place. For rank 42, child "1" gets sprite 2 and child "2" gets sprite
 			// 4.
-			while (num != 0)
+			while (remaining != 0)
 			{
-				int index = num % 10;
-				num /= 10;
-				Image image2 = _transform.Find(num3.ToString()).GetComponent<Image>();
+				int index = remaining % 10;
+				remaining /= 10;
+				Image digitImage = _transform.Find(place.ToString()).GetComponent<Image>();
 				// numberSprites must hold the sprites for digits 0 to 9 in that order, because the
 				// digit value is the index.
-				image2.sprite = numberSprites[index];
-				image2.gameObject.SetActive(true);
-				num3++;
+				digitImage.sprite = numberSprites[index];
+				digitImage.gameObject.SetActive(true);
+				place++;
 			}
 		}
 
@@ -362,8 +362,8 @@ namespace Saga
 					component.transform.localPosition = new Vector3(320 - 160 * i, 0f, 0f);
 					continue;
 				}
-				RectTransform component2 = partyPanels[_index].emptyPanel.GetComponent<RectTransform>();
-				component2.sizeDelta = new Vector2(800f, 100f);
+				RectTransform rowRect = partyPanels[_index].emptyPanel.GetComponent<RectTransform>();
+				rowRect.sizeDelta = new Vector2(800f, 100f);
 				component.sizeDelta = new Vector2(100f, 100f);
 				component.transform.localPosition = new Vector3(290 - 105 * i, 0f, 0f);
 			}
@@ -420,12 +420,12 @@ namespace Saga
 						// its id as a string key.
 						otherPlayer.GetCharacter(_chara.characterId, delegate(Dictionary<string, object> _characterData, Dictionary<string, object> _equipmentData)
 						{
-							Dictionary<string, object> dictionary2 = _characterData[_chara.characterId.ToString()] as Dictionary<string, object>;
+							Dictionary<string, object> characterEntry = _characterData[_chara.characterId.ToString()] as Dictionary<string, object>;
 							// Dictionary.Add throws if "equipments" is already present, so the
 							// same character data must not be handed back twice.
-							dictionary2.Add("equipments", _equipmentData);
+							characterEntry.Add("equipments", _equipmentData);
 							LoadingManager.Instance.HideLoading();
-							CharacterDetailPopup.Show(Character.Create(dictionary2), popupRoot.parent);
+							CharacterDetailPopup.Show(Character.Create(characterEntry), popupRoot.parent);
 						}, partyId);
 					}, false);
 				}
@@ -483,9 +483,9 @@ namespace Saga
 			SetRanking(rankingImage, ranking, _isCenter: true);
 			for (int i = 0; i < 3; i++)
 			{
-				RectTransform component2 = partyPanels[i].emitter.GetComponent<RectTransform>();
-				component2.anchoredPosition = new Vector2(0f, -24f);
-				component2.sizeDelta = new Vector2(800f, 150f);
+				RectTransform rowRect = partyPanels[i].emitter.GetComponent<RectTransform>();
+				rowRect.anchoredPosition = new Vector2(0f, -24f);
+				rowRect.sizeDelta = new Vector2(800f, 150f);
 				// Removes the icons made earlier but keeps the emitter's fixed children, matched
 				// by these names. Renaming those children in the prefab would get them destroyed.
 				foreach (Transform item in partyPanels[i].emitter)
@@ -508,8 +508,8 @@ namespace Saga
 				{
 					continue;
 				}
-				Dictionary<string, object> dictionary2 = otherPlayer.parties[6] as Dictionary<string, object>;
-				List<Dictionary<string, object>> list = dictionary2["characters"] as List<Dictionary<string, object>>;
+				Dictionary<string, object> arenaParty = otherPlayer.parties[6] as Dictionary<string, object>;
+				List<Dictionary<string, object>> list = arenaParty["characters"] as List<Dictionary<string, object>>;
 				if (list != null)
 				{
 					CreateIcons(list, i);
@@ -547,9 +547,9 @@ namespace Saga
 			SetRanking(rankingImage, ranking, _isCenter: true);
 			for (int i = 0; i < 3; i++)
 			{
-				RectTransform component2 = partyPanels[i].emitter.GetComponent<RectTransform>();
-				component2.anchoredPosition = new Vector2(0f, 85 - 105 * i);
-				component2.sizeDelta = new Vector2(800f, 100f);
+				RectTransform rowRect = partyPanels[i].emitter.GetComponent<RectTransform>();
+				rowRect.anchoredPosition = new Vector2(0f, 85 - 105 * i);
+				rowRect.sizeDelta = new Vector2(800f, 100f);
 				foreach (Transform item in partyPanels[i].emitter)
 				{
 					if (!item.name.Equals("LabelPartyPower") && !item.name.Equals("PartyPower") && !item.name.Equals("PartyNo") && !item.name.Equals("Bg"))

@@ -53,26 +53,26 @@ namespace Saga.Characters
 				this.scrolls.OnRefreshDeleg += new Action(this.OnRefreshDelegate);
 			}
 			defineParts |= this.GetOptionalDefineParts(_character);
-			CharacterRawIcon component = CharacterHelper.CreateIcon(_character, defineParts);
-			component.transform.localPosition = Vector3.zero;
+			CharacterRawIcon icon = CharacterHelper.CreateIcon(_character, defineParts);
+			icon.transform.localPosition = Vector3.zero;
 			// Icons created before the main screen finishes initializing are registered with it.
 			if (!this.mainScript.isInitialized)
 			{
-				this.mainScript.AddActiveCharacterIcon(component);
+				this.mainScript.AddActiveCharacterIcon(icon);
 			}
-			Button component2 = component.GetComponent<Button>();
-			component2.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnIconClick));
-			component2.enabled = true;
-			component.ChangeScale(new Vector3(this.iconScale, this.iconScale, this.iconScale));
-			component.gameObject.SetActive(true);
-			component.transform.SetParent(base.transform, false);
+			Button button = icon.GetComponent<Button>();
+			button.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnIconClick));
+			button.enabled = true;
+			icon.ChangeScale(new Vector3(this.iconScale, this.iconScale, this.iconScale));
+			icon.gameObject.SetActive(true);
+			icon.transform.SetParent(base.transform, false);
 			if (!_character.Has)
 			{
-				component.SetIconColor(this.GetIconColors(_character), !component.isLoading);
+				icon.SetIconColor(this.GetIconColors(_character), !icon.isLoading);
 			}
 			string textIconSortParameter = this.scrolls.sortCharacterIcon.GetTextIconSortParameter(_character);
-			component.ChangeLevelText(textIconSortParameter);
-			return component;
+			icon.ChangeLevelText(textIconSortParameter);
+			return icon;
 		}
 
 		private void OnIconClick()
