@@ -244,9 +244,9 @@ namespace Saga
 			}
 			this.distance = (camera.transform.position - base.transform.position).magnitude;
 			// 0.0174532924 converts degrees to radians.
-			float num = 2f * this.distance * Mathf.Tan(camera.fieldOfView * 0.5f * 0.0174532924f);
-			float num2 = num * camera.aspect;
-			base.transform.localScale = new Vector3(num2, num * camera.aspect, 1f) * 0.0009f;
+			float frustumHeight = 2f * this.distance * Mathf.Tan(camera.fieldOfView * 0.5f * 0.0174532924f);
+			float frustumWidth = frustumHeight * camera.aspect;
+			base.transform.localScale = new Vector3(frustumWidth, frustumHeight * camera.aspect, 1f) * 0.0009f;
 		}
 
 		/// <summary>

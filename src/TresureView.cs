@@ -80,15 +80,15 @@ namespace Saga
 		public void SetPosition(Vector3 _pos)
 		{
 			base.transform.position = _pos;
-			int num = UnityEngine.Random.Range(-90, 90);
-			float num2 = (float)num / 180f * 3.14159274f;
-			float num3 = UnityEngine.Random.Range(1f, 3f);
-			Vector2 vector;
-			vector.x = Mathf.Cos(num2) * num3;
-			vector.y = Mathf.Sin(num2) * num3;
+			int degrees = UnityEngine.Random.Range(-90, 90);
+			float angle = (float)degrees / 180f * 3.14159274f;
+			float distance = UnityEngine.Random.Range(1f, 3f);
+			Vector2 offset;
+			offset.x = Mathf.Cos(angle) * distance;
+			offset.y = Mathf.Sin(angle) * distance;
 			this.distanceTimer = 0f;
 			this.changeTime = 0.7f;
-			this.endPos = base.transform.position + new Vector3(vector.x, 0f, vector.y);
+			this.endPos = base.transform.position + new Vector3(offset.x, 0f, offset.y);
 			this.startPos = base.transform.position;
 		}
 
