@@ -72,10 +72,10 @@ namespace Saga
     {
       if (_useCache && this.rankingCache != null)
         return this.rankingCache;
-      List<AttackValuesTotalize.AttackValueParams> ranking = new List<AttackValuesTotalize.AttackValueParams>((IEnumerable<AttackValuesTotalize.AttackValueParams>) this.charactersTotalList);
+      List<AttackValuesTotalize.AttackValueParams> ranking = new List<AttackValuesTotalize.AttackValueParams>(this.charactersTotalList);
       if (_isAvoidSameMvp)
         ranking = AttackValuesTotalize.AvoidSameMvp(ranking);
-      ranking.Sort((Comparison<AttackValuesTotalize.AttackValueParams>) ((a, b) => b.value - a.value));
+      ranking.Sort((a, b) => b.value - a.value);
       this.rankingCache = ranking;
       return ranking;
     }

@@ -40,7 +40,7 @@ namespace Saga
         BattleValuesTotalize.BattleValueParams battleValueParams = charactersTotal.Value;
         if (battleValueParams.burstDamages.Values.Count > 0)
         {
-          burstDamages.AddRange((IEnumerable<int>) battleValueParams.burstDamages.Values);
+          burstDamages.AddRange(battleValueParams.burstDamages.Values);
           if (maxBurstDamage < battleValueParams.burstMaxDamage)
             maxBurstDamage = battleValueParams.burstMaxDamage;
         }
@@ -61,17 +61,17 @@ namespace Saga
       }
       return new Dictionary<string, object>()
       {
-        ["enemy"] = (object) 0,
-        ["time"] = (object) _time,
-        ["fps"] = (object) _fps,
-        ["action_skill_count"] = (object) this.actionSkill,
-        ["auto_skill_count"] = (object) this.autoSkill,
-        ["limit_burst_count"] = (object) this.burst,
-        ["max_limit_burst_damage"] = (object) maxBurstDamage,
-        ["limit_burst_damage"] = (object) burstDamages.ToArray(),
-        ["max_damage"] = (object) maxDamageTriples.ToArray(),
-        ["damage"] = (object) damageTriples.ToArray(),
-        ["defeat"] = (object) this.defeatLogs
+        ["enemy"] = 0,
+        ["time"] = _time,
+        ["fps"] = _fps,
+        ["action_skill_count"] = this.actionSkill,
+        ["auto_skill_count"] = this.autoSkill,
+        ["limit_burst_count"] = this.burst,
+        ["max_limit_burst_damage"] = maxBurstDamage,
+        ["limit_burst_damage"] = burstDamages.ToArray(),
+        ["max_damage"] = maxDamageTriples.ToArray(),
+        ["damage"] = damageTriples.ToArray(),
+        ["defeat"] = this.defeatLogs
       };
     }
 

@@ -74,7 +74,7 @@ namespace Saga
       foreach (KeyValuePair<CharacterConst.PartyType, string> partyContent in this.partyContentMap)
       {
         Transform transform = this.transform.Find(partyContent.Value);
-        if (!((Object) transform == (Object) null))
+        if (!(transform == null))
         {
           if (_rankingData.ContainsKey(partyContent.Key))
           {
@@ -101,7 +101,7 @@ namespace Saga
                 if (!_isWin)
                 {
                   Transform mvpIcon = charaTrans.FindChild("IcoMvp");
-                  if ((Object) mvpIcon != (Object) null)
+                  if (mvpIcon != null)
                     mvpIcon.gameObject.SetActive(false);
                 }
                 this.tickList.Add(characterRanking);
@@ -194,7 +194,7 @@ namespace Saga
         // once.
         float num = Mathf.Min(1f, this.clockTime / this.setting.duration);
         // Thousands separators with no decimals, so 1234.6 shows as "1,235".
-        this.valueText.text = string.Format("{0:#,0}", (object) ((float) this.setting.toValue * num));
+        this.valueText.text = string.Format("{0:#,0}", (float) this.setting.toValue * num);
         this.fillImage.value = this.setting.toFill * num;
         if ((double) num != 1.0)
           return;
