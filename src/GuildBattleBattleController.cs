@@ -239,7 +239,7 @@ namespace Saga
 			}
 
 			if (_params.ContainsKey ("targetCellId")) {
-				targetCellId = ((object)_params["targetCellId"]).ToInt();
+				targetCellId = _params["targetCellId"].ToInt();
 			}
 
 			battleData = new Dictionary<string, object>() {
@@ -394,10 +394,10 @@ namespace Saga
 						Dictionary<string, object> charDict = (Dictionary<string, object>)rivalCharactersStatus[i];
 						var status = new BattleCharacterStatus();
 						
-						if (charDict.ContainsKey("index")) status.index = ((object)charDict["index"]).ToInt();
-						if (charDict.ContainsKey("hp")) status.currentHp = ((object)charDict["hp"]).ToInt();
+						if (charDict.ContainsKey("index")) status.index = charDict["index"].ToInt();
+						if (charDict.ContainsKey("hp")) status.currentHp = charDict["hp"].ToInt();
 						if (0 < enemyInitSkillPoint) status.skillPoint = enemyInitSkillPoint;
-						if (charDict.ContainsKey("ac")) status.skillPoint = ((object)charDict["ac"]).ToInt();
+						if (charDict.ContainsKey("ac")) status.skillPoint = charDict["ac"].ToInt();
 						
 						cs.Add(enemies[i], status);
 					}
@@ -407,16 +407,16 @@ namespace Saga
 			}
 
 			Dictionary<string, object> bData = new Dictionary<string, object>();
-			bData.Add("stageId", ((object)decData["guild_battle_stage_id"]).ToInt());
+			bData.Add("stageId", decData["guild_battle_stage_id"].ToInt());
 			bData.Add("wave1", enemies);
 
 			battleData.Add("battleData", bData);
 			if (decData.ContainsKey("battle_timeout_sec"))
 			{
-				battleData.Add("wave1Time", ((object)decData["battle_timeout_sec"]).ToInt());
+				battleData.Add("wave1Time", decData["battle_timeout_sec"].ToInt());
 			}
 
-			BattleRandom.Init(((object)decData["seed"]).ToInt());
+			BattleRandom.Init(decData["seed"].ToInt());
 		}
 
 		public override void BattleEnd(Dictionary<string, object> _params = null)
