@@ -243,8 +243,7 @@ namespace Saga
 				this.billbordable.targetCamera = camera;
 			}
 			this.distance = (camera.transform.position - base.transform.position).magnitude;
-			// 0.0174532924 converts degrees to radians.
-			float frustumHeight = 2f * this.distance * Mathf.Tan(camera.fieldOfView * 0.5f * 0.0174532924f);
+			float frustumHeight = 2f * this.distance * Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float frustumWidth = frustumHeight * camera.aspect;
 			base.transform.localScale = new Vector3(frustumWidth, frustumHeight * camera.aspect, 1f) * 0.0009f;
 		}
