@@ -58,10 +58,10 @@ namespace Saga
 			if (achiebementUsedOptionList.Contains(_achievementData.actionType))
 			{
 				SetAwardByOption(_achievementData.actionType, _achievementData.optionId, _achievementData.rewardContentAmount);
-				RectTransform component = description.GetComponent<RectTransform>();
-				if (component != null)
+				RectTransform descriptionRect = description.GetComponent<RectTransform>();
+				if (descriptionRect != null)
 				{
-					component.anchoredPosition = new Vector2(component.anchoredPosition.x, -96f);
+					descriptionRect.anchoredPosition = new Vector2(descriptionRect.anchoredPosition.x, -96f);
 				}
 				achievementGuage.parent.gameObject.SetActive(false);
 				specialLabel.gameObject.SetActive(true);
@@ -69,10 +69,10 @@ namespace Saga
 			else
 			{
 				SetAward(_achievementData);
-				RectTransform component2 = description.GetComponent<RectTransform>();
-				if (component2 != null)
+				RectTransform descriptionRect = description.GetComponent<RectTransform>();
+				if (descriptionRect != null)
 				{
-					component2.anchoredPosition = new Vector2(component2.anchoredPosition.x, -60f);
+					descriptionRect.anchoredPosition = new Vector2(descriptionRect.anchoredPosition.x, -60f);
 				}
 				achievementGuage.parent.gameObject.SetActive(true);
 				specialLabel.gameObject.SetActive(false);

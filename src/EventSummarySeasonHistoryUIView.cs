@@ -49,15 +49,15 @@ namespace Saga
 				}
 				// The summary view is looked up by the "UIRoot" object name, so panels depend on
 				// that object existing and carrying EventSummaryUIView.
-				EventSummaryUIView component = GameObject.Find("UIRoot").GetComponent<EventSummaryUIView>();
+				EventSummaryUIView summaryView = GameObject.Find("UIRoot").GetComponent<EventSummaryUIView>();
 				for (int i = 0; i < _seasonHistoryData.seasonData.Count; i++)
 				{
 					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>((GameObject)_obj);
 					gameObject.transform.SetParent(this.content.transform, false);
 					// Panel names are their indices in seasonData.
 					gameObject.name = i.ToString();
-					EventSummarySeasonPanelUIView component2 = gameObject.GetComponent<EventSummarySeasonPanelUIView>();
-					component2.Initialize(_seasonHistoryData.seasonData[i], component, _popup);
+					EventSummarySeasonPanelUIView panel = gameObject.GetComponent<EventSummarySeasonPanelUIView>();
+					panel.Initialize(_seasonHistoryData.seasonData[i], summaryView, _popup);
 				}
 			}, false);
 		}

@@ -98,20 +98,20 @@ namespace Saga
 			{
 				return;
 			}
-			string text = string.Empty;
-			string text2 = string.Empty;
+			string label = string.Empty;
+			string value = string.Empty;
 			switch (_msgType)
 			{
 			case FriendListPlayerView.MessageTextType.TOTAL_POWER:
-				text = I18n.Instance.t("total_power", string.Empty);
-				text2 = this.otherPlayer.totalPower.ToString();
+				label = I18n.Instance.t("total_power", string.Empty);
+				value = this.otherPlayer.totalPower.ToString();
 				break;
 			default:
-				text = I18n.Instance.t("last_play_time", string.Empty);
-				text2 = this.otherPlayer.lastPlayTime;
+				label = I18n.Instance.t("last_play_time", string.Empty);
+				value = this.otherPlayer.lastPlayTime;
 				break;
 			}
-			this.messageText.text = text + " " + text2;
+			this.messageText.text = label + " " + value;
 		}
 
 		public void SetView(FriendListUIView _view)

@@ -625,11 +625,11 @@ namespace Saga
 			this.serifMaster = new Dictionary<int, LifeCanvas.SerifParam>();
 			foreach (string current in asObject.GetKeys())
 			{
-				JSONNode jSONNode2 = asObject[current];
-				int asInt = jSONNode2["type"].AsInt;
-				int asInt2 = jSONNode2["timing"].AsInt;
-				string text2 = (string)jSONNode2["text"];
-				this.serifMaster.Add(asInt2, new LifeCanvas.SerifParam(asInt, text2));
+				JSONNode entry = asObject[current];
+				int type = entry["type"].AsInt;
+				int timing = entry["timing"].AsInt;
+				string serifText = (string)entry["text"];
+				this.serifMaster.Add(timing, new LifeCanvas.SerifParam(type, serifText));
 			}
 			Singleton<ResourceManager>.Instance.Unload(path, false);
 		}

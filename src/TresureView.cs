@@ -25,10 +25,10 @@ namespace Saga
 		public static TresureView Create(UnityEngine.Object _treasureBoxAsset)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(_treasureBoxAsset) as GameObject;
-			TresureView component = gameObject.GetComponent<TresureView>();
-			BattleWorldView component2 = GameObject.Find("BattleWorld").GetComponent<BattleWorldView>();
-			component.transform.SetParent(component2.transform, false);
-			return component;
+			TresureView view = gameObject.GetComponent<TresureView>();
+			BattleWorldView battleWorldView = GameObject.Find("BattleWorld").GetComponent<BattleWorldView>();
+			view.transform.SetParent(battleWorldView.transform, false);
+			return view;
 		}
 
 		public void SetParent(UnityEngine.Transform _parent)
