@@ -126,7 +126,7 @@ namespace Saga
 				{
 					star = 1;
 				}
-				Saga.Character character2 = Saga.Character.Create(new Dictionary<string, object>
+				Saga.Character rewardCharacter = Saga.Character.Create(new Dictionary<string, object>
 				{
 					{
 						"character_id",
@@ -137,7 +137,7 @@ namespace Saga
 						star
 					}
 				});
-				CharacterRawIcon characterRawIcon = CharacterHelper.CreateIcon(character2, CharacterRawIcon.DefineParts.SIMPLE_STAR_ICON);
+				CharacterRawIcon characterRawIcon = CharacterHelper.CreateIcon(rewardCharacter, CharacterRawIcon.DefineParts.SIMPLE_STAR_ICON);
 				characterRawIcon.transform.SetParent(iconEmitter.transform, false);
 				break;
 			}

@@ -326,15 +326,15 @@ namespace Saga
             {
                 var _findCategory = (List<System.Object>)_msg.MessageData["achievements"];
 
-                foreach (var value2 in _findCategory)
+                foreach (var achievementEntry in _findCategory)
                 {
                     // Copies the entry into a fresh dictionary before it is read, so
                     // AchievementData.Create works on its own copy.
                     var _findData = new Dictionary<string, object>();
 
-                    foreach (var value3 in (Dictionary<string, object>)value2)
+                    foreach (var pair in (Dictionary<string, object>)achievementEntry)
                     {
-                        _findData[value3.Key] = value3.Value;
+                        _findData[pair.Key] = pair.Value;
                     }
 
                     // "achievement_type" selects the tab list. A value outside the four tabs gives
@@ -595,9 +595,9 @@ namespace Saga
             {
                 var _findMissionIds = new List<int>();
                 var _clearMissionIds = (List<object>)_msg.MessageData["clear_achievement_ids"];
-                foreach (var value2 in _clearMissionIds)
+                foreach (var clearedId in _clearMissionIds)
                 {
-                    _findMissionIds.Add(value2.ToInt());
+                    _findMissionIds.Add(clearedId.ToInt());
                 }
 
                 if (_findMissionIds.Count > 0)

@@ -1380,9 +1380,9 @@ namespace Saga
 			Transform totalAttackValues = transform.Find("TotalAttackValuesPopup");
 			for (int popup_idx = 0; popup_idx < BattleConst.GRAND_ARENA_TRY_MAX; popup_idx++)
 			{
-				GameObject prefab2 = UnityEngine.Object.Instantiate(totalAttackValues.gameObject) as GameObject;
-				prefab2.name = "TotalAttackValuesPopup" + (1 + popup_idx);
-				prefab2.transform.SetParent(totalAttackValues.parent, false);
+				GameObject popupCopy = UnityEngine.Object.Instantiate(totalAttackValues.gameObject) as GameObject;
+				popupCopy.name = "TotalAttackValuesPopup" + (1 + popup_idx);
+				popupCopy.transform.SetParent(totalAttackValues.parent, false);
 			}
 
 			resultStatus.GetComponent<RectTransform>().anchoredPosition = new Vector2(resultStatus.GetComponent<RectTransform>().anchoredPosition.x, 190);

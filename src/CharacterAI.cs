@@ -459,8 +459,8 @@ namespace Saga
 						List<Actor> players = partyManager.playerParty;
 						foreach (var player in players)
 						{
-							CharacterBaseModel player1 = player.model as CharacterBaseModel;
-							foreach (Skill autoSkill in player1.info.GetsAutoSkill())
+							CharacterBaseModel playerModel = player.model as CharacterBaseModel;
+							foreach (Skill autoSkill in playerModel.info.GetsAutoSkill())
 							{
 								if (autoSkill != null && null != autoSkill.param && autoSkill.param.isKingAutoSkill)
 								{
@@ -503,14 +503,14 @@ namespace Saga
 				bool isCritical = CalculateCharacterBase.IsCritical(this.model);
 				List<string> targetIds = new List<string>();
 				targetIds.Add(string.Copy(_targets[0].ActorId));
-				CharacterBaseController controller1 = _targets[0].controller as CharacterBaseController;
+				CharacterBaseController targetController = _targets[0].controller as CharacterBaseController;
 				// If the first target has no character controller, the attack is dropped,
 				// including the voice and the next-action command.
-				if (controller1 == null)
+				if (targetController == null)
 				{
 					return;
 				}
-				Vector3 pos = controller1.Position;
+				Vector3 pos = targetController.Position;
 				_commands.Add(new BattleCommand(this.model.actorId, "ChangePhaseAttack", new List<object>(){
 					pos.x,
 					pos.y,

@@ -74,8 +74,8 @@ namespace Saga
 				// object is then left without being returned to the caller.
 				case CONTENT_TYPE.ACHIEVEMENT_EXP:
 					var prefab = Resources.Load<GameObject>("UI/Common/ExpIcon");
-					var item2 = GameObject.Instantiate(prefab);
-					AchievementExpIcon expIcon = item2.GetComponent<AchievementExpIcon>();
+					var expIconObject = GameObject.Instantiate(prefab);
+					AchievementExpIcon expIcon = expIconObject.GetComponent<AchievementExpIcon>();
 					if(expIcon != null)
 					{
 						expIcon.Initialize(0, AchievementExpIcon.DefineParts.FRAME);
@@ -233,8 +233,8 @@ namespace Saga
 
 				case CONTENT_TYPE.ACHIEVEMENT_EXP:
 					var prefab = Resources.Load<GameObject>("UI/Common/ExpIcon");
-					var item2 = GameObject.Instantiate(prefab);
-					AchievementExpIcon expIcon = item2.GetComponent<AchievementExpIcon>();
+					var expIconObject = GameObject.Instantiate(prefab);
+					AchievementExpIcon expIcon = expIconObject.GetComponent<AchievementExpIcon>();
 					if(expIcon != null)
 					{
 						expIcon.Initialize(0, (AchievementExpIcon.DefineParts)defineParts);

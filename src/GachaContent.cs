@@ -506,10 +506,10 @@ public class GachaContent : MonoBehaviour, IDisposable
 				// ボイス再生
 				SoundPlayer.Instance.PlayCharacterVoice(_character.characterId, CharacterConst.VoiceType.BURST);
 
-				CharacterBaseView controller2 = characterActor.view as CharacterBaseView;
+				CharacterBaseView characterView = characterActor.view as CharacterBaseView;
 				// The new model follows this tab's own active state, so it stays hidden if the tab
 				// was hidden during the load.
-				controller2.SetActive(gameObject.activeSelf);
+				characterView.SetActive(gameObject.activeSelf);
 			});
 
 			// 3Ⅾモデルロード待ち

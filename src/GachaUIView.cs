@@ -921,12 +921,12 @@ public class GachaUIView : MonoBehaviour, UnityEngine.EventSystems.IEventSystemH
 				}
 				break;
 			case (int)ContentType.ITEM:
-				ItemIcon icon2 = ItemHelper.CreateIcon(GameManager.Instance.itemHolder.Get(res["id"].AsInt), ItemIcon.DefineParts.NONE, true, false);
-				itemTrns = icon2.transform;
+				ItemIcon itemIcon = ItemHelper.CreateIcon(GameManager.Instance.itemHolder.Get(res["id"].AsInt), ItemIcon.DefineParts.NONE, true, false);
+				itemTrns = itemIcon.transform;
 				break;
 			case (int)ContentType.EQUIPMENT:
-				EquipmentIcon icon3 = EquipmentHelper.CreateIcon(GameManager.Instance.equipmentHolder.Get(res["sequence_id"].AsInt), EquipmentIcon.DefineParts.SIMPLE_ICON, NotifyClickedEquipment, false);
-				itemTrns = icon3.transform;
+				EquipmentIcon equipmentIcon = EquipmentHelper.CreateIcon(GameManager.Instance.equipmentHolder.Get(res["sequence_id"].AsInt), EquipmentIcon.DefineParts.SIMPLE_ICON, NotifyClickedEquipment, false);
+				itemTrns = equipmentIcon.transform;
 				break;
 			default:
 				continue;

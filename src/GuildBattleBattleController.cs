@@ -164,16 +164,16 @@ namespace Saga
 				UsePassiveSkill(CharacterConst.PartyType.ENEMY);
 				UsePassiveSkill(CharacterConst.PartyType.PLAYER);
 
-				List<Actor> actorList1 = new List<Actor>();
-				actorList1.AddRange(model.partyManager.enemyParty);
-				actorList1.AddRange(model.partyManager.playerParty);
-				for(int i = 0; i < actorList1.Count; i++) {
-					Actor actor = actorList1[i];
+				List<Actor> actors = new List<Actor>();
+				actors.AddRange(model.partyManager.enemyParty);
+				actors.AddRange(model.partyManager.playerParty);
+				for(int i = 0; i < actors.Count; i++) {
+					Actor actor = actors[i];
 					if (! actor.controller.IsEnable()) continue;
 
 					CharacterBaseModel actorModel = (CharacterBaseModel)actor.model;
-					Vector3 v1 = model.partyManager.GetFormationPosition(actor.ActorId, actorModel.partyType, actorModel.info.type);
-					actorModel.ChangePhaseWaveMove(v1.x, v1.y, v1.z);
+					Vector3 formationPos = model.partyManager.GetFormationPosition(actor.ActorId, actorModel.partyType, actorModel.info.type);
+					actorModel.ChangePhaseWaveMove(formationPos.x, formationPos.y, formationPos.z);
 				}
 				waveInitTime = 1.5f;
 				waveInitPhase++;

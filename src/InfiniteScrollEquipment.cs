@@ -124,12 +124,12 @@ public class InfiniteScrollEquipment : InfiniteScroll
         m_diffPreFramePosition += ItemScale;
 
         // The last cell is the one recycled to the front.
-        int index2 = m_instantateItemCount - 1;
-        RectTransform item = m_itemList[index2];
+        int lastIndex = m_instantateItemCount - 1;
+        RectTransform item = m_itemList[lastIndex];
 
         if(m_currentItemNo > 0 && index <= m_max)
         {
-            m_itemList.RemoveAt(index2);
+            m_itemList.RemoveAt(lastIndex);
 
             m_itemList.Insert(0, item);
 

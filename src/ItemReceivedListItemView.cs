@@ -99,8 +99,8 @@ public class ItemReceivedListItemView : MonoBehaviour
             case 7:
                 // Experience rewards use their own icon prefab; when that component is missing,
                 // the instantiated object is left without a parent.
-                var prefab2 = Resources.Load<GameObject>("UI/Common/ExpIcon");
-                var maxIcon = GameObject.Instantiate(prefab2);
+                var expPrefab = Resources.Load<GameObject>("UI/Common/ExpIcon");
+                var maxIcon = GameObject.Instantiate(expPrefab);
                 var icon = maxIcon.GetComponent<AchievementExpIcon>();
                 if (icon != null)
                 {

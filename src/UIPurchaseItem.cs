@@ -95,8 +95,8 @@ namespace Saga
 								{"character_id", _contentId},
 								{"star", _star}
 							});
-					var iconObj2 = CharacterHelper.CreateIcon(character, CharacterRawIcon.DefineParts.SIMPLE_STAR_ICON);
-					iconObj2.transform.SetParent(iconEmitter.transform, false);
+					var characterIcon = CharacterHelper.CreateIcon(character, CharacterRawIcon.DefineParts.SIMPLE_STAR_ICON);
+					characterIcon.transform.SetParent(iconEmitter.transform, false);
 
 					textPurchaseName.text = character.characterName;
 					// Characters show no amount.
@@ -109,11 +109,11 @@ namespace Saga
 					// is only parented if it has the AchievementExpIcon component.
 					var expPrefub = Resources.Load<GameObject>("UI/Common/ExpIcon");
 					var expIcon = GameObject.Instantiate(expPrefub);
-					var iconObj5 = expIcon.GetComponent<AchievementExpIcon>();
-					if (iconObj5 != null)
+					var expIconView = expIcon.GetComponent<AchievementExpIcon>();
+					if (expIconView != null)
 					{
-						iconObj5.Initialize(_amount, AchievementExpIcon.DefineParts.BASIC_ICON);
-						iconObj5.transform.SetParent(iconEmitter.transform, false);
+						expIconView.Initialize(_amount, AchievementExpIcon.DefineParts.BASIC_ICON);
+						expIconView.transform.SetParent(iconEmitter.transform, false);
 					}
 
 					textPurchaseName.text = I18n.Instance.t("exp", string.Empty);

@@ -366,9 +366,9 @@ namespace Saga
 			foreach (var i in this.model.partyManager.playerParty)
 			{
 				if (!i.controller.IsEnable()) continue;
-				var actor2 = i.controller as CharacterBaseController;
-				actor2.view.gameObject.SetLayerRecursively(LayerMask.NameToLayer("FieldObject"));
-				if (actor2.model.info.ultimeteSkillId == ultimateId) aliveNum++;
+				var memberController = i.controller as CharacterBaseController;
+				memberController.view.gameObject.SetLayerRecursively(LayerMask.NameToLayer("FieldObject"));
+				if (memberController.model.info.ultimeteSkillId == ultimateId) aliveNum++;
 			}
 			// Combo multiplier is 1 + count/10: three participants give 1.3; a lone attacker gives
 			// 1.0.

@@ -249,10 +249,10 @@ namespace Saga.Characters
 		private void SetExpBarFill(float _normalizeFill)
 		{
 			RectTransform rectTransform = this.currentGauge.transform as RectTransform;
-			RectTransform rectTransform2 = this.currentGauge.transform.parent.transform as RectTransform;
+			RectTransform parentRect = this.currentGauge.transform.parent.transform as RectTransform;
 			// The bar width is a fraction of the parent's sizeDelta width, so it assumes the
 			// parent is not stretched by anchors.
-			rectTransform.sizeDelta = new UnityEngine.Vector2(rectTransform2.sizeDelta.x * _normalizeFill, rectTransform.sizeDelta.y);
+			rectTransform.sizeDelta = new UnityEngine.Vector2(parentRect.sizeDelta.x * _normalizeFill, rectTransform.sizeDelta.y);
 		}
 
 		/// <summary>
