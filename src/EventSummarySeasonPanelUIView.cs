@@ -47,8 +47,8 @@ namespace Saga
 			this.seasonTitle.text = string.Format(I18n.Instance.t("event_summary_history_season", string.Empty), _seasonData.season.ToString());
 			// Start and end minutes are both padded to two digits; the period string takes eight
 			// arguments, start fields then end fields.
-			string startMinute = string.Format("{0:D2}", (int)_seasonData.seasonStartAt.Minute);
-			string endMinute = string.Format("{0:D2}", (int)_seasonData.seasonEndAt.Minute);
+			string startMinute = string.Format("{0:D2}", _seasonData.seasonStartAt.Minute);
+			string endMinute = string.Format("{0:D2}", _seasonData.seasonEndAt.Minute);
 			this.seasonPeriod.text = string.Format(I18n.Instance.t("event_summary_history_period", string.Empty), new object[]
 			{
 				_seasonData.seasonStartAt.Month,

@@ -628,7 +628,7 @@ namespace Saga
 				JSONNode entry = asObject[current];
 				int type = entry["type"].AsInt;
 				int timing = entry["timing"].AsInt;
-				string serifText = (string)entry["text"];
+				string serifText = entry["text"];
 				this.serifMaster.Add(timing, new LifeCanvas.SerifParam(type, serifText));
 			}
 			Singleton<ResourceManager>.Instance.Unload(path, false);

@@ -81,7 +81,7 @@ namespace Saga
 		{
 			base.transform.position = _pos;
 			int degrees = UnityEngine.Random.Range(-90, 90);
-			float angle = (float)degrees / 180f * Mathf.PI;
+			float angle = degrees / 180f * Mathf.PI;
 			float distance = UnityEngine.Random.Range(1f, 3f);
 			Vector2 offset;
 			offset.x = Mathf.Cos(angle) * distance;
