@@ -111,11 +111,11 @@ namespace Saga
         public void OnPressOK()
         {
             SoundPlayer.Instance.PlayButtonOK();
-            var code = (int)PacketConst.PK_ARENA_MOVE_GROUP;
+            var code = PacketConst.PK_ARENA_MOVE_GROUP;
             var key = "arena_group_no";
             if (groupType == 2)
             {
-                code = (int)PacketConst.PK_GRAND_ARENA_MOVE_GROUP;
+                code = PacketConst.PK_GRAND_ARENA_MOVE_GROUP;
                 key = "grand_arena_group_no";
             }
             Network.Instance.GameServer.Send(PacketMessage.Create(code, new Dictionary<string, object>()

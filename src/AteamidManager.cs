@@ -64,7 +64,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ZALTEVIK_ID_CONFIRM_ACCESS_TOKEN));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_ZALTEVIK_ID_CONFIRM_ACCESS_TOKEN)]
+		[PacketDispatch(PacketConst.PK_ZALTEVIK_ID_CONFIRM_ACCESS_TOKEN)]
 		public PacketResult ReceivedCheckToken(IMessage _msg)
 		{
 			if (registResultCallback != null)
@@ -119,7 +119,7 @@ namespace Saga
 			return false;
 		}
 
-		[PacketDispatch((int)PacketConst.PK_ZALTEVIK_ID_REGIST_ACCESS_TOKEN)]
+		[PacketDispatch(PacketConst.PK_ZALTEVIK_ID_REGIST_ACCESS_TOKEN)]
 		public PacketResult ReceivedGetToken(IMessage _msg)
 		{
 			bool isSuccess = false;
@@ -143,7 +143,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ZALTEVIK_ID_REGIST_USER));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_ZALTEVIK_ID_REGIST_USER)]
+		[PacketDispatch(PacketConst.PK_ZALTEVIK_ID_REGIST_USER)]
 		public PacketResult ReceivedRegistUser(IMessage _msg)
 		{
 			if (_msg.IsStateOK)
@@ -176,7 +176,7 @@ namespace Saga
 			}));
 		}
 
-		[PacketDispatch((int) PacketConst.PK_ZALTEVIK_ID_SYNC_USER)]
+		[PacketDispatch(PacketConst.PK_ZALTEVIK_ID_SYNC_USER)]
 		public PacketResult ReceivedSyncUser(IMessage _msg)
 		{
 			if (_msg.IsStateOK)

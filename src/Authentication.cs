@@ -173,7 +173,7 @@ namespace Saga
         private void VersionCheckHandler(IMessage _msg)
         {
             // VersionCheckResult でなければ何もしない
-            if (_msg.PacketType != (int)PacketConst.PK_AUTH_VERSION_CHECK) return;
+            if (_msg.PacketType != PacketConst.PK_AUTH_VERSION_CHECK) return;
             // 既に受け取っているのだったら何もしない
             if (versionCheckResultMsg != null) return;
             // 受け取っていなかったるんるん♪
@@ -235,7 +235,7 @@ namespace Saga
             Network.Instance.AuthServer.Connect();
         }
 
-        [PacketDispatch((int)PacketConst.PK_AUTH_VERSION_CHECK)]
+        [PacketDispatch(PacketConst.PK_AUTH_VERSION_CHECK)]
         public PacketResult ReceiveVersionCheck(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -261,7 +261,7 @@ namespace Saga
 
             var deviceInfo = DeviceInfo.GetDeviceInfo();
 
-            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketConst.PK_AUTH_HELLO,
+            Network.Instance.AuthServer.Send(PacketMessage.Create(PacketConst.PK_AUTH_HELLO,
                 new Dictionary<string, object>{{"time_zone", deviceInfo["timeZone"]}}));
 
             return PacketResult.SUCCESS;
@@ -277,11 +277,11 @@ namespace Saga
                 yield return null;
             }
 
-            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketConst.PK_AUTH_KEY_EXCHANGE,
+            Network.Instance.AuthServer.Send(PacketMessage.Create(PacketConst.PK_AUTH_KEY_EXCHANGE,
                                                                     new Dictionary<string, object> { { "rsa_public_key", RSAUtils.PublicKeyPem } }));
         }
 
-        [PacketDispatch((int)PacketConst.PK_AUTH_HELLO)]
+        [PacketDispatch(PacketConst.PK_AUTH_HELLO)]
         public PacketResult ReceiveAuthHello(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -341,10 +341,10 @@ namespace Saga
             string bin64Data = System.Convert.ToBase64String(encDataBin);
             authData.Add("__enc__", bin64Data);
 
-            Network.Instance.AuthServer.Send(PacketMessage.Create((int)PacketConst.PK_AUTH_INFORMATION, authData));
+            Network.Instance.AuthServer.Send(PacketMessage.Create(PacketConst.PK_AUTH_INFORMATION, authData));
         }
 
-        [PacketDispatch((int)PacketConst.PK_AUTH_KEY_EXCHANGE)]
+        [PacketDispatch(PacketConst.PK_AUTH_KEY_EXCHANGE)]
         public PacketResult ReceiveExchangeKey(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -366,7 +366,7 @@ namespace Saga
             return PacketResult.SUCCESS;
         }
 
-        [PacketDispatch((int)PacketConst.PK_AUTH_INFORMATION)]
+        [PacketDispatch(PacketConst.PK_AUTH_INFORMATION)]
         public PacketResult ReceiveAuthInformation(IMessage _msg)
         {
             if (!_msg.IsStateOK)
@@ -565,7 +565,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
         }
 
-        [PacketDispatch((int)PacketConst.PK_GENERAL_MAINTENANCE_NOTIFICATION)]
+        [PacketDispatch(PacketConst.PK_GENERAL_MAINTENANCE_NOTIFICATION)]
         public PacketResult ReceiveMaintenanceNotification(IMessage _msg)
         {
 			MaintenanceMode = 0;

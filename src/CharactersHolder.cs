@@ -70,7 +70,7 @@ namespace Saga
 			// キャラクター一覧を要求する
 			Network.Instance.GameServer.Send( PacketMessage.Create
 			(
-				( int )PacketConst.PK_CHARACTER_GET_LIST
+				PacketConst.PK_CHARACTER_GET_LIST
 				,
 				new Dictionary< string, object >(){	// キャラクターの更新データバージョンを指定する。	Character.Create で指定があれば取得するように
 					{ ".ver", 2 }
@@ -92,7 +92,7 @@ namespace Saga
 		{
 			// Cleared only by ReceiveUptodateHolder. If no response comes, IsWaiting stays true.
 			isWaiting = true;
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CHARACTER_INITIALIZE,
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CHARACTER_INITIALIZE,
 			                                                      null, PacketMessage.DEFAULT_TIMEOUT));
 		}
 
@@ -100,7 +100,7 @@ namespace Saga
 		/// キャラクター全更新API(313)のレスポンス
 		/// </summary>
 		/// <param name="_msg">Message.</param>
-		[PacketDispatch((int)PacketConst.PK_CHARACTER_INITIALIZE)]
+		[PacketDispatch(PacketConst.PK_CHARACTER_INITIALIZE)]
 		public PacketResult ReceiveUptodateHolder(IMessage _msg)
 		{
 			isWaiting = false;

@@ -74,7 +74,7 @@ public class ChatChannelRow : UnityEngine.EventSystems.UIBehaviour, InfiniteScro
 			// arrives.
 			LoadingManager.Instance.ShowLoading( 1f );
 			Network.Instance.GameServer.Send(
-				PacketMessage.Create( (int)PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL, new Dictionary<string, object>() { { "channel_id", int.Parse( _channel ) } }, 30 )
+				PacketMessage.Create( PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL, new Dictionary<string, object>() { { "channel_id", int.Parse( _channel ) } }, 30 )
 			);
 		};
 	}

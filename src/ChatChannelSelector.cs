@@ -54,7 +54,7 @@ namespace Saga
 				yield return null;
 			}
 
-			Network.Instance.GameServer.Send( PacketMessage.Create( (int)PacketConst.PK_CHAT_INFO, null, 30 ) );
+			Network.Instance.GameServer.Send( PacketMessage.Create( PacketConst.PK_CHAT_INFO, null, 30 ) );
 
 			if ( this.selectedChannelTemplate == null ) {
 				while ( !I18n.Instance.IsLoaded( CHAT_TEXT ) ) {
@@ -88,8 +88,8 @@ namespace Saga
 			this.channelPopup = ChatChangeChannelPopup.Show( this.channelsPopupParent, this.worldChannel );
 		}
 
-		[PacketDispatch( (int)PacketConst.PK_CHAT_INFO )]
-		[PacketDispatch( (int)PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL )]
+		[PacketDispatch( PacketConst.PK_CHAT_INFO )]
+		[PacketDispatch( PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL )]
 		public PacketResult ReceiveChatInto( IMessage _msg )
 		{
 			LoadingManager.Instance.HideLoading();
@@ -97,7 +97,7 @@ namespace Saga
 			// A failed channel enter is handled silently, whatever its state code, and the popup
 			// stays open; any other failure returns POPUP_FAILURE.
 			if ( !_msg.IsStateOK ) {
-				if ( _msg.PacketType == (int)PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL ) {
+				if ( _msg.PacketType == PacketConst.PK_CHAT_CHANGE_WORLD_CHANNEL ) {
 					if ( _msg.StateCode == (int)ErrorCode.BATTLE_WORLD_CHANNEL_CANT_ENTER ) {
 						return PacketResult.SUCCESS;
 					}

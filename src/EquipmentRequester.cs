@@ -73,10 +73,10 @@ namespace Saga
 		public void GetBlacksmithTop()
 		{
 			this.waiting = true;
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_ENHANCEMENT_BONUS_RATE_MASTER));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_ENHANCEMENT_BONUS_RATE_MASTER));
 		}
 		
-		[PacketDispatch((int)PacketConst.PK_EQUIPMENT_ENHANCEMENT_BONUS_RATE_MASTER)]
+		[PacketDispatch(PacketConst.PK_EQUIPMENT_ENHANCEMENT_BONUS_RATE_MASTER)]
 		public PacketResult ReceivedGetBlacksmithTop(IMessage _msg)
 		{
 			this.waiting = false;
@@ -107,10 +107,10 @@ namespace Saga
             {
                 {"sequence_ids", _sequenceIds}
             };
-            Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_SELL, param));
+            Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_SELL, param));
         }
 
-        [PacketDispatch((int)PacketConst.PK_EQUIPMENT_SELL)]
+        [PacketDispatch(PacketConst.PK_EQUIPMENT_SELL)]
         public PacketResult ReceivedSellEquipments(IMessage _msg)
         {
             this.waiting = false;
@@ -153,10 +153,10 @@ namespace Saga
 				{"sequence_id", _sequenceId},
 				{"material_sequence_ids", _materialSequenceIds}
 			};
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_ENHANCEMENT_INFO, param));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_ENHANCEMENT_INFO, param));
 		}
 		
-		[PacketDispatch((int)PacketConst.PK_EQUIPMENT_ENHANCEMENT_INFO)]
+		[PacketDispatch(PacketConst.PK_EQUIPMENT_ENHANCEMENT_INFO)]
 		public PacketResult ReceivedEnhancementInfo(IMessage _msg)
 		{
 			this.waiting = false;
@@ -185,10 +185,10 @@ namespace Saga
 			{
 				{"sequence_id", _sequenceId}
 			};
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_EVOLUTION_INFO, param));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_EVOLUTION_INFO, param));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_EQUIPMENT_EVOLUTION_INFO)]
+		[PacketDispatch(PacketConst.PK_EQUIPMENT_EVOLUTION_INFO)]
 		public PacketResult ReceivedEvolutionInfo(IMessage _msg)
 		{
 			this.waiting = false;
@@ -220,10 +220,10 @@ namespace Saga
 				{"sequence_id", _sequenceId},
                 {"material_sequence_ids", _materialSequenceIds}
 			};
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_ENHANCEMENT, param));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_ENHANCEMENT, param));
 		}
 		
-		[PacketDispatch((int)PacketConst.PK_EQUIPMENT_ENHANCEMENT)]
+		[PacketDispatch(PacketConst.PK_EQUIPMENT_ENHANCEMENT)]
 		public PacketResult ReceivedEnhanceEquipment(IMessage _msg)
 		{
 			this.waiting = false;
@@ -278,10 +278,10 @@ namespace Saga
 				{"sequence_id", _sequenceId},
 				{"material_sequence_ids", _materialSequenceIds}
 			};
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_EVOLUTION, param));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_EVOLUTION, param));
 		}
 		
-		[PacketDispatch((int)PacketConst.PK_EQUIPMENT_EVOLUTION)]
+		[PacketDispatch(PacketConst.PK_EQUIPMENT_EVOLUTION)]
 		public PacketResult ReceivedEvolutioneEquipment(IMessage _msg)
 		{
 			this.waiting = false;
@@ -323,10 +323,10 @@ namespace Saga
 				{"sequence_id", _equipment.id},
 				{"equipment_id", _equipment.equipmentId}
             };
-            Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_SET_FAVORITE, param));
+            Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_SET_FAVORITE, param));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_EQUIPMENT_SET_FAVORITE)]
+		[PacketDispatch(PacketConst.PK_EQUIPMENT_SET_FAVORITE)]
 		public PacketResult ReceivedFavoriteEquipment(IMessage _msg)
 		{
 			this.waiting = false;
@@ -376,10 +376,10 @@ namespace Saga
         {
 			this.waiting = true;
             this.capacityExtendInfo = null;
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND_INFO));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND_INFO));
         }
 
-        [PacketDispatch((int)PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND_INFO)]
+        [PacketDispatch(PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND_INFO)]
         public PacketResult ReceivedGetCapacityExtendInfoInfo(IMessage _msg)
         {
 			this.waiting = false;
@@ -403,10 +403,10 @@ namespace Saga
         public void CapacityExtend()
         {
 			this.waiting = true;
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND));
         }
         
-        [PacketDispatch((int)PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND)]
+        [PacketDispatch(PacketConst.PK_EQUIPMENT_CAPACITY_EXTEND)]
         public PacketResult ReceivedCapacityExtend(IMessage _msg)
         {
 			this.waiting = false;

@@ -392,7 +392,7 @@ namespace Saga
 			switch(category)
 			{
 			case (int)PartyTypeCategory.Type.CONNECTED:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL, new Dictionary<string, object>{
+				Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL, new Dictionary<string, object>{
 					{"event_id", Extensions.ToInt(data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.DUNGEON:
@@ -400,7 +400,7 @@ namespace Saga
 			case (int)PartyTypeCategory.Type.MULTIPLICITY:
 			case (int)PartyTypeCategory.Type.PERMANENT_EVENT:
 			case (int)PartyTypeCategory.Type.SIDESTORY_CONSUMERS:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object>{
+				Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object>{
 					{"event_id", Extensions.ToInt(data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.TOWER_CHALLENGE:
@@ -433,7 +433,7 @@ namespace Saga
 			{
 				yield return null;
 			}
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EVENT_TOP, null, PacketMessage.DEFAULT_TIMEOUT));
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EVENT_TOP, null, PacketMessage.DEFAULT_TIMEOUT));
 		}
 
 		private IEnumerator CreateEventRetry(Dictionary<string, object> _data)
@@ -455,7 +455,7 @@ namespace Saga
 			// Restriction lists are not passed here, so they become null. Stamina keeps its
 			// current value until the detail response overwrites it.
 			SetQuestDetail(event_id, connect_battle_id, difficulty, consumeStamina);
-			Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CONNECT_BATTLE_UI_DETAIL,
+			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_DETAIL,
 				new Dictionary<string, object>{
 						{"event_id", event_id},
 						{"connect_battle_id", connect_battle_id},
@@ -476,7 +476,7 @@ namespace Saga
 			switch(category)
 			{
 			case (int)PartyTypeCategory.Type.CONNECTED:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL,
+				Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL,
 					new Dictionary<string, object>{{"event_id", Extensions.ToInt(_data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.DUNGEON:
@@ -484,7 +484,7 @@ namespace Saga
 			case (int)PartyTypeCategory.Type.MULTIPLICITY:
 			case (int)PartyTypeCategory.Type.PERMANENT_EVENT:
 			case (int)PartyTypeCategory.Type.SIDESTORY_CONSUMERS:
-				Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL,
+				Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL,
 					new Dictionary<string, object>{{"event_id", Extensions.ToInt(_data["event_id"])}}, PacketMessage.DEFAULT_TIMEOUT));
 				break;
 			case (int)PartyTypeCategory.Type.TOWER_CHALLENGE:
@@ -502,7 +502,7 @@ namespace Saga
 			PressPartySelectButton();
 		}
 
-		[PacketDispatch((int)PacketConst.PK_EVENT_TOP)]
+		[PacketDispatch(PacketConst.PK_EVENT_TOP)]
 		public PacketResult ReceiveEventList(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false)
@@ -668,7 +668,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_UI_DIFFICULTY_LEVEL)]
 		public PacketResult ReceiveConnectBattleDifficultyLevel(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false)
@@ -786,7 +786,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PacketConst.PK_CONNECT_BATTLE_UI_DETAIL)]
+		[PacketDispatch(PacketConst.PK_CONNECT_BATTLE_UI_DETAIL)]
 		public PacketResult ReceiveConnectBattleDetail(IMessage _msg)
 		{
 			LoadingManager.Instance.HideLoading();
@@ -940,7 +940,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL)]
+		[PacketDispatch(PacketConst.PK_EVENT_QUEST_DIFFICULTY_LEVEL)]
 		public PacketResult ReceiveEventQuestDifficultyLevel(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false)
@@ -1102,7 +1102,7 @@ namespace Saga
 			return PacketResult.SUCCESS;
 		}
 
-		[PacketDispatch((int)PacketConst.PK_EVENT_QUEST_DETAIL_INFO)]
+		[PacketDispatch(PacketConst.PK_EVENT_QUEST_DETAIL_INFO)]
 		public PacketResult ReceiveEventQuestDetail(IMessage _msg)
 		{
 			LoadingManager.Instance.HideLoading();

@@ -41,7 +41,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_ARENA_GET_DAILY_RANKING_REWARD));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_ARENA_GET_DAILY_RANKING_REWARD)]
+		[PacketDispatch(PacketConst.PK_ARENA_GET_DAILY_RANKING_REWARD)]
 		public PacketResult ReceiveArenaDailyRewards(IMessage _msg)
 		{
 			if(!_msg.IsStateOK)

@@ -73,7 +73,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_MISSION_EVENT_INFO));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_MISSION_EVENT_INFO)]
+		[PacketDispatch(PacketConst.PK_MISSION_EVENT_INFO)]
 		public PacketResult ReceivedMissionEventNotify(IMessage _msg)
 		{
 			// On a failed reply the notice stays null, yet IsCompleted still turns true so callers

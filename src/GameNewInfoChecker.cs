@@ -37,7 +37,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_PLAYER_GET_INFO_LATEST_TIME));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_PLAYER_GET_INFO_LATEST_TIME)]
+		[PacketDispatch(PacketConst.PK_PLAYER_GET_INFO_LATEST_TIME)]
 		public PacketResult ResponseGetInfoLatest(IMessage _msg)
 		{
 			long readTime = 0;
@@ -84,7 +84,7 @@ namespace Saga
 			GameManager.GetGameAnnounce().SetInfoTimestamp(readTime, -1);
 		}
 
-		[PacketDispatch((int)PacketConst.PK_PLAYER_SET_INFO_LATEST_TIME)]
+		[PacketDispatch(PacketConst.PK_PLAYER_SET_INFO_LATEST_TIME)]
 		public PacketResult ResponseSetInfoLatest(IMessage _msg)
 		{
 			if(_msg.IsStateOK == false) {

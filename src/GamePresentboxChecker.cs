@@ -38,7 +38,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_INBOX_LIST, new Dictionary<string, object>() {{"page", page}}));
 		}
 		
-		[PacketDispatch((int)PacketConst.PK_INBOX_LIST)]
+		[PacketDispatch(PacketConst.PK_INBOX_LIST)]
 		public PacketResult ResponseInboxList(IMessage _msg)
 		{
 			// 他の端末でログインした場合

@@ -42,7 +42,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_RENTAL_GET_REWARD_NOTICE));
 		}
 		
-		[PacketDispatch((int)PacketConst.PK_RENTAL_GET_REWARD_NOTICE)]
+		[PacketDispatch(PacketConst.PK_RENTAL_GET_REWARD_NOTICE)]
 		public PacketResult ResponseGetRentalRewardNotice(IMessage _msg)
 		{
 			// 他の端末でログインした場合

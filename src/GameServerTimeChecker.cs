@@ -54,7 +54,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_GENERAL_GET_SERVER_TIME, param));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_GENERAL_GET_SERVER_TIME)]
+		[PacketDispatch(PacketConst.PK_GENERAL_GET_SERVER_TIME)]
 		public PacketResult ReceivedGetServerTime(IMessage _msg)
 		{
 			// Every missing or failed field triggers a reload popup, and IsCompleted stays false

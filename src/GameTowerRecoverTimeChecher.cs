@@ -42,7 +42,7 @@ namespace Saga
 			Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_TOWER_GET_REST_RECOVER_TIME_AT_HOME, new Dictionary<string, object>()));
 		}
 
-		[PacketDispatch((int)PacketConst.PK_TOWER_GET_REST_RECOVER_TIME_AT_HOME)]
+		[PacketDispatch(PacketConst.PK_TOWER_GET_REST_RECOVER_TIME_AT_HOME)]
 		public PacketResult ReceivedTowerRecoverTime(IMessage _msg)
 		{
 			// NO_DATA means no tower is waiting to recover; it is not an error.

@@ -95,7 +95,7 @@ namespace Saga
 
 		void ConsumePushPacket (IMessage message)
 		{
-			if (message.PacketType == (int)PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_SITUATION_CHANGE_NOTIFICATION) {
+			if (message.PacketType == PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_SITUATION_CHANGE_NOTIFICATION) {
 				// Map update pushes are dropped unless the current mode is an in-progress battle,
 				// because only that mode loads a rival map for them to apply to.
 				if(!sceneMode.IsInProgressBattle)
@@ -130,17 +130,17 @@ namespace Saga
 					}
 					view.UpdateAttackActivityView (_activity, false);
 				}
-			} else if (message.PacketType == (int)PacketConst.PK_GUILD_BATTLE_START_NOTIFICATION) {
+			} else if (message.PacketType == PacketConst.PK_GUILD_BATTLE_START_NOTIFICATION) {
 
 				// A battle start push reloads the whole scene instead of patching it, and waits
 				// until no fade, loading or back key action is open first.
 				StartCoroutine (this.ReloadSceneForStartedEffectionProcess () );
 			}
-			else if(message.PacketType == (int)PacketConst.PK_GUILD_BATTLE_END_NOTIFICATION){
+			else if(message.PacketType == PacketConst.PK_GUILD_BATTLE_END_NOTIFICATION){
 				// 終了エフェクトを再生させる
 				StartCoroutine( this.CheckEndEffectionProcess( new GuildBattleEndedInfoData( message.MessageData ), true ) );
 			}
-			else if(message.PacketType == (int)PacketConst.PK_GUILD_BATTLE_SET_OWN_MAP_NOTIFICATION){
+			else if(message.PacketType == PacketConst.PK_GUILD_BATTLE_SET_OWN_MAP_NOTIFICATION){
 				// 自陣マップを編集者とそれ以外に分ける
 				if(sceneMode.IsEditMap )
 				{
@@ -150,7 +150,7 @@ namespace Saga
 
 				}
 			}
-			else if(message.PacketType == (int)PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_RELOAD_NOTIFICATION){
+			else if(message.PacketType == PacketConst.PK_GUILD_BATTLE_RIVAL_MAP_RELOAD_NOTIFICATION){
 				MessagePopup.Show( view.transform,I18n.Instance.t("guild_battle_message_reload_rival_map_notification"),(r) => {
 					ReloadScene();
 				}, MessageBoxConst.MsgBoxButton.OK, 520, 390);

@@ -938,7 +938,7 @@ public class HomeMain : SceneMainBase
 	/// </summary>
 	/// <returns>The notify present box count.</returns>
 	/// <param name="_msg">Message.</param>
-	[PacketDispatch((int)PacketConst.PK_INBOX_COUNT_NOTICE)]
+	[PacketDispatch(PacketConst.PK_INBOX_COUNT_NOTICE)]
 	public PacketResult ReceiveNotifyPresentBoxCount(IMessage _msg)
 	{
 		// Failed messages are ignored but still reported as handled.

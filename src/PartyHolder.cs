@@ -84,7 +84,7 @@ namespace Saga {
             // ready goes false for the whole round trip and is set true again by ReceivedParty.
             this.ready = false;
             Network.Instance.GameServer.Send(
-                                             PacketMessage.Create((int)PacketConst.PK_PARTY_GET,
+                                             PacketMessage.Create(PacketConst.PK_PARTY_GET,
                                                                   new Dictionary<string, object>() {
                     { "player_id", this.playerId },
                     { "party_id", _partyType },
@@ -109,7 +109,7 @@ namespace Saga {
         public void InitializeWithTypes(List<int> _partyTypes) {
             this.ready = false;
             Network.Instance.GameServer.Send(
-                                             PacketMessage.Create((int)PacketConst.PK_PARTY_GETS,
+                                             PacketMessage.Create(PacketConst.PK_PARTY_GETS,
                                                                   new Dictionary<string, object>() {
                     { "party_ids", _partyTypes },
                 },
@@ -143,14 +143,14 @@ namespace Saga {
 		this.mercenaryReady = false;
 		Network.Instance.GameServer.Send(
 			PacketMessage.Create(
-				(int)PacketConst.PK_RENTAL_AVAILABLE_CHARACTERS,
+				PacketConst.PK_RENTAL_AVAILABLE_CHARACTERS,
 				null,
 				30
 			)
 		);
 	}
 
-	[PacketDispatch((int)PacketConst.PK_RENTAL_AVAILABLE_CHARACTERS)]
+	[PacketDispatch(PacketConst.PK_RENTAL_AVAILABLE_CHARACTERS)]
 	public PacketResult ReceivedMercenary(IMessage _msg) {
 		if(false==_msg.IsStateOK) {
 		} else {
@@ -185,7 +185,7 @@ namespace Saga {
 		this.mercenaryReady = false;
 		Network.Instance.GameServer.Send(
 			PacketMessage.Create(
-				(int)PacketConst.PK_TOWER_GET_RENTAL_CHARACTERS,
+				PacketConst.PK_TOWER_GET_RENTAL_CHARACTERS,
 				new Dictionary<string, object>() {
 					{ "event_id", eventId }
 				},
@@ -194,7 +194,7 @@ namespace Saga {
 		);
 	}
 
-	[PacketDispatch((int)PacketConst.PK_TOWER_GET_RENTAL_CHARACTERS)] // GetBorrowedCharacters
+	[PacketDispatch(PacketConst.PK_TOWER_GET_RENTAL_CHARACTERS)] // GetBorrowedCharacters
 	public PacketResult ReceivedTowerMercenary(IMessage _msg) {
 		if(false==_msg.IsStateOK) {
 			// Code 2201 shows the event-missing message and goes home on OK. Other errors fall
@@ -346,7 +346,7 @@ namespace Saga {
             Party target = this.Get(_params["party_id"].ToInt());
             target.UpdateParameters(_params);
             Network.Instance.GameServer.Send(
-                                             PacketMessage.Create((int)PacketConst.PK_PARTY_SAVE,
+                                             PacketMessage.Create(PacketConst.PK_PARTY_SAVE,
                                                                   _params,
                                                                   30)
                                              );
@@ -373,7 +373,7 @@ namespace Saga {
                 saveData.Add(data);
             }
             Network.Instance.GameServer.Send(
-                                             PacketMessage.Create((int)PacketConst.PK_PARTY_SAVES,
+                                             PacketMessage.Create(PacketConst.PK_PARTY_SAVES,
                                                                   new Dictionary<string, object>() {
                     { "parties", saveData },
                     { "slot", _slot },

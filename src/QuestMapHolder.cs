@@ -146,7 +146,7 @@ namespace Saga
       if (_chapterId.HasValue) {
         parameters.Add ("chapter_id", _chapterId);
       }
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_MAP_INFO, parameters));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_QUEST_MAP_INFO, parameters));
     }
 
     public void Kill ()
@@ -189,7 +189,7 @@ namespace Saga
     /// 帝国の通常クエストマップ情報パケットを受信した時の処理.
     /// </summary>
     /// <param name="_msg">Message.</param>
-    [PacketDispatch ((int)PacketConst.PK_QUEST_MAP_INFO)]
+    [PacketDispatch (PacketConst.PK_QUEST_MAP_INFO)]
     public PacketResult ReceivedQuestMaps (IMessage _msg)
     {
       this.waiting = false;
@@ -250,14 +250,14 @@ namespace Saga
         { "additional_id", _additionalId },
         { "chapter_id", _chapterId }
       };
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_QUEST_DETAIL_INFO, dict));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_QUEST_DETAIL_INFO, dict));
     }
 
     /// <summary>
     /// 帝国のクエスト詳細情報
     /// </summary>
     /// <param name="_msg">Message.</param>
-    [PacketDispatch ((int)PacketConst.PK_QUEST_DETAIL_INFO)]
+    [PacketDispatch (PacketConst.PK_QUEST_DETAIL_INFO)]
     public PacketResult ReceivedQuestInformation (IMessage _msg)
     {
       this.waiting = false;
@@ -282,11 +282,11 @@ namespace Saga
       this.getQuestInfoCallback = _callback;
       Dictionary<string,object> dict = new Dictionary<string, object>();
       dict.Add("character_id", _characterId);
-      Network.Instance.GameServer.Send ( PacketMessage.Create((int)PacketConst.PK_CHARACTER_AVAILABLE_QUEST,dict));
+      Network.Instance.GameServer.Send ( PacketMessage.Create(PacketConst.PK_CHARACTER_AVAILABLE_QUEST,dict));
 
     }
 
-    [PacketDispatch((int)PacketConst.PK_CHARACTER_AVAILABLE_QUEST)]
+    [PacketDispatch(PacketConst.PK_CHARACTER_AVAILABLE_QUEST)]
     public PacketResult ReceiveCharacterQuestAndLockedQuest(IMessage _msg){
       // This check fails only when both the state is bad and the callback is null.
       if (!_msg.IsStateOK &&  this.getQuestInfoCallback == null) {
@@ -306,14 +306,14 @@ namespace Saga
     {
       this.lockedQuestInfoCallback = _callback;
       this.waiting = true;
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_INFO));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_LOCKED_QUEST_INFO));
     }
 
     /// <summary>
     /// パケット受信:IDリスト.
     /// </summary>
     /// <param name="_msg">Message.</param>
-    [PacketDispatch ((int)PacketConst.PK_LOCKED_QUEST_INFO)]
+    [PacketDispatch (PacketConst.PK_LOCKED_QUEST_INFO)]
     public PacketResult ReceivedGetLockedQuestIds (IMessage _msg)
     {
       this.waiting = false;
@@ -336,7 +336,7 @@ namespace Saga
     {
       this.waiting = true;
       this.state = 1;
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object> () {
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL, new Dictionary<string, object> () {
         { "character_id", _characterId }
       }));
     }
@@ -344,7 +344,7 @@ namespace Saga
     /// <summary>
     /// ロッククエスト情報取得時のパケット受信処理
     /// </summary>
-    [PacketDispatch ((int)PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL)]
+    [PacketDispatch (PacketConst.PK_LOCKED_QUEST_DIFFICULTY_LEVEL)]
     public PacketResult ReceivedLockedQuestDifficultyLevel (IMessage _msg)
     {
       this.state = _msg.StateCode;
@@ -381,10 +381,10 @@ namespace Saga
       Dictionary<string,object> parameters = new Dictionary<string, object>();
       parameters.Add("character_id", _characterId);
       parameters.Add("difficulty", _difficulty);
-      Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO,parameters));
+      Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_LOCKED_QUEST_DETAIL_INFO,parameters));
     }
 
-    [PacketDispatch((int)PacketConst.PK_LOCKED_QUEST_DETAIL_INFO)]
+    [PacketDispatch(PacketConst.PK_LOCKED_QUEST_DETAIL_INFO)]
     public PacketResult ReceivedLockedQuestDetail(IMessage _msg){
       // ぱけっと取得に失敗したら
       if (!_msg.IsStateOK) {
@@ -416,10 +416,10 @@ namespace Saga
 
       this.waiting = true;
       this.state = 1;
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_INFO));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_CHARACTER_QUEST_INFO));
     }
 
-    [PacketDispatch ((int)PacketConst.PK_CHARACTER_QUEST_INFO)]
+    [PacketDispatch (PacketConst.PK_CHARACTER_QUEST_INFO)]
     public PacketResult ReceivedGetCharacterQuestIds (IMessage _msg)
     {
       this.waiting = false;
@@ -479,10 +479,10 @@ namespace Saga
         }
       };
 
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO,param));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_CHARACTER_QUEST_MAP_INFO,param));
     }
 
-    [PacketDispatch ((int)PacketConst.PK_CHARACTER_QUEST_MAP_INFO)]
+    [PacketDispatch (PacketConst.PK_CHARACTER_QUEST_MAP_INFO)]
     public PacketResult ReceivedCharacterQuestMapInfo (IMessage _msg)
     {
       this.waiting = false;
@@ -617,14 +617,14 @@ namespace Saga
           }
         }
       };
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_MAP_INFO, parameters));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_SCENARIO_QUEST_MAP_INFO, parameters));
     }
 
     /// <summary>
     /// シナリオクエスト情報を受信した際の処理
     /// </summary>
     /// <returns>The scenario quest map info.</returns>
-    [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_MAP_INFO)]
+    [PacketDispatch (PacketConst.PK_SCENARIO_QUEST_MAP_INFO)]
     public PacketResult ReceivedScenarioQuestMapInfo (IMessage _msg)
     {
       this.waiting = false;
@@ -697,10 +697,10 @@ namespace Saga
         { "quest_id", _questId },
         { "chapter_id", _chapterId }
       };
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO, param));
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO, param));
     }
 
-    [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO)]
+    [PacketDispatch (PacketConst.PK_SCENARIO_QUEST_DETAIL_INFO)]
     public PacketResult ReceivedScenarioQuestInformation (IMessage _msg)
     {
       this.waiting = false;
@@ -746,13 +746,13 @@ namespace Saga
       this.waiting = true;
 
       this.getScenarioQuestChaptersAction = _action;
-      Network.Instance.GameServer.Send (PacketMessage.Create ((int)PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST, new Dictionary<string, object> () {
+      Network.Instance.GameServer.Send (PacketMessage.Create (PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST, new Dictionary<string, object> () {
         { "event_id", _eventId },
         { "difficulty", _difficulty }
       }));
     }
 
-    [PacketDispatch ((int)PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST)]
+    [PacketDispatch (PacketConst.PK_SCENARIO_QUEST_CHAPTER_LIST)]
     public PacketResult ReceivedScenarioQuestChapters(IMessage _msg)
     {
       // Hides the loading shown by GetScenarioQuestChapters, on success and on failure alike.
@@ -811,9 +811,9 @@ namespace Saga
 	/// <param name="_eventId">イベントID</param>
 	public void GetScenarioQuestDebugAdvanceQuest(int _eventId){
 	  this.waiting = true;
-	  Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST,new Dictionary<string,object>{{"event_id",_eventId}}));
+	  Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST,new Dictionary<string,object>{{"event_id",_eventId}}));
 	}
-	[PacketDispatch((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST)]
+	[PacketDispatch(PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_QUEST)]
 	public PacketResult ReceivedScenarioQuestDebugAdvanceQuest(IMessage _msg){
 	  this.waiting = false;
 	  if (!_msg.IsStateOK) {
@@ -832,9 +832,9 @@ namespace Saga
 	/// <param name="_eventId">イベントID</param>
 	public void GetScenarioQuestDebugAdvanceChapter(int _eventId){
 	  this.waiting = true;
-	  Network.Instance.GameServer.Send(PacketMessage.Create((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER,new Dictionary<string,object>{{"event_id",_eventId}}));
+	  Network.Instance.GameServer.Send(PacketMessage.Create(PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER,new Dictionary<string,object>{{"event_id",_eventId}}));
 	}
-	[PacketDispatch((int)PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER)]
+	[PacketDispatch(PacketConst.PK_SCENARIO_QUEST_DEBUG_ADVANCE_CHAPTER)]
 	public PacketResult ReceivedScenarioQuestDebugAdvanceChapter(IMessage _msg){
 	  this.waiting = false;
 	  if (!_msg.IsStateOK) {

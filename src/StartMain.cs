@@ -1049,7 +1049,7 @@ namespace Saga
 
 		#region OnPacketDispatch
 
-		[PacketDispatch((int)PacketConst.PK_CLIENT_DISCONNECT_SERVER)]
+		[PacketDispatch(PacketConst.PK_CLIENT_DISCONNECT_SERVER)]
 		public PacketResult ReceiveDisconnectAuthServer(IMessage _msg)
 		{
 			// 多重接続エラー以外のdisconnectedは、再接続を試みる。
