@@ -66,20 +66,20 @@ namespace Saga
         /// </summary>
         private bool checkAlert(ArenaGroupInfo _arenaGroup, int _highestArenaRank, float _arenaChangeTimeSinceLevelLoad)
         {
-            if (_arenaGroup.MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_IS_JOINED
-                || _arenaGroup.MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_JOINED)
+            if (_arenaGroup.MoveState == StateConst.STATE_ARENA_MOVE_GROUP_IS_JOINED
+                || _arenaGroup.MoveState == StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_JOINED)
             {
                 alertText.text = I18n.Instance.t("alert_belong_group");
                 return true;
             }
-            else if (_arenaGroup.MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_IS_FULL
-                || _arenaGroup.MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_FULL)
+            else if (_arenaGroup.MoveState == StateConst.STATE_ARENA_MOVE_GROUP_IS_FULL
+                || _arenaGroup.MoveState == StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_FULL)
             {
                 alertText.text = I18n.Instance.t("alert_full_group");
                 return true;
             }
-            else if (_arenaGroup.MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_OUT_OF_CONDITION
-                || _arenaGroup.MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_OUT_OF_CONDITION)
+            else if (_arenaGroup.MoveState == StateConst.STATE_ARENA_MOVE_GROUP_OUT_OF_CONDITION
+                || _arenaGroup.MoveState == StateConst.STATE_GRAND_ARENA_MOVE_GROUP_OUT_OF_CONDITION)
             {
                 alertText.text = I18n.Instance.t("alert_no_required");
                 return true;

@@ -23,7 +23,7 @@ namespace Saga
         public int OrverHighestArenaRank { get; private set; }
         public int UnderHighestArenaRank { get; private set; }
         public int MoveState { get; private set; }
-        public bool CanMove { get { return MoveState == (int)StateConst.STATE_OK; } }
+        public bool CanMove { get { return MoveState == StateConst.STATE_OK; } }
 
         #region METHODS
         public bool IsBelong(int _groupNo)
@@ -53,8 +53,8 @@ namespace Saga
         public string RequireText(bool _newline = false)
         {
             // A group already joined shows that it is joined instead of its limits.
-            if (MoveState == (int)StateConst.STATE_ARENA_MOVE_GROUP_IS_JOINED
-                || MoveState == (int)StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_JOINED)
+            if (MoveState == StateConst.STATE_ARENA_MOVE_GROUP_IS_JOINED
+                || MoveState == StateConst.STATE_GRAND_ARENA_MOVE_GROUP_IS_JOINED)
             {
                 return I18n.Instance.t("area_group_is_joined");
             }

@@ -157,23 +157,23 @@ namespace Saga
 
 			// 防衛パーティー情報取得.
 			PartyHolder partyHolder = GameManager.Instance.partyHolder;
-			if (!partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_1))
+			if (!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_1))
 			{
-				GameManager.Instance.partyHolder.InitializeWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_1);
+				GameManager.Instance.partyHolder.InitializeWithType(CommonConst.PARTY_ID_GRAND_ARENA_1);
 			}
-			if (!partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_ARENA_DEFENSE))
+			if (!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_ARENA_DEFENSE))
 			{
-				GameManager.Instance.partyHolder.InitializeWithType((int)CommonConst.PARTY_ID_ARENA_DEFENSE);
+				GameManager.Instance.partyHolder.InitializeWithType(CommonConst.PARTY_ID_ARENA_DEFENSE);
 			}
 
 			// Both party types are needed before the defence party can be drawn, and their
 			// initialization can finish on a later frame, so this loop polls once per frame.
-			while (!partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_1) ||
-				   !partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_ARENA_DEFENSE))
+			while (!partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_1) ||
+				   !partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_ARENA_DEFENSE))
 			{
 				yield return null;
 			}
-			SetDefenceParty(arena, (int)CommonConst.PARTY_ID_ARENA_DEFENSE);
+			SetDefenceParty(arena, CommonConst.PARTY_ID_ARENA_DEFENSE);
 
 			if (_initScene)
 			{
@@ -698,7 +698,7 @@ namespace Saga
 				gameObject.SetActive(true);
 				// The defence party may have been edited, so it is drawn again from the party
 				// holder when the formation screen closes.
-				SetDefenceParty(arena, (int)CommonConst.PARTY_ID_ARENA_DEFENSE);
+				SetDefenceParty(arena, CommonConst.PARTY_ID_ARENA_DEFENSE);
 				LoadingManager.Instance.HideLoading();
 			});
 			gameObject.SetActive(false);

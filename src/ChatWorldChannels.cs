@@ -192,7 +192,7 @@ public class ChatWorldChannels : MonoBehaviour, System.IDisposable {
 		if (_msg.IsStateOK) {
 			return PacketResult.SUCCESS;
 		}
-		else if (_msg.StateCode == (int)StateConst.STATE_CHAT_ROOM_CAPACITY) {
+		else if (_msg.StateCode == StateConst.STATE_CHAT_ROOM_CAPACITY) {
 			MessageBox.Show(I18n.Instance.t("chat_ch_capacity", "chat"));
 			return PacketResult.SUCCESS;
 		}

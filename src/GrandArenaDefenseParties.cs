@@ -37,21 +37,21 @@ namespace Saga
 			var partyHolder = GameManager.Instance.partyHolder;
 			// Initialization is started only when one of the three types is not ready. The loop
 			// below then waits every frame until all three are.
-			if (partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1) == false ||
-				partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2) == false ||
-				partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3) == false)
+			if (partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1) == false ||
+				partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2) == false ||
+				partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3) == false)
 			{
 				partyHolder.InitializeWithTypes(new List<int>() {
-					(int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1,
-					(int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2,
-					(int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3,
+					CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1,
+					CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2,
+					CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3,
 				});
 			}
 
 			while (
-				partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1) == false ||
-				partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2) == false ||
-				partyHolder.IsInitializedWithType((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3) == false)
+				partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1) == false ||
+				partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2) == false ||
+				partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3) == false)
 			{
 				yield return null;
 			}
@@ -61,7 +61,7 @@ namespace Saga
 			// is read, so the totals reflect that preset.
 			if (GameManager.GetFeature().IsOpened("equipment_preset"))
 			{
-				var currentPartyData = partyHolder.Get((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1);
+				var currentPartyData = partyHolder.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1);
 
 				if (currentPartyData != null && currentPartyData.slotNum > 0)
 				{
@@ -69,9 +69,9 @@ namespace Saga
 				}
 			}
 
-			totalPartyPower += this.SetPartyIcon(partyHolder.Get((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1), 0);
-			totalPartyPower += this.SetPartyIcon(partyHolder.Get((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2), 1);
-			totalPartyPower += this.SetPartyIcon(partyHolder.Get((int)CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3), 2);
+			totalPartyPower += this.SetPartyIcon(partyHolder.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1), 0);
+			totalPartyPower += this.SetPartyIcon(partyHolder.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2), 1);
+			totalPartyPower += this.SetPartyIcon(partyHolder.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3), 2);
 
 			this.totalPartyPowetText.text = totalPartyPower.ToString();
 		}
