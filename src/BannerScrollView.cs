@@ -336,11 +336,11 @@ namespace Saga
     public void checkBanner()
     {
       waitinig = true;
-      var msg = PacketMessage.Create(0x0961);
+      var msg = PacketMessage.Create(PacketConst.PK_BANNER_TOP);
       Network.Instance.GameServer.Send (msg);
     }
 
-    [PacketDispatch(0x0961)]
+    [PacketDispatch(PacketConst.PK_BANNER_TOP)]
     public PacketResult ReceivedGetBannerTop(IMessage _msg)
     {
       if(_msg.MessageData.ContainsKey("state_code") == false)

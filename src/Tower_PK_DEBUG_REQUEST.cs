@@ -12,7 +12,7 @@ namespace Saga
 			// A debug request that sends only the event ID. 6013 is the message ID, and 30 is
 			// passed as the last argument to PacketMessage.Create.
 			IMessage message = PacketMessage.Create(
-				6013,
+				PacketConst.PK_TOWER_DEBUG_RESET_RETRY_TIME,
 				new Dictionary<string, object>() { 
 					{ "event_id", eventID }
 			}, 30 );
@@ -37,7 +37,7 @@ namespace Saga
 		{
 			// The same shape as the reset request, with message ID 6015.
 			IMessage message = PacketMessage.Create(
-				6015,
+				PacketConst.PK_TOWER_DEBUG_ADVANCE_PROGRESS,
 				new Dictionary<string, object>() { 
 					{ "event_id", eventID }
 			}, 30 );
@@ -60,7 +60,7 @@ namespace Saga
 			// Message ID 6014 is defined between the reset and advance requests, even though this
 			// class appears after them.
 			IMessage message = PacketMessage.Create(
-				6014,
+				PacketConst.PK_TOWER_DEBUG_ADVANCE_RECOVER_TIME,
 				new Dictionary<string, object>() { 
 					{ "event_id", eventID }
 				}, 30 );
@@ -82,7 +82,7 @@ namespace Saga
 		{
 			// Message ID 6016.
 			IMessage message = PacketMessage.Create(
-				6016,
+				PacketConst.PK_TOWER_DEBUG_ALL_RESET,
 				new Dictionary<string, object>() { 
 					{ "event_id", eventID }
 				}, 30 );
@@ -104,7 +104,7 @@ namespace Saga
 		{
 			// Message ID 6020.
 			IMessage message = PacketMessage.Create(
-				6020,
+				PacketConst.PK_TOWER_DEBUG_LOT_TREASURE_CHEST,
 				new Dictionary<string, object>() { 
 					{ "event_id", eventID }
 				}, 30 );
@@ -126,7 +126,7 @@ namespace Saga
 		{
 			// Message ID 6021.
 			IMessage message = PacketMessage.Create(
-				6021,
+				PacketConst.PK_TOWER_DEBUG_ADVANCE_AREA,
 				new Dictionary<string, object>() { 
 					{ "event_id", eventID }
 				}, 30 );
