@@ -82,35 +82,35 @@ namespace Saga
             var partyFormation = GameManager.Instance.partyHolder;
 
             // 必要なパーティがロードされていなかったら読み込む
-            if (!partyFormation.IsInitializedWithType(11)
-                || !partyFormation.IsInitializedWithType(12)
-                || !partyFormation.IsInitializedWithType(13))
+            if (!partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_1)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_2)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_3))
             {
-                partyFormation.InitializeWithTypes(new List<int>() { 11, 12, 13 });
+                partyFormation.InitializeWithTypes(new List<int>() { CommonConst.PARTY_ID_GRAND_ARENA_1, CommonConst.PARTY_ID_GRAND_ARENA_2, CommonConst.PARTY_ID_GRAND_ARENA_3 });
             }
             // If any defense party is missing or has no units, all three are cleared and reloaded
             // together so they stay consistent with one another.
-            if (!partyFormation.IsInitializedWithType(16)
-                || !partyFormation.IsInitializedWithType(17)
-                || !partyFormation.IsInitializedWithType(18)
-                || partyFormation.Get(16).units.Count == 0
-                || partyFormation.Get(17).units.Count == 0
-                || partyFormation.Get(18).units.Count == 0)
+            if (!partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3)
+                || partyFormation.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1).units.Count == 0
+                || partyFormation.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2).units.Count == 0
+                || partyFormation.Get(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3).units.Count == 0)
             {
-                partyFormation.ClearParty(16);
-                partyFormation.ClearParty(17);
-                partyFormation.ClearParty(18);
-                partyFormation.InitializeWithTypes(new List<int>() { 16, 17, 18 });
+                partyFormation.ClearParty(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1);
+                partyFormation.ClearParty(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2);
+                partyFormation.ClearParty(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3);
+                partyFormation.InitializeWithTypes(new List<int>() { CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1, CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2, CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3 });
             }
 
             // InitializeWithTypes is asynchronous; this loop waits until every type reports as
             // initialized before SetDefenceParty reads them.
-            while (!partyFormation.IsInitializedWithType(11)
-                || !partyFormation.IsInitializedWithType(12)
-                || !partyFormation.IsInitializedWithType(13)
-                || !partyFormation.IsInitializedWithType(16)
-                || !partyFormation.IsInitializedWithType(17)
-                || !partyFormation.IsInitializedWithType(18))
+            while (!partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_1)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_2)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_3)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_2)
+                || !partyFormation.IsInitializedWithType(CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3))
             {
                 yield return null;
             }

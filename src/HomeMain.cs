@@ -414,15 +414,15 @@ public class HomeMain : SceneMainBase
 		missionEventChecker.Dispose();
 
 		// パーティー準備
-		if(GameManager.Instance.partyHolder.IsInitializedWithType(1) == false)
+		if(GameManager.Instance.partyHolder.IsInitializedWithType(CommonConst.PARTY_ID_QUEST) == false)
 		{
-			GameManager.Instance.partyHolder.InitializeWithType(1);
+			GameManager.Instance.partyHolder.InitializeWithType(CommonConst.PARTY_ID_QUEST);
 		}
 		while(GameManager.Instance.partyHolder.ready == false)
 		{
 			yield return null;
 		}
-		Party party = GameManager.Instance.partyHolder.Get(1);
+		Party party = GameManager.Instance.partyHolder.Get(CommonConst.PARTY_ID_QUEST);
 
 		home2DCharacterController.Initialize(party);
 		// The character stays suspended until the intro animation ends, where voice and movement

@@ -67,7 +67,7 @@ namespace Saga
 			popupRoot = _popupRoot;
 			// Party key 6 holds the arena team. It must exist and contain "total_power" and
 			// "characters", because those are read without a check.
-			Dictionary<string, object> dictionary = _otherPlayer.parties[6] as Dictionary<string, object>;
+			Dictionary<string, object> dictionary = _otherPlayer.parties[CommonConst.PARTY_ID_ARENA_DEFENSE] as Dictionary<string, object>;
 			textRankLabel.text = I18n.Instance.t("arena_rank");
 			SetHighestRanking(_otherPlayer.latestArenaBestRanking, _otherPlayer.latestArenaBestGroupNo, _otherPlayer.isNpcPlayer);
 			if (dictionary.ContainsKey("arena_group_no"))
@@ -465,7 +465,7 @@ namespace Saga
 			RectTransform component = frameParty.GetComponent<RectTransform>();
 			component.anchoredPosition = new Vector2(0f, -90f);
 			component.sizeDelta = new Vector2(820f, 240f);
-			Dictionary<string, object> dictionary = otherPlayer.parties[6] as Dictionary<string, object>;
+			Dictionary<string, object> dictionary = otherPlayer.parties[CommonConst.PARTY_ID_ARENA_DEFENSE] as Dictionary<string, object>;
 			if (dictionary.ContainsKey("arena_group_no"))
 			{
 				textGroupNumber.text = string.Format(I18n.Instance.t("group"), dictionary["arena_group_no"].ToInt());
@@ -504,11 +504,11 @@ namespace Saga
 				partyPanels[i].partyNo.SetActive(false);
 				// Only panel 0 is refilled. Panels 1 and 2 stay cleared with their placeholders
 				// hidden.
-				if (i > 0 || !otherPlayer.parties.ContainsKey(6))
+				if (i > 0 || !otherPlayer.parties.ContainsKey(CommonConst.PARTY_ID_ARENA_DEFENSE))
 				{
 					continue;
 				}
-				Dictionary<string, object> arenaParty = otherPlayer.parties[6] as Dictionary<string, object>;
+				Dictionary<string, object> arenaParty = otherPlayer.parties[CommonConst.PARTY_ID_ARENA_DEFENSE] as Dictionary<string, object>;
 				List<Dictionary<string, object>> list = arenaParty["characters"] as List<Dictionary<string, object>>;
 				if (list != null)
 				{

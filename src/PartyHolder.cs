@@ -67,7 +67,7 @@ namespace Saga {
             }
             // Only party type 1 is fetched at start; other types are filled through
             // InitializeWithType or InitializeWithTypes.
-            this.InitializeWithType(1);
+            this.InitializeWithType(CommonConst.PARTY_ID_QUEST);
         }
 
         public void Kill()
