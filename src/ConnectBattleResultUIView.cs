@@ -397,14 +397,14 @@ namespace Saga
                 EquipmentIcon equipIcon = null;
 
                 // 装備品は別で表示する
-                if (contentType == 3)
+                if (contentType == CommonConst.CONTENT_TYPE_ITEM)
                 {
                     item = Item.Create(itemId, amount);
                     itemIcon = ItemHelper.CreateIcon(item, ItemIcon.DefineParts.AMOUNT_FRAME, NotifyClickedItemIcon);
                     itemIcon.name = "ItemIcon";
                     itemIcon.transform.SetParent(resultItemList, false);
                 }
-                else if (contentType == 8)
+                else if (contentType == CommonConst.CONTENT_TYPE_EQUIPMENT)
                 {
                     Equipment equipmentItem = Equipment.Create
                     (

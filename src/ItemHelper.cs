@@ -60,7 +60,7 @@ namespace Saga
 		{
 			// Content type 3 goes through the Item path; the click callback is set on the icon it
 			// returns.
-			if(_contentType == 3)
+			if(_contentType == CommonConst.CONTENT_TYPE_ITEM)
 			{
 				//	アイテムの場合はHaveも作成してからそちらで全てを行う
 				var item = Item.Create(_contentId, _amount);

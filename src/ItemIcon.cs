@@ -196,11 +196,11 @@ public class ItemIcon : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
 		// Types 5 and 3 take name and description from different key prefixes in the "item" table;
 		// every other type is left with empty strings.
-		if (_contentType == 5) {
+		if (_contentType == CommonConst.CONTENT_TYPE_TOKEN) {
 			contents.name = I18n.Instance.t("token_" + _contentId, "item");
 			contents.description = I18n.Instance.t("token_detail_" + _contentId, "item");
 		}
-		else if (_contentType == 3) {
+		else if (_contentType == CommonConst.CONTENT_TYPE_ITEM) {
 			contents.name = I18n.Instance.t("name_" + _contentId, "item");
 			contents.description = I18n.Instance.t("detail_" + _contentId, "item");
 		}

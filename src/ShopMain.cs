@@ -999,7 +999,7 @@ namespace Saga
 
 			bool isLockedQuestKey = false;
 
-			if (popupShopItem.contentType == 3)
+			if (popupShopItem.contentType == CommonConst.CONTENT_TYPE_ITEM)
 			{
 				if (Item.IsGoldKey(popupShopItem.contentId) ||
 					Item.IsSilverKey(popupShopItem.contentId))
@@ -1068,7 +1068,7 @@ namespace Saga
 			{
 				// Gem prices always ask for confirmation, with wording that changes for locked
 				// quest keys. Loading shows again only after the player confirms.
-				if (popupShopItem.sellContentType == 2)
+				if (popupShopItem.sellContentType == CommonConst.CONTENT_TYPE_GEM)
 				{
 					LoadingManager.Instance.HideLoading();
 					string _message = I18n.Instance.t("confirm_buy_with_diamonds", TEXT_FILE_NAME);

@@ -43,7 +43,7 @@ namespace Saga
 				row.transform.SetParent(itemList, false);
 				row.GetComponent<UIRedeemItem>().Initialize(item);
 
-				total += (_shopData.sellContentType == 5 ? item.convertTokenAmount : item.sellPrice) * item.amount;
+				total += (_shopData.sellContentType == CommonConst.CONTENT_TYPE_TOKEN ? item.convertTokenAmount : item.sellPrice) * item.amount;
 			}
 			contentObject.transform.FindChild("TextTotal").GetComponent<Text>().text = total.ToString("#,0");
 

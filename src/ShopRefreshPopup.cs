@@ -28,15 +28,15 @@ namespace Saga
 			string currencyName = string.Empty;
 			switch (_shopData.resetContentType)
 			{
-				case 1:
+				case CommonConst.CONTENT_TYPE_MANA:
 					haveAmount = GameManager.GetPlayer().mana;
 					currencyName = I18n.Instance.t("mana", string.Empty);
 					break;
-				case 2:
+				case CommonConst.CONTENT_TYPE_GEM:
 					haveAmount = GameManager.GetPlayer().gem;
 					currencyName = I18n.Instance.t("gem", string.Empty);
 					break;
-				case 5:
+				case CommonConst.CONTENT_TYPE_TOKEN:
 					haveAmount = _token.Get(_shopData.resetContentId);
 					currencyName = Token.GetTokenName(_shopData.resetContentId);
 					break;
