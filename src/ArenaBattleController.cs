@@ -404,7 +404,7 @@ namespace Saga
 		{
 			if(!_msg.IsStateOK)
 			{
-				if(_msg.StateCode == 1808)
+				if(_msg.StateCode == StateConst.STATE_ARENA_LEVEL_LIMIT)
 				{
 					MessageBox.Show(I18n.Instance.t("error_level_not_enough","error"), delegate(object sender, MessageBoxConst.MsgBoxResult result)
 					{

@@ -274,7 +274,7 @@ namespace Saga
 		{
 			if(!_msg.IsStateOK) {
 				string message = string.Format(I18n.Instance.t("error_netowork_state", "error"), (" " + _msg.PacketType + "-" + _msg.StateCode));
-				if( _msg.StateCode == 10002 ) {
+				if( _msg.StateCode == StateConst.STATE_LOCKED_QUEST_LESS_KEY ) {
 					message = I18n.Instance.t("locked_quest_key_not_enough");
 				}
 				MessageBox.Show( message, delegate(object _obj, MessageBoxConst.MsgBoxResult _res)
