@@ -348,8 +348,7 @@ namespace Saga
                 delegate (Item a, Item b) {
                     // Subtraction as the comparer; equal stars are left in no fixed order because
                     // List.Sort is not stable.
-                    int result = b.star - a.star;
-                    return result;
+                    return b.star - a.star;
                 }
             );
         }
@@ -361,8 +360,7 @@ namespace Saga
         {
             items.Sort(
                 delegate (Item a, Item b) {
-                    int result = a.star - b.star;
-                    return result;
+                    return a.star - b.star;
                 }
             );
         }
@@ -374,8 +372,7 @@ namespace Saga
         {
             items.Sort(
                 delegate (Item a, Item b) {
-                    int result = b.id - a.id;
-                    return result;
+                    return b.id - a.id;
                 }
             );
         }
@@ -387,8 +384,7 @@ namespace Saga
         {
             items.Sort(
                 delegate (Item a, Item b) {
-                    int result = a.id - b.id;
-                    return result;
+                    return a.id - b.id;
                 }
             );
         }

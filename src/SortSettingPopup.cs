@@ -15,8 +15,7 @@ namespace Saga
 
         public static SortSettingPopup Show()
         {
-            SortSettingPopup popup = Popup.Create(900f, 300f, (GameObject _gameObject) => _gameObject.AddComponent<SortSettingPopup>()) as SortSettingPopup;
-            return popup;
+            return Popup.Create(900f, 300f, (GameObject _gameObject) => _gameObject.AddComponent<SortSettingPopup>()) as SortSettingPopup;
         }
 
         public void SetContents(FriendListMain _main, FriendListUIView.OrderField _orderField, FriendListUIView.Order _order)

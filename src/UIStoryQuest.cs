@@ -116,14 +116,12 @@ namespace Saga {
 		/// </summary>
 		public static string GetBackgroundImagePath (int backgroundId) {
 			var assetName = "bg_" + backgroundId;
-			var path = "Additional/Images/Backgrounds/" + assetName;
-			return path;
+			return "Additional/Images/Backgrounds/" + assetName;
 		}
 
 		public static string GetVoiceSoundPath (int voiceId) {
 			var assetName = "voice_" + voiceId;
-			var path = "Additional/Voices/" + assetName;
-			return path;
+			return "Additional/Voices/" + assetName;
 		}
 
 	}
