@@ -1123,8 +1123,8 @@ namespace Saga
                 if (icon != null)
                     RemoveUnit(icon);
             }
-            // party comes from the holder after it reports ready; a type with no saved party would
-            // make this null.
+            // party comes from the holder after it reports ready; for a type with no saved party,
+            // Get creates and stores an empty one, so party is never null.
             for (var i = 0; i < party.units.Count; ++i)
             {
                 var icon = iconList.GetIcon(party.units[i]);

@@ -664,8 +664,8 @@ public class EquipmentsUIView : MonoBehaviour, System.IDisposable {
 
             SetChildText(child, "Label", I18n.Instance.t(parameterKey));
 
-            // Keys come from both items, so a key may be missing from one of them. This lookup and
-            // the next one index the parameter dictionaries directly.
+            // Keys come from both items, so a key may be missing from one of them. These lookups go
+            // through CharacterParameter's string indexer, which gives 0 for an unknown key.
             int currentEquipmentValue = currentEquipment == null ? 0 : currentEquipment.parameter[parameterKey];
             int diffValue = changingEquipment.parameter[parameterKey];
             int currentCharacterValue = character.totalParameter[parameterKey];
