@@ -17,7 +17,7 @@ namespace Saga
         /// Static so the chosen defense team survives leaving and re-entering the screen; valid
         /// values are 16, 17 and 18.
         /// </summary>
-        private static int selectedDefensePartyId = 16;
+        private static int selectedDefensePartyId = CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1;
 
         [SerializeField]
         private StyledText teamNoText;
@@ -117,14 +117,14 @@ namespace Saga
 
             // The static id may hold a stale value, so anything outside 16 to 18 is reset to the
             // first team.
-            if (selectedDefensePartyId < 16 || selectedDefensePartyId > 18)
+            if (selectedDefensePartyId < CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 || selectedDefensePartyId > CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3)
             {
-                selectedDefensePartyId = 16;
+                selectedDefensePartyId = CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1;
             }
 
             SetDefenceParty(this.grandArena, selectedDefensePartyId);
             // Maps party ids 16 to 18 onto team numbers 1 to 3, so 17 shows "2".
-            this.teamNoText.text = (selectedDefensePartyId - 16 + 1).ToString();
+            this.teamNoText.text = (selectedDefensePartyId - CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 + 1).ToString();
 
             if (_initScene)
             {
@@ -257,7 +257,7 @@ namespace Saga
             // loaded in Initialize.
             var sceneData = new Dictionary<string, object>()
             {
-                { "type",     11 },
+                { "type",     CommonConst.PARTY_ID_GRAND_ARENA_1 },
                 { "ranking",    Extensions.ToInt(_data["rival_ranking"]) },
                 { "playerId",     Extensions.ToInt(_data["rival_player_id"]) },
                 { "playerName",  _data["rival_name"].ToString() },
@@ -422,7 +422,7 @@ namespace Saga
         {
             var sceneData = new Dictionary<string, object>()
             {
-                { "type", 16 }
+                { "type", CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 }
             };
             SceneManager.Instance.StoreSceneData(SceneManager.SceneId.PARTY, sceneData);
 
@@ -442,9 +442,9 @@ namespace Saga
         public void PressChangeTeamButton()
         {
             // Cycles through 16, 17, 18 and back to 16.
-            selectedDefensePartyId = selectedDefensePartyId >= 18 ? 16 : ++selectedDefensePartyId;
+            selectedDefensePartyId = selectedDefensePartyId >= CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_3 ? CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 : ++selectedDefensePartyId;
             SetDefenceParty(this.grandArena, selectedDefensePartyId);
-            this.teamNoText.text = (selectedDefensePartyId - 16 + 1).ToString();
+            this.teamNoText.text = (selectedDefensePartyId - CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 + 1).ToString();
         }
 
         public override void PressBattleStart(int _index)

@@ -133,7 +133,7 @@ namespace Saga
 				{
 					continue;
 				}
-				Dictionary<string, object> dictionary = _otherPlayer.parties[16 + i] as Dictionary<string, object>;
+				Dictionary<string, object> dictionary = _otherPlayer.parties[CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 + i] as Dictionary<string, object>;
 				List<Dictionary<string, object>> list = dictionary["characters"] as List<Dictionary<string, object>>;
 				if (list != null)
 				{
@@ -561,7 +561,7 @@ namespace Saga
 				{
 					continue;
 				}
-				Dictionary<string, object> dictionary = otherPlayer.parties[16 + i] as Dictionary<string, object>;
+				Dictionary<string, object> dictionary = otherPlayer.parties[CommonConst.PARTY_ID_GRAND_ARENA_DEFENSE_1 + i] as Dictionary<string, object>;
 				List<Dictionary<string, object>> list = dictionary["characters"] as List<Dictionary<string, object>>;
 				if (list != null)
 				{
