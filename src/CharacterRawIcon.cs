@@ -136,17 +136,18 @@ namespace Saga
 			character = _chara;
 			defParts = _parts;
 
-			SetImages(_parts);
-			SetActives(true, _parts);
-
-			// InitializeGrayScale dereferences characterSprite, so the mask must include ICON or
-			// this call throws on a fresh icon.
-			this.InitializeGrayScale();
-
 			if( this.disableMaterial == null )
 			{
 				this.disableMaterial = GameObject.Instantiate( Resources.Load<Material>( "QuestBattle/GrayScale" ) ) as Material;
 			}
+
+			// A reused icon drops its earlier grey before SetImages, so DEFEAT's grey stays;
+			// InitializeGrayScale needs characterSprite, which a fresh icon gets only in SetImages.
+			if (this.characterSprite != null)
+				this.InitializeGrayScale();
+
+			SetImages(_parts);
+			SetActives(true, _parts);
 		}
 		protected Vector3 defaultScale = Vector3.one;
 

@@ -87,6 +87,8 @@ namespace Saga.Tests
 				QuestBattleScene scene = QuestJobTests.Start("partyUnitArea/IconChara(Clone)#2", "partyUnitArea/IconChara(Clone)#0");
 				Assert.True(StartPathTests.Until(() => scene.controller.model.autoPlay || SagaPlayer.Program.Call("BattleUIView", "OnAutoButton", new string[0]) == null, 30));
 				Assert.True(StartPathTests.Until(() => SagaPlayer.Program.FindPath("ResultView/Failed/ButtnNext") != null, 300));
+				// the defeated member's result icon is greyed
+				Assert.StartsWith("GrayScale", UnityEngine.Object.FindObjectOfType<ResultUnitUIView>().Icon.transform.Find("Icon").GetComponent<UnityEngine.UI.Image>().material.name);
 				var info = (Dictionary<string, object>)((Dictionary<string, object>)servers.State.QuestChapter(1)["quest_infos"])["10103"];
 				Assert.Equal(new object[] { false, true, 1L }, new[] { info["is_clear"], info["is_current"], info["play_count"] });
 				Assert.Equal(stamina - Wire.Long(((Dictionary<string, object>)servers.State.Section("quests")["10103"])["spend_stamina"]), Wire.Long(servers.State.Section("player")["stamina"]));
