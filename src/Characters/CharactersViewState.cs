@@ -481,10 +481,6 @@ namespace Saga.Characters
 
 		private void ShowEvolutionHint(ON_EVOLUTION_TYPE _type, bool _isCharaQuestAvailable, bool _isLockedQuestAvailable)
 		{
-			// This popup is created at once, but in the branches that return early it is never
-			// filled or given a parent; only the final path uses it.
-			RecommendPopup _popup = RecommendPopup.Show(700f, 350f);
-
 			if(!GameManager.GetFeature().IsOpened("locked_quest")) {
 				if(_isCharaQuestAvailable) {
 					ShowEvolutionRecommandPopup(_type == ON_EVOLUTION_TYPE.NORMAL ? RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST : RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST_PLUS,
@@ -518,6 +514,7 @@ namespace Saga.Characters
 				}
 			}
 
+			RecommendPopup _popup = RecommendPopup.Show(700f, 350f);
 			_popup.SetContents((_type == ON_EVOLUTION_TYPE.NORMAL) ? RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST_OR_LOCKED_QUEST : RecommendPopup.Type.CHARA_GO_TO_CHARACTER_QUEST_OR_LOCKED_QUEST_PLUS, null);
 			_popup.SetTransformParent(this.transform);
 			SetQuestButtonAction(_isCharaQuestAvailable, _isLockedQuestAvailable, _popup, _type);

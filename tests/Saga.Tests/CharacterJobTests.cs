@@ -94,4 +94,43 @@ namespace Saga.Tests
 			}
 		}
 	}
+
+	/// <summary>A new player's evolution hint, locked quests not open yet (its own world: the tutorial first).</summary>
+	public class CharacterEvolutionHintTests : IClassFixture<World>
+	{
+		[Fact]
+		public void EvolutionHintOfANewPlayerWithoutLockedQuestsShowsOnePopup()
+		{
+			UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-evolutionhint-" + System.Guid.NewGuid().ToString("N"));
+			UnityEngine.PlayerLoop.FixedFrameTime = 1f / 30f;
+			using (StandInServers servers = StandInServers.Start(new StandInOptions { AuthPort = 0, Log = null, PlayerDataPath = Path.Combine(System.AppContext.BaseDirectory, "new-player.json") }))
+			{
+				// the new player's tutorial, then home
+				SagaPlayer.Program.Boot(servers);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Start" && StartPathTests.PagesFrom(servers.HttpUrl) && !StartPathTests.LoadingShown(), 60));
+				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => OptionTests.Message() == "resource_download_completed", 120));
+				SagaPlayer.Program.Tap("Buttons/Button");
+				Assert.True(StartPathTests.Until(() => OptionTests.Message() == "tutorial_opening", 30));
+				SagaPlayer.Program.Tap("Buttons/Button");
+				StartPathTests.Until(() => false, 1);
+				SagaPlayer.Program.Tap("StartMain/touchFinger");
+				Assert.True(StartPathTests.Until(() => OptionTests.Message() == "tutorial_finished", 30));
+				SagaPlayer.Program.Tap("Buttons/Button");
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectOfType<Tutorials.Tutorial>() == null && StartPathTests.ActiveScene() == "Start" && !StartPathTests.LoadingShown(), 60));
+				SagaPlayer.Program.Call("StartMain", "OnStartButton", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "Home" && !StartPathTests.LoadingShown(), 120));
+
+				// 102001, 3 of the 8 soul stones its next star needs; locked quests closed: only the character quest hint
+				SagaPlayer.Program.Call("HomeMainMenu", "PressToCharacterList", new string[0]);
+				Assert.True(StartPathTests.Until(() => StartPathTests.ActiveScene() == "CharacterList" && UnityEngine.Object.FindObjectOfType<CharactersMain>().isInitialized, 60));
+				SagaPlayer.Program.Execute("tap infiniteScroll/2/IconChara(Clone)", TextWriter.Null);
+				Assert.Equal(102001, UnityEngine.Object.FindObjectOfType<HorizonScrollCharacters>().currentCharacterId);
+				SagaPlayer.Program.Call("CharactersViewState", "OnEvolution", new string[0]);
+				Assert.True(StartPathTests.Until(() => UnityEngine.Object.FindObjectsOfType<RecommendPopup>().Length > 0, 10));
+				Assert.Single(UnityEngine.Object.FindObjectsOfType<RecommendPopup>());
+				SagaPlayer.Program.Execute("quit", TextWriter.Null);
+			}
+		}
+	}
 }
