@@ -677,16 +677,18 @@ public class ItemIcon : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 	//---------------------------------------------------------
 	private IEnumerator PressCoroutine()
 	{
-		// A hold of 0.6 s fires the long press. Nothing here sets state to LONG_PRESS, so the
-		// release can still raise a click afterwards.
+		// A hold of 0.6 s fires the long press. A hold that has a long press action sets state to
+		// LONG_PRESS, so the release afterwards raises no click.
 		yield return new WaitForSeconds(0.6f);
 
 		if (notifyLongPressed != null)
 		{
+			state = STATE.LONG_PRESS;
 			notifyLongPressed(item);
 		}
 		else if (isPopup && item != null)
 		{
+			state = STATE.LONG_PRESS;
 			SoundPlayer.Instance.PlayButtonOK();
 			// Needs an active object named "UIRoot" in the scene; without one, Find returns null
 			// and the next access throws.

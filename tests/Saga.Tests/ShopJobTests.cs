@@ -34,6 +34,13 @@ namespace Saga.Tests
 				ShopMain main = null;
 				Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<ShopMain>()) != null && main.shop.IsInitialized() && !LoadingShown(), 30));
 				Assert.Equal(new[] { 1001, 1002, 1003, 1004 }, main.shop.Get(1).GetAllItems().Select(_i => _i.contentId));
+				// an article's icon held past its long press shows the item's information, and the release opens no purchase
+				ItemIcon icon = UnityEngine.Object.FindObjectOfType<UIShopItem>().GetComponentInChildren<ItemIcon>();
+				icon.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+				float pressed = Time.time;
+				Assert.True(Until(() => Time.time > pressed + 0.7f && UnityEngine.Object.FindObjectOfType<ItemInformationPopup>() != null, 10));
+				icon.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+				Assert.Null(UnityEngine.Object.FindObjectOfType<ShopItemPopup>());
 				Program.Call("UIShopItem", "OnClick", new string[0]);
 				Program.Tap("buttonBuy");
 				Assert.True(Until(() => main.shop.Get(1).GetAllItems()[0].isBought && !main.shop.waiting && !LoadingShown(), 10));
