@@ -198,8 +198,8 @@ namespace Saga {
         }
 
         /// <summary>
-        /// Only parents already marked as makeable are refreshed, since a change in one child
-        /// cannot by itself make a NONE parent complete.
+        /// Every parent is refreshed, NONE ones too, since a change in one child can make a
+        /// parent complete.
         /// </summary>
         public void UpdateParentMakeStatus(int _itemId) {
             if(!this.combines.HasParents(_itemId)) { return; }
@@ -207,7 +207,6 @@ namespace Saga {
 
             foreach(int parentId in parentList) {
                 Item parent = this.Get(parentId);
-                if(parent.makeState == Item.MakeStatus.NONE) { continue; }
                 parent.UpdateMakeStatus(null);
             }
         }
