@@ -20,12 +20,11 @@ namespace Saga
 
 		public QuestPartyFormation(Dictionary<string, object> _data, PartyFormation2 _partyFormation)
 		{
+			this.partyFormation = _partyFormation;
 			if (_data == null)
 			{
 				return;
 			}
-
-			this.partyFormation = _partyFormation;
 		}
 		
 		IEnumerator IPartyFormationStrategy.StorePartyData(List<Character> _characters, OtherPlayer _otherPlayer, int _sort, int _slot)
