@@ -158,6 +158,15 @@ namespace Saga
 					firstTypeTab = (TypeTabGroups)tab;
 				}
 			}
+			if (EncryptedPlayerPrefs.HasKey("friend_order_field"))
+			{
+				this.orderField = (OrderField)EncryptedPlayerPrefs.GetInt("friend_order_field");
+			}
+			if (EncryptedPlayerPrefs.HasKey("friend_order"))
+			{
+				this.order = (Order)EncryptedPlayerPrefs.GetInt("friend_order");
+			}
+
 			// Follow is cleared first so that turning it on raises onValueChanged; tab values with
 			// no case here also fall back to Follow.
 			toggleFollow.isOn = false;
@@ -182,17 +191,6 @@ namespace Saga
 			SceneManager.Instance.SetDisposable(this);
 
 			this.EnableRentalNotifyBadge(GameManager.GetGameAnnounce().EnableOperationRentalReward);
-
-			// The saved sort is read after the toggles are set, so the first list load may still
-			// use the default order; later loads use the saved one.
-			if (EncryptedPlayerPrefs.HasKey("friend_order_field"))
-			{
-				this.orderField = (OrderField)EncryptedPlayerPrefs.GetInt("friend_order_field");
-			}
-			if (EncryptedPlayerPrefs.HasKey("friend_order"))
-			{
-				this.order = (Order)EncryptedPlayerPrefs.GetInt("friend_order");
-			}
 
 			this.isInitialized = true;
 		}
