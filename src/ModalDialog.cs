@@ -218,7 +218,7 @@ namespace Saga
                         SoundPlayer.Instance.PlayButtonOK();
                             
                         if(GlobalPlayerHeader.Instance != null)
-                        SceneManager.Instance.LoadScene(SceneManager.SceneId.QUEST_MAP);
+                        PaymentManager.Instance.ShowUI(GameObject.Find("UIRoot").transform);
                     });
 
                     tdb = cancelButton.GetComponent<ToggleDisableButton>();

@@ -39,6 +39,14 @@ namespace Saga.Tests
 				Assert.True(Until(() => main.shop.Get(1).GetAllItems()[0].isBought && !main.shop.waiting && !LoadingShown(), 10));
 				Assert.Equal(new[] { 11500, 6 }, new[] { player.mana, GameManager.Instance.itemHolder.Get(1001).amount });
 
+				// a gem offer dialog's buy button opens the gem shop over the shop; its close button shuts it
+				MessageBox.Show("gem_short", null, null, TextAnchor.MiddleCenter, MessageBoxConst.MsgBoxButton.JUMP_TO_GEM_SHOP);
+				Program.Tap("Buttons/Button(Clone)");
+				Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<UINewGemShop>() != null && !LoadingShown(), 30), "no gem shop in " + ActiveScene());
+				Assert.Equal("Shop", ActiveScene());
+				Program.Tap("Popup/CloseButton");
+				Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<UINewGemShop>() == null, 10));
+
 				// the last article costs more gems than held: nothing is sent, the gem offer leads to the gem shop
 				Program.Call("UIShopItem#3", "OnClick", new string[0]);
 				Program.Tap("buttonBuy");
