@@ -34,12 +34,9 @@ namespace Saga
 		public void SelectPlayer()
 		{
 			if ( this.parent != null ) {
-				// The null check here does not protect the next line, which dereferences parent
-				// anyway.
 				this.parent.PlayerId = this.otherPlayer.playerId;
+				this.parent.SelectedPartner = this;
 			}
-
-			this.parent.SelectedPartner = this;
 		}
 
 		public void UpdateSelectedFrame()
