@@ -54,17 +54,17 @@ namespace Saga
 
 		public void NotifyFadeStart()
 		{
-			// The reward display is placed at the chest position, which is read before the view is
-			// deactivated.
+			// The reward display is placed at the chest position.
 			Singleton<NotificationCenter>.Instance.PostNotification("GlobalNotifyShowTresureItem", new object[]
 			{
 				this.view.transform.position
 			});
-			this.view.SetDisable();
 		}
 
 		public void NotifyFadeEnd()
 		{
+			// The chest is deactivated only once its clip has played to the end.
+			this.view.SetDisable();
 			object[] param = new object[]
 			{
 				this.model.actorId
