@@ -22,6 +22,8 @@ namespace Saga
 		public string ateamidHomeUrl { get; private set; }
 		public bool initilized { get; private set; }
 		public bool syncUserFlag { get; private set; }
+		/// <summary>The authorization request's state, which its redirect must bring back.</summary>
+		public string state { get; private set; }
 		private string code;
 		private string authUrl;
 
@@ -40,6 +42,7 @@ namespace Saga
 		public void Initilize() 
 		{
 			syncUserFlag = false;
+			state = Guid.NewGuid().ToString("N");
 			if (this.packetDispatchHandler == null)
 			{
 				this.packetDispatchHandler = Network.Instance.GetPacketHandler<AteamidManager>(this);
@@ -91,7 +94,7 @@ namespace Saga
 			LoadingManager.Instance.ShowLoading(1f);
 			//ateamid://?code=cd2346
 			string[] _splitByQuestion = _scheme.Split(new char[] { '/', '?', '&' });
-			if (_splitByQuestion.Length < 2 || _splitByQuestion[0] != "ateamid") {
+			if (_splitByQuestion.Length < 2 || _splitByQuestion[0] != "ateamid" || Array.IndexOf(_splitByQuestion, "state=" + state) < 0) {
 				LoadingManager.Instance.HideLoading();
 				return false;
 			}

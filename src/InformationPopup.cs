@@ -157,10 +157,11 @@ namespace Saga
         {
             // The redirect URI is written percent-encoded, so the colon and slashes must stay
             // escaped in this format string.
-            string url = string.Format("{0}?client_id={1}&response_type=code&state=a&scope=&redirect_uri={2}%3a%2f%2fateamid%2f",
+            string url = string.Format("{0}?client_id={1}&response_type=code&state={3}&scope=&redirect_uri={2}%3a%2f%2fateamid%2f",
                                             Singleton<AteamidManager>.Instance.ateamidUrl,
                                             Singleton<AteamidManager>.Instance.clientId,
-                                            "sdgvalkyrie"
+                                            "sdgvalkyrie",
+                                            Singleton<AteamidManager>.Instance.state
                                         );
             if (view != null) {
                 view.LoadRequest(url);
